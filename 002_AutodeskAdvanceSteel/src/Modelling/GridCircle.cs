@@ -1,0 +1,74 @@
+using System;
+using System.Runtime.InteropServices;
+using Autodesk.AdvanceSteel.Geometry;
+using Autodesk.AdvanceSteel.DotNetRoots.Units;
+using Autodesk.AdvanceSteel.Profiles;
+using Autodesk.AdvanceSteel.Utils;
+using Autodesk.AdvanceSteel.DotNetLockedDatabase;
+using Autodesk.AdvanceSteel.CADAccess;
+using Autodesk.AdvanceSteel.ConstructionTypes;
+using Autodesk.AdvanceSteel.CADLink.Database;
+using Autodesk.AdvanceSteel.CADLink.Runtime;
+using System.Runtime.ExceptionServices;
+
+namespace Autodesk.AdvanceSteel.Modelling
+{
+	/// <summary>
+	/// Grid wrapper for the kGridCircle object type; all grid behaviour is inherited from Grid.
+	/// </summary>
+	public class GridCircle : Grid
+	{
+		internal unsafe GridCircle(ASObjectsAPI.FilerObject* pTrueObj) : base(pTrueObj)
+		{
+		}
+
+		internal GridCircle()
+		{
+		}
+
+		public override FilerObject.eObjectType Type()
+		{
+			return FilerObject.eObjectType.kGridCircle;
+		}
+
+		[return: MarshalAs(UnmanagedType.U1)]
+		public override bool IsKindOf(FilerObject.eObjectType objType)
+		{
+			// Matches kGridCircle here and leaves kGrid and its ancestors to the base checks.
+			if (objType == FilerObject.eObjectType.kGridCircle)
+			{
+				return true;
+			}
+			return base.IsKindOf(objType);
+		}
+
+		private void DisposeManaged()
+		{
+		}
+
+		public override void Accept(IVisitor visitor)
+		{
+			// Dispatches to its own visitor method, so visitors can tell circular grids apart from
+			// other grids.
+			visitor.visit_GridCircle(this);
+		}
+
+		[HandleProcessCorruptedStateExceptions]
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		{
+			if (A_0)
+			{
+				try
+				{
+					this.DisposeManaged();
+				}
+				finally
+				{
+					base.Dispose(true);
+				}
+				return;
+			}
+			base.Dispose(false);
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace RvtDwgAddon.FamilyProfile
+{
+  interface IFamilyProfileDataProvider
+  {
+    /// <summary>
+    /// Supplies the structural data that descriptors are built from.
+    /// </summary>
+    ObjectData GetObjectData();
+  }
+}

@@ -1,0 +1,22 @@
+using Autodesk.AdvanceSteel.CADAccess;
+using Autodesk.AdvanceSteel.Geometry;
+using Autodesk.AdvanceSteel.Modelling;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Structure;
+using AdSymbol = Autodesk.AdvanceSteel.Modelling.Symbol;
+using DbXrefGraph = Autodesk.AutoCAD.DatabaseServices.XrefGraph;
+
+using System.Windows.Controls;
+using System.Windows.Media.Media3D;
+
+namespace RvtDwgAddon.Utils
+{
+   /// <summary>
+   /// Kinds of extra data kept on elements: graphical data, or the ids of sub-elements.
+   /// </summary>
+   enum XDataType
+   {
+      GraphicalData,
+      SubelementsIds,
+   }
+}

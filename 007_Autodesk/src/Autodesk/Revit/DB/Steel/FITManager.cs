@@ -1,0 +1,93 @@
+namespace Autodesk.Revit.DB.Steel
+{
+    using Autodesk.Revit.Proxy.DB.Steel;
+    using System;
+    using System.Runtime.InteropServices;
+
+    /// <summary>
+    /// Managed face over a FITManagerProxy; lifetime ends through Dispose.
+    /// </summary>
+    public class FITManager : IDisposable
+    {
+        internal FITManagerProxy m_proxy;
+
+        /// <summary>
+        /// The 'as' cast leaves m_proxy null when the argument is not a FITManagerProxy.
+        /// </summary>
+        internal FITManager(object proxy)
+        {
+            this.m_proxy = proxy as FITManagerProxy;
+        }
+
+        private void Destroy()
+        {
+            this.ReleaseUnmanagedResources(true);
+            GC.SuppressFinalize(this);
+        }
+
+        private void Release()
+        {
+            this.ReleaseUnmanagedResources(false);
+        }
+
+        /// <summary>
+        /// Only the disposing path releases the proxy; the false path just keeps this object
+        /// reachable.
+        /// </summary>
+        protected virtual void ReleaseUnmanagedResources([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing && (this.m_proxy != null))
+            {
+                this.m_proxy.Dispose();
+            }
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// Throws NullReferenceException when the constructor received a non-proxy argument.
+        /// </summary>
+        public bool IsValidObject
+        {
+            [return: MarshalAs(UnmanagedType.U1)]
+            get
+            {
+                bool isValidObject = this.m_proxy.IsValidObject;
+                GC.KeepAlive(this);
+                return isValidObject;
+            }
+        }
+
+        internal FITManagerProxy getProxy()
+        {
+            return this.m_proxy;
+        }
+
+        internal FITManagerProxy getProxyAsFITManagerProxy()
+        {
+            return this.m_proxy;
+        }
+
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                this.ReleaseUnmanagedResources(true);
+                GC.SuppressFinalize(this);
+            }
+            else
+            {
+                this.ReleaseUnmanagedResources(false);
+            }
+        }
+
+        /// <summary>
+        /// m_proxy is never cleared, so a second Dispose calls the proxy's Dispose again.
+        /// </summary>
+        public void Dispose()
+        {
+            this.Dispose(true);
+            GC.SuppressFinalize(this);
+            GC.KeepAlive(this);
+        }
+    }
+}
