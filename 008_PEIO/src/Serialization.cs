@@ -3,11 +3,7 @@ using System.Runtime.Serialization;
 using System.Text;
 using System.Xml;
 using PE.Model.Common.Pattern;
-using PE.Model.Entities.Baseplate.Component;
-using PE.Model.Entities.Baseplate.Layout;
 using PE.Model.Entities.Baseplate.ProjectDesign;
-using PE.Model.Entities.Baseplate.Properties;
-using PE.Model.PEVariables;
 
 using Newtonsoft.Json;
 

@@ -13,6 +13,11 @@ namespace Plugins.Common.Enums
         /// <summary>
         /// Profis engineer.
         /// </summary>
-        ProfisEngineer = 2
+        ProfisEngineer = 2,
+
+        /// <summary>
+        /// Revit.
+        /// </summary>
+        Revit = 3
     }
 }

@@ -13,6 +13,11 @@ namespace Plugins.Common.Enums
 		/// <summary>
 		/// Not conected
 		/// </summary>
-		Disconnected
+		Disconnected,
+
+		/// <summary>
+		/// Closed by the client.
+		/// </summary>
+		Closed
 	}
 }

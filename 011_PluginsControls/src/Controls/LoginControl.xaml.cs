@@ -281,7 +281,7 @@ namespace Plugins.Controls.Controls
             {
                 var stackTrace = new StackTrace(e);
                 var stackFrame = stackTrace.GetFrame(0);
-                FileLogger.Log($"Login client could not be navigated. {e.Message} in method {stackFrame.GetMethod().Name} on line {stackFrame.GetFileLineNumber()}");
+                FileLogger.Log($"Login client could not be navigated. {e.Message} in method {stackFrame.GetMethod().Name} on line {stackFrame.GetFileLineNumber()}", LogBase.LogState.Error);
             }
         }
 

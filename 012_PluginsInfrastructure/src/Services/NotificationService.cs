@@ -84,7 +84,7 @@ namespace Plugins.Infrastructure.Services
             await Connection.StartAsync();
             // The subscription can be sent only on a started connection; it ties this connection
             // to the user id and engineering documents.
-            await Connection.InvokeAsync("SubscribeUser", AuthenticationService.Data.UserId, DocumentIntegrationType.ProfisEngineering);
+            await Connection.InvokeAsync("SubscribeUser", AuthenticationService.Data.UserId, DocumentIntegrationType.ProfisEngineer);
         }
 
         /// <inheritdoc />
@@ -143,7 +143,7 @@ namespace Plugins.Infrastructure.Services
                     var documentModel = JsonConvert.DeserializeObject<DocumentModel>(documentJson);
 
                     // Documents of other integration types are ignored and raise no event.
-                    if (documentModel.IntegrationType == DocumentIntegrationType.ProfisEngineering)
+                    if (documentModel.IntegrationType == DocumentIntegrationType.ProfisEngineer)
                     {
                         NewProfisEngineerFileEvent?.Invoke(this, new NewDocumentModelEventArgs(documentModel));
                     }

@@ -1,4 +1,3 @@
-using PE.Model.Common.Translation;
 
 namespace PE.Model.Common.Enums
 {
