@@ -66,7 +66,7 @@ namespace RvtDwgAddon.Tasks
             return this;
         }
 
-        public override bool Execute()
+        public override bool Execute(bool bPropagateChanges)
         {
             bool rslt = true;
             foreach (IASTask iTask in _tasks)
@@ -75,12 +75,12 @@ namespace RvtDwgAddon.Tasks
                 {
                     // Execute runs before the && so that a failed task does not stop the rest from
                     // running; the result is false if any task fails.
-                    rslt = iTask.Execute() && rslt;
+                    rslt = iTask.Execute(bPropagateChanges) && rslt;
                 }
             }
 
             // The base step runs even when a child task has failed.
-            rslt = (base.Execute()) && rslt;
+            rslt = (base.Execute(bPropagateChanges)) && rslt;
 
             return rslt;
         }
