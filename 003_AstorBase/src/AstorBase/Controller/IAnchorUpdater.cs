@@ -1,4 +1,5 @@
 using AstorBase.Model;
+using PelnoDor.Controller;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;

@@ -94,7 +94,7 @@ namespace AstorBase.Controller
             {
                 var ptdVersion = ptdVersions.FirstOrDefault();
                 // Languages come only from the subfolders of the first installed version.
-                var ptdLanguages = Directory.GetDirectories(Path.Combine(adPath, "TechnicalDatabse" + ptdVersion));
+                var ptdLanguages = Directory.GetDirectories(Path.Combine(adPath, "TechnicalDatabse " + ptdVersion));
 
                 foreach (var ptdLanguage in ptdLanguages)
                 {

@@ -1,5 +1,5 @@
 using PelnoDor.Model;
-using PelnoDor.Model.TechnicalDatabase;
+using AstorBase.Model.TechnicalDatabase;
 using Newtonsoft.Json;
 using Plugins.Common.Interfaces.Services;
 using System;

@@ -3,7 +3,7 @@ using Plugins.Common.Log;
 using Revit.Plugin.DockablePanel;
 using System;
 using System.Diagnostics;
-using Plugins.Common.Log.LogBase;
+using static Plugins.Common.Log.LogBase;
 
 namespace Revit.Plugin.Register
 {

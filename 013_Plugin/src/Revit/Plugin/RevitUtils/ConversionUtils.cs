@@ -8,7 +8,7 @@ namespace Revit.Plugin.RevitUtils
         /// </summary>
         public static double FEET_TO_MM = 304.8;
 
-        public static double ConvertFromMMToFeet(double inputMM) {
+        public static double ConvertFromMMToFeet(this double inputMM) {
             // 0.00328084 is rounded, so converting mm to feet and back does not give the exact
             // input: 1000 mm becomes 999.9999... mm.
             return inputMM * 0.00328084;

@@ -1,0 +1,127 @@
+// The example host: does the host's part for the add-ins (start-up, typed commands, external events when idle, shutdown).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+
+namespace Host
+{
+    public static class Program
+    {
+        /// <summary>Arguments: [version [language]], e.g. 2022 German. Commands come from standard input.</summary>
+        public static int Main(string[] args)
+        {
+            var version = args.Length > 0 ? args[0] : "2022";
+            var language = args.Length > 1 ? (LanguageType)Enum.Parse(typeof(LanguageType), args[1], true) : LanguageType.English_USA;
+            var application = new UIApplication(new ControlledApplication(version, language));
+            var controlled = new UIControlledApplication(application);
+
+            // As the host does after reading the add-ins' manifests.
+            var addIns = new List<IExternalApplication> { new Revit.Plugin.Startup() };
+            foreach (var addIn in addIns)
+            {
+                Console.WriteLine($"[host] {addIn.GetType().FullName}.OnStartup: {addIn.OnStartup(controlled)}");
+            }
+            PrintRibbon(application);
+
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                var words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length == 0 || words[0].StartsWith("#")) continue;
+                var command = words[0].ToLowerInvariant();
+                var rest = line.Trim().Substring(words[0].Length).Trim();
+                if (command == "quit") break;
+
+                Console.WriteLine("> " + line.Trim());
+                try
+                {
+                    Run(application, command, rest);
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine($"[host] {command} failed: {e.GetType().Name}: {e.Message}");
+                }
+
+                try
+                {
+                    application.RunPendingExternalEvents();
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine($"[host] an external event failed: {e.GetType().Name}: {e.Message}");
+                }
+            }
+
+            foreach (var addIn in addIns)
+            {
+                Console.WriteLine($"[host] {addIn.GetType().FullName}.OnShutdown: {addIn.OnShutdown(controlled)}");
+            }
+            return 0;
+        }
+
+        private static void Run(UIApplication application, string command, string rest)
+        {
+            var document = application.ActiveUIDocument;
+            switch (command)
+            {
+                case "open":
+                    document = application.OpenAndActivateDocument(rest);
+                    Console.WriteLine($"[host] opened {document.Document.PathName}: {document.Document.Elements.Count()} elements");
+                    break;
+                case "save":
+                    ActiveDocument(document).SaveAs(rest);
+                    Console.WriteLine($"[host] saved {document.Document.PathName}");
+                    break;
+                case "close":
+                    ActiveDocument(document);
+                    application.CloseActiveDocument();
+                    Console.WriteLine("[host] closed");
+                    break;
+                case "list":
+                    foreach (var element in ActiveDocument(document).Elements)
+                    {
+                        var location = element.Location is LocationPoint point ? $" at {point.Point} rotated {point.Rotation.ToString(CultureInfo.InvariantCulture)}" : string.Empty;
+                        var parameters = string.Join(", ", element.Parameters.Select(p => $"{p.Definition.Name}={p.AsValueString()}"));
+                        Console.WriteLine($"  {element.Id} {element.GetType().Name} {element.Category?.Name} '{element.Name}'{location} {parameters}");
+                    }
+                    break;
+                case "select":
+                    var ids = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(s => new ElementId(int.Parse(s))).ToList();
+                    ActiveDocument(document);
+                    document.Selection.SetElementIds(ids);
+                    Console.WriteLine($"[host] selected {ids.Count} elements");
+                    break;
+                case "click":
+                    var result = application.PressButton(rest, out var message);
+                    Console.WriteLine($"[host] {rest}: {result}" + (string.IsNullOrEmpty(message) ? string.Empty : " - " + message));
+                    PrintRibbon(application);
+                    break;
+                default:
+                    Console.WriteLine("[host] commands: open FILE, save FILE, close, list, select ID..., click BUTTON, quit");
+                    break;
+            }
+        }
+
+        private static Document ActiveDocument(UIDocument document)
+        {
+            return document?.Document ?? throw new InvalidOperationException("No document is open.");
+        }
+
+        private static void PrintRibbon(UIApplication application)
+        {
+            foreach (var tab in application.GetRibbonTabNames())
+            {
+                Console.WriteLine($"[ribbon] tab '{tab}'");
+                foreach (var panel in application.GetRibbonPanels(tab))
+                {
+                    var items = panel.GetItems().Select(i => $"'{i.ItemText}'" + (i.Enabled ? string.Empty : " (disabled)"));
+                    Console.WriteLine($"[ribbon]   panel '{panel.Name}': {string.Join(", ", items)}");
+                }
+            }
+        }
+    }
+}
