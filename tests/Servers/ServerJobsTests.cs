@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.IO;
@@ -11,9 +10,11 @@ using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Plugins.Common;
+using Plugins.Common.Enums;
 using Plugins.Common.Models;
 using Plugins.Infrastructure.Services;
 using Serilog;
+using Tests.Plugins;
 using Xunit;
 
 namespace Tests.Servers
@@ -23,6 +24,7 @@ namespace Tests.Servers
     public sealed class ServerFixture : IDisposable
     {
         private readonly Process server;
+        private readonly string folder;
 
         public ServerFixture()
         {
@@ -34,52 +36,43 @@ namespace Tests.Servers
 
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            Url = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/";
+            var url = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/";
             listener.Stop();
 
-            Folder = Path.Combine(Path.GetTempPath(), "server-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Folder);
+            folder = Path.Combine(Path.GetTempPath(), "server-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
             var project = Path.Combine(root, "stubs", "Servers");
-            Run($"build \"{project}\" -c Release -o \"{Path.Combine(Folder, "bin")}\"").WaitForExit();
-            server = Run($"\"{Path.Combine(Folder, "bin", "Servers.dll")}\" --urls {Url} --DocumentsFolder \"{Path.Combine(Folder, "documents")}\"");
+            Run($"build \"{project}\" -c Release -o \"{Path.Combine(folder, "bin")}\"").StandardOutput.ReadToEnd();
+            server = Run($"\"{Path.Combine(folder, "bin", "Servers.dll")}\" --urls {url} --DocumentsFolder \"{Path.Combine(folder, "documents")}\"");
             string line;
             while ((line = server.StandardOutput.ReadLine()) != null && !line.Contains("Now listening on"))
             {
             }
 
-            // The settings are read from "<PluginAssemblyLocation>.config".
-            var plugin = Path.Combine(Folder, "Plugin.dll");
-            File.WriteAllText(plugin, string.Empty);
-            var settings = new Dictionary<string, string>
-            {
-                ["Elteza.Plugins.General.IsLocalDevelopment"] = "false",
-                ["Elteza.Plugins.Url.IntegrationServicesServer"] = Url,
-                ["Elteza.Plugins.Url.IntegrationServicesServerWebSocket"] = Url,
-                ["Elteza.Plugins.Url.Authentication"] = Url,
-                ["Elteza.Plugins.Login.Authorize"] = "oauth/authorize",
-                ["Elteza.Plugins.Login.Tokens"] = "oauth/token",
-                ["Elteza.Plugins.Login.Logout"] = "oauth/logout",
-                ["Elteza.Plugins.Login.ClientId"] = "design-addin",
-                ["Elteza.Plugins.Login.RedirectUrl"] = Url.TrimEnd('/'),
-                ["Elteza.Plugins.Websocket.Signalr.HandshakeTimeout"] = "00:00:15",
-                ["Elteza.Plugins.Websocket.Signalr.ConnectionTimeout"] = "00:01:00",
-                ["Elteza.Plugins.Websocket.Signalr.KeepAliveInterval"] = "00:00:30",
-            };
-            File.WriteAllText(plugin + ".config", "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><appSettings>"
-                + string.Concat(settings.Select(s => $"<add key=\"{s.Key}\" value=\"{s.Value}\" />"))
-                + "</appSettings></configuration>");
-            ApplicationSettings.PluginAssemblyLocation = plugin;
+            // The add-in's .config values, pointed at this server.
+            HttpProviderServiceTests.UseSettings(
+                ("Elteza.Plugins.General.IsLocalDevelopment", "false"),
+                ("Elteza.Plugins.Url.IntegrationServicesServer", url),
+                ("Elteza.Plugins.Url.IntegrationServicesServerWebSocket", url),
+                ("Elteza.Plugins.Url.Authentication", url),
+                ("Elteza.Plugins.Login.Authorize", "oauth/authorize"),
+                ("Elteza.Plugins.Login.Tokens", "oauth/token"),
+                ("Elteza.Plugins.Login.Logout", "oauth/logout"),
+                ("Elteza.Plugins.Login.ClientId", "design-addin"),
+                ("Elteza.Plugins.Login.RedirectUrl", url.TrimEnd('/')),
+                ("Elteza.Plugins.Websocket.Signalr.HandshakeTimeout", "00:00:15"),
+                ("Elteza.Plugins.Websocket.Signalr.ConnectionTimeout", "00:01:00"),
+                ("Elteza.Plugins.Websocket.Signalr.KeepAliveInterval", "00:00:30"));
+            Settings = ApplicationSettings.PluginAssemblyLocation;
         }
 
-        public string Url { get; }
-
-        public string Folder { get; }
+        public string Settings { get; }
 
         public void Dispose()
         {
             server.Kill();
             server.WaitForExit();
-            Directory.Delete(Folder, true);
+            Directory.Delete(folder, true);
         }
 
         private static Process Run(string arguments)
@@ -95,20 +88,14 @@ namespace Tests.Servers
         }
     }
 
-    [CollectionDefinition("Servers", DisableParallelization = true)]
-    public class ServersCollection : ICollectionFixture<ServerFixture>
-    {
-    }
-
-    [Collection("Servers")]
-    public class ServerJobsTests
+    public class ServerJobsTests : IClassFixture<ServerFixture>
     {
         private readonly ServerFixture fixture;
 
         public ServerJobsTests(ServerFixture fixture)
         {
             this.fixture = fixture;
-            ApplicationSettings.PluginAssemblyLocation = Path.Combine(fixture.Folder, "Plugin.dll");
+            ApplicationSettings.PluginAssemblyLocation = fixture.Settings;
         }
 
         private string Documents => $"{ApplicationSettings.IntegrationServiceServerUrl}api/document/Revit";
@@ -197,7 +184,7 @@ namespace Tests.Servers
         /// <summary>A design sent to the design-document server, as the design application does.</summary>
         private async Task<DocumentModel> AddDocument(AuthenticationData signedIn, string name, string text)
         {
-            var document = new DocumentModel { DocumentName = name, IntegrationType = Plugins.Common.Enums.DocumentIntegrationType.ProfisEngineer, Content = Convert.ToBase64String(Encoding.UTF8.GetBytes(text)) };
+            var document = new DocumentModel { DocumentName = name, IntegrationType = DocumentIntegrationType.ProfisEngineer, Content = Convert.ToBase64String(Encoding.UTF8.GetBytes(text)) };
             using (var client = new HttpClient())
             {
                 client.DefaultRequestHeaders.Add("Authorization", "Bearer " + signedIn.AccessToken);
