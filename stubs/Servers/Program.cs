@@ -78,7 +78,7 @@ app.MapPost("/oauth/logout", (string access_token) =>
     return Results.Ok();
 });
 
-// Design-document server: one JSON file a document, in DocumentsFolder/{user}/{type:alpha}/{id}.json.
+// Design-document server: one JSON file a document, in DocumentsFolder/{user}/{type}/{id}.json.
 app.MapGet("/api/document/{type:alpha}/listDocuments/{includeContent:bool}", (HttpRequest request, string type, bool includeContent) =>
 {
     var uid = UserOf(request);
@@ -130,7 +130,7 @@ app.MapPost("/api/document/{type:alpha}/addDocument", async (HttpRequest request
 app.MapHub<SubscribeHub>("/hubs/subscribe");
 
 // Technical-data server: data/{name}.json for /Technical/{name}.
-var technicalNames = Directory.GetFiles(dataFolder, "*.json").Select(Path.GetFileNameWithoutExtension).ToHashSet(StringComparer.OrdinalIgnoreCase);
+var technicalNames = Directory.GetFiles(dataFolder, "*.json").Select(Path.GetFileNameWithoutExtension).ToHashSet();
 app.MapGet("/Technical/{name}", (HttpRequest request, string name) =>
 {
     if (UserOf(request) == null) return Results.Unauthorized();
