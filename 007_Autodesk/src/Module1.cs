@@ -10,6 +10,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Steel;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
+using b = CrtImplementationDetails;
 
 internal partial class Module1
 {

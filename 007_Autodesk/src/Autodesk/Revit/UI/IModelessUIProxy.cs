@@ -8,7 +8,7 @@ namespace Autodesk.Revit.UI
     /// Presents a native modeless UI wrapper as a managed IModelessUI; it owns the wrapper it
     /// holds.
     /// </summary>
-    internal class IModelessUIProxy : IModelessUI, IDisposable
+    internal partial class IModelessUIProxy : IModelessUI, IDisposable
     {
         private IModelessUINativeWrapper m_proxy;
 

@@ -8,7 +8,7 @@ namespace Autodesk.Revit.DB.Steel
     /// <summary>
     /// Presents a native runner wrapper as a managed IFITRunner; it owns the wrapper it holds.
     /// </summary>
-    internal class IFITRunnerProxy : IFITRunner, IDisposable
+    internal partial class IFITRunnerProxy : IFITRunner, IDisposable
     {
         private IFITRunnerNativeWrapper m_proxy;
 

@@ -8,7 +8,7 @@ namespace Autodesk.Revit.DB.Steel
     /// Presents a native steel element wrapper as a managed ISteelElement; it owns the wrapper it
     /// holds.
     /// </summary>
-    internal class ISteelElementProxy : ISteelElement, IDisposable
+    internal partial class ISteelElementProxy : ISteelElement, IDisposable
     {
         private ISteelElementNativeWrapper m_proxy;
 

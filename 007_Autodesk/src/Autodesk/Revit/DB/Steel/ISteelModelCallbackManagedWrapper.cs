@@ -5,13 +5,9 @@ namespace Autodesk.Revit.DB.Steel {
   using System.Runtime.InteropServices.ComTypes;
   using Autodesk.Revit.ApplicationServices;
   using Autodesk.Revit.DB;
-  using Autodesk.Revit.DB.DirectContext3D;
-  using Autodesk.Revit.DB.Electrical;
   using Autodesk.Revit.DB.ExtensibleStorage;
   using Autodesk.Revit.DB.Events;
   using Autodesk.Revit.DB.ExternalService;
-  using Autodesk.Revit.DB.Mechanical;
-  using Autodesk.Revit.DB.Plumbing;
   using Autodesk.Revit.DB.Structure;
   
   using Autodesk.Revit.UI;

@@ -14,7 +14,7 @@ namespace Autodesk.Revit.DB.Steel
     /// Managed side of a native model callback. It owns the native wrapper and releases it on
     /// Dispose.
     /// </summary>
-    internal class ISteelModelCallbackProxy : ISteelModelCallback, IDisposable
+    internal partial class ISteelModelCallbackProxy : ISteelModelCallback, IDisposable
     {
         private ISteelModelCallbackNativeWrapper m_proxy;
         internal ISteelModelCallbackProxy(object pNativeWrapper)

@@ -2,7 +2,6 @@ using Autodesk.Revit.Attributes;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using System.Runtime.InteropServices.Marshalling;
 
 namespace Autodesk.Revit.DB.Steel
 {
@@ -181,7 +180,7 @@ namespace Autodesk.Revit.DB.Steel
     /// Managed view of a library implemented natively; disposing it releases the native wrapper it
     /// holds.
     /// </summary>
-    internal class ISteelModelLibraryProxy : ISteelModelLibrary, IDisposable
+    internal partial class ISteelModelLibraryProxy : ISteelModelLibrary, IDisposable
     {
         private Autodesk.Revit.Proxy.DB.Steel.ISteelModelLibraryNativeWrapper m_proxy;
         internal ISteelModelLibraryProxy(object pNativeWrapper)

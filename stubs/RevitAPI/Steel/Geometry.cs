@@ -1,0 +1,350 @@
+// Stand-in for the host API's geometry values (points, vectors, transforms, planes, curves, solids) and parameter values, computed for real.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.Proxy.DB;
+
+namespace Autodesk.Revit.DB
+{
+    /// <summary>Base of the host's API objects; each can hand the host its proxy.</summary>
+    public class APIObject : IDisposable
+    {
+        private object m_proxy;
+
+        internal object getProxy()
+        {
+            if (m_proxy == null)
+                m_proxy = CreateProxy();
+            return m_proxy;
+        }
+
+        internal virtual object CreateProxy() => new Autodesk.Revit.Proxy.ProxyObject(this);
+
+        public bool IsReadOnly => false;
+
+        public virtual void Dispose() { }
+    }
+
+    public partial class Reference : APIObject
+    {
+        internal override object CreateProxy() => new ReferenceProxy(this);
+    }
+
+    public partial class XYZ
+    {
+        public static readonly XYZ BasisX = new XYZ(1, 0, 0);
+        public static readonly XYZ BasisY = new XYZ(0, 1, 0);
+
+        public double this[int index] => index == 0 ? X : index == 1 ? Y : Z;
+
+        public static XYZ operator +(XYZ a, XYZ b) => new XYZ(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
+        public static XYZ operator -(XYZ a, XYZ b) => new XYZ(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
+        public static XYZ operator -(XYZ a) => new XYZ(-a.X, -a.Y, -a.Z);
+        public static XYZ operator *(XYZ a, double f) => new XYZ(a.X * f, a.Y * f, a.Z * f);
+        public static XYZ operator *(double f, XYZ a) => a * f;
+        public static XYZ operator /(XYZ a, double f) => new XYZ(a.X / f, a.Y / f, a.Z / f);
+
+        public XYZ Add(XYZ other) => this + other;
+        public XYZ Subtract(XYZ other) => this - other;
+        public XYZ Negate() => -this;
+        public XYZ Multiply(double f) => this * f;
+        public XYZ Divide(double f) => this / f;
+        public double DotProduct(XYZ o) => X * o.X + Y * o.Y + Z * o.Z;
+        public XYZ CrossProduct(XYZ o) => new XYZ(Y * o.Z - Z * o.Y, Z * o.X - X * o.Z, X * o.Y - Y * o.X);
+        public double GetLength() => Math.Sqrt(DotProduct(this));
+        public double DistanceTo(XYZ o) => (this - o).GetLength();
+        public XYZ Normalize() { double l = GetLength(); return l < 1e-12 ? this : this / l; }
+        public bool IsZeroLength() => GetLength() < 1e-9;
+        public bool IsUnitLength() => Math.Abs(GetLength() - 1) < 1e-9;
+        public bool IsAlmostEqualTo(XYZ o) => IsAlmostEqualTo(o, 1e-9);
+        public bool IsAlmostEqualTo(XYZ o, double tolerance) => DistanceTo(o) <= tolerance;
+        public double AngleTo(XYZ o)
+        {
+            double d = GetLength() * o.GetLength();
+            return d < 1e-12 ? 0 : Math.Acos(Math.Max(-1, Math.Min(1, DotProduct(o) / d)));
+        }
+
+        internal XYZProxy getProxy() => new XYZProxy(this);
+    }
+
+    public partial class ElementId
+    {
+        internal ElementIdProxy getProxy() => new ElementIdProxy(this);
+    }
+
+    public partial class Document
+    {
+        internal DocumentProxy getProxy() => new DocumentProxy(this);
+    }
+
+    /// <summary>A rigid (or scaled, mirrored) transform: origin and three basis vectors.</summary>
+    public class Transform : APIObject
+    {
+        public Transform(Transform source)
+        {
+            Origin = source.Origin;
+            BasisX = source.BasisX;
+            BasisY = source.BasisY;
+            BasisZ = source.BasisZ;
+        }
+
+        private Transform(XYZ origin, XYZ x, XYZ y, XYZ z)
+        {
+            Origin = origin; BasisX = x; BasisY = y; BasisZ = z;
+        }
+
+        public static Transform Identity => new Transform(XYZ.Zero, XYZ.BasisX, XYZ.BasisY, XYZ.BasisZ);
+
+        public static Transform CreateTranslation(XYZ v) => new Transform(v, XYZ.BasisX, XYZ.BasisY, XYZ.BasisZ);
+
+        /// <summary>Rotation by angle (radians) around the axis through point.</summary>
+        public static Transform CreateRotationAtPoint(XYZ axis, double angle, XYZ point)
+        {
+            XYZ k = axis.Normalize();
+            Func<XYZ, XYZ> rot = v => v * Math.Cos(angle) + k.CrossProduct(v) * Math.Sin(angle) + k * (k.DotProduct(v) * (1 - Math.Cos(angle)));
+            XYZ x = rot(XYZ.BasisX), y = rot(XYZ.BasisY), z = rot(XYZ.BasisZ);
+            XYZ origin = point - (x * point.X + y * point.Y + z * point.Z);
+            return new Transform(origin, x, y, z);
+        }
+
+        public static Transform CreateRotation(XYZ axis, double angle) => CreateRotationAtPoint(axis, angle, XYZ.Zero);
+
+        public XYZ Origin { get; set; }
+        public XYZ BasisX { get; set; }
+        public XYZ BasisY { get; set; }
+        public XYZ BasisZ { get; set; }
+
+        public double Scale => BasisX.GetLength();
+
+        public double Determinant => BasisX.DotProduct(BasisY.CrossProduct(BasisZ));
+
+        public bool IsIdentity => IsAlmostEqualTo(Identity);
+
+        public bool IsTranslation => BasisX.IsAlmostEqualTo(XYZ.BasisX) && BasisY.IsAlmostEqualTo(XYZ.BasisY) && BasisZ.IsAlmostEqualTo(XYZ.BasisZ);
+
+        public bool HasReflection => Determinant < 0;
+
+        public bool IsAlmostEqualTo(Transform o) =>
+            Origin.IsAlmostEqualTo(o.Origin) && BasisX.IsAlmostEqualTo(o.BasisX) && BasisY.IsAlmostEqualTo(o.BasisY) && BasisZ.IsAlmostEqualTo(o.BasisZ);
+
+        public XYZ OfVector(XYZ v) => BasisX * v.X + BasisY * v.Y + BasisZ * v.Z;
+
+        public XYZ OfPoint(XYZ p) => Origin + OfVector(p);
+
+        /// <summary>this × right: applies right first, then this.</summary>
+        public Transform Multiply(Transform right) =>
+            new Transform(OfPoint(right.Origin), OfVector(right.BasisX), OfVector(right.BasisY), OfVector(right.BasisZ));
+
+        public static Transform operator *(Transform left, Transform right) => left.Multiply(right);
+
+        public Transform Inverse
+        {
+            get
+            {
+                double det = Determinant;
+                XYZ r0 = BasisY.CrossProduct(BasisZ) / det;
+                XYZ r1 = BasisZ.CrossProduct(BasisX) / det;
+                XYZ r2 = BasisX.CrossProduct(BasisY) / det;
+                // rows of the inverse matrix become the images of the basis vectors
+                XYZ x = new XYZ(r0.X, r1.X, r2.X);
+                XYZ y = new XYZ(r0.Y, r1.Y, r2.Y);
+                XYZ z = new XYZ(r0.Z, r1.Z, r2.Z);
+                Transform inv = new Transform(XYZ.Zero, x, y, z);
+                inv.Origin = -inv.OfVector(Origin);
+                return inv;
+            }
+        }
+
+        internal override object CreateProxy() => new TransformProxy(this);
+    }
+
+    public abstract class Surface : GeometryObject
+    {
+    }
+
+    public class Plane : Surface
+    {
+        private Plane(XYZ origin, XYZ xVec, XYZ yVec)
+        {
+            Origin = origin;
+            XVec = xVec.Normalize();
+            YVec = yVec.Normalize();
+            Normal = XVec.CrossProduct(YVec).Normalize();
+        }
+
+        public static Plane CreateByOriginAndBasis(XYZ origin, XYZ basisX, XYZ basisY) => new Plane(origin, basisX, basisY);
+
+        public static Plane CreateByNormalAndOrigin(XYZ normal, XYZ origin)
+        {
+            XYZ n = normal.Normalize();
+            XYZ x = Math.Abs(n.Z) < 0.9 ? XYZ.BasisZ.CrossProduct(n) : XYZ.BasisX.CrossProduct(n);
+            return new Plane(origin, x, n.CrossProduct(x.Normalize()));
+        }
+
+        public XYZ Origin { get; }
+        public XYZ Normal { get; }
+        public XYZ XVec { get; }
+        public XYZ YVec { get; }
+
+        internal override object CreateProxy() => new PlaneProxy(this);
+    }
+
+    public class GeometryObject : APIObject
+    {
+        internal override object CreateProxy() => new GeometryObjectProxy(this);
+    }
+
+    public abstract class Curve : GeometryObject
+    {
+        public abstract XYZ GetEndPoint(int index);
+        public virtual double Length => GetEndPoint(0).DistanceTo(GetEndPoint(1));
+        public abstract Curve CreateTransformed(Transform transform);
+    }
+
+    public class Line : Curve
+    {
+        private readonly XYZ _start, _end;
+
+        private Line(XYZ start, XYZ end) { _start = start; _end = end; }
+
+        public static Line CreateBound(XYZ start, XYZ end) => new Line(start, end);
+
+        public XYZ Direction => (_end - _start).Normalize();
+        public XYZ Origin => _start;
+
+        public override XYZ GetEndPoint(int index) => index == 0 ? _start : _end;
+
+        public override Curve CreateTransformed(Transform transform) => new Line(transform.OfPoint(_start), transform.OfPoint(_end));
+    }
+
+    /// <summary>A chain of curves, each starting where the previous one ends.</summary>
+    public class CurveLoop : APIObject, IEnumerable<Curve>
+    {
+        private readonly List<Curve> _curves = new List<Curve>();
+
+        public static CurveLoop Create(IList<Curve> curves)
+        {
+            CurveLoop loop = new CurveLoop();
+            foreach (Curve c in curves)
+                loop.Append(c);
+            return loop;
+        }
+
+        public void Append(Curve curve) => _curves.Add(curve);
+
+        public int NumberOfCurves() => _curves.Count;
+
+        public bool IsOpen() => _curves.Count == 0 || !_curves[_curves.Count - 1].GetEndPoint(1).IsAlmostEqualTo(_curves[0].GetEndPoint(0));
+
+        public double GetExactLength() => _curves.Sum(c => c.Length);
+
+        public IEnumerator<Curve> GetEnumerator() => _curves.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
+        internal override object CreateProxy() => new CurveLoopProxy(this);
+        internal new CurveLoopProxy getProxy() => (CurveLoopProxy)base.getProxy();
+    }
+
+    public class Solid : GeometryObject
+    {
+        public double Volume { get; internal set; }
+        public double SurfaceArea { get; internal set; }
+
+        internal override object CreateProxy() => new SolidProxy(this);
+    }
+
+    public class GeometryElement : GeometryObject, IEnumerable<GeometryObject>
+    {
+        internal readonly List<GeometryObject> Objects = new List<GeometryObject>();
+
+        public GeometryElement GetTransformed(Transform transform) => this;
+
+        public IEnumerator<GeometryObject> GetEnumerator() => Objects.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class GeometryInstance : GeometryObject
+    {
+        internal GeometryElement Geometry { get; set; } = new GeometryElement();
+        public GeometryElement GetInstanceGeometry() => Geometry;
+    }
+
+    public abstract class ParameterValue : APIObject
+    {
+        internal override object CreateProxy() => new ParameterValueProxy(this);
+        internal new ParameterValueProxy getProxy() => (ParameterValueProxy)base.getProxy();
+    }
+
+    public class IntegerParameterValue : ParameterValue
+    {
+        public IntegerParameterValue() { }
+        public IntegerParameterValue(int value) { Value = value; }
+        public int Value { get; set; }
+    }
+
+    public class DoubleParameterValue : ParameterValue
+    {
+        public DoubleParameterValue() { }
+        public DoubleParameterValue(double value) { Value = value; }
+        public double Value { get; set; }
+    }
+
+    public class StringParameterValue : ParameterValue
+    {
+        public StringParameterValue() { }
+        public StringParameterValue(string value) { Value = value; }
+        public string Value { get; set; }
+    }
+
+    public class ElementIdParameterValue : ParameterValue
+    {
+        public ElementIdParameterValue() { }
+        public ElementIdParameterValue(ElementId value) { Value = value; }
+        public ElementId Value { get; set; }
+    }
+
+    public class NullParameterValue : ParameterValue
+    {
+    }
+
+    public class FailureDefinitionId
+    {
+        public FailureDefinitionId(Guid guid) { Guid = guid; }
+        public Guid Guid { get; }
+        public override bool Equals(object obj) => obj is FailureDefinitionId o && o.Guid == Guid;
+        public override int GetHashCode() => Guid.GetHashCode();
+    }
+
+    public class FailureMessage : APIObject
+    {
+        private readonly List<ElementId> _failing = new List<ElementId>();
+
+        public FailureMessage(FailureDefinitionId id) { FailureDefinitionId = id; }
+
+        public FailureDefinitionId FailureDefinitionId { get; }
+
+        public FailureMessage SetFailingElement(ElementId id) { _failing.Add(id); return this; }
+
+        public ICollection<ElementId> GetFailingElements() => _failing;
+
+        internal new FailureMessageProxy getProxy() => new FailureMessageProxy(this);
+    }
+}
+
+namespace Autodesk.Revit.DB.Structure
+{
+    /// <summary>A point where an element enters a connection.</summary>
+    public class ConnectionInputPoint : APIObject
+    {
+        public ConnectionInputPoint(ElementId elementId, XYZ point) { ElementId = elementId; Point = point; }
+        public ElementId ElementId { get; }
+        public XYZ Point { get; }
+
+        internal new Autodesk.Revit.Proxy.DB.Structure.ConnectionInputPointProxy getProxy() => new Autodesk.Revit.Proxy.DB.Structure.ConnectionInputPointProxy(this);
+    }
+}
+
+namespace Autodesk.Revit.DB.Events
+{
+}

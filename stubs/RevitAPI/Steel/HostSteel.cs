@@ -1,0 +1,45 @@
+// Stand-in for the host's steel services: the steel model manager the add-in registers its callback and library with, the steel model info stored in each document, and the steel utilities.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.Proxy.DB.Steel;
+
+namespace Autodesk.Revit.DB
+{
+    public partial class Element
+    {
+        private object m_elementProxy;
+
+        internal Element(object proxy)
+        {
+            m_elementProxy = proxy;
+            if (proxy is Autodesk.Revit.Proxy.ProxyObject po)
+                po.Public = this;
+        }
+
+        internal object getProxy() => m_elementProxy;
+    }
+}
+
+namespace Autodesk.Revit.DB.Steel
+{
+    public static partial class SteelConnectionUtil
+    {
+    }
+
+    public static partial class SteelMarksUtils
+    {
+    }
+
+    public static partial class StructuralCmdUtil
+    {
+    }
+
+    public static partial class StructuralConnectionBaseUtil
+    {
+    }
+
+    public static partial class ExtRevitDwgHost
+    {
+    }
+}
