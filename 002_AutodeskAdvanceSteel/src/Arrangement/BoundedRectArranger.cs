@@ -1,4 +1,3 @@
-using Autodesk.AdvanceSteel.CADLink.PluginsAdml;
 
 namespace Autodesk.AdvanceSteel.Arrangement
 {

@@ -1,7 +1,6 @@
 using Autodesk.AdvanceSteel.CADAccess;
 using Autodesk.AdvanceSteel.Modelling;
 using Autodesk.AdvanceSteel.CADLink;
-using Autodesk.AdvanceSteel.CADLink.PluginsAdml;
 
 namespace Autodesk.AdvanceSteel.Arrangement
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using Autodesk.AdvanceSteel.CADAccess;
-using Autodesk.AdvanceSteel.CADLink.PluginsAdml;
 
 namespace Autodesk.AdvanceSteel.BuildingStructure
 {

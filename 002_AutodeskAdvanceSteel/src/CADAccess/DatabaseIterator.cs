@@ -4,8 +4,6 @@ using System.Runtime.InteropServices;
 using System.Runtime.CompilerServices;
 
 using Autodesk.AdvanceSteel.CADLink.Database;
-using Autodesk.AdvanceSteel.CADLink.Runtime;
-using Autodesk.AdvanceSteel.DotNetRoots.DocumentManagement;
 
 namespace Autodesk.AdvanceSteel.CADAccess
 {

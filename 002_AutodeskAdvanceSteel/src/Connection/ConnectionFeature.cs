@@ -1,14 +1,11 @@
 using System;
 using System.Runtime.ExceptionServices;
-using Autodesk.AdvanceSteel.DatabaseServices;
-using Autodesk.AdvanceSteel.DotNetRoots.Units;
 using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.AdvanceSteel.CADAccess;
 
 namespace Autodesk.AdvanceSteel.Connection
 {
     using Autodesk.AdvanceSteel.Modelling;
-    using ASCADLinkAPI;
     using Autodesk.AdvanceSteel.ConstructionTypes;
 
     /// <summary>

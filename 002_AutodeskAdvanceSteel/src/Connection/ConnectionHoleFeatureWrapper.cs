@@ -3,15 +3,11 @@ using System.Runtime.ExceptionServices;
 using Autodesk.AdvanceSteel.Contours;
 using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.AdvanceSteel.Modelling;
-using Autodesk.AdvanceSteel.DatabaseServices;
 using Autodesk.AdvanceSteel.CADAccess;
-using Autodesk.AdvanceSteel.DotNetRoots.RTF;
 
 
 namespace Autodesk.AdvanceSteel.Connection
 {
-    using Autodesk.AdvanceSteel.DotNetRoots.Units;
-    using ASCADLinkAPI;
 
     public partial class ConnectionHoleFeature : ConnectionFeature
     {

@@ -1,11 +1,7 @@
 using Autodesk.AdvanceSteel.Geometry;
-using Autodesk.AdvanceSteel.DotNetRoots.Units;
-using Autodesk.AdvanceSteel.Profiles;
 using Autodesk.AdvanceSteel.Utils;
-using Autodesk.AdvanceSteel.DotNetLockedDatabase;
 using Autodesk.AdvanceSteel.CADAccess;
 using Autodesk.AdvanceSteel.CADLink.Database;
-using Autodesk.AdvanceSteel.CADLink.Runtime;
 
 namespace Autodesk.AdvanceSteel.ConstructionTypes
 {

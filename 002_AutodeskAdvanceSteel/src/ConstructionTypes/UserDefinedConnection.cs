@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.ExceptionServices;
-using ASObjectsMgd;
 using Autodesk.AdvanceSteel.CADAccess;
 using Autodesk.AdvanceSteel.CADLink.Database;
 using Autodesk.AdvanceSteel.DocumentManagement;
@@ -8,7 +7,6 @@ using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.AdvanceSteel.Modelling;
 using Autodesk.AdvanceSteel.ConstructionHelper;
 using Autodesk.AdvanceSteel.ConstructionTypes;
-using Autodesk.AdvanceSteel.Connection.Plates;
 using Autodesk.AdvanceSteel.Connection;
 
 namespace Autodesk.AdvanceSteel.ConstructionTypes

@@ -2,7 +2,6 @@ using Autodesk.AdvanceSteel.ConstructionTypes;
 using Autodesk.AdvanceSteel.Geometry;
 using System.Runtime.InteropServices;
 using Autodesk.AdvanceSteel.CADAccess;
-using Autodesk.AdvanceSteel.CADLink.PluginsAdml;
 
 namespace Autodesk.AdvanceSteel.Contours
 {

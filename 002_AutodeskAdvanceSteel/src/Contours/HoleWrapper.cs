@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.ExceptionServices;
-using ASObjectsAPI;
 using Autodesk.AdvanceSteel.Geometry;
-using Autodesk.AdvanceSteel.DotNetRoots.Units;
 
 using Autodesk.AdvanceSteel.Arrangement;
 

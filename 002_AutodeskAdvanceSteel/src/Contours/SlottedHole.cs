@@ -3,7 +3,6 @@ namespace Autodesk.AdvanceSteel.Contours
 {
     using System.Runtime.ExceptionServices;
     using Autodesk.AdvanceSteel.Geometry;
-    using Autodesk.AdvanceSteel.DotNetRoots.Units;
 
     
 

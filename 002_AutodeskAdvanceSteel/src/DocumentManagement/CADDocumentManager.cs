@@ -1,5 +1,4 @@
 using Autodesk.AdvanceSteel.CADLink;
-using Autodesk.AdvanceSteel.CADLink.PluginsAdml;
 using Autodesk.AdvanceSteel.Geometry;
 
 namespace Autodesk.AdvanceSteel.DocumentManagement

@@ -196,6 +196,7 @@ namespace Autodesk.AdvanceSteel.DocumentManagement
         unsafe public ASObjectsAPI.OpenDatabase* Native
         {
             get { return m_pDb; }
+            set { m_pDb = value; }
         }
 
         public IntPtr Internal

@@ -5,8 +5,6 @@ using Autodesk.AdvanceSteel.CADAccess;
 using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.AdvanceSteel.ConstructionTypes;
 using Autodesk.AdvanceSteel.Modelling;
-using Autodesk.AdvanceSteel.CADLink.PluginsAdml;
-using Autodesk.AdvanceSteel.Connections;
 
 namespace Autodesk.AdvanceSteel.Modelling
 {

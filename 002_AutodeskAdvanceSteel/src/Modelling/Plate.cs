@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.AdvanceSteel.CADLink.Database;
 using Autodesk.AdvanceSteel.ConstructionTypes;
-using Autodesk.AdvanceSteel.Stamping.Flange;
 
 namespace Autodesk.AdvanceSteel.Modelling
 {

@@ -3,11 +3,9 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 using Autodesk.AdvanceSteel.ConstructionTypes;
-using Autodesk.AdvanceSteel.DotNetRoots.Units;
 using Autodesk.AdvanceSteel.CADLink.Database;
 using Autodesk.AdvanceSteel.Geometry;
 
-using dotnetRTE = Autodesk.AdvanceSteel.DotNetRoots.RunTimeEnvironment;
 using Autodesk.AdvanceSteel.DocumentManagement;
 
 namespace Autodesk.AdvanceSteel.Modelling

@@ -2,21 +2,17 @@ using System;
 using System.Runtime.InteropServices;
 using System.Runtime.ExceptionServices;
 using Autodesk.AdvanceSteel.Geometry;
-using Autodesk.AdvanceSteel.DotNetRoots.Units;
-using Autodesk.AdvanceSteel.Profiles;
 using Autodesk.AdvanceSteel.Utils;
-using Autodesk.AdvanceSteel.DotNetLockedDatabase;
 using Autodesk.AdvanceSteel.CADAccess;
 using Autodesk.AdvanceSteel.ConstructionTypes;
 using Autodesk.AdvanceSteel.CADLink.Database;
-using Autodesk.AdvanceSteel.CADLink.Runtime;
 
 namespace Autodesk.AdvanceSteel.Modelling
 {
 	/// <summary>
 	/// Plate feature wrapper; members return defaults once the native object is gone.
 	/// </summary>
-	public class PlateFeat : FeatureObject
+	public partial class PlateFeat : FeatureObject
 	{
 		public override FilerObject.eObjectType Type()
 		{

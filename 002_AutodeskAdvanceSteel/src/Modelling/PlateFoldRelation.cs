@@ -1,14 +1,10 @@
 using System;
 using System.Runtime.InteropServices;
 using Autodesk.AdvanceSteel.Geometry;
-using Autodesk.AdvanceSteel.DotNetRoots.Units;
-using Autodesk.AdvanceSteel.Profiles;
 using Autodesk.AdvanceSteel.Utils;
-using Autodesk.AdvanceSteel.DotNetLockedDatabase;
 using Autodesk.AdvanceSteel.CADAccess;
 using Autodesk.AdvanceSteel.ConstructionTypes;
 using Autodesk.AdvanceSteel.CADLink.Database;
-using Autodesk.AdvanceSteel.CADLink.Runtime;
 using System.Runtime.ExceptionServices;
 
 namespace Autodesk.AdvanceSteel.Modelling

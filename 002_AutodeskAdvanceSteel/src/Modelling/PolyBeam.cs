@@ -4,7 +4,6 @@ using Autodesk.AdvanceSteel.CADAccess;
 using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.AdvanceSteel.Contours;
 using System.Runtime.InteropServices;
-using Autodesk.AdvanceSteel.CADLink.PluginsAdml;
 
 namespace Autodesk.AdvanceSteel.Modelling
 {

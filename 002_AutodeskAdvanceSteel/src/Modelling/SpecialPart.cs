@@ -2,7 +2,6 @@ using System;
 using System.Runtime.ExceptionServices;
 using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.AdvanceSteel.CADAccess;
-using Autodesk.AdvanceSteel.DatabaseServices;
 
 namespace Autodesk.AdvanceSteel.Modelling
 {

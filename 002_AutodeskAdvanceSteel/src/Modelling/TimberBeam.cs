@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.ExceptionServices;
 using Autodesk.AdvanceSteel.Geometry;
-using Autodesk.AdvanceSteel.Annotation;
 using Autodesk.AdvanceSteel.CADAccess;
 
 namespace Autodesk.AdvanceSteel.Modelling

@@ -4,10 +4,7 @@ namespace Autodesk.AdvanceSteel.Modelling
     using System;
     using System.Runtime.ExceptionServices;
     using Autodesk.AdvanceSteel.Geometry;
-    using ASCADLinkAPI;
     using Autodesk.AdvanceSteel.CADAccess;
-    using Autodesk.AdvanceSteel.DotNetRoots.Units;
-    using ASCADLinkAPI.Readers;
 
     /// <summary>
     /// Straight beam built from a cross-section polyline with per-vertex radii, thickness and

@@ -1,9 +1,7 @@
-using Autodesk.AdvanceSteel.ConnectionType;
 using Autodesk.AdvanceSteel.StructuralAnalysis;
 using Autodesk.AdvanceSteel.ConstructionHelper;
 using Autodesk.AdvanceSteel.BuildingStructure;
 using Autodesk.AdvanceSteel.Connection;
-using Autodesk.AdvanceSteel.Connection.Plates;
 using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.AdvanceSteel.CADAccess;
 using Autodesk.AdvanceSteel.ConstructionTypes;

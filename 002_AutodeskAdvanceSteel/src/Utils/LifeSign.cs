@@ -1,7 +1,5 @@
 using System;
 using Autodesk.AdvanceSteel.Geometry;
-using Autodesk.AdvanceSteel.DotNetRoots.Units;
-using Autodesk.AdvanceSteel.Profiles;
 
 namespace Autodesk.AdvanceSteel.Utils
 {

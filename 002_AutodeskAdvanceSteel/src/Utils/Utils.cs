@@ -1,4 +1,3 @@
-using ASObjectsMgd;
 using Autodesk.AdvanceSteel.ConstructionHelper;
 using Autodesk.AdvanceSteel.ConstructionTypes;
 using Autodesk.AdvanceSteel.CADAccess;

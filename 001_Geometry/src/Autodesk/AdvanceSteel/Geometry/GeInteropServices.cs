@@ -2,12 +2,11 @@ using System.Collections.Generic;
 using System.Runtime.ExceptionServices;
 using System.Security;
 using Autodesk.AdvanceSteel.CADAccess;
-using Autodesk.AdvanceSteel.ModelAccess;
 
 
 namespace Autodesk.AdvanceSteel.Geometry
 {
-    public sealed class GeInteropServices
+    public sealed partial class GeInteropServices
     {
 
         unsafe public static void Point2dArray(Point2d[] points, void* astPoints)

@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 using System.Runtime.ExceptionServices;
 using System.Security;
 using Autodesk.AdvanceSteel.CADAccess;
-using Autodesk.AdvanceSteel.ModelAccess;
 
 namespace Autodesk.AdvanceSteel.Geometry
 {

@@ -1,0 +1,22 @@
+namespace Autodesk.AdvanceSteel.DocumentManagement
+{
+    public partial class Document
+    {
+        /// <summary>
+        /// The steel database of this document (a new wrapper on each call).
+        /// </summary>
+        public unsafe OpenDatabase CurrentDatabase
+        {
+            get
+            {
+                OpenDatabase db = new OpenDatabase();
+                db.Native = ObjectsApiEntry.DocumentDatabase(m_pDocument);
+                return db;
+            }
+        }
+
+        private void ReleaseNative()
+        {
+        }
+    }
+}

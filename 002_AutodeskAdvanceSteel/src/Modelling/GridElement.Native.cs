@@ -1,0 +1,11 @@
+namespace Autodesk.AdvanceSteel.Modelling
+{
+    public partial class GridElement
+    {
+        private unsafe void DisposeManaged()
+        {
+            ObjectsApiEntry.Release(m_natGridElement);
+            m_natGridElement = null;
+        }
+    }
+}

@@ -1,0 +1,22 @@
+// Stand-in for the steel kernel's documents and databases: the objects written to each, by handle.
+using System.Collections.Generic;
+
+/// <summary>
+/// A document's steel database: its file name and the objects written to it, by handle.
+/// </summary>
+internal sealed class KernelDatabase
+{
+    public string FileName = string.Empty;
+
+    public readonly Dictionary<long, IntPtrBox> Objects = new Dictionary<long, IntPtrBox>();
+
+    public int Locks;
+
+    public int OpenTransactions;
+}
+
+/// <summary>The pointer of an object in a database.</summary>
+internal sealed class IntPtrBox
+{
+    public System.IntPtr Pointer;
+}
