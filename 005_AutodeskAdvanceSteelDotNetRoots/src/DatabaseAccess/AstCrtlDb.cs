@@ -11,11 +11,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
   {
     private static readonly AstCrtlDb instance = new AstCrtlDb();
 
-		/// <summary>
-		/// Creating the COM object fails when its class is not registered, which makes the type
-		/// initialiser throw.
-		/// </summary>
-		DSCODBCCOMLib.OdbcUtils odbcUtils = (DSCODBCCOMLib.OdbcUtils)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("325A4B5A-E765-4708-B7E4-45554C38BC1D")));
+		DSCODBCCOMLib.OdbcUtils odbcUtils = new DSCODBCCOMLib.OdbcUtilsClass();
 
 		private AstCrtlDb() { }
     public static AstCrtlDb Instance { get { return instance; } }

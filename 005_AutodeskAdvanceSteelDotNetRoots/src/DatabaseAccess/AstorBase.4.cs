@@ -29,7 +29,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 
 					// Every row whose Key matches is renamed, so duplicate keys all get the new
 					// name; no match saves nothing and still returns true.
-					DataRow[] rows = data.Select($"Key = '{key}'");
+					DataRow[] rows = data.Select("Key = '" + EscapeFilterValue(key) + "'");
 
 					foreach (var row in rows)
 						row["RunName"] = newName;

@@ -5,7 +5,6 @@ using System.Data.Common;
 using System.Collections.Generic;
 using ASRepository;
 using Autodesk.AdvanceSteel.DotNetRoots.Units;
-using Autodesk.AdvanceSteel.DotNetRoots.Settings;
 
 namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 {

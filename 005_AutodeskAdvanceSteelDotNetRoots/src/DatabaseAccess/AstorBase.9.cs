@@ -1,7 +1,5 @@
 using ASRepository;
-using ASRepository.DataContracts;
 using ASRepository.Migration;
-using ASSettings;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -1004,16 +1002,6 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                 // The as cast gives null for a DBNull RunName, so the list can hold null entries.
                 methods.Add(pRow["RunName"] as string);
             }
-        }
-
-        /*
-         Escapes a value for use inside a quoted row filter.
-        */
-        private static string EscapeFilterValue(string value)
-        {
-            // A null value passes through as null, and the filter then compares Key with an empty
-            // quoted string.
-            return value == null ? null : value.Replace("'", "''");
         }
 
         public override eDatabase GetDatabase()

@@ -200,6 +200,14 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 			ModelSelectionApplications = null;
 		}
 
+		/// <summary>
+		/// The report types are read through GetTable, whose tables the base cache keeps.
+		/// </summary>
+		private void resetReportTypeTable()
+		{
+			base.ResetCache();
+		}
+
 		#endregion
 
 		public override eDatabase GetDatabase()

@@ -735,10 +735,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                             param2.Value = RVTSection;
                             command.Parameters.Add(param2);
                             command.CommandText = query;
-                            // The cast to int needs the provider's COUNT(*) to come back boxed as
-                            // Int32. Any other type throws, and the catch block below returns
-                            // false.
-                            int record = (int)command.ExecuteScalar();
+                            int record = Convert.ToInt32(command.ExecuteScalar());
                             // The first conversion table containing the section wins, so the row
                             // order from RevitASProfileConversion decides ties.
                             if (0 != record)

@@ -26,14 +26,14 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
         private static readonly AstorSettings instance = new AstorSettings();
         
         /// <summary>
-        /// If the COM object cannot be created the failure is swallowed and odbcUtils stays null,
+        /// If the helper cannot be created the failure is swallowed and odbcUtils stays null,
         /// so every overload that takes a defaultClass will then throw a NullReferenceException.
         /// </summary>
         private AstorSettings()
         {
             try
             {
-                odbcUtils = (OdbcUtils)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("325A4B5A-E765-4708-B7E4-45554C38BC1D")));
+                odbcUtils = new OdbcUtilsClass();
             }
             catch (Exception)
             {

@@ -1,0 +1,2 @@
+-- The steel database's joint calculation tables, created into AISC.sqlite at first use.
+CREATE TABLE IF NOT EXISTS [NSAModule] ([JointInternalName] TEXT PRIMARY KEY);
