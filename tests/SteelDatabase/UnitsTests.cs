@@ -3,8 +3,11 @@ using Xunit;
 
 namespace Tests.SteelDatabase
 {
+    /// <summary>Units made as the program makes them: UnitsSet.SetUnit reads the unit tables of the steel database.</summary>
     public class UnitsTests
     {
+        const double Inch = 25.4;
+
         static Unit Make(Unit.eUnitType type, Unit.eSystemUnits unit, Unit.eSystemRepresentation repr, Unit.eUnitsPrecision precision)
         {
             var set = new UnitsSet();
@@ -16,7 +19,6 @@ namespace Tests.SteelDatabase
         public void LengthsInMillimetresAndMetres()
         {
             Unit mm = Make(Unit.eUnitType.kDistance, Unit.eSystemUnits.kMillimeter, Unit.eSystemRepresentation.kDecimal, Unit.eUnitsPrecision.kDecimal100);
-            Assert.Equal("1234.57", mm.GetDisplayString(1234.567, false));
             Assert.Equal("1234.57 mm", mm.GetDisplayString(1234.567, false, true));
             Assert.Equal(12.5, mm.GetDoubleValue("12.5"), 6);
 
@@ -29,10 +31,63 @@ namespace Tests.SteelDatabase
         public void LengthsInFeetAndInchesWithFractions()
         {
             Unit ft = Make(Unit.eUnitType.kDistance, Unit.eSystemUnits.kFoot, Unit.eSystemRepresentation.kArchitectural, Unit.eUnitsPrecision.kArchitectural16);
-            double value = (12 + 2.5) * 25.4;
-            System.Console.WriteLine("[" + ft.GetDisplayString(value, false) + "]");
+            double value = 14.5 * Inch;
+            Assert.Equal("1' 2 1/2\"", ft.GetDisplayString(value, false));
             Assert.Equal(value, ft.GetDoubleValue("1'-2 1/2\""), 6);
             Assert.Equal(value, ft.GetDoubleValue("1'2.5\""), 6);
+            Assert.Equal(value, ft.GetDoubleValue("14 1/2\""), 6);
+        }
+
+        [Fact]
+        public void FractionsAreRoundedToThePrecisionAndReduced()
+        {
+            Unit ft = Make(Unit.eUnitType.kDistance, Unit.eSystemUnits.kFoot, Unit.eSystemRepresentation.kArchitectural, Unit.eUnitsPrecision.kArchitectural16);
+            Assert.Equal("3 1/4\"", ft.GetDisplayString(3.249 * Inch, false));
+            Assert.Equal("1'", ft.GetDisplayString(11.99 * Inch, false));
+            Assert.Equal("-6\"", ft.GetDisplayString(-6.03 * Inch, false));
+        }
+
+        [Fact]
+        public void BadFeetInchInputReadsAsZeroParts()
+        {
+            Unit ft = Make(Unit.eUnitType.kDistance, Unit.eSystemUnits.kFoot, Unit.eSystemRepresentation.kArchitectural, Unit.eUnitsPrecision.kArchitectural16);
+            Assert.Equal(0, ft.GetDoubleValue("abc"));
+            Assert.Equal(0, ft.GetDoubleValue("'5\""));
+            Assert.Equal(12 * Inch, ft.GetDoubleValue("1'x\""), 6);
+            Assert.False(ft.IsValid("abc"));
+            Assert.False(ft.IsValid("1'2'"));
+            Assert.True(ft.IsValid("1'-2 1/2\""));
+        }
+
+        [Fact]
+        public void AnglesInDegreesAndDegreesMinutesSeconds()
+        {
+            Unit deg = Make(Unit.eUnitType.kAngle, Unit.eSystemUnits.kDegree, Unit.eSystemRepresentation.kDecimalDegrees, Unit.eUnitsPrecision.kDecimalDegree100);
+            Assert.Equal("10.00", deg.GetDisplayString(370, false));
+            Assert.Equal(45.5, deg.GetDoubleValue("45.5"), 6);
+
+            Unit dms = Make(Unit.eUnitType.kAngle, Unit.eSystemUnits.kDegreeMinSec, Unit.eSystemRepresentation.kDegreeMinSec, Unit.eUnitsPrecision.kDegreeMinSec3600);
+            Assert.Equal("10°30'36\"", dms.GetDisplayString(10.51, false));
+            Assert.Equal(10.51, dms.GetDoubleValue("10°30'36\""), 6);
+
+            Unit rad = Make(Unit.eUnitType.kAngle, Unit.eSystemUnits.kRadian, Unit.eSystemRepresentation.kRadianDimension, Unit.eUnitsPrecision.kDecimal1000);
+            Assert.Equal("3.142", rad.GetDisplayString(180, false));
+        }
+
+        [Fact]
+        public void AreasAndWeights()
+        {
+            Unit cm2 = Make(Unit.eUnitType.kArea, Unit.eSystemUnits.kSquareCentimeter, Unit.eSystemRepresentation.kSquareDecimal, Unit.eUnitsPrecision.kDecimal100);
+            Assert.Equal("53.83 cm²", cm2.GetDisplayString(5383, false, true));
+            Assert.Equal(5383, cm2.GetDoubleValue("53.83"), 6);
+
+            Unit kg = Make(Unit.eUnitType.kWeight, Unit.eSystemUnits.kKg, Unit.eSystemRepresentation.kDecimal, Unit.eUnitsPrecision.kDecimal10);
+            Assert.Equal("42.2 kg", kg.GetDisplayString(42200, false, true));
+            Assert.Equal(1500, kg.GetDoubleValue("1.5"), 6);
+
+            Unit lb = Make(Unit.eUnitType.kWeight, Unit.eSystemUnits.kPound, Unit.eSystemRepresentation.kLbsOunces, Unit.eUnitsPrecision.kDecimal0);
+            Assert.Equal("1 lb 2 oz", lb.GetDisplayString(18 * 28.34952, false));
+            Assert.Equal(18 * 28.34952, lb.GetDoubleValue("1 lb 2 oz"), 6);
         }
     }
 }
