@@ -4,29 +4,37 @@ CREATE TABLE IF NOT EXISTS [Units] ([Key] INT PRIMARY KEY, [RunName] TEXT, [Fact
 INSERT INTO [Units] VALUES (5, 'Meter', 1000), (20, 'Inch', 25.4), (1009, 'Gram', 1), (1010, 'Ounce', 28.34952),
   (2000, 'Circle', 360), (3005, 'Square meter', 1000000), (3020, 'Square inch', 645.16);
 
-CREATE TABLE IF NOT EXISTS [UnitsOfDistance] ([Key] INT PRIMARY KEY, [RunName] TEXT, [BasisUnit] INT, [Units] DOUBLE, [Symbol] TEXT);
-INSERT INTO [UnitsOfDistance] VALUES (3, 'Millimeter', 5, 0.001, 'mm'), (4, 'Centimeter', 5, 0.01, 'cm'), (5, 'Meter', 5, 1, 'm'),
-  (20, 'Inch', 20, 1, 'in'), (1, 'Foot', 20, 12, 'ft');
+-- UnitsOf*: one row a unit (UnitType: the representation whose precisions apply); UnitsType: the representations of a basis unit.
+CREATE TABLE IF NOT EXISTS [UnitsOfDistance] ([Key] INT PRIMARY KEY, [RunName] TEXT, [BasisUnit] INT, [UnitType] INT, [Units] DOUBLE, [Symbol] TEXT);
+INSERT INTO [UnitsOfDistance] VALUES (3, 'Millimeter', 5, 3, 0.001, 'mm'), (4, 'Centimeter', 5, 3, 0.01, 'cm'), (5, 'Meter', 5, 3, 1, 'm'),
+  (20, 'Inch', 20, 1, 1, 'in'), (1, 'Foot', 20, 1, 12, 'ft');
 
-CREATE TABLE IF NOT EXISTS [UnitsOfAngle] ([Key] INT PRIMARY KEY, [RunName] TEXT, [BasisUnit] INT, [Units] DOUBLE, [Symbol] TEXT);
-INSERT INTO [UnitsOfAngle] VALUES (2005, 'Radian', 2000, 0.0174532925199433, 'rad'), (2006, 'Degree', 2000, 1, '°'),
-  (2007, 'Gon', 2000, 1.11111111111111, 'gon'), (2008, 'Degree minute second', 2000, 1, '');
+CREATE TABLE IF NOT EXISTS [UnitsOfAngle] ([Key] INT PRIMARY KEY, [RunName] TEXT, [BasisUnit] INT, [UnitType] INT, [Units] DOUBLE, [Symbol] TEXT);
+INSERT INTO [UnitsOfAngle] VALUES (2005, 'Radian', 2000, 2005, 0.0174532925199433, 'rad'), (2006, 'Degree', 2000, 2006, 1, '°'),
+  (2007, 'Gon', 2000, 2007, 1.11111111111111, 'gon'), (2008, 'Degree minute second', 2000, 2008, 1, '');
 
-CREATE TABLE IF NOT EXISTS [UnitsOfArea] ([Key] INT PRIMARY KEY, [RunName] TEXT, [BasisUnit] INT, [Units] DOUBLE, [Symbol] TEXT);
-INSERT INTO [UnitsOfArea] VALUES (3003, 'Square millimeter', 3005, 0.000001, 'mm²'), (3004, 'Square centimeter', 3005, 0.0001, 'cm²'),
-  (3005, 'Square meter', 3005, 1, 'm²'), (3020, 'Square inch', 3020, 1, 'in²'), (3001, 'Square foot', 3020, 144, 'ft²');
+CREATE TABLE IF NOT EXISTS [UnitsOfArea] ([Key] INT PRIMARY KEY, [RunName] TEXT, [BasisUnit] INT, [UnitType] INT, [Units] DOUBLE, [Symbol] TEXT);
+INSERT INTO [UnitsOfArea] VALUES (3003, 'Square millimeter', 3005, 3003, 0.000001, 'mm²'), (3004, 'Square centimeter', 3005, 3003, 0.0001, 'cm²'),
+  (3005, 'Square meter', 3005, 3003, 1, 'm²'), (3020, 'Square inch', 3020, 3003, 1, 'in²'), (3001, 'Square foot', 3020, 3003, 144, 'ft²');
 
-CREATE TABLE IF NOT EXISTS [UnitsOfWeight] ([Key] INT PRIMARY KEY, [RunName] TEXT, [BasisUnit] INT, [Units] DOUBLE, [Symbol] TEXT);
-INSERT INTO [UnitsOfWeight] VALUES (1002, 'Kilogram', 1009, 1000, 'kg'), (1003, 'Tonne', 1009, 1000000, 't'), (1009, 'Gram', 1009, 1, 'g'),
-  (1005, 'Pound', 1010, 16, 'lb'), (1010, 'Ounce', 1010, 1, 'oz');
+CREATE TABLE IF NOT EXISTS [UnitsOfWeight] ([Key] INT PRIMARY KEY, [RunName] TEXT, [BasisUnit] INT, [UnitType] INT, [Units] DOUBLE, [Symbol] TEXT);
+INSERT INTO [UnitsOfWeight] VALUES (1002, 'Kilogram', 1009, 3, 1000, 'kg'), (1003, 'Tonne', 1009, 3, 1000000, 't'), (1009, 'Gram', 1009, 3, 1, 'g'),
+  (1005, 'Pound', 1010, 3, 16, 'lb'), (1010, 'Ounce', 1010, 3, 1, 'oz');
 
-CREATE TABLE IF NOT EXISTS [UnitsPrecision] ([Key] INT PRIMARY KEY, [RunName] TEXT, [Divisor] INT);
-INSERT INTO [UnitsPrecision] VALUES (1, '0', 1), (2, '0.0', 10), (3, '0.00', 100), (4, '0.000', 1000), (5, '0.0000', 10000),
-  (40, '1', 1), (41, '1/2', 2), (42, '1/4', 4), (43, '1/8', 8), (44, '1/16', 16), (45, '1/32', 32), (46, '1/64', 64),
-  (60, '1', 1), (61, '1/2', 2), (62, '1/4', 4), (63, '1/8', 8), (64, '1/16', 16),
-  (80, '0', 1), (81, '0.0', 10), (82, '0.00', 100), (83, '0.000', 1000),
-  (100, '0d', 1), (101, '0d00''', 60), (102, '0d00''00"', 3600), (103, '0d00''00.0"', 36000),
-  (201, '0', 1), (202, '0.0', 10), (203, '0.00', 100);
+CREATE TABLE IF NOT EXISTS [UnitsType] ([Key] INT PRIMARY KEY, [RunName] TEXT, [BasisUnitKey] INT);
+INSERT INTO [UnitsType] VALUES (3, 'Decimal', 5), (4, 'Fractional', 5), (1, 'Architectural', 20), (2, 'Engineering', 20), (5, 'Decimal inch', 20),
+  (2005, 'Radian', 2000), (2006, 'Decimal degrees', 2000), (2007, 'Grads', 2000), (2008, 'Degrees minutes seconds', 2000),
+  (3003, 'Decimal', 3005), (3004, 'Fractional', 3005), (3001, 'Architectural', 3020), (3005, 'Decimal inch', 3020),
+  (1011, 'Pounds decimal', 1010), (1010, 'Pounds and ounces', 1010);
+
+CREATE TABLE IF NOT EXISTS [UnitsPrecision] ([Key] INT PRIMARY KEY, [RunName] TEXT, [UnitsTypeKey] INT, [Divisor] INT);
+INSERT INTO [UnitsPrecision] VALUES (1, '0', 3, 1), (2, '0.0', 3, 10), (3, '0.00', 3, 100), (4, '0.000', 3, 1000), (5, '0.0000', 3, 10000),
+  (40, '1', 1, 1), (41, '1/2', 1, 2), (42, '1/4', 1, 4), (43, '1/8', 1, 8), (44, '1/16', 1, 16), (45, '1/32', 1, 32), (46, '1/64', 1, 64),
+  (60, '1', 4, 1), (61, '1/2', 4, 2), (62, '1/4', 4, 4), (63, '1/8', 4, 8), (64, '1/16', 4, 16),
+  (70, '0', 2005, 1), (71, '0.0', 2005, 10), (72, '0.00', 2005, 100), (73, '0.000', 2005, 1000),
+  (80, '0', 2006, 1), (81, '0.0', 2006, 10), (82, '0.00', 2006, 100), (83, '0.000', 2006, 1000),
+  (100, '0d', 2008, 1), (101, '0d00''', 2008, 60), (102, '0d00''00"', 2008, 3600), (103, '0d00''00.0"', 2008, 36000),
+  (201, '0', 3003, 1), (202, '0.0', 3003, 10), (203, '0.00', 3003, 100);
 
 CREATE TABLE IF NOT EXISTS [Authors] ([CompanyText] TEXT PRIMARY KEY, [CompanyName] TEXT);
 INSERT INTO [Authors] VALUES ('Steel', 'Steel database');

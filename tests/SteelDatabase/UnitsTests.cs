@@ -70,14 +70,14 @@ namespace Tests.SteelDatabase
             Assert.Equal("10°30'36\"", dms.GetDisplayString(10.51, false));
             Assert.Equal(10.51, dms.GetDoubleValue("10°30'36\""), 6);
 
-            Unit rad = Make(Unit.eUnitType.kAngle, Unit.eSystemUnits.kRadian, Unit.eSystemRepresentation.kRadianDimension, Unit.eUnitsPrecision.kDecimal1000);
+            Unit rad = Make(Unit.eUnitType.kAngle, Unit.eSystemUnits.kRadian, Unit.eSystemRepresentation.kRadianDimension, Unit.eUnitsPrecision.kRadian1000);
             Assert.Equal("3.142", rad.GetDisplayString(180, false));
         }
 
         [Fact]
         public void AreasAndWeights()
         {
-            Unit cm2 = Make(Unit.eUnitType.kArea, Unit.eSystemUnits.kSquareCentimeter, Unit.eSystemRepresentation.kSquareDecimal, Unit.eUnitsPrecision.kDecimal100);
+            Unit cm2 = Make(Unit.eUnitType.kArea, Unit.eSystemUnits.kSquareCentimeter, Unit.eSystemRepresentation.kSquareDecimal, Unit.eUnitsPrecision.kDecimalSquare100);
             Assert.Equal("53.83 cm²", cm2.GetDisplayString(5383, false, true));
             Assert.Equal(5383, cm2.GetDoubleValue("53.83"), 6);
 
@@ -88,6 +88,21 @@ namespace Tests.SteelDatabase
             Unit lb = Make(Unit.eUnitType.kWeight, Unit.eSystemUnits.kPound, Unit.eSystemRepresentation.kLbsOunces, Unit.eUnitsPrecision.kDecimal0);
             Assert.Equal("1 lb 2 oz", lb.GetDisplayString(18 * 28.34952, false));
             Assert.Equal(18 * 28.34952, lb.GetDoubleValue("1 lb 2 oz"), 6);
+        }
+
+        [Fact]
+        public void UnitsDialogListsComeFromTheUnitTables()
+        {
+            // What the units dialog (WPF) lists: units, the representations of a unit's basis, their precisions.
+            var db = Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess.AstorBase.Instance;
+            string display, key;
+            System.Data.DataRow foot = db.GetUnitsOfDistanceTable(out display, out key).Select("[Key]=1")[0];
+            Assert.Equal("Foot", foot[1]);
+            System.Data.DataTable formats = db.GetUnitsFormatTable(foot, out display, out key);
+            Assert.Contains("Architectural", System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<System.Data.DataRow>(formats.Rows), r => (string)r[1]));
+            System.Data.DataTable precisions = db.GetUnitsPrecision((int)Unit.eSystemRepresentation.kArchitectural, out display, out key);
+            Assert.Equal(7, precisions.Rows.Count);
+            Assert.Equal(16, (int)precisions.Select("[Key]=44")[0]["Divisor"]);
         }
     }
 }
