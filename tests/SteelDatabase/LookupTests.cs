@@ -59,7 +59,7 @@ namespace Tests.SteelDatabase
             DataTable names = AstorBase.Instance.GetAnchorsNameRows("HAS", "8.8", 20, "");
             Assert.Equal(1, names.Rows.Count);
             Assert.Equal("Nut-Washer", names.Rows[0]["SetName"]);
-            Assert.Equal(0, AstorBase.Instance.GetAnchorsNameRows("HAS", "10.9", 0, "").Rows.Count);
+            Assert.Equal(0, AstorBase.Instance.GetAnchorsNameRows("HAS", "4.6", 0, "").Rows.Count);
             DataTable definitions = AstorBase.Instance.GetAnchorDefinitions(names.Rows[0]["ID"].ToString());
             Assert.Equal("HAS M20x300", definitions.Rows[0]["PartName"]);
         }
