@@ -8,6 +8,12 @@ namespace Tests.SteelDatabase
     {
         const double Inch = 25.4;
 
+        public UnitsTests()
+        {
+            // Display and parsing follow the current culture: these expectations are written with a decimal point.
+            System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+        }
+
         static Unit Make(Unit.eUnitType type, Unit.eSystemUnits unit, Unit.eSystemRepresentation repr, Unit.eUnitsPrecision precision)
         {
             var set = new UnitsSet();
