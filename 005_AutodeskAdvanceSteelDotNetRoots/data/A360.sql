@@ -56,6 +56,21 @@ INSERT INTO [SetNutsBolts] VALUES ('ISO 4032', '8.8', 16, 14.8, 6, 24, 'M16', 30
   ('ISO 4032', '10.9', 20, 18, 6, 30, 'M20', 61.7, 'Steel', '-', 'Steel', 1),
   ('ISO 7089', '8.8', 20, 3, 0, 37, 'M20', 17.2, 'Steel', '-', 'Steel', 2);
 
+CREATE TABLE IF NOT EXISTS [SetBolts] ([Standard] TEXT, [Material] TEXT, [Diameter] DOUBLE, [Length] DOUBLE, [ScrewHeadOuterDiameter] DOUBLE,
+  [HeadHeight] DOUBLE, [NumberOfCorners] INT, [Name] TEXT, [OwnerText] TEXT, [Source] TEXT, [Type] INT, [Weight] DOUBLE,
+  PRIMARY KEY ([Standard], [Material], [Diameter], [Length]));
+INSERT INTO [SetBolts] VALUES ('ISO 4014', '8.8', 20, 80, 30, 12.5, 6, 'M20x80', 'Steel', 'Steel', 1, 260);
+
+CREATE TABLE IF NOT EXISTS [SetOfBolts] ([Standard] TEXT, [Material] TEXT, [Source] TEXT, [Diameter] DOUBLE, [Explodeable] BOOLEAN, [Set] TEXT, [Length] INT,
+  [DIN1] TEXT, [Diameter1 (mm)] DOUBLE, [Material1] TEXT, [Position1] INT, [DIN2] TEXT, [Diameter2 (mm)] DOUBLE, [Material2] TEXT, [Position2] INT,
+  [DIN3] TEXT, [Diameter3 (mm)] DOUBLE, [Material3] TEXT, [Position3] INT, [DIN4] TEXT, [Diameter4 (mm)] DOUBLE, [Material4] TEXT, [Position4] INT,
+  [DIN5] TEXT, [Diameter5 (mm)] DOUBLE, [Material5] TEXT, [Position5] INT, [DIN6] TEXT, [Diameter6 (mm)] DOUBLE, [Material6] TEXT, [Position6] INT,
+  [OwnerText] TEXT, PRIMARY KEY ([Standard], [Material], [Diameter], [Set]));
+INSERT INTO [SetOfBolts] ([Standard], [Material], [Source], [Diameter], [Explodeable], [Set], [Length], [DIN1], [Diameter1 (mm)], [Material1], [Position1],
+  [DIN2], [Diameter2 (mm)], [Material2], [Position2], [OwnerText])
+  VALUES ('ISO 4014', '8.8', 'Steel', 20, 0, 'Nut-Washer', 2, 'ISO 4032', 20, '8.8', 1, 'ISO 7089', 20, '8.8', 2, 'Steel'),
+  ('ISO 4014', '8.8', 'Steel', 24, 0, 'Nut-Washer', 2, 'ISO 4032', 24, '8.8', 1, 'ISO 7089', 24, '8.8', 2, 'Steel');
+
 CREATE TABLE IF NOT EXISTS [Sets] ([Key] TEXT PRIMARY KEY, [RunName] TEXT, [OwnerText] TEXT);
 INSERT INTO [Sets] VALUES ('Nut-Washer', 'Nut and washer', 'Steel');
 

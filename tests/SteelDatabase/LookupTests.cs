@@ -49,6 +49,17 @@ namespace Tests.SteelDatabase
             Assert.Equal(new[] { "10.9", "8.8" }, Sorted(Column<string>(AstorBase.Instance.GetSetNutsBoltsGradeCol("ISO 4032", 1, out col), col)));
             Assert.Equal(new[] { 16.0, 20.0 }, Column(AstorBase.Instance.GetSetNutsBoltsDiamCol("ISO 4032", 1, "8.8", out col), col));
             Assert.Equal("10.9", AstorBase.Instance.GetGradeRunName("10.9"));
+
+            bool found;
+            Assert.Equal(24.0, AstorBase.Instance.getNextAvailableBoltDiameter("ISO 4014", "Nut-Washer", "8.8", 20, out found));
+            Assert.True(found);
+            Assert.Equal(30.0, AstorBase.Instance.getBoltHeadWidth("ISO 4014", "8.8", 20));
+            Assert.Equal(30.0, AstorBase.Instance.getNutHeadWidth("ISO 4014", "8.8", 20));
+            double washer, nut, head;
+            AstorBase.Instance.getBoltThicknesses("ISO 4014", "8.8", "Nut-Washer", 20, out washer, out nut, out head);
+            Assert.Equal((3.0, 18.0, 12.5), (washer, nut, head));
+            AstorBase.Instance.getBoltThicknesses("HAS", "8.8", "Nut-Washer", 20, out washer, out nut, out head);
+            Assert.Equal((3.0, 18.0, 0.0), (washer, nut, head));
         }
 
         [Fact]
