@@ -13,6 +13,8 @@ namespace Autodesk.Revit.DB
         OST_StructuralFoundation = -2000102,
         OST_StructConnections = -2000103,
         OST_GenericModel = -2000104,
+        OST_Floors = -2000032,
+        OST_Walls = -2000011,
     }
 
     public partial class ElementId : IEquatable<ElementId>

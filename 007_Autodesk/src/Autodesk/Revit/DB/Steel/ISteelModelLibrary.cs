@@ -18,7 +18,11 @@ namespace Autodesk.Revit.DB.Steel
         /// The steel toolkit version of the model. Earlier models can be read in
           /// by older steel toolkits.
         /// </summary>
-        LastSTC = 2
+        LastSTC = 2,
+        DWGSCI3D = 3,
+        UpToDateLocalModelData = 4,
+        UpToDateSharableModelData = 5,
+        Work = 6
     };
 
     /// <summary>

@@ -537,7 +537,7 @@ namespace Autodesk.Revit.DB.Steel
     /// <summary>
     /// Handle for native model information, disposed like the other steel wrappers.
     /// </summary>
-    public class SteelModelInfo : IDisposable
+    public partial class SteelModelInfo : IDisposable
     {
         internal Autodesk.Revit.Proxy.DB.Steel.SteelModelInfoProxy m_proxy;
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
@@ -605,7 +605,7 @@ namespace Autodesk.Revit.DB.Steel
     /// Handle for the native steel model manager; dispose it explicitly, because finalization does
     /// not release the proxy.
     /// </summary>
-    public class SteelModelManager : IDisposable
+    public partial class SteelModelManager : IDisposable
     {
         internal Autodesk.Revit.Proxy.DB.Steel.SteelModelManagerProxy m_proxy;
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
