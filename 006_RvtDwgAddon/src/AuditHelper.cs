@@ -7,7 +7,7 @@ using AcadAdApi = Autodesk.AdvanceSteel.CADLink.Database;
 using DotNetRoots.Advance.Serializer;
 using RvtAdApi = Autodesk.Revit.DB;
 using RvtDwgAddon.Utils;
-using static RvtDwgAddon.Utils.ElementSelection;
+using static RvtDwgAddon.ElementSelection;
 using static RvtDwgAddon.Utils.SteelModelUtilities;
 
 namespace RvtDwgAddon

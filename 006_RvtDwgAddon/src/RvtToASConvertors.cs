@@ -6,10 +6,8 @@ using System.Collections.Generic;
 using System.Windows.Controls;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.DB.Structure;
-using Autodesk.Revit.DB.Analysis;
 using Autodesk.Revit.UI.Selection;
 using Autodesk.Revit.UI.Events;
 
@@ -19,7 +17,6 @@ using Autodesk.Revit.DB.Structure.StructuralSections.Steel;
 
 using StructConvert = Autodesk.Revit.DB.Structure;
 
-using RvtDwgAddon.Annotations;
 using ASCAD=Autodesk.AutoCAD.Geometry;
 using CAD =Autodesk.AutoCAD.DatabaseServices;
 using Win = System.Windows;

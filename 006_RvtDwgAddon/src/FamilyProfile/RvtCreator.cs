@@ -10,7 +10,6 @@ namespace RvtDwgAddon.FamilyProfile
     using Autodesk.AdvanceSteel.Geometry;
     using Autodesk.AdvanceSteel.Modelling;
     using Autodesk.Revit.DB;
-    using Autodesk.Revit.DB.Plumbing;
     using Autodesk.Revit.DB.Structure;
 
     using RvtASGeomConversions;

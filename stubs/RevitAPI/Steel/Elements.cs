@@ -1,0 +1,397 @@
+// Stand-in for the host API's building elements the steel add-in reads (family instances, walls, floors, footings, levels, materials, links), its updater registry and its structural connections services.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Structure;
+
+namespace Autodesk.Revit.DB
+{
+    public partial class Element
+    {
+        public virtual GeometryElement get_Geometry(Options options) => new GeometryElement();
+        public Parameter get_Parameter(BuiltInParameter parameter) => LookupParameter(parameter.ToString());
+        public bool IsValidObject => Document == null || Document.GetElement(Id) == this;
+        public string UniqueId => Document != null ? Document.DocumentId.ToString("x8") + "-" + Id.IntegerValue.ToString("x8") : string.Empty;
+
+        public static ChangeType GetChangeTypeAny() => ChangeType.Any;
+        public static ChangeType GetChangeTypeElementAddition() => ChangeType.ElementAddition;
+        public static ChangeType GetChangeTypeElementDeletion() => ChangeType.ElementDeletion;
+        public static ChangeType GetChangeTypeGeometry() => ChangeType.Geometry;
+        public static ChangeType GetChangeTypeParameter(ElementId parameterId) => ChangeType.Parameter;
+    }
+
+    public class Options
+    {
+        public bool ComputeReferences { get; set; }
+        public bool IncludeNonVisibleObjects { get; set; }
+        public ViewDetailLevel DetailLevel { get; set; } = ViewDetailLevel.Medium;
+    }
+
+    public enum ViewDetailLevel { Undefined, Coarse, Medium, Fine }
+
+    public class Level : Element
+    {
+        public double Elevation { get; set; }
+        public double ProjectElevation => Elevation;
+    }
+
+    public class Material : Element
+    {
+        public string MaterialClass { get; set; } = string.Empty;
+        public string MaterialCategory { get; set; } = string.Empty;
+    }
+
+    public class FamilySymbol : ElementType
+    {
+        public string FamilyName { get; set; } = string.Empty;
+        public bool IsActive { get; private set; } = true;
+        public void Activate() { IsActive = true; }
+    }
+
+    public class FamilyInstance : Element
+    {
+        public FamilySymbol Symbol { get; set; }
+        public StructuralType StructuralType { get; set; }
+        public StructuralMaterialType StructuralMaterialType { get; set; }
+        public bool Mirrored { get; set; }
+        public bool CanFlipFacing => false;
+        public Element Host { get; set; }
+        public Transform Transform { get; set; } = Transform.Identity;
+
+        public Transform GetTotalTransform() => Transform;
+        public Transform GetTransform() => Transform;
+        public GeometryElement GetOriginalGeometry(Options options) => get_Geometry(options);
+        public ICollection<ElementId> GetCopingIds() => new List<ElementId>();
+        public ICollection<ElementId> GetSubComponentIds() => new List<ElementId>();
+    }
+
+    public class HostObject : Element
+    {
+    }
+
+    public class Wall : HostObject
+    {
+        public double Width { get; set; }
+        public bool Flipped { get; set; }
+        public XYZ Orientation { get; set; } = XYZ.BasisY;
+    }
+
+    public class Floor : HostObject
+    {
+    }
+
+    public class Opening : Element
+    {
+    }
+
+    public class RevitLinkInstance : Element
+    {
+        internal Document LinkDocument { get; set; }
+        public Document GetLinkDocument() => LinkDocument;
+        public Transform GetTotalTransform() => Transform.Identity;
+    }
+
+    public abstract class Face : GeometryObject
+    {
+        public abstract XYZ ComputeNormal(UV point);
+        public double Area { get; internal set; }
+    }
+
+    public class PlanarFace : Face
+    {
+        public XYZ Origin { get; internal set; } = XYZ.Zero;
+        public XYZ FaceNormal { get; internal set; } = XYZ.BasisZ;
+        public XYZ XVector { get; internal set; } = XYZ.BasisX;
+        public XYZ YVector { get; internal set; } = XYZ.BasisY;
+        public override XYZ ComputeNormal(UV point) => FaceNormal;
+    }
+
+    public class UV
+    {
+        public UV(double u, double v) { U = u; V = v; }
+        public double U { get; }
+        public double V { get; }
+    }
+
+    public class CurveArray : IEnumerable<Curve>
+    {
+        private readonly List<Curve> _curves = new List<Curve>();
+        public void Append(Curve curve) => _curves.Add(curve);
+        public int Size => _curves.Count;
+        public bool IsEmpty => _curves.Count == 0;
+        public Curve this[int index] => _curves[index];
+        public void Clear() => _curves.Clear();
+        public IEnumerator<Curve> GetEnumerator() => _curves.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class CurveArrArray : IEnumerable<CurveArray>
+    {
+        private readonly List<CurveArray> _arrays = new List<CurveArray>();
+        public void Append(CurveArray array) => _arrays.Add(array);
+        public int Size => _arrays.Count;
+        public CurveArray get_Item(int index) => _arrays[index];
+        public IEnumerator<CurveArray> GetEnumerator() => _arrays.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class ElementMulticategoryFilter : ElementFilter
+    {
+        private readonly HashSet<int> _categories;
+        public ElementMulticategoryFilter(ICollection<BuiltInCategory> categories) { _categories = new HashSet<int>(categories.Select(c => (int)c)); }
+        public override bool PassesFilter(Element element) => element?.Category != null && _categories.Contains(element.Category.Id.IntegerValue);
+    }
+
+    public class ElementMulticlassFilter : ElementFilter
+    {
+        private readonly List<Type> _types;
+        public ElementMulticlassFilter(IList<Type> types) { _types = types.ToList(); }
+        public override bool PassesFilter(Element element) => element != null && _types.Any(t => t.IsInstanceOfType(element));
+    }
+
+    public class LogicalAndFilter : ElementFilter
+    {
+        private readonly List<ElementFilter> _filters;
+        public LogicalAndFilter(IList<ElementFilter> filters) { _filters = filters.ToList(); }
+        public LogicalAndFilter(ElementFilter a, ElementFilter b) { _filters = new List<ElementFilter> { a, b }; }
+        public override bool PassesFilter(Element element) => _filters.All(f => f.PassesFilter(element));
+    }
+
+    public class ElementIsElementTypeFilter : ElementFilter
+    {
+        private readonly bool _inverted;
+        public ElementIsElementTypeFilter(bool inverted) { _inverted = inverted; }
+        public override bool PassesFilter(Element element) => (element is ElementType) != _inverted;
+    }
+
+    public class Outline
+    {
+        public Outline(XYZ min, XYZ max) { MinimumPoint = min; MaximumPoint = max; }
+        public XYZ MinimumPoint { get; }
+        public XYZ MaximumPoint { get; }
+    }
+
+    public class BoundingBoxIntersectsFilter : ElementFilter
+    {
+        private readonly Outline _outline;
+        public BoundingBoxIntersectsFilter(Outline outline) { _outline = outline; }
+        public override bool PassesFilter(Element element)
+        {
+            XYZ p = (element?.Location as LocationPoint)?.Point;
+            return p != null && p.X >= _outline.MinimumPoint.X && p.Y >= _outline.MinimumPoint.Y && p.Z >= _outline.MinimumPoint.Z
+                && p.X <= _outline.MaximumPoint.X && p.Y <= _outline.MaximumPoint.Y && p.Z <= _outline.MaximumPoint.Z;
+        }
+    }
+
+    /// <summary>The kinds of change an updater's trigger reacts to.</summary>
+    public class ChangeType
+    {
+        [Flags]
+        internal enum Kind { None = 0, Any = 1, ElementAddition = 2, ElementDeletion = 4, Geometry = 8, Parameter = 16 }
+
+        private ChangeType(Kind kind) { Kinds = kind; }
+        internal Kind Kinds { get; }
+
+        internal static readonly ChangeType Any = new ChangeType(Kind.Any);
+        internal static readonly ChangeType ElementAddition = new ChangeType(Kind.ElementAddition);
+        internal static readonly ChangeType ElementDeletion = new ChangeType(Kind.ElementDeletion);
+        internal static readonly ChangeType Geometry = new ChangeType(Kind.Geometry);
+        internal static readonly ChangeType Parameter = new ChangeType(Kind.Parameter);
+
+        public static ChangeType ConcatenateChangeTypes(ChangeType a, ChangeType b) => new ChangeType(a.Kinds | b.Kinds);
+    }
+
+    public enum ChangePriority
+    {
+        Annotations,
+        DetailComponents,
+        FloorsRoofsStructuralWalls,
+        FreeStandingComponents,
+        GridsLevelsReferencePlanes,
+        MassingAndSite,
+        Rooms,
+        RoofsFloors,
+        Structure,
+        Views
+    }
+
+    public class UpdaterId
+    {
+        public UpdaterId(AddInId addInId, Guid guid) { AddInId = addInId; Guid = guid; }
+        public AddInId AddInId { get; }
+        public Guid Guid { get; }
+        public Guid GetGUID() => Guid;
+        public override bool Equals(object obj) => obj is UpdaterId o && o.Guid == Guid;
+        public override int GetHashCode() => Guid.GetHashCode();
+    }
+
+    /// <summary>What a transaction changed, handed to an updater whose trigger it matched.</summary>
+    public class UpdaterData
+    {
+        private readonly Document _document;
+        internal UpdaterData(Document document, ICollection<ElementId> added, ICollection<ElementId> modified, ICollection<ElementId> deleted)
+        {
+            _document = document; Added = added; Modified = modified; Deleted = deleted;
+        }
+        private ICollection<ElementId> Added { get; }
+        private ICollection<ElementId> Modified { get; }
+        private ICollection<ElementId> Deleted { get; }
+        public Document GetDocument() => _document;
+        public ICollection<ElementId> GetAddedElementIds() => Added;
+        public ICollection<ElementId> GetModifiedElementIds() => Modified;
+        public ICollection<ElementId> GetDeletedElementIds() => Deleted;
+    }
+
+    public interface IUpdater
+    {
+        void Execute(UpdaterData data);
+        string GetAdditionalInformation();
+        ChangePriority GetChangePriority();
+        UpdaterId GetUpdaterId();
+        string GetUpdaterName();
+    }
+
+    /// <summary>The updaters the host runs when a transaction changes elements their triggers name.</summary>
+    public static class UpdaterRegistry
+    {
+        internal class Registration
+        {
+            internal IUpdater Updater;
+            internal readonly List<KeyValuePair<ElementFilter, ChangeType>> Triggers = new List<KeyValuePair<ElementFilter, ChangeType>>();
+        }
+
+        internal static readonly Dictionary<UpdaterId, Registration> Updaters = new Dictionary<UpdaterId, Registration>();
+
+        public static void RegisterUpdater(IUpdater updater)
+        {
+            if (Updaters.ContainsKey(updater.GetUpdaterId()))
+                throw new ArgumentException("The updater is already registered.");
+            Updaters[updater.GetUpdaterId()] = new Registration { Updater = updater };
+        }
+
+        public static void UnregisterUpdater(UpdaterId id) => Updaters.Remove(id);
+
+        public static bool IsUpdaterRegistered(UpdaterId id) => Updaters.ContainsKey(id);
+
+        public static void AddTrigger(UpdaterId id, ElementFilter filter, ChangeType change)
+        {
+            Updaters[id].Triggers.Add(new KeyValuePair<ElementFilter, ChangeType>(filter, change));
+        }
+
+        /// <summary>The host's run of the updaters after a transaction: each whose trigger matches a changed element.</summary>
+        internal static void Run(Document document, ICollection<ElementId> added, ICollection<ElementId> modified, ICollection<ElementId> deleted)
+        {
+            foreach (Registration registration in Updaters.Values.ToList())
+            {
+                bool triggered = registration.Triggers.Any(t =>
+                    added.Concat(modified).Any(id => t.Key.PassesFilter(document.GetElement(id)))
+                    || ((t.Value.Kinds & (ChangeType.Kind.ElementDeletion | ChangeType.Kind.Any)) != 0 && deleted.Count > 0));
+                if (triggered)
+                    registration.Updater.Execute(new UpdaterData(document, added, modified, deleted));
+            }
+        }
+    }
+
+    public static class WorksharingUtils
+    {
+        public static CheckoutStatus GetCheckoutStatus(Document document, ElementId elementId) => CheckoutStatus.OwnedByCurrentUser;
+    }
+
+    public enum CheckoutStatus
+    {
+        OwnedByCurrentUser,
+        OwnedByOtherUser,
+        NotOwned
+    }
+}
+
+namespace Autodesk.Revit.DB.Structure
+{
+    public enum StructuralType { NonStructural, Beam, Brace, Column, Footing, UnknownFraming }
+
+    public enum StructuralMaterialType { Undefined, Steel, Concrete, PrecastConcrete, Wood, Other, Aluminum }
+
+    public enum YJustification { Left, Center, Origin, Right }
+
+    public enum ZJustification { Top, Center, Origin, Bottom }
+
+    public enum SteelElementRegenChangeType
+    {
+        OriginalDetecting,
+        ParentOfAJointWasDeleted,
+        SchemaUpdate
+    }
+
+    public class WallFoundation : Element
+    {
+        public ElementId WallId { get; set; } = ElementId.InvalidElementId;
+    }
+
+    /// <summary>The connection types a provider offers, as the host asks for them.</summary>
+    public class StructuralConnectionsProviderData
+    {
+        internal StructuralConnectionsProviderData(Document document) { Document = document; }
+        public Document Document { get; }
+        internal readonly List<Guid> ConnectionTypeGuids = new List<Guid>();
+        public void AddConnectionTypeGuid(Guid guid) => ConnectionTypeGuids.Add(guid);
+    }
+
+    /// <summary>One connection type's description, filled by the provider.</summary>
+    public class StructuralConnectionTypeInfoData
+    {
+        internal StructuralConnectionTypeInfoData(Document document, Guid connectionTypeGuid) { Document = document; ConnectionTypeGuid = connectionTypeGuid; }
+        public Document Document { get; }
+        public Guid ConnectionTypeGuid { get; }
+        public string Name { get; set; }
+        public string Description { get; set; }
+        public string ConnectionGroup { get; set; }
+        public int ConnectionId { get; set; }
+        public ElementId CategoryId { get; set; } = ElementId.InvalidElementId;
+        public int Order { get; set; }
+        public bool CodeChecking { get; set; }
+        internal object PreviewImage { get; private set; }
+        internal object DetailedPreviewImage { get; private set; }
+        public void SetPreviewImage(object image) => PreviewImage = image;
+        public void SetDetailedPreviewImage(object image) => DetailedPreviewImage = image;
+    }
+
+    public interface IStructuralConnectionsProvider
+    {
+        bool GetAvailableConnectionTypes(StructuralConnectionsProviderData data);
+        bool GetTypeInfo(StructuralConnectionTypeInfoData data);
+        bool GetTypeCodeCheckingStatus(StructuralConnectionTypeInfoData data);
+    }
+
+    public static class StructuralConnectionsProviderRegistry
+    {
+        internal static IStructuralConnectionsProvider Provider { get; private set; }
+
+        public static void RegisterConnectionsProvider(IStructuralConnectionsProvider provider) => Provider = provider;
+
+        public static void UnregisterConnectionsProvider() => Provider = null;
+    }
+}
+
+namespace Autodesk.Revit.DB.Structure.StructuralSections
+{
+    public class StructuralSection
+    {
+        public StructuralSectionShape StructuralSectionShape { get; set; }
+    }
+
+    public enum StructuralSectionShape { NotDefined, IWideFlange, RectangleHSS, PipeStandard, Channel, LAngle }
+}
+
+namespace Autodesk.Revit.DB.Structure.StructuralSections.Steel
+{
+}
+
+namespace Autodesk.Revit.DB.ExternalService
+{
+    public class ExternalServiceId
+    {
+        public ExternalServiceId(Guid guid) { Guid = guid; }
+        public Guid Guid { get; }
+    }
+}
