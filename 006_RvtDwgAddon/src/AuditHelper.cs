@@ -4,7 +4,6 @@ using System.Linq;
 using Autodesk.AdvanceSteel.Connection;
 using Autodesk.AdvanceSteel.CADAccess;
 using AcadAdApi = Autodesk.AdvanceSteel.CADLink.Database;
-using DotNetRoots.Advance.Serializer;
 using RvtAdApi = Autodesk.Revit.DB;
 using RvtDwgAddon.Utils;
 using static RvtDwgAddon.ElementSelection;

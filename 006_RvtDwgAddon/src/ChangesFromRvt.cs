@@ -9,7 +9,6 @@ using System.IO;
 using RvtDwgAddon.Tasks;
 using RvtDwgAddon.Worksharing;
 using RvtDwgAddon.FamilyProfile;
-using DotNetRoots.Sungero25.Common;
 
 using RvtDwgAddon.Utils;
 using Autodesk.Revit.DB.Steel;

@@ -5,11 +5,9 @@ using System.Diagnostics;
 using System.Linq;
 using System.Text;
 
-using ASDynamicProfilesMgd;
 using Autodesk.AdvanceSteel.DocumentManagement;
 using Autodesk.AdvanceSteel.CADAccess;
 
-using AdSchedules = Autodesk.AdvanceSteel.Schedules;
 
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
@@ -20,31 +18,21 @@ using Autodesk.AdvanceSteel.ConstructionTypes;
 using Autodesk.AdvanceSteel.Modelling;
 using static Autodesk.AdvanceSteel.Modelling.BoltManager;
 
-using AcColor = Autodesk.AutoCAD.Colors.Color;
-using AcGeo3d = Autodesk.AutoCAD.Geometry;
-using AcGePlane = Autodesk.AutoCAD.Geometry.Plane;
 
 using Document = Autodesk.Revit.DB.Document;
 using RvtSteel = Autodesk.Revit.DB.Steel;
-using ACDBItem = Autodesk.AdvanceSteel.Geometry.TraversalEntity;
-using CADence = Autodesk.AutoCAD.DatabaseServices;
 using AdvSteel = Autodesk.AdvanceSteel;
 using ADS = Autodesk.AdvanceSteel.DotNetRoots;
 using ADS_3d = Autodesk.AdvanceSteel.Geometry;
-using ADS_Base = Autodesk.AdvanceSteel.DotNetRoots.Base;
-using RDS_Elements = Autodesk.AdvanceSteel.DotNetRoots.RDBElement.Elements;
-using ADS_Settings = Autodesk.AdvanceSteel.DotNetRoots.SettingsUnitsAndLife;
 using ACDBPoint = Autodesk.AdvanceSteel.Geometry.Point3d;
 
 using RvtDwgAddon.Utils;
 using RvtDwgAddon.Transactions;
 using RvtDwgAddon.Tasks;
 
-using SteelCSTypes = Autodesk.AdvanceSteel.ConstructionTypes.CSTypes;
 
 using AsyncRvtDataSerializer = RvtDwgAddon.Utils.AsyncRvtDataSerializer;
 
-using ASDataTypes = Autodesk.AdvanceSteel.CADAccess.DataTypes;
 
 namespace RvtDwgAddon
 {

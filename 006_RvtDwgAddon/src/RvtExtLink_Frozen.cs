@@ -3,7 +3,6 @@ namespace RvtDwgAddon
 	using Autodesk.AdvanceSteel.ExternalDb;
 	using Autodesk.Revit.DB;
 	using Autodesk.Revit.DB.Steel;
-	using DotNetRoots.Extensions;
 	using RvtDwgAddon.Utils;
 	using System;
 	using System.Collections.Generic;

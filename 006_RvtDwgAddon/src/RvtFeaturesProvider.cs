@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DotNetRoots.Extensions;
 using RvtDwgAddon;
 using RvtDwgAddon.Utils;
 
@@ -13,7 +12,6 @@ using Autodesk.AdvanceSteel.ConstructionTypes;
 using Autodesk.AdvanceSteel.CADAccess;
 using Autodesk.AdvanceSteel.Geometry;
 
-using AsConn = Autodesk.AdvanceSteel.Connections;
 
 namespace RvtDwgAddon
 {

@@ -13,12 +13,9 @@ using Autodesk.Revit.UI.Events;
 
 using Autodesk.Revit.DB.Events;
 using Autodesk.Revit.DB.Structure.StructuralSections;
-using Autodesk.Revit.DB.Structure.StructuralSections.Steel;
 
 using StructConvert = Autodesk.Revit.DB.Structure;
 
-using ASCAD=Autodesk.AutoCAD.Geometry;
-using CAD =Autodesk.AutoCAD.DatabaseServices;
 using Win = System.Windows;
 
 using AOS=Autodesk.AdvanceSteel;
@@ -28,8 +25,6 @@ using AOSCnx = Autodesk.AdvanceSteel.ConstructionTypes;
 using AOD=Autodesk.AdvanceSteel.DocumentManagement;
 using AOSP=Autodesk.AdvanceSteel.Profiles;
 using AOSC=Autodesk.AdvanceSteel.CADAccess;
-using AOSSDA=Autodesk.AdvanceSteel.SteelDatabaseAccess;
-using AASLinkMg=Autodesk.AdvanceSteel.ASLink;
 using RvtASGConv=RvtASGeomConversions.GeometryConversion;
 
 

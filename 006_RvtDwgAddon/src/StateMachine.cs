@@ -19,7 +19,6 @@ using ASModelerMgd = Autodesk.AdvanceSteel.Modelling;
 using ASGeomMgd = Autodesk.AdvanceSteel.Geometry;
 
 using RvtOptions = Autodesk.Revit.DB.Options;
-using ASDocument = Autodesk.AdvanceSteel.CADAccess.Document;
 using Document = Autodesk.Revit.DB.Document;
 using Autodesk.Revit.DB.Structure.StructuralSections;
 using RvtFamilyMapping;

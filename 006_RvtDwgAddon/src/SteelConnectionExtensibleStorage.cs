@@ -6,11 +6,6 @@ using Autodesk.Revit.DB.Structure;
 using Autodesk.AdvanceSteel.ConstructionTypes;
 using Autodesk.AdvanceSteel.CADAccess;
 using Autodesk.AdvanceSteel.CADLink.Database;
-using ASProfiles;
-using ASDynamicProfiles;
-using DotNetRoots.HardwareUtilities;
-using DotNetRoots.Advance.Utils;
-using RvtASDynamicProfiles;
 
 namespace RvtDwgAddon
 {

@@ -8,7 +8,6 @@ using Autodesk.AdvanceSteel.CADLink.Database;
 using Autodesk.AdvanceSteel.DocumentManagement;
 using Autodesk.AdvanceSteel.Modelling;
 using Autodesk.AdvanceSteel.Utils;
-using Autodesk.AdvanceSteel.Technology.Dispatcher;
 using Autodesk.AdvanceSteel.Modeler;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Steel;

@@ -11,7 +11,6 @@ namespace RvtDwgAddon
 {
   using OM = FilerObject.eOpenMode;
   using FD = FilerObject.eObjectType;
-  using AD = FilerObjectDefinition.eInitBehaviour;
 
   /// <summary>
   /// Caches, per main steel element, its subelements and the numeric ids given to them; the two

@@ -7,12 +7,9 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Steel;
 
 using Autodesk.AdvanceSteel.CADLink.Database;
-using Autodesk.AdvanceSteel.DotNetRoots.Database;
 using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.AdvanceSteel.Profiles;
 
-using AdvanceSteel.Nodes;
-using AdvanceSteel.RealDWG.Export;
 
 using RvtDwgAddon.Transactions;
 using RvtDwgAddon.Tasks;

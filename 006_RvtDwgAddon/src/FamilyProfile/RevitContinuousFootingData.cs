@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.Revit.DB;
-using Autodesk.AdvanceSteel.DotNetRoots.ExtendedGeometry;
 using RvtASGeomConversions;
-using DBG = Autodesk.AdvanceSteel.DotNetRoots.Geometry;
 using Plane = Autodesk.AdvanceSteel.Geometry.Plane;
 
 namespace RvtDwgAddon.FamilyProfile

@@ -3,8 +3,6 @@ using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.AdvanceSteel.Modelling;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
-using AdSymbol = Autodesk.AdvanceSteel.Modelling.Symbol;
-using DbXrefGraph = Autodesk.AutoCAD.DatabaseServices.XrefGraph;
 
 using System.Windows.Controls;
 using System.Windows.Media.Media3D;

@@ -85,6 +85,26 @@ namespace Autodesk.Revit.DB
     {
     }
 
+    public class WallFoundation : Element
+    {
+        public ElementId WallId { get; set; } = ElementId.InvalidElementId;
+    }
+
+    /// <summary>A document's display units.</summary>
+    public class Units
+    {
+        public Units(UnitSystem system) { System = system; }
+        public UnitSystem System { get; }
+    }
+
+    public enum UnitSystem { Metric, Imperial }
+
+    public partial class Document
+    {
+        public Units GetUnits() => new Units(UnitSystem.Metric);
+        public bool IsModelInCloud => false;
+    }
+
     public class RevitLinkInstance : Element
     {
         internal Document LinkDocument { get; set; }
@@ -321,11 +341,6 @@ namespace Autodesk.Revit.DB.Structure
         OriginalDetecting,
         ParentOfAJointWasDeleted,
         SchemaUpdate
-    }
-
-    public class WallFoundation : Element
-    {
-        public ElementId WallId { get; set; } = ElementId.InvalidElementId;
     }
 
     /// <summary>The connection types a provider offers, as the host asks for them.</summary>
