@@ -11,6 +11,7 @@ using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.AdvanceSteel.Modelling;
 using Autodesk.AdvanceSteel.StructuralAnalysis;
 using Autodesk.Revit.DB;
+using Document = Autodesk.Revit.DB.Document;
 using RvtASGeomConversions;
 using RvtDwgAddon.FamilyProfile;
 using RvtDwgAddon.Utils;

@@ -20,6 +20,7 @@ using static Autodesk.AdvanceSteel.Modelling.BoltManager;
 
 
 using Document = Autodesk.Revit.DB.Document;
+using Transaction = Autodesk.Revit.DB.Transaction;
 using RvtSteel = Autodesk.Revit.DB.Steel;
 using AdvSteel = Autodesk.AdvanceSteel;
 using ADS = Autodesk.AdvanceSteel.DotNetRoots;

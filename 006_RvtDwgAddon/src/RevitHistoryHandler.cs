@@ -8,7 +8,7 @@ using Autodesk.AdvanceSteel.Modelling;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Steel;
 using RvtDwgAddon.Utils;
-using RvtDwgAddon.Utils.SteelGraphicsUtilities;
+using static RvtDwgAddon.Utils.SteelGraphicsUtilities;
 using RvtModeler4AS;
 
 namespace RvtDwgAddon

@@ -15,7 +15,7 @@ using RvtASGeomConversions;
 
 namespace RvtDwgAddon
 {
-    class SteelElementProxy : ISteelElement
+    partial class SteelElementProxy : ISteelElement
     {
         Autodesk.Revit.DB.Document _doc;
         ExtObjectId _extId;

@@ -20,7 +20,7 @@ namespace RvtDwgAddon
     /// attached fabrication database, registers the matching change, then flushes pending warnings
     /// so affected elements get a graphical update.
     /// </summary>
-    internal class SteelModelCallback : Autodesk.Revit.DB.Steel.ISteelModelCallback
+    internal partial class SteelModelCallback : Autodesk.Revit.DB.Steel.ISteelModelCallback
     {
         /// <summary>
         /// Creates a contour-based feature (plate, hole, notch, bolt, anchor or stud pattern) from

@@ -8,6 +8,7 @@ using Autodesk.AdvanceSteel.ConstructionTypes;
 using Autodesk.AdvanceSteel.Connection;
 using Autodesk.AdvanceSteel.Modelling;
 using Autodesk.Revit.DB;
+using Document = Autodesk.Revit.DB.Document;
 using Autodesk.AdvanceSteel.DocumentManagement;
 
 

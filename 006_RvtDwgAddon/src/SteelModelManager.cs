@@ -18,6 +18,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Document = Autodesk.Revit.DB.Document;
+using Transaction = Autodesk.Revit.DB.Transaction;
 
 namespace RvtDwgAddon
 {

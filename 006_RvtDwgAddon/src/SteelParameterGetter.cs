@@ -8,7 +8,7 @@ using Autodesk.AdvanceSteel.CADAccess;
 using Autodesk.AdvanceSteel.ConstructionTypes;
 using Autodesk.AdvanceSteel.Modelling;
 using Autodesk.AdvanceSteel.Connection;
-using Autodesk.AdvanceSteel.Modeler.BodyContext;
+using static Autodesk.AdvanceSteel.Modeler.BodyContext;
 using Autodesk.AdvanceSteel.Contours;
 using System;
 using Connector = Autodesk.AdvanceSteel.Modelling.Connector;
