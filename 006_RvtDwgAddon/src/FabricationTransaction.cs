@@ -16,7 +16,6 @@ using Autodesk.Revit.DB.Steel;
 using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.AdvanceSteel.ConstructionTypes;
 using Autodesk.AdvanceSteel.Modelling;
-using static Autodesk.AdvanceSteel.Modelling.BoltManager;
 
 
 using Document = Autodesk.Revit.DB.Document;

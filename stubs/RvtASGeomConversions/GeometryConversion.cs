@@ -64,9 +64,9 @@ namespace RvtASGeomConversions
         {
             if (mm == null)
                 return null;
-            ASMatrix3d scale = new ASMatrix3d();
-            scale.SetToScaling(1.0 / MMPerFoot, new ASPoint3d(0, 0, 0));
-            mm.TransformBy(scale);
+            ASPoint3d[] vertices = mm.Vertices;
+            for (int i = 0; i < vertices.Length; ++i)
+                mm.SetVertexAt(i, vertices[i].ScaleToFeet());
             return mm;
         }
 

@@ -248,6 +248,9 @@ namespace Autodesk.Revit.DB
 
     public class Solid : GeometryObject
     {
+        /// <summary>A solid of the given volume (cubic feet), as a modeler builds it.</summary>
+        public static Solid Create(double volume) => new Solid { Volume = volume };
+
         public double Volume { get; internal set; }
         public double SurfaceArea { get; internal set; }
 

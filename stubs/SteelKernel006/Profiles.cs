@@ -1,0 +1,132 @@
+// Stand-in for the steel kernel's profile catalogue: section types by name, their geometric data, and the dynamic (user-made) profiles a model carries.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using Autodesk.AdvanceSteel.Geometry;
+
+namespace Autodesk.AdvanceSteel.Profiles
+{
+    public class ProfileName
+    {
+        public ProfileName(string fullName) { FullName = fullName ?? string.Empty; }
+        public string FullName { get; }
+    }
+
+    public class DSTVValues
+    {
+        public string DSTVType { get; set; } = "I";
+    }
+
+    /// <summary>
+    /// A section: its class and size (the name is "class#@§@#size" for steel sections), height and
+    /// width (mm), and whether it was made by the user (dynamic).
+    /// </summary>
+    public class ProfileType : IDisposable
+    {
+        public enum eProfType { ASStandardProf, ASESProf, ASDynamicProf }
+
+        public enum eRefAxis { kAuxOrig, kUpperLeft, kUpperSys, kUpperRight, kMidLeft, kSysSys, kMidRight, kLowerLeft, kLowerSys, kLowerRight }
+
+        public enum eCommonData { kHeight, kWidth, kLeft, kRight, kTop, kBottom, kWebThickness, kFlangeThickness }
+
+        private readonly Dictionary<eCommonData, double> _data = new Dictionary<eCommonData, double>();
+
+        public ProfileType(string internalName, eProfType type, double height, double width)
+        {
+            InternalName = internalName ?? string.Empty;
+            Type = type;
+            _data[eCommonData.kHeight] = height;
+            _data[eCommonData.kWidth] = width;
+            _data[eCommonData.kLeft] = width / 2;
+            _data[eCommonData.kRight] = width / 2;
+            _data[eCommonData.kTop] = height / 2;
+            _data[eCommonData.kBottom] = height / 2;
+        }
+
+        public string InternalName { get; }
+        public eProfType Type { get; }
+        public bool IsDynamic => Type == eProfType.ASDynamicProf;
+
+        public double GetGeometricalData(eCommonData what) => _data.TryGetValue(what, out double v) ? v : 0.0;
+
+        /// <summary>The section's box around its system point (y across, z up).</summary>
+        public void GetGeomExtents(out Point3d min, out Point3d max)
+        {
+            min = new Point3d(0, -GetGeometricalData(eCommonData.kLeft), -GetGeometricalData(eCommonData.kBottom));
+            max = new Point3d(0, GetGeometricalData(eCommonData.kRight), GetGeometricalData(eCommonData.kTop));
+        }
+
+        /// <summary>The offset of a reference axis from the section's system point.</summary>
+        public void GetRefOffset(eRefAxis axis, out Vector3d offset)
+        {
+            double y = 0, z = 0;
+            string name = axis.ToString();
+            if (name.Contains("Left")) y = GetGeometricalData(eCommonData.kLeft);
+            if (name.Contains("Right")) y = -GetGeometricalData(eCommonData.kRight);
+            if (name.Contains("Upper")) z = -GetGeometricalData(eCommonData.kTop);
+            if (name.Contains("Lower")) z = GetGeometricalData(eCommonData.kBottom);
+            offset = new Vector3d(0, y, z);
+        }
+
+        public void GetSectionClass(out string sectionClass, out string sectionName)
+        {
+            string[] parts = InternalName.Split(new[] { "#@§@#" }, StringSplitOptions.None);
+            sectionClass = parts[0];
+            sectionName = parts.Length > 1 ? parts[1] : string.Empty;
+        }
+
+        public DSTVValues GetDSTVValues() => new DSTVValues();
+
+        /// <summary>Writes the section: name, kind, height, width.</summary>
+        public void SaveTo(MemoryStream ms)
+        {
+            using (BinaryWriter writer = new BinaryWriter(ms, Encoding.UTF8, true))
+            {
+                writer.Write(InternalName);
+                writer.Write((int)Type);
+                writer.Write(GetGeometricalData(eCommonData.kHeight));
+                writer.Write(GetGeometricalData(eCommonData.kWidth));
+            }
+        }
+
+        public static ProfileType LoadFrom(MemoryStream ms, out int bytesRead)
+        {
+            long start = ms.Position;
+            using (BinaryReader reader = new BinaryReader(ms, Encoding.UTF8, true))
+            {
+                string name = reader.ReadString();
+                eProfType type = (eProfType)reader.ReadInt32();
+                double height = reader.ReadDouble();
+                double width = reader.ReadDouble();
+                bytesRead = (int)(ms.Position - start);
+                return new ProfileType(name, type, height, width);
+            }
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    /// <summary>The profiles known to the kernel: those registered, by name (an unknown name has none).</summary>
+    public static class ProfilesManager
+    {
+        private static readonly Dictionary<string, ProfileType> s_profiles = new Dictionary<string, ProfileType>();
+
+        public static ProfileType GetProfileType(ProfileName name)
+        {
+            if (name == null || !s_profiles.TryGetValue(name.FullName, out ProfileType profile))
+                return null;
+            return profile;
+        }
+
+        public static void Register(ProfileType profile) => RegisterDynamic(profile);
+
+        public static void RegisterDynamic(ProfileType profile)
+        {
+            if (profile != null)
+                s_profiles[profile.InternalName] = profile;
+        }
+    }
+}
