@@ -22,7 +22,7 @@ namespace RvtDwgAddon
         public RevitHistoryHandler(Document doc, bool fine, GraphicsGenerationDataHistory gdh)
         {
             _fineDetailLevel = fine;
-            SteelModelManager.GetInstance().StartSteelGeometryGenerationHistory();
+            Autodesk.Revit.DB.Steel.SteelModelManager.GetInstance().StartSteelGeometryGenerationHistory();
 
             // The history session is started before stored data is restored into it.
             initData(doc, gdh);
@@ -50,7 +50,7 @@ namespace RvtDwgAddon
             {
                 using (MarshalBufferManager mb = new MarshalBufferManager(buffer))
                 {
-                    SteelModelManager.GetInstance().SetHistory(mb.Buffer, mb.BufferSize);
+                    Autodesk.Revit.DB.Steel.SteelModelManager.GetInstance().SetHistory(mb.Buffer, mb.BufferSize);
                 }
             }
         }
@@ -75,13 +75,13 @@ namespace RvtDwgAddon
         {
             if (null != gdh)
             {
-                int bufferSize = SteelModelManager.GetInstance().
+                int bufferSize = Autodesk.Revit.DB.Steel.SteelModelManager.GetInstance().
                     GetHistoryBufferSize(); // NOTE: Returned value should be >= what was requested for allowing forward and backward history. Better that nSize returned is equal with needed size by history contained.
                 if (bufferSize > 0)
                 {
                     using (MarshalBufferManager mb = new MarshalBufferManager(bufferSize))
                     {
-                        int nCopiedData = SteelModelManager.GetInstance().GetHistory(mb.Buffer, mb.BufferSize);
+                        int nCopiedData = Autodesk.Revit.DB.Steel.SteelModelManager.GetInstance().GetHistory(mb.Buffer, mb.BufferSize);
 
                         // When nothing is copied, the buffer already stored in gdh stays as it
                         // was.
@@ -178,7 +178,7 @@ namespace RvtDwgAddon
                 axes = new List<GeometryObject>();
                 foreach (KeyValuePair<GeometryObject, IList<int>> axis in axesAndKeys)
                 {
-                    SteelModelManager.GetInstance().ReferenceAndAddGeometryObjectToHistory(axis.Key, axis.Value);
+                    Autodesk.Revit.DB.Steel.SteelModelManager.GetInstance().ReferenceAndAddGeometryObjectToHistory(axis.Key, axis.Value);
                     axes.Add(axis.Key);
                 }
             }
@@ -197,7 +197,7 @@ namespace RvtDwgAddon
             {
                 // This runs at most once. It also runs from the finalizer, so the session ends
                 // even when Dispose is never called.
-                SteelModelManager.GetInstance().EndSteelGeometryGenerationHistory();
+                Autodesk.Revit.DB.Steel.SteelModelManager.GetInstance().EndSteelGeometryGenerationHistory();
                 _disposedValue = true;
             }
         }

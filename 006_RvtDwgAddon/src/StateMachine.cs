@@ -155,7 +155,7 @@ namespace RvtDwgAddon
         {
             // Linked documents use the linked pending state only in the master process. Everywhere
             // else they go through the host path.
-            if (SteelModelManager.GetInstance().IsMasterProcess() && doc.IsLinked)
+            if (Autodesk.Revit.DB.Steel.SteelModelManager.GetInstance().IsMasterProcess() && doc.IsLinked)
             {
                 if (_stateForLinkedDocBeingOpened != null)
                 {

@@ -41,7 +41,7 @@ namespace RvtDwgAddon
 		{
 			// Only a non-master process listens to modeler processing. In the master, StartBeating
 			// does nothing either.
-			if (!SteelModelManager.GetInstance().IsMasterProcess())
+			if (!Autodesk.Revit.DB.Steel.SteelModelManager.GetInstance().IsMasterProcess())
 			{
 				//subscribing to ModelerProcessing event, happening in Revit modeler
 				RevitModeler.OnModelerProcessing += new RevitModeler.ModelerProcessing(RevitModeler_OnModelerProcessing);
@@ -84,7 +84,7 @@ namespace RvtDwgAddon
 		/// </summary>		//Bolean operations & Solid creation may take over a minute with gigantic models in single thread big assemblies
 		public void StartBeating()
 		{
-			if (!SteelModelManager.GetInstance().IsMasterProcess())
+			if (!Autodesk.Revit.DB.Steel.SteelModelManager.GetInstance().IsMasterProcess())
 			{
 				// One notification is sent immediately, before the thread's first 200 ms sleep.
 				WorkerProgressNotifier.MarkProgress();

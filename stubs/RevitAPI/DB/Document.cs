@@ -151,7 +151,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public enum TransactionStatus { Uninitialized, Started, Committed, RolledBack }
+    public enum TransactionStatus { Uninitialized, Started, Committed, RolledBack, Pending, Proceed }
 
     public partial class Transaction : IDisposable
     {

@@ -21,7 +21,7 @@ namespace Autodesk.Revit.DB
         public static ChangeType GetChangeTypeParameter(ElementId parameterId) => ChangeType.Parameter;
     }
 
-    public class Options
+    public partial class Options
     {
         public bool ComputeReferences { get; set; }
         public bool IncludeNonVisibleObjects { get; set; }
@@ -30,26 +30,26 @@ namespace Autodesk.Revit.DB
 
     public enum ViewDetailLevel { Undefined, Coarse, Medium, Fine }
 
-    public class Level : Element
+    public partial class Level : Element
     {
         public double Elevation { get; set; }
         public double ProjectElevation => Elevation;
     }
 
-    public class Material : Element
+    public partial class Material : Element
     {
         public string MaterialClass { get; set; } = string.Empty;
         public string MaterialCategory { get; set; } = string.Empty;
     }
 
-    public class FamilySymbol : ElementType
+    public partial class FamilySymbol : ElementType
     {
         public string FamilyName { get; set; } = string.Empty;
         public bool IsActive { get; private set; } = true;
         public void Activate() { IsActive = true; }
     }
 
-    public class FamilyInstance : Element
+    public partial class FamilyInstance : Element
     {
         public FamilySymbol Symbol { get; set; }
         public StructuralType StructuralType { get; set; }
@@ -66,32 +66,32 @@ namespace Autodesk.Revit.DB
         public ICollection<ElementId> GetSubComponentIds() => new List<ElementId>();
     }
 
-    public class HostObject : Element
+    public partial class HostObject : Element
     {
     }
 
-    public class Wall : HostObject
+    public partial class Wall : HostObject
     {
         public double Width { get; set; }
         public bool Flipped { get; set; }
         public XYZ Orientation { get; set; } = XYZ.BasisY;
     }
 
-    public class Floor : HostObject
+    public partial class Floor : HostObject
     {
     }
 
-    public class Opening : Element
+    public partial class Opening : Element
     {
     }
 
-    public class WallFoundation : Element
+    public partial class WallFoundation : Element
     {
         public ElementId WallId { get; set; } = ElementId.InvalidElementId;
     }
 
     /// <summary>A document's display units.</summary>
-    public class Units
+    public partial class Units
     {
         public Units(UnitSystem system) { System = system; }
         public UnitSystem System { get; }
@@ -105,20 +105,20 @@ namespace Autodesk.Revit.DB
         public bool IsModelInCloud => false;
     }
 
-    public class RevitLinkInstance : Element
+    public partial class RevitLinkInstance : Element
     {
         internal Document LinkDocument { get; set; }
         public Document GetLinkDocument() => LinkDocument;
         public Transform GetTotalTransform() => Transform.Identity;
     }
 
-    public abstract class Face : GeometryObject
+    public abstract partial class Face : GeometryObject
     {
         public abstract XYZ ComputeNormal(UV point);
         public double Area { get; internal set; }
     }
 
-    public class PlanarFace : Face
+    public partial class PlanarFace : Face
     {
         public XYZ Origin { get; internal set; } = XYZ.Zero;
         public XYZ FaceNormal { get; internal set; } = XYZ.BasisZ;
@@ -127,26 +127,28 @@ namespace Autodesk.Revit.DB
         public override XYZ ComputeNormal(UV point) => FaceNormal;
     }
 
-    public class UV
+    public partial class UV
     {
         public UV(double u, double v) { U = u; V = v; }
         public double U { get; }
         public double V { get; }
     }
 
-    public class CurveArray : IEnumerable<Curve>
+    public partial class CurveArray : IEnumerable<Curve>
     {
         private readonly List<Curve> _curves = new List<Curve>();
         public void Append(Curve curve) => _curves.Add(curve);
         public int Size => _curves.Count;
         public bool IsEmpty => _curves.Count == 0;
+        [System.Runtime.CompilerServices.IndexerName("Curves")]
         public Curve this[int index] => _curves[index];
+        public Curve get_Item(int index) => _curves[index];
         public void Clear() => _curves.Clear();
         public IEnumerator<Curve> GetEnumerator() => _curves.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class CurveArrArray : IEnumerable<CurveArray>
+    public partial class CurveArrArray : IEnumerable<CurveArray>
     {
         private readonly List<CurveArray> _arrays = new List<CurveArray>();
         public void Append(CurveArray array) => _arrays.Add(array);
@@ -156,21 +158,21 @@ namespace Autodesk.Revit.DB
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class ElementMulticategoryFilter : ElementFilter
+    public partial class ElementMulticategoryFilter : ElementFilter
     {
         private readonly HashSet<int> _categories;
         public ElementMulticategoryFilter(ICollection<BuiltInCategory> categories) { _categories = new HashSet<int>(categories.Select(c => (int)c)); }
         public override bool PassesFilter(Element element) => element?.Category != null && _categories.Contains(element.Category.Id.IntegerValue);
     }
 
-    public class ElementMulticlassFilter : ElementFilter
+    public partial class ElementMulticlassFilter : ElementFilter
     {
         private readonly List<Type> _types;
         public ElementMulticlassFilter(IList<Type> types) { _types = types.ToList(); }
         public override bool PassesFilter(Element element) => element != null && _types.Any(t => t.IsInstanceOfType(element));
     }
 
-    public class LogicalAndFilter : ElementFilter
+    public partial class LogicalAndFilter : ElementFilter
     {
         private readonly List<ElementFilter> _filters;
         public LogicalAndFilter(IList<ElementFilter> filters) { _filters = filters.ToList(); }
@@ -178,21 +180,21 @@ namespace Autodesk.Revit.DB
         public override bool PassesFilter(Element element) => _filters.All(f => f.PassesFilter(element));
     }
 
-    public class ElementIsElementTypeFilter : ElementFilter
+    public partial class ElementIsElementTypeFilter : ElementFilter
     {
         private readonly bool _inverted;
         public ElementIsElementTypeFilter(bool inverted) { _inverted = inverted; }
         public override bool PassesFilter(Element element) => (element is ElementType) != _inverted;
     }
 
-    public class Outline
+    public partial class Outline
     {
         public Outline(XYZ min, XYZ max) { MinimumPoint = min; MaximumPoint = max; }
         public XYZ MinimumPoint { get; }
         public XYZ MaximumPoint { get; }
     }
 
-    public class BoundingBoxIntersectsFilter : ElementFilter
+    public partial class BoundingBoxIntersectsFilter : ElementFilter
     {
         private readonly Outline _outline;
         public BoundingBoxIntersectsFilter(Outline outline) { _outline = outline; }
@@ -205,7 +207,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>The kinds of change an updater's trigger reacts to.</summary>
-    public class ChangeType
+    public partial class ChangeType
     {
         [Flags]
         internal enum Kind { None = 0, Any = 1, ElementAddition = 2, ElementDeletion = 4, Geometry = 8, Parameter = 16 }
@@ -236,7 +238,7 @@ namespace Autodesk.Revit.DB
         Views
     }
 
-    public class UpdaterId
+    public partial class UpdaterId
     {
         public UpdaterId(AddInId addInId, Guid guid) { AddInId = addInId; Guid = guid; }
         public AddInId AddInId { get; }
@@ -247,7 +249,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>What a transaction changed, handed to an updater whose trigger it matched.</summary>
-    public class UpdaterData
+    public partial class UpdaterData
     {
         private readonly Document _document;
         internal UpdaterData(Document document, ICollection<ElementId> added, ICollection<ElementId> modified, ICollection<ElementId> deleted)
@@ -273,7 +275,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>The updaters the host runs when a transaction changes elements their triggers name.</summary>
-    public static class UpdaterRegistry
+    public static partial class UpdaterRegistry
     {
         internal class Registration
         {
@@ -313,7 +315,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public static class WorksharingUtils
+    public static partial class WorksharingUtils
     {
         public static CheckoutStatus GetCheckoutStatus(Document document, ElementId elementId) => CheckoutStatus.OwnedByCurrentUser;
     }
@@ -344,7 +346,7 @@ namespace Autodesk.Revit.DB.Structure
     }
 
     /// <summary>The connection types a provider offers, as the host asks for them.</summary>
-    public class StructuralConnectionsProviderData
+    public partial class StructuralConnectionsProviderData
     {
         internal StructuralConnectionsProviderData(Document document) { Document = document; }
         public Document Document { get; }
@@ -353,7 +355,7 @@ namespace Autodesk.Revit.DB.Structure
     }
 
     /// <summary>One connection type's description, filled by the provider.</summary>
-    public class StructuralConnectionTypeInfoData
+    public partial class StructuralConnectionTypeInfoData
     {
         internal StructuralConnectionTypeInfoData(Document document, Guid connectionTypeGuid) { Document = document; ConnectionTypeGuid = connectionTypeGuid; }
         public Document Document { get; }
@@ -378,7 +380,7 @@ namespace Autodesk.Revit.DB.Structure
         bool GetTypeCodeCheckingStatus(StructuralConnectionTypeInfoData data);
     }
 
-    public static class StructuralConnectionsProviderRegistry
+    public static partial class StructuralConnectionsProviderRegistry
     {
         internal static IStructuralConnectionsProvider Provider { get; private set; }
 
@@ -390,7 +392,7 @@ namespace Autodesk.Revit.DB.Structure
 
 namespace Autodesk.Revit.DB.Structure.StructuralSections
 {
-    public class StructuralSection
+    public partial class StructuralSection
     {
         public StructuralSectionShape StructuralSectionShape { get; set; }
     }
@@ -404,7 +406,7 @@ namespace Autodesk.Revit.DB.Structure.StructuralSections.Steel
 
 namespace Autodesk.Revit.DB.ExternalService
 {
-    public class ExternalServiceId
+    public partial class ExternalServiceId
     {
         public ExternalServiceId(Guid guid) { Guid = guid; }
         public Guid Guid { get; }

@@ -21,12 +21,12 @@ namespace Autodesk.Revit.DB.Events
         TransactionRolledBack
     }
 
-    public class RevitAPIEventArgs : EventArgs
+    public partial class RevitAPIEventArgs : EventArgs
     {
     }
 
     /// <summary>Base of the events about one document.</summary>
-    public class DocumentEventArgs : RevitAPIEventArgs
+    public partial class DocumentEventArgs : RevitAPIEventArgs
     {
         internal DocumentEventArgs(Document document, RevitAPIEventStatus status = RevitAPIEventStatus.Succeeded)
         {
@@ -39,38 +39,38 @@ namespace Autodesk.Revit.DB.Events
         public int DocumentId => Document != null ? Document.DocumentId : -1;
     }
 
-    public class DocumentCreatingEventArgs : RevitAPIEventArgs { }
-    public class DocumentCreatedEventArgs : DocumentEventArgs { internal DocumentCreatedEventArgs(Document d, RevitAPIEventStatus s) : base(d, s) { } }
-    public class DocumentOpeningEventArgs : RevitAPIEventArgs
+    public partial class DocumentCreatingEventArgs : RevitAPIEventArgs { }
+    public partial class DocumentCreatedEventArgs : DocumentEventArgs { internal DocumentCreatedEventArgs(Document d, RevitAPIEventStatus s) : base(d, s) { } }
+    public partial class DocumentOpeningEventArgs : RevitAPIEventArgs
     {
         internal DocumentOpeningEventArgs(string pathName) { PathName = pathName; }
         public string PathName { get; }
     }
-    public class DocumentOpenedEventArgs : DocumentEventArgs { internal DocumentOpenedEventArgs(Document d, RevitAPIEventStatus s) : base(d, s) { } }
-    public class DocumentClosingEventArgs : DocumentEventArgs { internal DocumentClosingEventArgs(Document d) : base(d) { } }
-    public class DocumentClosedEventArgs : RevitAPIEventArgs
+    public partial class DocumentOpenedEventArgs : DocumentEventArgs { internal DocumentOpenedEventArgs(Document d, RevitAPIEventStatus s) : base(d, s) { } }
+    public partial class DocumentClosingEventArgs : DocumentEventArgs { internal DocumentClosingEventArgs(Document d) : base(d) { } }
+    public partial class DocumentClosedEventArgs : RevitAPIEventArgs
     {
         internal DocumentClosedEventArgs(int documentId, RevitAPIEventStatus status) { DocumentId = documentId; Status = status; }
         public int DocumentId { get; }
         public RevitAPIEventStatus Status { get; }
     }
-    public class DocumentSavingEventArgs : DocumentEventArgs { internal DocumentSavingEventArgs(Document d) : base(d) { } }
-    public class DocumentSavingAsEventArgs : DocumentEventArgs
+    public partial class DocumentSavingEventArgs : DocumentEventArgs { internal DocumentSavingEventArgs(Document d) : base(d) { } }
+    public partial class DocumentSavingAsEventArgs : DocumentEventArgs
     {
         internal DocumentSavingAsEventArgs(Document d, string pathName) : base(d) { PathName = pathName; }
         public string PathName { get; }
     }
-    public class DocumentSynchronizingWithCentralEventArgs : DocumentEventArgs { internal DocumentSynchronizingWithCentralEventArgs(Document d) : base(d) { } }
-    public class DocumentSynchronizedWithCentralEventArgs : DocumentEventArgs { internal DocumentSynchronizedWithCentralEventArgs(Document d, RevitAPIEventStatus s) : base(d, s) { } }
-    public class LinkedResourceOpeningEventArgs : RevitAPIEventArgs
+    public partial class DocumentSynchronizingWithCentralEventArgs : DocumentEventArgs { internal DocumentSynchronizingWithCentralEventArgs(Document d) : base(d) { } }
+    public partial class DocumentSynchronizedWithCentralEventArgs : DocumentEventArgs { internal DocumentSynchronizedWithCentralEventArgs(Document d, RevitAPIEventStatus s) : base(d, s) { } }
+    public partial class LinkedResourceOpeningEventArgs : RevitAPIEventArgs
     {
         internal LinkedResourceOpeningEventArgs(string pathName) { PathName = pathName; }
         public string PathName { get; }
     }
-    public class LinkedResourceOpenedEventArgs : DocumentEventArgs { internal LinkedResourceOpenedEventArgs(Document d, RevitAPIEventStatus s) : base(d, s) { } }
+    public partial class LinkedResourceOpenedEventArgs : DocumentEventArgs { internal LinkedResourceOpenedEventArgs(Document d, RevitAPIEventStatus s) : base(d, s) { } }
 
     /// <summary>What a transaction (or its undo or redo) changed in a document.</summary>
-    public class DocumentChangedEventArgs : RevitAPIEventArgs
+    public partial class DocumentChangedEventArgs : RevitAPIEventArgs
     {
         private readonly Document _document;
 
@@ -145,7 +145,7 @@ namespace Autodesk.Revit.DB
         public bool IsLinked { get; internal set; }
     }
 
-    public class AddInId
+    public partial class AddInId
     {
         public AddInId(Guid guid) { Guid = guid; }
         public Guid Guid { get; }

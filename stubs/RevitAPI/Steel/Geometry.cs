@@ -8,7 +8,7 @@ using Autodesk.Revit.Proxy.DB;
 namespace Autodesk.Revit.DB
 {
     /// <summary>Base of the host's API objects; each can hand the host its proxy.</summary>
-    public class APIObject : IDisposable
+    public partial class APIObject : IDisposable
     {
         private object m_proxy;
 
@@ -79,7 +79,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>A rigid (or scaled, mirrored) transform: origin and three basis vectors.</summary>
-    public class Transform : APIObject
+    public partial class Transform : APIObject
     {
         public Transform(Transform source)
         {
@@ -159,11 +159,11 @@ namespace Autodesk.Revit.DB
         internal override object CreateProxy() => new TransformProxy(this);
     }
 
-    public abstract class Surface : GeometryObject
+    public abstract partial class Surface : GeometryObject
     {
     }
 
-    public class Plane : Surface
+    public partial class Plane : Surface
     {
         private Plane(XYZ origin, XYZ xVec, XYZ yVec)
         {
@@ -190,19 +190,19 @@ namespace Autodesk.Revit.DB
         internal override object CreateProxy() => new PlaneProxy(this);
     }
 
-    public class GeometryObject : APIObject
+    public partial class GeometryObject : APIObject
     {
         internal override object CreateProxy() => new GeometryObjectProxy(this);
     }
 
-    public abstract class Curve : GeometryObject
+    public abstract partial class Curve : GeometryObject
     {
         public abstract XYZ GetEndPoint(int index);
         public virtual double Length => GetEndPoint(0).DistanceTo(GetEndPoint(1));
         public abstract Curve CreateTransformed(Transform transform);
     }
 
-    public class Line : Curve
+    public partial class Line : Curve
     {
         private readonly XYZ _start, _end;
 
@@ -219,7 +219,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>A chain of curves, each starting where the previous one ends.</summary>
-    public class CurveLoop : APIObject, IEnumerable<Curve>
+    public partial class CurveLoop : APIObject, IEnumerable<Curve>
     {
         private readonly List<Curve> _curves = new List<Curve>();
 
@@ -246,7 +246,7 @@ namespace Autodesk.Revit.DB
         internal new CurveLoopProxy getProxy() => (CurveLoopProxy)base.getProxy();
     }
 
-    public class Solid : GeometryObject
+    public partial class Solid : GeometryObject
     {
         /// <summary>A solid of the given volume (cubic feet), as a modeler builds it.</summary>
         public static Solid Create(double volume) => new Solid { Volume = volume };
@@ -257,7 +257,7 @@ namespace Autodesk.Revit.DB
         internal override object CreateProxy() => new SolidProxy(this);
     }
 
-    public class GeometryElement : GeometryObject, IEnumerable<GeometryObject>
+    public partial class GeometryElement : GeometryObject, IEnumerable<GeometryObject>
     {
         internal readonly List<GeometryObject> Objects = new List<GeometryObject>();
 
@@ -267,51 +267,51 @@ namespace Autodesk.Revit.DB
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class GeometryInstance : GeometryObject
+    public partial class GeometryInstance : GeometryObject
     {
         internal GeometryElement Geometry { get; set; } = new GeometryElement();
         public GeometryElement GetInstanceGeometry() => Geometry;
     }
 
-    public abstract class ParameterValue : APIObject
+    public abstract partial class ParameterValue : APIObject
     {
         internal override object CreateProxy() => new ParameterValueProxy(this);
         internal new ParameterValueProxy getProxy() => (ParameterValueProxy)base.getProxy();
     }
 
-    public class IntegerParameterValue : ParameterValue
+    public partial class IntegerParameterValue : ParameterValue
     {
         public IntegerParameterValue() { }
         public IntegerParameterValue(int value) { Value = value; }
         public int Value { get; set; }
     }
 
-    public class DoubleParameterValue : ParameterValue
+    public partial class DoubleParameterValue : ParameterValue
     {
         public DoubleParameterValue() { }
         public DoubleParameterValue(double value) { Value = value; }
         public double Value { get; set; }
     }
 
-    public class StringParameterValue : ParameterValue
+    public partial class StringParameterValue : ParameterValue
     {
         public StringParameterValue() { }
         public StringParameterValue(string value) { Value = value; }
         public string Value { get; set; }
     }
 
-    public class ElementIdParameterValue : ParameterValue
+    public partial class ElementIdParameterValue : ParameterValue
     {
         public ElementIdParameterValue() { }
         public ElementIdParameterValue(ElementId value) { Value = value; }
         public ElementId Value { get; set; }
     }
 
-    public class NullParameterValue : ParameterValue
+    public partial class NullParameterValue : ParameterValue
     {
     }
 
-    public class FailureDefinitionId
+    public partial class FailureDefinitionId
     {
         public FailureDefinitionId(Guid guid) { Guid = guid; }
         public Guid Guid { get; }
@@ -319,7 +319,7 @@ namespace Autodesk.Revit.DB
         public override int GetHashCode() => Guid.GetHashCode();
     }
 
-    public class FailureMessage : APIObject
+    public partial class FailureMessage : APIObject
     {
         private readonly List<ElementId> _failing = new List<ElementId>();
 
@@ -338,7 +338,7 @@ namespace Autodesk.Revit.DB
 namespace Autodesk.Revit.DB.Structure
 {
     /// <summary>A point where an element enters a connection.</summary>
-    public class ConnectionInputPoint : APIObject
+    public partial class ConnectionInputPoint : APIObject
     {
         public ConnectionInputPoint(ElementId elementId, XYZ point) { ElementId = elementId; Point = point; }
         public ElementId ElementId { get; }

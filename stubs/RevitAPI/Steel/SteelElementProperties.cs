@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace Autodesk.Revit.DB.Steel
 {
-    public class SteelElementProperties
+    public partial class SteelElementProperties
     {
         private const string UidParameter = "SteelElementUid";
         private const string DetachedParameter = "SteelElementDetachedFromFamily";

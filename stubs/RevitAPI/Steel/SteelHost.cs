@@ -220,7 +220,7 @@ namespace Autodesk.Revit.DB.Steel
     }
 
     /// <summary>A steel element's input element: the Revit element and the steel object it stands for.</summary>
-    public class SteelInputMemberInfo
+    public partial class SteelInputMemberInfo
     {
         public SteelInputMemberInfo(ElementId elementId, Guid guid) { ElementId = elementId; GUID = guid; }
         public ElementId ElementId { get; }
