@@ -108,7 +108,7 @@ namespace RvtDwgAddon
         /// </summary>
         internal static bool ISSMALLER(double first, double second, double tol = 1e-08) { return (first < (second - tol - tol * Math.Abs(second))); }
 
-        internal static bool ISEQUAL(double first, double second, double tol = 0.0001) {
+        internal static bool ISEQUAL(this double first, double second, double tol = 0.0001) {
             // Compares the squared difference with tol, so the default 0.0001 accepts differences
             // up to 0.01, not 0.0001.
             return ((first - second) * (first - second) < tol);

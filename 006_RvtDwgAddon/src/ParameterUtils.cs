@@ -70,7 +70,7 @@ namespace RvtDwgAddon
     /// Silently does nothing for null, read-only or invalid parameters, null values, unsupported
     /// types and any Revit failure.
     /// </summary>
-    internal static void SetParameterValue<T>(Parameter parameter, T value)
+    internal static void SetParameterValue<T>(this Parameter parameter, T value)
     {
       try
       {

@@ -119,7 +119,7 @@ namespace RvtASGeomConversions
         /// <summary>
         /// The host transform as a steel coordinate system; the origin is scaled to millimetres.
         /// </summary>
-        public static ASMatrix3d ToMatrix(this Transform trf)
+        public static ASMatrix3d ToMatrix3d(this Transform trf)
         {
             ASMatrix3d m = new ASMatrix3d();
             m.SetCoordSystem(trf.Origin.ToPoint().ScaleToMM(), trf.BasisX.ToVector(), trf.BasisY.ToVector(), trf.BasisZ.ToVector());
