@@ -167,7 +167,7 @@ namespace Tests.Servers
 
         /// <summary>What the login screen does: the browser's sign-in gives a code, and
         /// LoginService exchanges it for the token.</summary>
-        private async Task<AuthenticationData> SignIn()
+        internal static async Task<AuthenticationData> SignIn()
         {
             var loginUrl = $"{ApplicationSettings.AuthenticationUrl}{ApplicationSettings.Authorize}?client_id={ApplicationSettings.ClientId}&redirect_uri={ApplicationSettings.RedirectUrl}/oauth_callback&state=AbCde";
             using (var browser = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }))

@@ -110,7 +110,7 @@ namespace PelnoDor.Controller
                 // Any exception ends here, whether from the request, reading the body or malformed
                 // JSON. The user sees one message and the caller gets an empty list instead of an
                 // exception.
-                MessageBox.Show("Unable to connect to the technical online database");
+                ShowMessage("Unable to connect to the technical online database");
                 return new List<FamilyRegion>();
             }
         }
@@ -156,7 +156,7 @@ namespace PelnoDor.Controller
             catch (Exception ex)
             {
                 // The exception text is appended after a line break so the user sees the cause.
-                MessageBox.Show($"Unable to connect to the countrypicker {Environment.NewLine}{ex.Message}");
+                ShowMessage($"Unable to connect to the countrypicker {Environment.NewLine}{ex.Message}");
                 return new List<Country>();
             }
         }
@@ -249,5 +249,13 @@ namespace PelnoDor.Controller
 
             return model;
         }        
+
+        /// <summary>
+        /// The message box in a method of its own, so that the downloads run where WPF is missing.
+        /// </summary>
+        private static void ShowMessage(string message)
+        {
+            MessageBox.Show(message);
+        }
     }
 }

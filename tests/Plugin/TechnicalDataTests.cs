@@ -1,0 +1,58 @@
+using System.Linq;
+using System.Threading.Tasks;
+using PelnoDor.Controller;
+using Plugins.Common;
+using Plugins.Infrastructure.Services;
+using Tests.Servers;
+using Xunit;
+
+namespace Tests.Plugin
+{
+    /// <summary>The anchor-database update's download, against the server stand-in.</summary>
+    public class TechnicalDataTests : IClassFixture<ServerFixture>
+    {
+        private readonly ServerFixture fixture;
+
+        public TechnicalDataTests(ServerFixture fixture)
+        {
+            this.fixture = fixture;
+            ApplicationSettings.PluginAssemblyLocation = fixture.Settings;
+        }
+
+        /// <summary>The controller points the settings at its own .config (port 5080): back to the fixture's server.</summary>
+        private TechnicalDBController Controller(AuthenticationService authentication)
+        {
+            var controller = new TechnicalDBController(authentication);
+            ApplicationSettings.PluginAssemblyLocation = fixture.Settings;
+            return controller;
+        }
+
+        [Fact]
+        public async Task Download_KeepsTheCountrysFamilies_AndWhatBelongsToThem()
+        {
+            var controller = Controller(new AuthenticationService { Data = await ServerJobsTests.SignIn() });
+
+            var countryId = await new PelnoDorLoader(controller).GetCountryId("United Kingdom");
+            var model = await controller.FillPelnoDor(countryId.Value);
+
+            Assert.Equal("United Kingdom", model.Country.Region);
+            Assert.Equal(new[] { 1, 3 }, model.FastenerFamilies.Select(f => f.ID));
+            Assert.Equal(new[] { 1, 2, 3, 4, 7, 8 }, model.Fasteners.Select(f => f.Id));
+            Assert.Equal(model.Fasteners.Select(f => f.Id), model.FastenerComponents.Select(c => c.Id));
+            Assert.Equal(new[] { 1, 2, 3, 4, 7, 8 }, model.Inserts.Select(i => i.ID));
+            Assert.Equal(new[] { 1, 2 }, model.Mortars.Select(m => m.ID));
+            Assert.Equal(3, model.MortarPackSizes.Count);
+        }
+
+        [Fact]
+        public async Task Download_WithoutAToken_FindsNoCountry_AndNoData()
+        {
+            var controller = Controller(new AuthenticationService());
+
+            Assert.Null(await new PelnoDorLoader(controller).GetCountryId("Germany"));
+            var model = await controller.FillPelnoDor(1);
+            Assert.Null(model.Country);
+            Assert.Empty(model.Fasteners);
+        }
+    }
+}
