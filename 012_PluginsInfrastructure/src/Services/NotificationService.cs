@@ -25,11 +25,12 @@ namespace Plugins.Infrastructure.Services
         {
             get
             {
-                // Any state other than Connected, including connecting and reconnecting, reports
-                // as Disconnected.
+                // No connection yet reports as Closed, which is what the designs screen waits for
+                // before it connects. Any other state than Connected, including connecting and
+                // reconnecting, reports as Disconnected.
                 if (Connection is null)
                 {
-                    return NotificationConnectionState.Disconnected;
+                    return NotificationConnectionState.Closed;
                 }
 
                 if (Connection.State == HubConnectionState.Connected)

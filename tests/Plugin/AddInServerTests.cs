@@ -1,5 +1,11 @@
+using System;
 using System.Linq;
+using System.Net;
 using System.Threading.Tasks;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.UI;
+using Plugins.Common.Interfaces.Services;
+using Revit.Plugin;
 using PelnoDor.Controller;
 using Plugins.Common;
 using Plugins.Infrastructure.Services;
@@ -8,12 +14,12 @@ using Xunit;
 
 namespace Tests.Plugin
 {
-    /// <summary>The anchor-database update's download, against the server stand-in.</summary>
-    public class TechnicalDataTests : IClassFixture<ServerFixture>
+    /// <summary>The add-in's jobs that reach the servers, against the server stand-in.</summary>
+    public class AddInServerTests : IClassFixture<ServerFixture>
     {
         private readonly ServerFixture fixture;
 
-        public TechnicalDataTests(ServerFixture fixture)
+        public AddInServerTests(ServerFixture fixture)
         {
             this.fixture = fixture;
             ApplicationSettings.PluginAssemblyLocation = fixture.Settings;
@@ -53,6 +59,29 @@ namespace Tests.Plugin
             var model = await controller.FillPelnoDor(1);
             Assert.Null(model.Country);
             Assert.Empty(model.Fasteners);
+        }
+
+        [Fact]
+        public async Task Shutdown_LogsTheUserOut()
+        {
+            var host = new UIControlledApplication(new UIApplication(new ControlledApplication("2022", LanguageType.English_USA)));
+            var addIn = new Startup();
+            addIn.OnStartup(host);
+            ApplicationSettings.PluginAssemblyLocation = fixture.Settings;
+            var authentication = IoC.Get<IAuthenticationService>();
+            authentication.Data = await ServerJobsTests.SignIn();
+            var http = new HttpProviderService(authentication);
+            var list = $"{ApplicationSettings.IntegrationServiceServerUrl}api/document/Revit/listDocuments/false";
+            Assert.Equal(HttpStatusCode.OK, (await http.GetAsync(list)).StatusCode);
+
+            addIn.OnShutdown(host);
+
+            // The logout is not awaited by the add-in.
+            for (var i = 0; i < 100 && (await http.GetAsync(list)).StatusCode != HttpStatusCode.Unauthorized; i++)
+            {
+                await Task.Delay(100);
+            }
+            Assert.Equal(HttpStatusCode.Unauthorized, (await http.GetAsync(list)).StatusCode);
         }
     }
 }
