@@ -10,16 +10,20 @@ internal static unsafe partial class ObjectsApiEntry
         return v;
     }
 
-    public static void BeamSetEnds(void* beam, AstGeomPoint3d* start, AstGeomPoint3d* end)
-    {
-        Kernel.Set(beam, "SysStart", Kernel.Snap(start, sizeof(AstGeomPoint3d)));
-        Kernel.Set(beam, "SysEnd", Kernel.Snap(end, sizeof(AstGeomPoint3d)));
-    }
-
-    /// <summary>The length of the system line less the shortenings at both ends.</summary>
+    /// <summary>
+    /// The length of the beam's body: the system line less what the shortening features at its
+    /// ends cut off.
+    /// </summary>
     public static double BeamLength(void* beam)
     {
-        return V.Len(V.Sub(BeamEnd(beam, false), BeamEnd(beam, true))) - GetDouble(beam, "LengthOffsetStart") - GetDouble(beam, "LengthOffsetEnd");
+        double length = Module1.dvf((ASObjectsAPI.Beam*)beam);
+        foreach (object item in Kernel.Obj(beam).Items)
+        {
+            KernelObject f = NativeHeap.Cell<KernelObject>((void*)(System.IntPtr)item);
+            if (f != null && f.Kind == (int)ASObjectsAPI.FilerObject.eObjectType.kBeamShortening)
+                length -= GetDouble((void*)(System.IntPtr)item, "InsLength");
+        }
+        return length;
     }
 
     /// <summary>The start (or end) point moved offset along the system line, towards the other end.</summary>
@@ -28,5 +32,41 @@ internal static unsafe partial class ObjectsApiEntry
         double[] s = BeamEnd(beam, true), e = BeamEnd(beam, false);
         double[] dir = V.Unit(start ? V.Sub(e, s) : V.Sub(s, e));
         return V.Block(sizeof(AstGeomPoint3d), V.Add(start ? s : e, V.Mul(dir, offset)));
+    }
+
+    public static double[] GetDoubles(void* p, string key, int count)
+    {
+        object[] found = Kernel.Get(p, key);
+        double[] values = new double[count];
+        for (int i = 0; i < count; i++) values[i] = Kernel.At(found, i, 0.0);
+        return values;
+    }
+
+    internal static double SysLength(void* beam)
+    {
+        return V.Len(V.Sub(BeamEnd(beam, false), BeamEnd(beam, true)));
+    }
+}
+
+internal static unsafe partial class Module1
+{
+    public static double dvf(ASObjectsAPI.Beam* beam) { return ObjectsApiEntry.SysLength(beam); }
+
+    public static void dum(ASObjectsAPI.Beam* beam, AstGeomPoint3d* start, AstGeomPoint3d* end)
+    {
+        duo(beam, start);
+        dun(beam, end);
+    }
+
+    public static bool duo(ASObjectsAPI.Beam* beam, AstGeomPoint3d* start)
+    {
+        Kernel.Set(beam, "SysStart", Kernel.Snap(start, sizeof(AstGeomPoint3d)));
+        return true;
+    }
+
+    public static bool dun(ASObjectsAPI.Beam* beam, AstGeomPoint3d* end)
+    {
+        Kernel.Set(beam, "SysEnd", Kernel.Snap(end, sizeof(AstGeomPoint3d)));
+        return true;
     }
 }

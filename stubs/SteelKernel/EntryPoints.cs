@@ -33,18 +33,6 @@ internal static unsafe partial class Module1
         return Kernel.At(found, 0, default(int));
     }
 
-    public static ASObjectsAPI.Node* AutoConstructionObject_get_AdjacentNode(ASObjectsAPI.AutoConstructionObject* a0)
-    {
-        object[] found = Kernel.Get(a0, "AdjacentNode");
-        return found != null ? (ASObjectsAPI.Node*)Kernel.Ptr(found, 0) : (ASObjectsAPI.Node*)Kernel.NewObject();
-    }
-
-    public static ASObjectsAPI.AutoConstructionObject* Node_get_AdjacentAutoConstructionObject(ASObjectsAPI.Node* a0)
-    {
-        object[] found = Kernel.Get(a0, "AdjacentAutoConstructionObject");
-        return found != null ? (ASObjectsAPI.AutoConstructionObject*)Kernel.Ptr(found, 0) : (ASObjectsAPI.AutoConstructionObject*)Kernel.NewObject();
-    }
-
     public static void Node__AddJointRelation(ASObjectsAPI.Node* a0, ASObjectsAPI.AutoConstructionObject* a1)
     {
         Kernel.Set(a0, "AddJointRelation", Kernel.P(a1));
@@ -303,12 +291,6 @@ internal static unsafe partial class Module1
         return (ASObjectsAPI.PassiveConstructionObject*)Kernel.Ptr(found, 0);
     }
 
-    public static ASObjectsAPI.FilerObject* edj(ASObjectsAPI.FeatureObject* a0)
-    {
-        object[] found = Kernel.Get(a0, "Owner");
-        return (ASObjectsAPI.FilerObject*)Kernel.Ptr(found, 0);
-    }
-
     public static int edi(ASObjectsAPI.FeatureObject* a0)
     {
         object[] found = Kernel.Get(a0, "ObjectIndex");
@@ -335,10 +317,6 @@ internal static unsafe partial class Module1
     {
         object[] found = Kernel.Get(a0, "IsFromFitter");
         return Kernel.At(found, 0, default(bool));
-    }
-
-    public static void eda(ASObjectsAPI.FeatureObject* a0)
-    {
     }
 
     public static bool diq(ASObjectsAPI.PlateFeatWeldPreparation* a0)
@@ -427,17 +405,6 @@ internal static unsafe partial class Module1
     public static void dib(ASObjectsAPI.PlateFeatWeldPreparation* a0, bool a1, bool a2)
     {
         Kernel.Set(a0, "UseEqualisationOnRight", Kernel.V(a1), Kernel.V(a2));
-    }
-
-    public static ASObjectsAPI.Arranger* cyy(ASObjectsAPI.Connector* a0)
-    {
-        object[] found = Kernel.Get(a0, "Arranger");
-        return (ASObjectsAPI.Arranger*)Kernel.Ptr(found, 0);
-    }
-
-    public static void cyz(ASObjectsAPI.Connector* a0, ASObjectsAPI.Arranger* a1)
-    {
-        Kernel.Set(a0, "Arranger", Kernel.P(a1));
     }
 
     public static void cyx(ASObjectsAPI.Connector* a0, ASObjectsAPI.Arranger.eArrangerType a1)
@@ -802,12 +769,6 @@ internal static unsafe partial class Module1
         Kernel.Set(a0, "VertexIndex", Kernel.V(a1));
     }
 
-    public static int dwc(ASObjectsAPI.BoltPattern* a0)
-    {
-        object[] found = Kernel.Get(a0, "NumberOfScrews");
-        return Kernel.At(found, 0, default(int));
-    }
-
     public static bool dwb(ASObjectsAPI.BoltPattern* a0)
     {
         object[] found = Kernel.Get(a0, "IsInverted");
@@ -891,104 +852,6 @@ internal static unsafe partial class Module1
         return Kernel.At(found, 0, default(int));
     }
 
-    public static int dnr(ASObjectsAPI.AnchorPattern* a0)
-    {
-        object[] found = Kernel.Get(a0, "Nx");
-        return Kernel.At(found, 0, default(int));
-    }
-
-    public static void dnq(ASObjectsAPI.AnchorPattern* a0, int a1)
-    {
-        Kernel.Set(a0, "Nx", Kernel.V(a1));
-    }
-
-    public static int dnp(ASObjectsAPI.AnchorPattern* a0)
-    {
-        object[] found = Kernel.Get(a0, "Ny");
-        return Kernel.At(found, 0, default(int));
-    }
-
-    public static void dno(ASObjectsAPI.AnchorPattern* a0, int a1)
-    {
-        Kernel.Set(a0, "Ny", Kernel.V(a1));
-    }
-
-    public static double dnn(ASObjectsAPI.AnchorPattern* a0)
-    {
-        object[] found = Kernel.Get(a0, "Length");
-        return Kernel.At(found, 0, default(double));
-    }
-
-    public static void dnm(ASObjectsAPI.AnchorPattern* a0, double a1, int a2)
-    {
-        Kernel.Set(a0, "ArrangerLength", Kernel.V(a1), Kernel.V(a2));
-    }
-
-    public static void dnm(ASObjectsAPI.AnchorPattern* a0, double a1)
-    {
-        Kernel.Set(a0, "ArrangerLength", Kernel.V(a1));
-    }
-
-    public static double dnl(ASObjectsAPI.AnchorPattern* a0)
-    {
-        object[] found = Kernel.Get(a0, "Height");
-        return Kernel.At(found, 0, default(double));
-    }
-
-    public static void dnk(ASObjectsAPI.AnchorPattern* a0, double a1, int a2)
-    {
-        Kernel.Set(a0, "ArrangerHeight", Kernel.V(a1), Kernel.V(a2));
-    }
-
-    public static void dnk(ASObjectsAPI.AnchorPattern* a0, double a1)
-    {
-        Kernel.Set(a0, "ArrangerHeight", Kernel.V(a1));
-    }
-
-    public static double dnj(ASObjectsAPI.AnchorPattern* a0)
-    {
-        object[] found = Kernel.Get(a0, "Dx");
-        return Kernel.At(found, 0, default(double));
-    }
-
-    public static void dni(ASObjectsAPI.AnchorPattern* a0, double a1)
-    {
-        Kernel.Set(a0, "Dx", Kernel.V(a1));
-    }
-
-    public static double dnh(ASObjectsAPI.AnchorPattern* a0)
-    {
-        object[] found = Kernel.Get(a0, "Dy");
-        return Kernel.At(found, 0, default(double));
-    }
-
-    public static void dng(ASObjectsAPI.AnchorPattern* a0, double a1)
-    {
-        Kernel.Set(a0, "Dy", Kernel.V(a1));
-    }
-
-    public static int dne(ASObjectsAPI.AnchorPattern* a0)
-    {
-        object[] found = Kernel.Get(a0, "NumberOfScrews");
-        return Kernel.At(found, 0, default(int));
-    }
-
-    public static void dnf(ASObjectsAPI.AnchorPattern* a0, int a1)
-    {
-        Kernel.Set(a0, "NumberOfScrews", Kernel.V(a1));
-    }
-
-    public static double dnc(ASObjectsAPI.AnchorPattern* a0)
-    {
-        object[] found = Kernel.Get(a0, "Radius");
-        return Kernel.At(found, 0, default(double));
-    }
-
-    public static void dnb(ASObjectsAPI.AnchorPattern* a0, double a1)
-    {
-        Kernel.Set(a0, "Radius", Kernel.V(a1));
-    }
-
     public static double dmw(ASObjectsAPI.AnchorPattern* a0)
     {
         object[] found = Kernel.Get(a0, "ThreadLength");
@@ -1010,50 +873,6 @@ internal static unsafe partial class Module1
     public static void dmt(ASObjectsAPI.AnchorPattern* a0, ASObjectsAPI.AnchorPattern.eOrientationType a1)
     {
         Kernel.Set(a0, "OrientationType", Kernel.V(a1));
-    }
-
-    public static double dms(ASObjectsAPI.AnchorPattern* a0)
-    {
-        object[] found = Kernel.Get(a0, "Wx");
-        return Kernel.At(found, 0, default(double));
-    }
-
-    public static void dmr(ASObjectsAPI.AnchorPattern* a0, double a1)
-    {
-        Kernel.Set(a0, "Wx", Kernel.V(a1));
-    }
-
-    public static double dmq(ASObjectsAPI.AnchorPattern* a0)
-    {
-        object[] found = Kernel.Get(a0, "Wy");
-        return Kernel.At(found, 0, default(double));
-    }
-
-    public static void dmp(ASObjectsAPI.AnchorPattern* a0, double a1)
-    {
-        Kernel.Set(a0, "Wy", Kernel.V(a1));
-    }
-
-    public static int dmn(ASObjectsAPI.AnchorPattern* a0)
-    {
-        object[] found = Kernel.Get(a0, "BoundedSide");
-        return Kernel.At(found, 0, default(int));
-    }
-
-    public static void dmm(ASObjectsAPI.AnchorPattern* a0, ASObjectsAPI.AnchorPattern.eBoundedSide a1)
-    {
-        Kernel.Set(a0, "BoundedSide", Kernel.V(a1));
-    }
-
-    public static int dml(ASObjectsAPI.AnchorPattern* a0)
-    {
-        object[] found = Kernel.Get(a0, "ArrangerType");
-        return Kernel.At(found, 0, default(int));
-    }
-
-    public static void dmk(ASObjectsAPI.AnchorPattern* a0, ASObjectsAPI.Arranger.eArrangerType a1)
-    {
-        Kernel.Set(a0, "ArrangerType", Kernel.V(a1));
     }
 
     public static int dmj(ASObjectsAPI.AnchorPattern* a0)
@@ -1175,12 +994,6 @@ internal static unsafe partial class Module1
         return Kernel.At(found, 0, default(int));
     }
 
-    public static double dvf(ASObjectsAPI.Beam* a0)
-    {
-        object[] found = Kernel.Get(a0, "SysLength");
-        return Kernel.At(found, 0, default(double));
-    }
-
     public static void duz(ASObjectsAPI.Beam* a0, AstGeomVector2d* a1)
     {
         Kernel.Set(a0, "Offsets", Kernel.Snap(a1, sizeof(AstGeomVector2d)));
@@ -1228,23 +1041,6 @@ internal static unsafe partial class Module1
     public static void dup(ASObjectsAPI.Beam* a0, bool a1)
     {
         Kernel.Set(a0, "CrossSectionMirrored", Kernel.V(a1));
-    }
-
-    public static bool duo(ASObjectsAPI.Beam* a0, AstGeomPoint3d* a1)
-    {
-        Kernel.Set(a0, "SysStart", Kernel.Snap(a1, sizeof(AstGeomPoint3d)));
-        return true;
-    }
-
-    public static bool dun(ASObjectsAPI.Beam* a0, AstGeomPoint3d* a1)
-    {
-        Kernel.Set(a0, "SysEnd", Kernel.Snap(a1, sizeof(AstGeomPoint3d)));
-        return true;
-    }
-
-    public static void dum(ASObjectsAPI.Beam* a0, AstGeomPoint3d* a1, AstGeomPoint3d* a2)
-    {
-        Kernel.Set(a0, "StartEndPoints", Kernel.Snap(a1, sizeof(AstGeomPoint3d)), Kernel.Snap(a2, sizeof(AstGeomPoint3d)));
     }
 
     public static double dul(ASObjectsAPI.Beam* a0)
@@ -1529,12 +1325,6 @@ internal static unsafe partial class Module1
         Kernel.Set(a0, "FilletType", Kernel.V(a1));
     }
 
-    public static ASObjectsAPI.FilerObject* cui(ASObjectsAPI.BeamMultiContourNotch* a0)
-    {
-        object[] found = Kernel.Get(a0, "Beam");
-        return (ASObjectsAPI.FilerObject*)Kernel.Ptr(found, 0);
-    }
-
     public static double cud(ASObjectsAPI.BeamMultiContourNotch* a0)
     {
         object[] found = Kernel.Get(a0, "Gap");
@@ -1675,12 +1465,6 @@ internal static unsafe partial class Module1
         Kernel.Set(a0, "UseGap", Kernel.V(a1));
     }
 
-    public static ASObjectsAPI.FilerObject* cuy(ASObjectsAPI.BeamNotch* a0)
-    {
-        object[] found = Kernel.Get(a0, "Beam");
-        return (ASObjectsAPI.FilerObject*)Kernel.Ptr(found, 0);
-    }
-
     public static double cux(ASObjectsAPI.BeamNotch* a0)
     {
         object[] found = Kernel.Get(a0, "ReferenceLength");
@@ -1819,18 +1603,6 @@ internal static unsafe partial class Module1
     public static void dhk(ASObjectsAPI.PlateFeatVertFillet* a0, ASObjectsAPI.FilerObject.eFilletTypes a1)
     {
         Kernel.Set(a0, "FilletType", Kernel.V(a1));
-    }
-
-    public static ASObjectsAPI.FilerObject* PlateFeat_GetPlate(ASObjectsAPI.PlateFeat* a0, bool a1)
-    {
-        object[] found = Kernel.Get(a0, "Plate", Kernel.V(a1));
-        return (ASObjectsAPI.FilerObject*)Kernel.Ptr(found, 0);
-    }
-
-    public static ASObjectsAPI.FilerObject* cwd(ASObjectsAPI.BeamShortening* a0)
-    {
-        object[] found = Kernel.Get(a0, "Beam");
-        return (ASObjectsAPI.FilerObject*)Kernel.Ptr(found, 0);
     }
 
     public static double cwb(ASObjectsAPI.BeamShortening* a0)
@@ -2693,23 +2465,8 @@ internal static unsafe partial class Native
     {
     }
 
-    public static void ClearInputObjects(ASObjectsAPI.UserAutoConstructionObject* a0)
-    {
-    }
-
-    public static void AddInputObject(ASObjectsAPI.UserAutoConstructionObject* a0, ASObjectsAPI.FilerObject* a1, int a2)
-    {
-        Kernel.Set(a0, "InputObjects", Kernel.P(a1), Kernel.V(a2));
-    }
-
     public static void SaveData(ASObjectsAPI.UserAutoConstructionObject* a0)
     {
-    }
-
-    public static void* Save(ASObjectsAPI.UserAutoConstructionObject* a0)
-    {
-        object[] found = Kernel.Get(a0, "Save");
-        return (void*)Kernel.Ptr(found, 0);
     }
 
     public static bool GetUpdateWhenDriverFeatChanged(ASObjectsAPI.UserAutoConstructionObject* a0)
@@ -2793,29 +2550,6 @@ internal static unsafe partial class StorageManager_Property
 
 internal static unsafe partial class Plate_Methods
 {
-    public static ASObjectsAPI.Plate* Static_Create(AstGeomPolyline3d* a0)
-    {
-        object[] found = Kernel.Get(null, "Create", Kernel.Keep(a0));
-        return found != null ? (ASObjectsAPI.Plate*)Kernel.Ptr(found, 0) : (ASObjectsAPI.Plate*)Kernel.NewObject();
-    }
-
-    public static void SetLengthAndWidth(ASObjectsAPI.Plate* a0, double a1, double a2, int a3)
-    {
-        Kernel.Set(a0, "LengthAndWidth", Kernel.V(a1), Kernel.V(a2), Kernel.V(a3));
-    }
-
-    public static bool ShrinkBy(ASObjectsAPI.Plate* a0, double a1)
-    {
-        object[] found = Kernel.Get(a0, "ShrinkBy", Kernel.V(a1));
-        return Kernel.At(found, 0, default(bool));
-    }
-
-    public static int SetBaseContourVertex(ASObjectsAPI.Plate* a0, int a1, AstGeomPoint3d* a2)
-    {
-        Kernel.Set(a0, "BaseContourVertex", Kernel.V(a1), Kernel.Snap(a2, sizeof(AstGeomPoint3d)));
-        return 1;
-    }
-
     public static int MoveBaseContourEdgeTo(ASObjectsAPI.Plate* a0, int a1, AstGeomPoint3d* a2)
     {
         object[] found = Kernel.Get(a0, "MoveBaseContourEdgeTo", Kernel.V(a1), Kernel.Snap(a2, sizeof(AstGeomPoint3d)));
@@ -2949,11 +2683,6 @@ internal static unsafe partial class FootingIsolated_Property
         Kernel.Set(a0, "TopIsZPositive", Kernel.V(a1));
     }
 
-    public static void PlateBase_Set_DefinitionPlane(ASObjectsAPI.PlateBase* a0, AstGeomPlane* a1)
-    {
-        Kernel.Set(a0, "DefinitionPlane", Kernel.Snap(a1, sizeof(AstGeomPlane)));
-    }
-
     public static double PlateBase_Get_LowerZPos(ASObjectsAPI.PlateBase* a0)
     {
         object[] found = Kernel.Get(a0, "LowerZPos");
@@ -2966,28 +2695,6 @@ internal static unsafe partial class FootingIsolated_Property
         return Kernel.At(found, 0, default(double));
     }
 
-    public static double PlateBase_Get_Length(ASObjectsAPI.PlateBase* a0)
-    {
-        object[] found = Kernel.Get(a0, "Length");
-        return Kernel.At(found, 0, default(double));
-    }
-
-    public static void PlateBase_SetLength(ASObjectsAPI.PlateBase* a0, double a1, int a2)
-    {
-        Kernel.Set(a0, "Length", Kernel.V(a1), Kernel.V(a2));
-    }
-
-    public static double PlateBase_Get_Width(ASObjectsAPI.PlateBase* a0)
-    {
-        object[] found = Kernel.Get(a0, "Width");
-        return Kernel.At(found, 0, default(double));
-    }
-
-    public static void PlateBase_SetWidth(ASObjectsAPI.PlateBase* a0, double a1, int a2)
-    {
-        Kernel.Set(a0, "Width", Kernel.V(a1), Kernel.V(a2));
-    }
-
     public static double PlateBase_Get_LengthIncrement(ASObjectsAPI.PlateBase* a0)
     {
         object[] found = Kernel.Get(a0, "LengthIncrement");
@@ -2997,17 +2704,6 @@ internal static unsafe partial class FootingIsolated_Property
     public static void PlateBase_Set_LengthIncrement(ASObjectsAPI.PlateBase* a0, double a1)
     {
         Kernel.Set(a0, "LengthIncrement", Kernel.V(a1));
-    }
-
-    public static double PlateBase_Get_Radius(ASObjectsAPI.PlateBase* a0)
-    {
-        object[] found = Kernel.Get(a0, "Radius");
-        return Kernel.At(found, 0, default(double));
-    }
-
-    public static void PlateBase_setRadius(ASObjectsAPI.PlateBase* a0, double a1, int a2)
-    {
-        Kernel.Set(a0, "Radius", Kernel.V(a1), Kernel.V(a2));
     }
 
     public static double PlateBase_Get_RadIncrement(ASObjectsAPI.PlateBase* a0)
@@ -3024,30 +2720,6 @@ internal static unsafe partial class FootingIsolated_Property
     public static void PlateBase_Set_Offset(ASObjectsAPI.PlateBase* a0, AstGeomVector2d* a1)
     {
         Kernel.Set(a0, "Offset", Kernel.Snap(a1, sizeof(AstGeomVector2d)));
-    }
-
-    public static double PlateBase_GetArea(ASObjectsAPI.PlateBase* a0, int a1)
-    {
-        object[] found = Kernel.Get(a0, "Area", Kernel.V(a1));
-        return Kernel.At(found, 0, default(double));
-    }
-
-    public static double PlateBase_GetWeight(ASObjectsAPI.PlateBase* a0, int a1)
-    {
-        object[] found = Kernel.Get(a0, "Weight", Kernel.V(a1));
-        return Kernel.At(found, 0, default(double));
-    }
-
-    public static double PlateBase_GetCircumference(ASObjectsAPI.PlateBase* a0)
-    {
-        object[] found = Kernel.Get(a0, "Circumference");
-        return Kernel.At(found, 0, default(double));
-    }
-
-    public static bool PlateBase_IsRectangular(ASObjectsAPI.PlateBase* a0)
-    {
-        object[] found = Kernel.Get(a0, "IsRectangular");
-        return Kernel.At(found, 0, default(bool));
     }
 
     public static int PlateBase_IsPntInSys(ASObjectsAPI.PlateBase* a0, AstGeomPoint3d* a1)
@@ -3213,12 +2885,6 @@ public unsafe partial struct CADAccess
         return Kernel.At(found, 0, default(int));
     }
 
-    internal static ASObjectsAPI.FilerObject* ConnectionHoleBeam_GetBeam(ASObjectsAPI.ConnectionHoleBeam* a0)
-    {
-        object[] found = Kernel.Get(a0, "Beam");
-        return (ASObjectsAPI.FilerObject*)Kernel.Ptr(found, 0);
-    }
-
     internal static int CountableScrewBoltPattern_GetNx(ASObjectsAPI.CountableScrewBoltPattern* a0)
     {
         object[] found = Kernel.Get(a0, "Nx");
@@ -3273,27 +2939,6 @@ public unsafe partial struct CADAccess
     {
         object[] found = Kernel.Get(a0, "Height");
         return Kernel.At(found, 0, default(double));
-    }
-
-}
-
-public unsafe partial struct XRef
-{
-    internal static ASObjectsAPI.BuildingStructureTreeObjectData* BuildingStructureTreeObjectData_CreateNewNode()
-    {
-        object[] found = Kernel.Get(null, "CreateNewNode");
-        return found != null ? (ASObjectsAPI.BuildingStructureTreeObjectData*)Kernel.Ptr(found, 0) : (ASObjectsAPI.BuildingStructureTreeObjectData*)Kernel.NewObject();
-    }
-
-    internal static ASObjectsAPI.BuildingStructureManager* BuildingStructureManager_GetBuildingStructureManager()
-    {
-        object[] found = Kernel.Get(null, "BuildingStructureManager");
-        return (ASObjectsAPI.BuildingStructureManager*)Kernel.Ptr(found, 0);
-    }
-
-    internal static void BuildingStructureManager_LinkObject(ASObjectsAPI.ConstructionElement* a0, ASObjectsAPI.OpenDatabase* a1)
-    {
-        Kernel.Set(a0, "LinkObject", Kernel.P(a1));
     }
 
 }
@@ -3418,16 +3063,6 @@ public unsafe partial struct SpecialPart
 
 }
 
-public unsafe partial struct ConnectionHolePlate
-{
-    internal static ASObjectsAPI.FilerObject* GetPlate(ASObjectsAPI.ConnectionHolePlate* a0)
-    {
-        object[] found = Kernel.Get(a0, "Plate");
-        return (ASObjectsAPI.FilerObject*)Kernel.Ptr(found, 0);
-    }
-
-}
-
 public unsafe partial struct StraightBeam
 {
     internal static int HasValidSawCut(ASObjectsAPI.StraightBeam* a0)
@@ -3482,12 +3117,6 @@ public unsafe partial struct Hole
     internal static void SetDiameter(ASObjectsAPI.Hole* a0, double a1)
     {
         Kernel.Set(a0, "Diameter", Kernel.V(a1));
-    }
-
-    internal static bool IsSameWith(ASObjectsAPI.Hole* a0, ASObjectsAPI.Hole* a1)
-    {
-        object[] found = Kernel.Get(a0, "IsSameWith", Kernel.P(a1));
-        return Kernel.At(found, 0, default(bool));
     }
 
 }

@@ -27,8 +27,17 @@ internal sealed class KernelObject
     /// <summary>Handles of the objects that drive this one.</summary>
     public readonly List<long> Drivers = new List<long>();
 
-    /// <summary>Objects this one holds (the vertices of a contour, the efforts of a node, ...).</summary>
+    /// <summary>Objects this one holds (the features of a part, the folds of a plate, ...).</summary>
     public readonly List<object> Items = new List<object>();
+
+    /// <summary>The part a feature belongs to.</summary>
+    public IntPtr Owner;
+
+    /// <summary>The outline of a plate.</summary>
+    public PolylineCell Contour;
+
+    /// <summary>Where the elements of a bolt pattern, or the holes of a hole feature, go (an ArrangerCell).</summary>
+    public IntPtr Arranger;
 
     public static long NextHandle()
     {

@@ -5,7 +5,7 @@ namespace Autodesk.AdvanceSteel.Arrangement
     /// A rectangular arranger with bounds; adds no members and only tags the native arranger with
     /// this managed type.
     /// </summary>
-    public class BoundedRectArranger : RegularArranger
+    public partial class BoundedRectArranger : RegularArranger
     {
         internal unsafe BoundedRectArranger(ASObjectsAPI.Arranger* pNative) : base(pNative)
         {/* Curent constructor */

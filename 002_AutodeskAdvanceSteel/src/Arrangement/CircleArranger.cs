@@ -4,7 +4,7 @@ namespace Autodesk.AdvanceSteel.Arrangement
     /// <summary>
     /// Circular bolt arranger wrapper; holds no state beyond the native pointer owned by the base.
     /// </summary>
-    public class CircleArranger : RegularArranger
+    public partial class CircleArranger : RegularArranger
     {
         internal unsafe CircleArranger(ASObjectsAPI.Arranger* pNative) : base(pNative)
         {/* Curent constructor */

@@ -6,8 +6,17 @@ namespace Autodesk.AdvanceSteel.Contours
     public partial class Hole
     {
         /// <summary>
-        /// The outline of the hole at each place the arranger puts one, as one polyline per hole
-        /// joined in order; false when there is no hole or no place.
+        /// A round hole of the given diameter.
+        /// </summary>
+        public unsafe Hole(double dDiameter)
+        {
+            m_pNative = (ASObjectsAPI.Hole*)Kernel.NewObject();
+            Diameter = dDiameter;
+        }
+
+        /// <summary>
+        /// The outline of the hole at the arranger's element nIndex (at the origin without an
+        /// arranger); false when there is no such element.
         /// </summary>
         public unsafe bool GetPolygon(out Polyline3d polygon, Arranger arranger, double dDeviation, int nIndex)
         {

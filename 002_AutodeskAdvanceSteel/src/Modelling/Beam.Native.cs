@@ -6,7 +6,7 @@ namespace Autodesk.AdvanceSteel.Modelling
     public partial class Beam
     {
         /// <summary>
-        /// The length of the beam's body: its system line less the shortenings at both ends.
+        /// The length of the beam's body: its system line less the shortenings at its ends.
         /// </summary>
         public unsafe double GetLength(BodyContext.eBodyContext bodyContext)
         {
@@ -28,8 +28,10 @@ namespace Autodesk.AdvanceSteel.Modelling
 
         public unsafe void GetLengthOffset(out double dStart, out double dEnd, BodyContext.eBodyContext bodyContext)
         {
-            dStart = ObjectsApiEntry.GetDouble(m_pFilerObject, "LengthOffsetStart");
-            dEnd = ObjectsApiEntry.GetDouble(m_pFilerObject, "LengthOffsetEnd");
+            // What SetLengthOffset stored.
+            double[] offsets = ObjectsApiEntry.GetDoubles(m_pFilerObject, "LengthOffset", 2);
+            dStart = offsets[0];
+            dEnd = offsets[1];
         }
 
         /// <summary>

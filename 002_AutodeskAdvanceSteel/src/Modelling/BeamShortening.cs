@@ -7,7 +7,7 @@ namespace Autodesk.AdvanceSteel.Modelling
 	/// <summary>
 	/// Wraps a native beam shortening, a feature that trims a beam end.
 	/// </summary>
-	public class BeamShortening : Autodesk.AdvanceSteel.ConstructionTypes.FeatureObject
+	public partial class BeamShortening : Autodesk.AdvanceSteel.ConstructionTypes.FeatureObject
     {
 		public override Autodesk.AdvanceSteel.CADAccess.FilerObject.eObjectType Type()
             { 

@@ -347,7 +347,7 @@ namespace Autodesk.AdvanceSteel.Modelling
     /// Anchor pattern wrapper; adds grid counts, spacing, arranger sizes and anchor geometry on top
     /// of the screw bolt pattern.
     /// </summary>
-    public class AnchorPattern : ScrewBoltPattern
+    public partial class AnchorPattern : ScrewBoltPattern
     {
         public override FilerObject.eObjectType Type()
         {

@@ -8,7 +8,7 @@ namespace Autodesk.AdvanceSteel.Modelling
   /// Initializes a new CircleScrewBoltPattern object with specified parameters.
   /// The CircleScrewBoltPattern describes pattern with circular structure.
   /// </summary>
-  public class CircleScrewBoltPattern : ScrewBoltPattern
+  public partial class CircleScrewBoltPattern : ScrewBoltPattern
   {
     #region constructors destructor
     /// <summary>

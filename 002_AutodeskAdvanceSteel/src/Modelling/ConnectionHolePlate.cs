@@ -9,7 +9,7 @@ namespace Autodesk.AdvanceSteel.Modelling
     /// <summary>
     /// Connection hole feature tied to one plate, which GetPlate returns.
     /// </summary>
-    public class ConnectionHolePlate : ConnectionHoleFeature
+    public partial class ConnectionHolePlate : ConnectionHoleFeature
     {
         public override FilerObject.eObjectType Type()
         {

@@ -7,7 +7,7 @@ namespace Autodesk.AdvanceSteel.Modelling
   /// Initializes a new FinitRectScrewBoltPattern object with specified parameters.
   /// The FinitRectScrewBoltPattern describes pattern with rectangular structure.
   /// </summary>
-  public class FinitRectScrewBoltPattern : CountableScrewBoltPattern
+  public partial class FinitRectScrewBoltPattern : CountableScrewBoltPattern
   {
     /// <summary>
     /// A finite rectangular pattern. It adds the x and y extents Wx and Wy.

@@ -11,7 +11,7 @@ namespace Autodesk.AdvanceSteel.Modelling
 	/// <summary>
 	/// Functions for accessing a plate.
 	/// </summary>
-	public class Plate : PlateBase
+	public partial class Plate : PlateBase
 	{
 		public override eObjectType Type()
 		{ return eObjectType.kPlate; }

@@ -9,7 +9,7 @@ namespace Autodesk.AdvanceSteel.Modelling
     /// Corner fillet at a plate vertex. It adds radius, lengths and fillet type to the vertex
     /// indices.
     /// </summary>
-    public class PlateFeatVertFillet : PlateFeatVertex
+    public partial class PlateFeatVertFillet : PlateFeatVertex
     {
         public override eObjectType Type() => 
             eObjectType.kPlateFeatVertFillet;

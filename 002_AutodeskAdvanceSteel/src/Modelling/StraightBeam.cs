@@ -9,7 +9,7 @@ namespace Autodesk.AdvanceSteel.Modelling
     /// <summary>
     /// Beam with a saw cut query. UnfoldedStraightBeam derives from it.
     /// </summary>
-    public class StraightBeam : Beam
+    public partial class StraightBeam : Beam
     {
         public override FilerObject.eObjectType Type()
         {

@@ -9,7 +9,7 @@ namespace Autodesk.AdvanceSteel.Modelling
 	/// <summary>
 	/// Weld point; its type tag is kWeldLevel, not a distinct point tag.
 	/// </summary>
-	public class WeldPoint : WeldPattern
+	public partial class WeldPoint : WeldPattern
 	{
 		public override FilerObject.eObjectType Type()
 		{
