@@ -69,54 +69,6 @@ internal static unsafe partial class Module1
         if (a.Type == 1 && a.Number == 0) a.Number = count;
     }
 
-    public static int CountableScrewBoltPattern_GetNx(ASObjectsAPI.CountableScrewBoltPattern* p) { return dpr(ObjectsApiEntry.GetArranger(p)); }
-
-    public static void CountableScrewBoltPattern_SetNx(ASObjectsAPI.CountableScrewBoltPattern* p, int n) { Arr(p).Nx = n; }
-
-    public static int CountableScrewBoltPattern_GetNy(ASObjectsAPI.CountableScrewBoltPattern* p) { return dpp(ObjectsApiEntry.GetArranger(p)); }
-
-    public static void CountableScrewBoltPattern_SetNy(ASObjectsAPI.CountableScrewBoltPattern* p, int n) { Arr(p).Ny = n; }
-
-    public static double CountableScrewBoltPattern_GetDx(ASObjectsAPI.CountableScrewBoltPattern* p) { return Arr(p).Dx; }
-
-    public static void CountableScrewBoltPattern_SetDx(ASObjectsAPI.CountableScrewBoltPattern* p, double v) { Arr(p).Dx = v; }
-
-    public static double CountableScrewBoltPattern_GetDy(ASObjectsAPI.CountableScrewBoltPattern* p) { return Arr(p).Dy; }
-
-    public static void CountableScrewBoltPattern_SetDy(ASObjectsAPI.CountableScrewBoltPattern* p, double v) { Arr(p).Dy = v; }
-
-    public static double CountableScrewBoltPattern_GetLength(ASObjectsAPI.CountableScrewBoltPattern* p) { return dpz(ObjectsApiEntry.GetArranger(p)); }
-
-    public static double CountableScrewBoltPattern_GetHeight(ASObjectsAPI.CountableScrewBoltPattern* p) { return dpx(ObjectsApiEntry.GetArranger(p)); }
-
-    public static double FinitRectScrewBoltPattern_GetWx(ASObjectsAPI.FinitRectScrewBoltPattern* p) { return dpz(ObjectsApiEntry.GetArranger(p)); }
-
-    public static void FinitRectScrewBoltPattern_SetWx(ASObjectsAPI.FinitRectScrewBoltPattern* p, double v) { dpy(ObjectsApiEntry.GetArranger(p), v); }
-
-    public static double FinitRectScrewBoltPattern_GetWy(ASObjectsAPI.FinitRectScrewBoltPattern* p) { return dpx(ObjectsApiEntry.GetArranger(p)); }
-
-    public static void FinitRectScrewBoltPattern_SetWy(ASObjectsAPI.FinitRectScrewBoltPattern* p, double v) { dpw(ObjectsApiEntry.GetArranger(p), v); }
-
-    public static double FinitRectScrewBoltPattern_GetLength(ASObjectsAPI.FinitRectScrewBoltPattern* p) { return dpz(ObjectsApiEntry.GetArranger(p)); }
-
-    public static void FinitRectScrewBoltPattern_SetLength(ASObjectsAPI.FinitRectScrewBoltPattern* p, double v) { dpy(ObjectsApiEntry.GetArranger(p), v); }
-
-    public static void FinitRectScrewBoltPattern_SetLength(ASObjectsAPI.FinitRectScrewBoltPattern* p, double v, int direction) { dpy(ObjectsApiEntry.GetArranger(p), v); }
-
-    public static double FinitRectScrewBoltPattern_GetHeight(ASObjectsAPI.FinitRectScrewBoltPattern* p) { return dpx(ObjectsApiEntry.GetArranger(p)); }
-
-    public static void FinitRectScrewBoltPattern_SetHeight(ASObjectsAPI.FinitRectScrewBoltPattern* p, double v) { dpw(ObjectsApiEntry.GetArranger(p), v); }
-
-    public static void FinitRectScrewBoltPattern_SetHeight(ASObjectsAPI.FinitRectScrewBoltPattern* p, double v, int direction) { dpw(ObjectsApiEntry.GetArranger(p), v); }
-
-    public static double CircleScrewBoltPattern_GetRadius(ASObjectsAPI.CircleScrewBoltPattern* p) { return Arr(p).Radius; }
-
-    public static void CircleScrewBoltPattern_SetRadius(ASObjectsAPI.CircleScrewBoltPattern* p, double r) { Arr(p).Radius = r; }
-
-    public static int CircleScrewBoltPattern_GetNumberOfScrews(ASObjectsAPI.CircleScrewBoltPattern* p) { return Arr(p).NumberOfElements; }
-
-    public static void CircleScrewBoltPattern_SetNumberOfScrews(ASObjectsAPI.CircleScrewBoltPattern* p, int n) { Arr(p).Number = n; }
-
     public static ASObjectsAPI.Arranger* cyy(ASObjectsAPI.Connector* p) { return ObjectsApiEntry.GetArranger(p); }
 
     public static void cyz(ASObjectsAPI.Connector* p, ASObjectsAPI.Arranger* a) { ObjectsApiEntry.SetArranger(p, a); }
@@ -144,6 +96,54 @@ namespace ASObjectsAPI
 
     public unsafe partial struct CADAccess
     {
+        internal static int CountableScrewBoltPattern_GetNx(ASObjectsAPI.CountableScrewBoltPattern* p) { return Module1.dpr(ObjectsApiEntry.GetArranger(p)); }
+
+        internal static void CountableScrewBoltPattern_SetNx(ASObjectsAPI.CountableScrewBoltPattern* p, int n) { ObjectsApiEntry.ArrangerOf(p).Nx = n; }
+
+        internal static int CountableScrewBoltPattern_GetNy(ASObjectsAPI.CountableScrewBoltPattern* p) { return Module1.dpp(ObjectsApiEntry.GetArranger(p)); }
+
+        internal static void CountableScrewBoltPattern_SetNy(ASObjectsAPI.CountableScrewBoltPattern* p, int n) { ObjectsApiEntry.ArrangerOf(p).Ny = n; }
+
+        internal static double CountableScrewBoltPattern_GetDx(ASObjectsAPI.CountableScrewBoltPattern* p) { return ObjectsApiEntry.ArrangerOf(p).Dx; }
+
+        internal static void CountableScrewBoltPattern_SetDx(ASObjectsAPI.CountableScrewBoltPattern* p, double v) { ObjectsApiEntry.ArrangerOf(p).Dx = v; }
+
+        internal static double CountableScrewBoltPattern_GetDy(ASObjectsAPI.CountableScrewBoltPattern* p) { return ObjectsApiEntry.ArrangerOf(p).Dy; }
+
+        internal static void CountableScrewBoltPattern_SetDy(ASObjectsAPI.CountableScrewBoltPattern* p, double v) { ObjectsApiEntry.ArrangerOf(p).Dy = v; }
+
+        internal static double CountableScrewBoltPattern_GetLength(ASObjectsAPI.CountableScrewBoltPattern* p) { return Module1.dpz(ObjectsApiEntry.GetArranger(p)); }
+
+        internal static double CountableScrewBoltPattern_GetHeight(ASObjectsAPI.CountableScrewBoltPattern* p) { return Module1.dpx(ObjectsApiEntry.GetArranger(p)); }
+
+        internal static double FinitRectScrewBoltPattern_GetWx(ASObjectsAPI.FinitRectScrewBoltPattern* p) { return Module1.dpz(ObjectsApiEntry.GetArranger(p)); }
+
+        internal static void FinitRectScrewBoltPattern_SetWx(ASObjectsAPI.FinitRectScrewBoltPattern* p, double v) { Module1.dpy(ObjectsApiEntry.GetArranger(p), v); }
+
+        internal static double FinitRectScrewBoltPattern_GetWy(ASObjectsAPI.FinitRectScrewBoltPattern* p) { return Module1.dpx(ObjectsApiEntry.GetArranger(p)); }
+
+        internal static void FinitRectScrewBoltPattern_SetWy(ASObjectsAPI.FinitRectScrewBoltPattern* p, double v) { Module1.dpw(ObjectsApiEntry.GetArranger(p), v); }
+
+        internal static double FinitRectScrewBoltPattern_GetLength(ASObjectsAPI.FinitRectScrewBoltPattern* p) { return Module1.dpz(ObjectsApiEntry.GetArranger(p)); }
+
+        internal static void FinitRectScrewBoltPattern_SetLength(ASObjectsAPI.FinitRectScrewBoltPattern* p, double v) { Module1.dpy(ObjectsApiEntry.GetArranger(p), v); }
+
+        internal static void FinitRectScrewBoltPattern_SetLength(ASObjectsAPI.FinitRectScrewBoltPattern* p, double v, int direction) { Module1.dpy(ObjectsApiEntry.GetArranger(p), v); }
+
+        internal static double FinitRectScrewBoltPattern_GetHeight(ASObjectsAPI.FinitRectScrewBoltPattern* p) { return Module1.dpx(ObjectsApiEntry.GetArranger(p)); }
+
+        internal static void FinitRectScrewBoltPattern_SetHeight(ASObjectsAPI.FinitRectScrewBoltPattern* p, double v) { Module1.dpw(ObjectsApiEntry.GetArranger(p), v); }
+
+        internal static void FinitRectScrewBoltPattern_SetHeight(ASObjectsAPI.FinitRectScrewBoltPattern* p, double v, int direction) { Module1.dpw(ObjectsApiEntry.GetArranger(p), v); }
+
+        internal static double CircleScrewBoltPattern_GetRadius(ASObjectsAPI.CircleScrewBoltPattern* p) { return ObjectsApiEntry.ArrangerOf(p).Radius; }
+
+        internal static void CircleScrewBoltPattern_SetRadius(ASObjectsAPI.CircleScrewBoltPattern* p, double r) { ObjectsApiEntry.ArrangerOf(p).Radius = r; }
+
+        internal static int CircleScrewBoltPattern_GetNumberOfScrews(ASObjectsAPI.CircleScrewBoltPattern* p) { return ObjectsApiEntry.ArrangerOf(p).NumberOfElements; }
+
+        internal static void CircleScrewBoltPattern_SetNumberOfScrews(ASObjectsAPI.CircleScrewBoltPattern* p, int n) { ObjectsApiEntry.ArrangerOf(p).Number = n; }
+
         internal static FilerObject* ConnectionHoleBeam_GetBeam(ConnectionHoleBeam* p) { return (FilerObject*)ObjectsApiEntry.Owner(p); }
     }
 

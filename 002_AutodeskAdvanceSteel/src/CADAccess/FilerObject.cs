@@ -184,8 +184,31 @@ namespace Autodesk.AdvanceSteel.CADAccess
             Type type = ObjectsApiEntry.FilerObjectManagedType(pObj);
             if (type == null)
                 return null;
-            return (FilerObject)Activator.CreateInstance(type, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic,
-                null, new object[] { System.Reflection.Pointer.Box(pObj, typeof(ASObjectsAPI.FilerObject*)) }, null);
+            Func<IntPtr, FilerObject> create;
+            lock (creators)
+            {
+                if (!creators.TryGetValue(type, out create))
+                    creators[type] = create = Creator(type);
+            }
+            return create((IntPtr)pObj);
+        }
+
+        private static readonly Dictionary<Type, Func<IntPtr, FilerObject>> creators = new Dictionary<Type, Func<IntPtr, FilerObject>>();
+
+        /// <summary>
+        /// Calls the class's constructor from a kernel pointer (reflection cannot pass a pointer to
+        /// it on every runtime, so a small method does).
+        /// </summary>
+        private static Func<IntPtr, FilerObject> Creator(Type type)
+        {
+            System.Reflection.ConstructorInfo ctor = type.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic,
+                null, new[] { typeof(ASObjectsAPI.FilerObject*) }, null);
+            System.Reflection.Emit.DynamicMethod method = new System.Reflection.Emit.DynamicMethod("New" + type.Name, typeof(FilerObject), new[] { typeof(IntPtr) }, typeof(FilerObject).Module, true);
+            System.Reflection.Emit.ILGenerator il = method.GetILGenerator();
+            il.Emit(System.Reflection.Emit.OpCodes.Ldarg_0);
+            il.Emit(System.Reflection.Emit.OpCodes.Newobj, ctor);
+            il.Emit(System.Reflection.Emit.OpCodes.Ret);
+            return (Func<IntPtr, FilerObject>)method.CreateDelegate(typeof(Func<IntPtr, FilerObject>));
         }
 
         public static FilerObject GetFilerObject(ObjectId id)
