@@ -44,13 +44,13 @@ internal static unsafe partial class Module1
 
     public static int dqh(ASObjectsAPI.Arranger* p) { return A(p).Type; }
 
-    /// <summary>0 when both arrangers put their elements at the same places.</summary>
+    /// <summary>Nonzero when both arrangers put their elements at the same places.</summary>
     public static int dqg(ASObjectsAPI.Arranger* p, ASObjectsAPI.Arranger* other)
     {
         ArrangerCell a = A(p), b = A(other);
         bool same = a.Type == b.Type && a.NumberOfElements == b.NumberOfElements && a.Nx == b.Nx && a.Ny == b.Ny
             && a.Dx == b.Dx && a.Dy == b.Dy && a.Radius == b.Radius;
-        return same ? 0 : 1;
+        return same ? 1 : 0;
     }
 
     public static int dqb(ASObjectsAPI.Arranger* p) { return A(p).NumberOfElements; }
@@ -132,8 +132,16 @@ internal static unsafe partial class ObjectsApiEntry
             case 3: name = "Autodesk.AdvanceSteel.Arrangement.BoundedRectArranger"; break;
             default: name = "Autodesk.AdvanceSteel.Arrangement.Arranger"; break;
         }
-        return Activator.CreateInstance(typeof(ObjectsApiEntry).Assembly.GetType(name), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic,
-            null, new object[] { System.Reflection.Pointer.Box(p, typeof(ASObjectsAPI.Arranger*)) }, null);
+        // Reflection cannot pass a pointer to a constructor on every runtime, so a small method does.
+        Type type = typeof(ObjectsApiEntry).Assembly.GetType(name);
+        System.Reflection.ConstructorInfo ctor = type.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic,
+            null, new[] { typeof(ASObjectsAPI.Arranger*) }, null);
+        System.Reflection.Emit.DynamicMethod method = new System.Reflection.Emit.DynamicMethod("New" + type.Name, typeof(object), new[] { typeof(IntPtr) }, typeof(ObjectsApiEntry).Module, true);
+        System.Reflection.Emit.ILGenerator il = method.GetILGenerator();
+        il.Emit(System.Reflection.Emit.OpCodes.Ldarg_0);
+        il.Emit(System.Reflection.Emit.OpCodes.Newobj, ctor);
+        il.Emit(System.Reflection.Emit.OpCodes.Ret);
+        return ((Func<IntPtr, object>)method.CreateDelegate(typeof(Func<IntPtr, object>)))((IntPtr)p);
     }
 
     private static ArrangerCell A(void* p) { return NativeHeap.Cell<ArrangerCell>(p) ?? new ArrangerCell(); }

@@ -69,7 +69,8 @@ internal static unsafe partial class Module1
         if (a.Type == 1 && a.Number == 0) a.Number = count;
     }
 
-    public static ASObjectsAPI.Arranger* cyy(ASObjectsAPI.Connector* p) { return ObjectsApiEntry.GetArranger(p); }
+    /// <summary>A copy of the connector's arranger: the wrapper that gets it releases it.</summary>
+    public static ASObjectsAPI.Arranger* cyy(ASObjectsAPI.Connector* p) { return dqj(ObjectsApiEntry.GetArranger(p)); }
 
     public static void cyz(ASObjectsAPI.Connector* p, ASObjectsAPI.Arranger* a) { ObjectsApiEntry.SetArranger(p, a); }
 

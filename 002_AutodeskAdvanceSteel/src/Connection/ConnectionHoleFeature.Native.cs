@@ -15,20 +15,21 @@ namespace Autodesk.AdvanceSteel.Connection
         }
 
         /// <summary>
-        /// Where the holes go; the feature keeps a copy of the arranger it is given.
+        /// Where the holes go; the feature keeps a copy of the arranger it is given and hands out
+        /// copies of its own.
         /// </summary>
         public unsafe Arranger Arranger
         {
-            get => Arranger.GetArranger(ObjectsApiEntry.GetArranger(m_pFilerObject));
+            get => Arranger.GetArranger(Module1.dqj(ObjectsApiEntry.GetArranger(m_pFilerObject)));
             set => ObjectsApiEntry.SetArranger(m_pFilerObject, value.Native);
         }
 
         /// <summary>
-        /// The hole made at each place (the feature keeps a copy).
+        /// The hole made at each place (the feature keeps a copy, and hands out copies).
         /// </summary>
         public unsafe Hole Hole
         {
-            get => new Hole((ASObjectsAPI.Hole*)Kernel.Ptr(Kernel.Get(m_pFilerObject, "Hole"), 0));
+            get => new Hole((ASObjectsAPI.Hole*)ObjectsApiEntry.CopyObject(Kernel.Ptr(Kernel.Get(m_pFilerObject, "Hole"), 0)));
             set => Kernel.Set(m_pFilerObject, "Hole", Kernel.P(ObjectsApiEntry.CopyObject(value.Native)));
         }
 
@@ -37,10 +38,5 @@ namespace Autodesk.AdvanceSteel.Connection
             get => ObjectsApiEntry.GetDouble(m_pFilerObject, "Depth");
             set => Kernel.Set(m_pFilerObject, "Depth", value);
         }
-
-        /// <summary>
-        /// The number of holes the feature makes.
-        /// </summary>
-        public int NumberOfHoles => Arranger.NumberOfElements;
     }
 }
