@@ -14,6 +14,7 @@ using Xunit;
 
 namespace Tests.Steel
 {
+    [Collection("Steel kernel")]
     public class ArrangementAndLinkTests
     {
         private static Plate NewPlate()

@@ -4,6 +4,7 @@ using Xunit;
 
 namespace Tests.Steel
 {
+    [Collection("Steel kernel")]
     public class GeometryTests
     {
         [Fact]

@@ -18,6 +18,7 @@ namespace Tests.Steel
     /// <summary>
     /// Steel objects made in the current document inside a transaction, as the add-in makes them.
     /// </summary>
+    [Collection("Steel kernel")]
     public class SteelModelTests
     {
         private static Plate NewPlate()
