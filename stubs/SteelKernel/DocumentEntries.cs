@@ -159,6 +159,12 @@ internal static unsafe partial class ObjectsApiEntry
         return o == null || o.Handle == 0 ? string.Empty : o.Handle.ToString("X");
     }
 
+    public static void SetUniqueId(ASObjectsAPI.FilerObject* p, Guid uniqueId)
+    {
+        KernelObject o = NativeHeap.Cell<KernelObject>(p);
+        if (o != null) o.UniqueId = uniqueId;
+    }
+
     public static Guid FilerObjectGetUniqueId(ASObjectsAPI.FilerObject* p)
     {
         KernelObject o = NativeHeap.Cell<KernelObject>(p);
@@ -245,6 +251,18 @@ internal static unsafe partial class ObjectsApiEntry
     public static string GetText(void* p, string key) { return Kernel.R(Kernel.Get(p, key), string.Empty); }
 
     public static void SetText(void* p, string key, string value) { Kernel.Set(p, key, value); }
+
+    public static byte[] GetXData(void* p, string appName)
+    {
+        byte[] data = Kernel.R<byte[]>(Kernel.Get(p, "XData", appName), null);
+        return data == null ? null : (byte[])data.Clone();
+    }
+
+    public static void SetXData(void* p, string appName, byte[] data) { Kernel.Set(p, "XData", appName, data == null ? null : data.Clone()); }
+
+    public static bool GetFlag(void* p, string key) { return Kernel.R(Kernel.Get(p, key), false); }
+
+    public static void SetFlag(void* p, string key, bool value) { Kernel.Set(p, key, value); }
 
     public static double GetDouble(void* p, string key) { return Kernel.R(Kernel.Get(p, key), 0.0); }
 

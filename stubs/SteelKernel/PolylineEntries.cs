@@ -241,4 +241,80 @@ internal static unsafe class mg
         }
         return list;
     }
+
+    /// <summary>The centroid of the enclosed area (the centre of a circle).</summary>
+    public static AstGeomPoint3d* astgeomPolyline3d_gravityCenter(AstGeomPolyline3d* p)
+    {
+        PolylineCell c = L(p);
+        double[] center = new double[3];
+        double r;
+        if (c.Points.Count == 0) return (AstGeomPoint3d*)V.Block(sizeof(AstGeomPoint3d), center);
+        if (c.IsCircle(out r) || c.Points.Count < 3) return (AstGeomPoint3d*)V.Block(sizeof(AstGeomPoint3d), c.Points[0]);
+        double[] n = V.Unit(c.NewellNormal());
+        double total = 0;
+        for (int i = 1; i + 1 < c.Points.Count; i++)
+        {
+            double[] a = c.Points[0], b = c.Points[i], d = c.Points[i + 1];
+            double area = V.Dot(V.Cross(V.Sub(b, a), V.Sub(d, a)), n) / 2;
+            center = V.Add(center, V.Mul(V.Add(V.Add(a, b), d), area / 3));
+            total += area;
+        }
+        return (AstGeomPoint3d*)V.Block(sizeof(AstGeomPoint3d), total == 0 ? c.Points[0] : V.Mul(center, 1 / total));
+    }
+
+    /// <summary>The points where an edge of one polyline meets an edge of the other.</summary>
+    public static void* astgeomPolyline3d_intersectWith(AstGeomPolyline3d* p, AstGeomPolyline3d* other)
+    {
+        PolylineCell a = L(p), b = L(other);
+        void* list = astgeomList_create();
+        List<double[]> found = new List<double[]>();
+        for (int i = 0; i < a.Segments; i++)
+            for (int j = 0; j < b.Segments; j++)
+            {
+                double[] q = SegmentCrossing(a.Points[i], a.Points[(i + 1) % a.Points.Count], b.Points[j], b.Points[(j + 1) % b.Points.Count]);
+                if (q != null && !found.Exists(f => V.Len(V.Sub(f, q)) < 1e-9)) found.Add(q);
+            }
+        foreach (double[] q in found)
+            NativeHeap.Cell<ListCell>(list).Blocks.Add((IntPtr)V.Block(sizeof(AstGeomPoint3d), q));
+        return list;
+    }
+
+    /// <summary>Where segments a-b and c-d meet (their closest points within 1e-9), or null.</summary>
+    private static double[] SegmentCrossing(double[] a, double[] b, double[] c, double[] d)
+    {
+        double[] u = V.Sub(b, a), v = V.Sub(d, c), w = V.Sub(a, c);
+        double uu = V.Dot(u, u), uv = V.Dot(u, v), vv = V.Dot(v, v), uw = V.Dot(u, w), vw = V.Dot(v, w);
+        double den = uu * vv - uv * uv;
+        if (Math.Abs(den) < 1e-18) return null;
+        double s = (uv * vw - vv * uw) / den, t = (uu * vw - uv * uw) / den;
+        if (s < -1e-12 || s > 1 + 1e-12 || t < -1e-12 || t > 1 + 1e-12) return null;
+        double[] p = V.Add(a, V.Mul(u, s)), q = V.Add(c, V.Mul(v, t));
+        return V.Len(V.Sub(p, q)) < 1e-9 ? p : null;
+    }
+
+    /// <summary>Whether the point lies inside the closed polyline (in its plane).</summary>
+    private static bool Inside(PolylineCell c, double[] pt)
+    {
+        double r;
+        if (c.IsCircle(out r)) return V.Len(V.Sub(pt, c.Points[0])) < r;
+        double[] n = V.Unit(c.NewellNormal()), x = V.Perp(n), y = V.Cross(n, x);
+        double px = V.Dot(pt, x), py = V.Dot(pt, y);
+        bool inside = false;
+        for (int i = 0, j = c.Points.Count - 1; i < c.Points.Count; j = i++)
+        {
+            double xi = V.Dot(c.Points[i], x), yi = V.Dot(c.Points[i], y), xj = V.Dot(c.Points[j], x), yj = V.Dot(c.Points[j], y);
+            if ((yi > py) != (yj > py) && px < (xj - xi) * (py - yi) / (yj - yi) + xi) inside = !inside;
+        }
+        return inside;
+    }
+
+    public static bool astgeomPolyline3d_isDisjointInside(AstGeomPolyline3d* p, AstGeomPolyline3d* other)
+    {
+        PolylineCell b = L(other);
+        void* crossings = astgeomPolyline3d_intersectWith(p, other);
+        int count = NativeMethods.astGeomListLength(crossings);
+        NativeMethods.astGeomListDelete(crossings);
+        if (b.Points.Count == 0 || count > 0) return false;
+        return b.Points.TrueForAll(q => Inside(L(p), q));
+    }
 }

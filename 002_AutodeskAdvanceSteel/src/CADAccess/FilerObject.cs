@@ -216,6 +216,15 @@ namespace Autodesk.AdvanceSteel.CADAccess
             return DatabaseManager.Open(id);
         }
 
+        /// <summary>
+        /// The object with the given handle in the current document's database, or null.
+        /// </summary>
+        public static FilerObject GetFilerObjectByHandle(string handle)
+        {
+            using (ObjectId id = new ObjectId(handle))
+                return DatabaseManager.Open(id);
+        }
+
         public unsafe ASObjectsAPI.FilerObject* GetFilerObject()
         {
             return m_pFilerObject;
@@ -262,6 +271,28 @@ namespace Autodesk.AdvanceSteel.CADAccess
         }
 
         public unsafe bool IsInDb => ObjectsApiEntry.FilerObjectIsInDb(m_pFilerObject);
+
+        /// <summary>
+        /// Data other applications attach to the object under their name.
+        /// </summary>
+        public unsafe byte[] getXData(string appName)
+        {
+            return ObjectsApiEntry.GetXData(m_pFilerObject, appName);
+        }
+
+        public unsafe void setXData(string appName, byte[] data)
+        {
+            ObjectsApiEntry.SetXData(m_pFilerObject, appName, data);
+        }
+
+        /// <summary>
+        /// While set, erasing the object leaves the objects around it (its environment) alone.
+        /// </summary>
+        public unsafe bool SkipEraseEnvironment
+        {
+            get => ObjectsApiEntry.GetFlag(m_pFilerObject, "SkipEraseEnvironment");
+            set => ObjectsApiEntry.SetFlag(m_pFilerObject, "SkipEraseEnvironment", value);
+        }
 
         /// <summary>
         /// The objects this one drives (the links other objects made to it as their driver).

@@ -23,6 +23,24 @@ namespace Autodesk.AdvanceSteel.CADLink.Database
                 *(long*)m_pNative = value;
         }
 
+        /// <summary>
+        /// The id whose number (see AsOldId) is oldId.
+        /// </summary>
+        public unsafe ObjectId(long oldId) : this()
+        {
+            *(long*)m_pNative = oldId;
+        }
+
+        public static ObjectId kNull => new ObjectId();
+
+        /// <summary>
+        /// The id as a number (the handle's value).
+        /// </summary>
+        public unsafe long AsOldId()
+        {
+            return m_pNative == null ? 0 : *(long*)m_pNative;
+        }
+
         internal unsafe ObjectId(AstDbObjectId* pNative) : this()
         {
             if (pNative != null)

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using Autodesk.AdvanceSteel.CADAccess;
 using Autodesk.AdvanceSteel.Geometry;
 
@@ -8,15 +10,22 @@ namespace Autodesk.AdvanceSteel.ConstructionTypes
     {
         /// <summary>
         /// A joint of the given rule over its input objects (each with the point it was picked
-        /// at), with the parameters from pFiler.
+        /// at), with the parameters from pFiler; uniqueId, when given, becomes its unique id.
         /// </summary>
-        public unsafe UserAutoConstructionObject(string ruleName, Dictionary<FilerObject, Point3d> inputDrivers, IFiler pFiler, object reserved)
-            : this((ASObjectsAPI.FilerObject*)Kernel.NewObject())
+        public UserAutoConstructionObject(string ruleName, Dictionary<FilerObject, Point3d> inputDrivers, IFiler pFiler, Guid? uniqueId)
+            : this(ruleName, inputDrivers == null ? null : inputDrivers.Select(kv => Tuple.Create(kv.Key, kv.Value)).ToList(), pFiler, uniqueId)
+        {
+        }
+
+        public unsafe UserAutoConstructionObject(string ruleName, List<Tuple<FilerObject, Point3d>> inputDrivers, IFiler pFiler, Guid? uniqueId)
+            : this(ObjectsApiEntry.NewFilerObject((int)FilerObject.eObjectType.kUserAutoConstructionObject))
         {
             ObjectsApiEntry.SetText(m_pFilerObject, "RuleName", ruleName);
+            if (uniqueId.HasValue)
+                ObjectsApiEntry.SetUniqueId(m_pFilerObject, uniqueId.Value);
             if (inputDrivers != null)
-                foreach (KeyValuePair<FilerObject, Point3d> input in inputDrivers)
-                    ObjectsApiEntry.AddDriver(m_pFilerObject, input.Key.GetFilerObject());
+                foreach (Tuple<FilerObject, Point3d> input in inputDrivers)
+                    ObjectsApiEntry.AddDriver(m_pFilerObject, input.Item1.GetFilerObject());
             if (pFiler != null)
                 ObjectsApiEntry.SetFilerItems(m_pFilerObject, pFiler.GetItems());
         }

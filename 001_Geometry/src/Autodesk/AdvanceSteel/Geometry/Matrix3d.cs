@@ -133,6 +133,53 @@ namespace Autodesk.AdvanceSteel.Geometry
             return Store(result);
         }
 
+        public static Matrix3d kIdentity => new Matrix3d();
+
+        public static Matrix3d GetTranslation(Vector3d v)
+        {
+            return new Matrix3d().SetToTranslation(v);
+        }
+
+        /// <summary>
+        /// The rotation by angle (radians, counter-clockwise looking down the axis) about an axis
+        /// through the origin.
+        /// </summary>
+        public static Matrix3d GetRotation(double angle, Vector3d axis)
+        {
+            Vector3d u = new Vector3d(axis).Normalize();
+            double c = Math.Cos(angle), s = Math.Sin(angle), t = 1.0 - c;
+            Matrix3d m = new Matrix3d();
+            m[0, 0] = t * u.x * u.x + c; m[0, 1] = t * u.x * u.y - s * u.z; m[0, 2] = t * u.x * u.z + s * u.y;
+            m[1, 0] = t * u.x * u.y + s * u.z; m[1, 1] = t * u.y * u.y + c; m[1, 2] = t * u.y * u.z - s * u.x;
+            m[2, 0] = t * u.x * u.z - s * u.y; m[2, 1] = t * u.y * u.z + s * u.x; m[2, 2] = t * u.z * u.z + c;
+            return m;
+        }
+
+        public Matrix3d GetInverse()
+        {
+            return new Matrix3d(this).Invert();
+        }
+
+        /// <summary>
+        /// The sixteen values row by row.
+        /// </summary>
+        public double[] Values
+        {
+            get
+            {
+                double[] values = new double[16];
+                for (int i = 0; i < 16; i++)
+                    values[i] = this[i / 4, i % 4];
+                return values;
+            }
+            set => Store(value);
+        }
+
+        public static Matrix3d operator *(Matrix3d a, Matrix3d b)
+        {
+            return a.Multiply(b);
+        }
+
         internal double[] Apply(double x, double y, double z, double w)
         {
             double[] r = new double[3];

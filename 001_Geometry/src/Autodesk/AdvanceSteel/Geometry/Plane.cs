@@ -50,6 +50,13 @@ namespace Autodesk.AdvanceSteel.Geometry
             get { double* d = (double*)m_pNative; return new Vector3d(d[3], d[4], d[5]); }
         }
 
+        public Point3d Origin => PointOnPlane;
+
+        public Plane TransformBy(Matrix3d mat)
+        {
+            return Set(PointOnPlane.TransformBy(mat), Normal.TransformBy(mat));
+        }
+
         /// <summary>
         /// Signed distance of pt from the plane, along the normal.
         /// </summary>

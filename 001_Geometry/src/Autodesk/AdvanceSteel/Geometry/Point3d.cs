@@ -87,6 +87,34 @@ namespace Autodesk.AdvanceSteel.Geometry
             return DistanceTo(pt) <= tol.EqualPoint;
         }
 
+        public Vector3d AsVector()
+        {
+            return new Vector3d(x, y, z);
+        }
+
+        /// <summary>
+        /// The point of the plane nearest to this one (a new point).
+        /// </summary>
+        public Point3d OrthoProject(Plane plane)
+        {
+            return new Point3d(this).Subtract(plane.Normal.Multiply(plane.DistanceTo(this)));
+        }
+
+        public static Vector3d operator -(Point3d a, Point3d b)
+        {
+            return a.Subtract(b);
+        }
+
+        public static Point3d operator +(Point3d a, Vector3d v)
+        {
+            return new Point3d(a).Add(v);
+        }
+
+        public static Point3d operator *(Point3d a, double d)
+        {
+            return new Point3d(a.x * d, a.y * d, a.z * d);
+        }
+
         public override string ToString()
         {
             return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0}, {1}, {2})", x, y, z);

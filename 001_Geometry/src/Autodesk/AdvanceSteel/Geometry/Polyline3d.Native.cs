@@ -26,6 +26,32 @@ namespace Autodesk.AdvanceSteel.Geometry
                 Reinitialize();
         }
 
+        unsafe public Polyline3d(Polyline3d polyline) : this()
+        {
+            mg.astgeomPolyline3d_assign(m_pNative, polyline.m_pNative);
+        }
+
+        /// <summary>
+        /// The centre of the area the closed polyline encloses.
+        /// </summary>
+        unsafe public Point3d GravityCenter => new Point3d(mg.astgeomPolyline3d_gravityCenter(m_pNative));
+
+        /// <summary>
+        /// The points where the two polylines' edges cross or touch.
+        /// </summary>
+        unsafe public void IntersectWith(Polyline3d polyline, out Point3d[] points)
+        {
+            points = GeInteropServices.MgdPointArray(mg.astgeomPolyline3d_intersectWith(m_pNative, polyline.m_pNative));
+        }
+
+        /// <summary>
+        /// True when the other polyline lies inside this one without touching its edges.
+        /// </summary>
+        unsafe public bool IsDisjointInside(Polyline3d polyline)
+        {
+            return mg.astgeomPolyline3d_isDisjointInside(m_pNative, polyline.m_pNative);
+        }
+
         internal unsafe Polyline3d(AstGeomPolyline3d* pNative) : this()
         {
             mg.astgeomPolyline3d_assign(m_pNative, pNative);

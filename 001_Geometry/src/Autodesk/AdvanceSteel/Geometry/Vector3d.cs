@@ -147,6 +147,44 @@ namespace Autodesk.AdvanceSteel.Geometry
             return new Vector3d(this).Subtract(v).GetLength() <= tol.EqualVector;
         }
 
+        /// <summary>
+        /// Parallel and pointing the same way.
+        /// </summary>
+        public bool IsCodirectionalTo(Vector3d v)
+        {
+            return IsCodirectionalTo(v, new Tol());
+        }
+
+        public bool IsCodirectionalTo(Vector3d v, Tol tol)
+        {
+            return IsParallelTo(v, tol) && DotProduct(v) > 0.0;
+        }
+
+        public static Vector3d operator +(Vector3d a, Vector3d b)
+        {
+            return new Vector3d(a).Add(b);
+        }
+
+        public static Vector3d operator -(Vector3d a, Vector3d b)
+        {
+            return new Vector3d(a).Subtract(b);
+        }
+
+        public static Vector3d operator *(Vector3d a, double d)
+        {
+            return new Vector3d(a).Multiply(d);
+        }
+
+        public static Vector3d operator /(Vector3d a, double d)
+        {
+            return new Vector3d(a).Multiply(1.0 / d);
+        }
+
+        public static Vector3d operator *(double d, Vector3d a)
+        {
+            return new Vector3d(a).Multiply(d);
+        }
+
         public override string ToString()
         {
             return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0}, {1}, {2})", x, y, z);
