@@ -4,108 +4,9 @@ using System;
 
 internal static unsafe partial class Module1
 {
-    public static ASObjectsAPI.Effort* NodeElemInfo_GetEffort(ASObjectsAPI.NodeElemInfo* a0, int a1)
-    {
-        object[] found = Kernel.Get(a0, "Effort", Kernel.V(a1));
-        return (ASObjectsAPI.Effort*)Kernel.Ptr(found, 0);
-    }
-
-    public static void NodeElemInfo_AddEffort(ASObjectsAPI.NodeElemInfo* a0, ASObjectsAPI.Effort* a1)
-    {
-        Kernel.Set(a0, "AddEffort", Kernel.P(a1));
-    }
-
-    public static int NodeElemInfo_SetEffort(ASObjectsAPI.NodeElemInfo* a0, int a1, ASObjectsAPI.Effort* a2)
-    {
-        Kernel.Set(a0, "Effort", Kernel.V(a1), Kernel.P(a2));
-        return 1;
-    }
-
-    public static int NodeElemInfo_RemoveEffort(ASObjectsAPI.NodeElemInfo* a0, int a1)
-    {
-        object[] found = Kernel.Get(a0, "RemoveEffort", Kernel.V(a1));
-        return Kernel.At(found, 0, default(int));
-    }
-
-    public static int NodeElemInfo_get_Count(ASObjectsAPI.NodeElemInfo* a0)
-    {
-        object[] found = Kernel.Get(a0, "Count");
-        return Kernel.At(found, 0, default(int));
-    }
-
-    public static void Node__AddJointRelation(ASObjectsAPI.Node* a0, ASObjectsAPI.AutoConstructionObject* a1)
-    {
-        Kernel.Set(a0, "AddJointRelation", Kernel.P(a1));
-    }
-
-    public static int Node__RemoveJointRelation(ASObjectsAPI.Node* a0, ASObjectsAPI.AutoConstructionObject* a1)
-    {
-        object[] found = Kernel.Get(a0, "RemoveJointRelation", Kernel.P(a1));
-        return Kernel.At(found, 0, default(int));
-    }
-
-    public static ASObjectsAPI.AutoConstructionObject* Node__GetJointRelation(ASObjectsAPI.Node* a0, int a1)
-    {
-        object[] found = Kernel.Get(a0, "JointRelation", Kernel.V(a1));
-        return (ASObjectsAPI.AutoConstructionObject*)Kernel.Ptr(found, 0);
-    }
-
     public static int Node__DetectJoint(ASObjectsAPI.Node* a0)
     {
         object[] found = Kernel.Get(a0, "DetectJoint");
-        return Kernel.At(found, 0, default(int));
-    }
-
-    public static void Node__AddElementInfo(ASObjectsAPI.Node* a0, ASObjectsAPI.NodeElemInfo* a1)
-    {
-        Kernel.Set(a0, "AddElementInfo", Kernel.P(a1));
-    }
-
-    public static ASObjectsAPI.NodeElemInfo* Node__GetElementInfo(ASObjectsAPI.Node* a0, ASObjectsAPI.NodeElemKey* a1)
-    {
-        object[] found = Kernel.Get(a0, "ElementInfo", Kernel.P(a1));
-        return (ASObjectsAPI.NodeElemInfo*)Kernel.Ptr(found, 0);
-    }
-
-    public static int Node__SetElementInfo(ASObjectsAPI.Node* a0, ASObjectsAPI.NodeElemKey* a1, ASObjectsAPI.NodeElemInfo* a2)
-    {
-        Kernel.Set(a0, "ElementInfo", Kernel.P(a1), Kernel.P(a2));
-        return 1;
-    }
-
-    public static ASObjectsAPI.NodeElemInfo* Node__RemoveElementInfo(ASObjectsAPI.Node* a0, ASObjectsAPI.NodeElemKey* a1)
-    {
-        object[] found = Kernel.Get(a0, "RemoveElementInfo", Kernel.P(a1));
-        return (ASObjectsAPI.NodeElemInfo*)Kernel.Ptr(found, 0);
-    }
-
-    public static ASObjectsAPI.Effort* Node_GetEffort(ASObjectsAPI.Node* a0, ASObjectsAPI.NodeElemKey* a1, int a2)
-    {
-        object[] found = Kernel.Get(a0, "Effort", Kernel.P(a1), Kernel.V(a2));
-        return (ASObjectsAPI.Effort*)Kernel.Ptr(found, 0);
-    }
-
-    public static int Node__AddEffort(ASObjectsAPI.Node* a0, ASObjectsAPI.NodeElemKey* a1, ASObjectsAPI.Effort* a2)
-    {
-        object[] found = Kernel.Get(a0, "AddEffort", Kernel.P(a1), Kernel.P(a2));
-        return Kernel.At(found, 0, default(int));
-    }
-
-    public static int Node__SetEffort(ASObjectsAPI.Node* a0, ASObjectsAPI.NodeElemKey* a1, int a2, ASObjectsAPI.Effort* a3)
-    {
-        Kernel.Set(a0, "Effort", Kernel.P(a1), Kernel.V(a2), Kernel.P(a3));
-        return 1;
-    }
-
-    public static int Node__RemoveEffort(ASObjectsAPI.Node* a0, ASObjectsAPI.NodeElemKey* a1, int a2)
-    {
-        object[] found = Kernel.Get(a0, "RemoveEffort", Kernel.P(a1), Kernel.V(a2));
-        return Kernel.At(found, 0, default(int));
-    }
-
-    public static int Node_GetEffortLength(ASObjectsAPI.Node* a0, ASObjectsAPI.NodeElemKey* a1)
-    {
-        object[] found = Kernel.Get(a0, "EffortLength", Kernel.P(a1));
         return Kernel.At(found, 0, default(int));
     }
 
@@ -132,33 +33,9 @@ internal static unsafe partial class Module1
         return Kernel.At(found, 0, default(double));
     }
 
-    public static int Node_get_JointRelationLength(ASObjectsAPI.Node* a0)
-    {
-        object[] found = Kernel.Get(a0, "JointRelationLength");
-        return Kernel.At(found, 0, default(int));
-    }
-
-    public static bool NodeElemKey_get_IsValid(ASObjectsAPI.NodeElemKey* a0)
-    {
-        object[] found = Kernel.Get(a0, "IsValid");
-        return Kernel.At(found, 0, default(bool));
-    }
-
-    public static int NodeElemKey_get_ElementIndex(ASObjectsAPI.NodeElemKey* a0)
-    {
-        object[] found = Kernel.Get(a0, "ElementIndex");
-        return Kernel.At(found, 0, default(int));
-    }
-
     public static void NodeElemKey_set_ElementIndex(ASObjectsAPI.NodeElemKey* a0, int a1)
     {
         Kernel.Set(a0, "ElementIndex", Kernel.V(a1));
-    }
-
-    public static int NodeElemKey_get_ElementEnd(ASObjectsAPI.NodeElemKey* a0)
-    {
-        object[] found = Kernel.Get(a0, "ElementEnd");
-        return Kernel.At(found, 0, default(int));
     }
 
     public static void NodeElemKey_set_ElementEnd(ASObjectsAPI.NodeElemKey* a0, ASObjectsAPI.Node.eNodeElemEnd a1)

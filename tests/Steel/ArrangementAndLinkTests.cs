@@ -118,5 +118,31 @@ namespace Tests.Steel
                 Assert.Equal(2, joint.InputObjects.Count());
             }
         }
+    
+        [Fact]
+        public void NodeKeepsEffortsPerElementEnd()
+        {
+            UserAutoConstructionObject joint = new UserAutoConstructionObject("Base plate", new Dictionary<FilerObject, Point3d>());
+            Node node = Node.GetAdjacentNode(joint);
+            NodeElemKey start = new NodeElemKey { ElementIndex = 0, ElementEnd = Node.eNodeElemEnd.StartNode };
+            NodeElemKey unset = new NodeElemKey();
+
+            Assert.Equal(1, node.AddEffort(start, new Effort()));
+            Assert.Equal(1, node.AddEffort(start, new Effort()));
+            Assert.Equal(0, node.AddEffort(unset, new Effort()));
+
+            Assert.Equal(2, node.GetEffortLength(start));
+            Assert.Equal(2, node.GetElementInfo(start).Count);
+            Assert.Equal(1, node.RemoveEffort(start, 0));
+            Assert.Equal(0, node.RemoveEffort(start, 5));
+            Assert.Equal(1, node.GetEffortLength(start));
+            Assert.Null(node.GetElementInfo(unset));
+
+            node.AddJointRelation(joint);
+            node.AddJointRelation(joint);
+            Assert.Equal(1, node.JointRelationLength);
+            Assert.Equal(1, node.RemoveJointRelation(joint));
+            Assert.Equal(0, node.JointRelationLength);
+        }
     }
 }
