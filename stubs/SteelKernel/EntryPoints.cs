@@ -417,12 +417,6 @@ internal static unsafe partial class Module1
         Kernel.Set(a0, "VerticalSeries", Kernel.V(a1));
     }
 
-    public static ASObjectsAPI.Grating* egl(AstGeomPolyline3d* a0)
-    {
-        object[] found = Kernel.Get(null, "Create", Kernel.Keep(a0));
-        return found != null ? (ASObjectsAPI.Grating*)Kernel.Ptr(found, 0) : (ASObjectsAPI.Grating*)Kernel.NewObject();
-    }
-
     public static int egk(ASObjectsAPI.Grating* a0)
     {
         object[] found = Kernel.Get(a0, "GratingType");
@@ -2060,18 +2054,6 @@ internal static unsafe partial class AstObjectsWrapper
 
 internal static unsafe partial class ObjectsApiEntry
 {
-    public static AstDatabaseProxy* GetDatabaseProxy(ASObjectsAPI.OpenDatabase* a0)
-    {
-        object[] found = Kernel.Get(a0, "GetDatabaseProxy");
-        return found != null ? (AstDatabaseProxy*)Kernel.Ptr(found, 0) : (AstDatabaseProxy*)Kernel.NewObject();
-    }
-
-    public static void* GetProxyDatabase(AstDatabaseProxy* a0)
-    {
-        object[] found = Kernel.Get(a0, "GetProxyDatabase");
-        return found != null ? (void*)Kernel.Ptr(found, 0) : (void*)Kernel.NewObject();
-    }
-
     public static int IsDbConnectedToMultiuser(ASObjectsAPI.OpenDatabase* a0)
     {
         object[] found = Kernel.Get(a0, "isDbConnectedToMultiuser");
@@ -2087,29 +2069,6 @@ internal static unsafe partial class ObjectsApiEntry
     {
         object[] found = Kernel.Get(null, "AddWatcher");
         return (void*)Kernel.Ptr(found, 0);
-    }
-
-    public static ASObjectsAPI.FilerObjectSaveDescriptor* @new(ulong a0)
-    {
-        object[] found = Kernel.Get(null, "@new", Kernel.V(a0));
-        return found != null ? (ASObjectsAPI.FilerObjectSaveDescriptor*)Kernel.Ptr(found, 0) : (ASObjectsAPI.FilerObjectSaveDescriptor*)Kernel.NewObject();
-    }
-
-    public static ASObjectsAPI.FilerObjectSaveDescriptor* ConstructFilerObjectSaveDescriptor(ASObjectsAPI.FilerObjectSaveDescriptor* a0, ASObjectsAPI.FilerObject* a1, ASObjectsAPI.UidDictionary* a2)
-    {
-        object[] found = Kernel.Get(a0, "ConstructFilerObjectSaveDescriptor", Kernel.P(a1), Kernel.P(a2));
-        return found != null ? (ASObjectsAPI.FilerObjectSaveDescriptor*)Kernel.Ptr(found, 0) : (ASObjectsAPI.FilerObjectSaveDescriptor*)Kernel.NewObject();
-    }
-
-    public static ASObjectsAPI.FilerObjectSaveDescriptor* ConstructFilerObjectSaveDescriptor(ASObjectsAPI.FilerObjectSaveDescriptor* a0)
-    {
-        object[] found = Kernel.Get(a0, "ConstructFilerObjectSaveDescriptor");
-        return found != null ? (ASObjectsAPI.FilerObjectSaveDescriptor*)Kernel.Ptr(found, 0) : (ASObjectsAPI.FilerObjectSaveDescriptor*)Kernel.NewObject();
-    }
-
-    public static void delete(void* a0, ulong a1)
-    {
-        Kernel.Set(a0, "delete", Kernel.V(a1));
     }
 
     public static void* AstStringCStr(AstString* a0)
@@ -2136,7 +2095,7 @@ internal static unsafe partial class ObjectsApiEntry
     public static ASObjectsAPI.PassiveConstructionObject* PassiveConstructionObjectGetDrivingPassiveConstructionObject(ASObjectsAPI.PassiveConstructionObject* a0)
     {
         object[] found = Kernel.Get(a0, "DrivingPassiveConstructionObject");
-        return found != null ? (ASObjectsAPI.PassiveConstructionObject*)Kernel.Ptr(found, 0) : (ASObjectsAPI.PassiveConstructionObject*)Kernel.NewObject();
+        return (ASObjectsAPI.PassiveConstructionObject*)Kernel.Ptr(found, 0);
     }
 
     public static bool PassiveConstructionObjectGetShouldDeleteDrivenWhenDeleteJoint(ASObjectsAPI.PassiveConstructionObject* a0)
@@ -2208,7 +2167,7 @@ internal static unsafe partial class ObjectsApiEntry
     public static ASObjectsAPI.PassiveConstructionObject* ConstructionElementGetDrivingPassiveConstructionObject(ASObjectsAPI.ConstructionElement* a0)
     {
         object[] found = Kernel.Get(a0, "DrivingPassiveConstructionObject");
-        return found != null ? (ASObjectsAPI.PassiveConstructionObject*)Kernel.Ptr(found, 0) : (ASObjectsAPI.PassiveConstructionObject*)Kernel.NewObject();
+        return (ASObjectsAPI.PassiveConstructionObject*)Kernel.Ptr(found, 0);
     }
 
     public static void ConstructionElementSetDrivingPassiveConstructionObject(ASObjectsAPI.ConstructionElement* a0, ASObjectsAPI.PassiveConstructionObject* a1)
@@ -2277,23 +2236,6 @@ internal static unsafe partial class Native
     public static void TransformBy(ASObjectsAPI.Camera* a0, AstGeomMatrix3d* a1)
     {
         Kernel.Set(a0, "transformBy", Kernel.Snap(a1, sizeof(AstGeomMatrix3d)));
-    }
-
-    public static ASObjectsAPI.CloneController* @new(int a0)
-    {
-        object[] found = Kernel.Get(null, "@new", Kernel.V(a0));
-        return found != null ? (ASObjectsAPI.CloneController*)Kernel.Ptr(found, 0) : (ASObjectsAPI.CloneController*)Kernel.NewObject();
-    }
-
-    public static ASObjectsAPI.CloneController* ConstructCloneController(ASObjectsAPI.CloneController* a0)
-    {
-        object[] found = Kernel.Get(a0, "ConstructCloneController");
-        return found != null ? (ASObjectsAPI.CloneController*)Kernel.Ptr(found, 0) : (ASObjectsAPI.CloneController*)Kernel.NewObject();
-    }
-
-    public static void delete(void* a0, int a1)
-    {
-        Kernel.Set(a0, "delete", Kernel.V(a1));
     }
 
     public static void DestructCloneController(ASObjectsAPI.CloneController* a0)
