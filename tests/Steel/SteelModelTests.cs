@@ -185,6 +185,35 @@ namespace Tests.Steel
         }
 
         [Fact]
+        public void ModelObjectsThroughAClassFilter()
+        {
+            using (new DocumentAccess(DocumentManager.GetCurrentDocument()))
+            {
+                StraightBeam beam = new StraightBeam("HEA 200", new Point3d(), new Point3d(1000, 0, 0), Vector3d.kZAxis);
+                beam.WriteToDb();
+                Plate plate = NewPlate();
+                plate.WriteToDb();
+                ClassTypeFilter beams = new ClassTypeFilter();
+                beams.RejectAllFirst();
+                beams.AppendAcceptedBaseClass(FilerObject.eObjectType.kBeam);
+                ClassTypeFilter allButPlates = new ClassTypeFilter();
+                allButPlates.AcceptAllFirst();
+                allButPlates.AppendRejectedClass(FilerObject.eObjectType.kPlate);
+
+                ObjectId[] all, onlyBeams, noPlates;
+                DatabaseManager.GetModelObjectIds(out all);
+                DatabaseManager.GetModelObjectIds(out onlyBeams, beams);
+                DatabaseManager.GetModelObjectIds(out noPlates, allButPlates);
+
+                Assert.Contains(plate.Handle, all.Select(id => id.Handle));
+                Assert.Contains(beam.Handle, onlyBeams.Select(id => id.Handle));
+                Assert.DoesNotContain(plate.Handle, onlyBeams.Select(id => id.Handle));
+                Assert.Contains(beam.Handle, noPlates.Select(id => id.Handle));
+                Assert.DoesNotContain(plate.Handle, noPlates.Select(id => id.Handle));
+            }
+        }
+
+        [Fact]
         public void KindChecks()
         {
             StraightBeam beam = new StraightBeam("HEA 100", new Point3d(), new Point3d(1, 0, 0), Vector3d.kZAxis);

@@ -26,7 +26,7 @@ namespace Autodesk.AdvanceSteel.CADAccess
 
         /// <summary>
         /// The ids of the objects in the current document's database that the filter accepts (all
-        /// of them without a filter); pIterator is unused by this kernel.
+        /// of them without a filter).
         /// </summary>
         public static unsafe void GetModelObjectIds(out ObjectId[] ids, ClassTypeFilter pFilter, object pIterator)
         {
