@@ -17,6 +17,11 @@ namespace Autodesk.AdvanceSteel.ConstructionTypes
         {
         }
 
+        public UserAutoConstructionObject(string ruleName, List<Tuple<FilerObject, Point3d>> inputDrivers, IFiler pFiler)
+            : this(ruleName, inputDrivers, pFiler, null)
+        {
+        }
+
         public unsafe UserAutoConstructionObject(string ruleName, List<Tuple<FilerObject, Point3d>> inputDrivers, IFiler pFiler, Guid? uniqueId)
             : this(ObjectsApiEntry.NewFilerObject((int)FilerObject.eObjectType.kUserAutoConstructionObject))
         {

@@ -23,6 +23,15 @@ namespace Autodesk.AdvanceSteel.Modelling
         }
 
         /// <summary>
+        /// A plate in the plane at ptOrigin that has no outline yet.
+        /// </summary>
+        public unsafe Plate(Plane plane, Point3d ptOrigin)
+            : this((ASObjectsAPI.FilerObject*)Plate_Methods.Static_Create(new Polyline3d(new[] { ptOrigin }, null, true, false).Native))
+        {
+            FootingIsolated_Property.PlateBase_Set_DefinitionPlane((ASObjectsAPI.PlateBase*)m_pFilerObject, plane.Native);
+        }
+
+        /// <summary>
         /// A plate whose outline runs through the points (moved onto the plane).
         /// </summary>
         public unsafe Plate(Plane plane, Point3d[] points)
