@@ -202,12 +202,6 @@ internal static unsafe partial class ObjectsApiEntry
         o.Database = null;
     }
 
-    public static bool FilerObjectIsInDb(ASObjectsAPI.FilerObject* p)
-    {
-        KernelObject o = NativeHeap.Cell<KernelObject>(p);
-        return o != null && o.Database != null;
-    }
-
     /// <summary>The handles of the object's drivers, or of the objects of its database it drives.</summary>
     public static IEnumerable<string> FilerObjectLinks(ASObjectsAPI.FilerObject* p, bool drivers)
     {

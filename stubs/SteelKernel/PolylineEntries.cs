@@ -203,6 +203,7 @@ internal static unsafe class mg
 
     public static bool astgeomPolyline3d_isValid(AstGeomPolyline3d* p) { return (L(p).Validity & 0x3) == 0x3; }
 
+    /// <summary>True for a convex outline: every corner turns the same way.</summary>
     public static bool astgeomPolyline3d_isConvave(AstGeomPolyline3d* p) { return L(p).IsConvex(); }
 
     public static double astgeomPolyline3d_area(AstGeomPolyline3d* p) { return L(p).Area; }

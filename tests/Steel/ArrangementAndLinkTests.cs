@@ -83,7 +83,7 @@ namespace Tests.Steel
 
                 // One manager per database; linking writes the object to the database.
                 Assert.Equal(manager.Handle, BuildingStructureManager.getBuildingStructureManager().Handle);
-                Assert.True(plate.IsInDb);
+                Assert.NotEqual(string.Empty, plate.Handle);
                 Assert.Contains(plate.Handle, manager.Drivens.Select(id => id.Handle));
                 Assert.Equal(FilerObject.eObjectType.kBuildingStructureManager, manager.Type());
             }

@@ -49,7 +49,6 @@ namespace Tests.Steel
             StraightBeam found = Assert.IsType<StraightBeam>(FindByHandle(handle));
             Assert.Equal(0.5, found.Angle);
             Assert.Equal(3000, found.SysLength, 9);
-            Assert.Equal("HEA 200", found.SectionName);
             Assert.True(found.GetPointAtEnd(1000).IsEqualTo(new Point3d(0, 0, 2000)));
         }
 

@@ -270,8 +270,6 @@ namespace Autodesk.AdvanceSteel.CADAccess
             ObjectsApiEntry.FilerObjectDelFromDb(m_pFilerObject);
         }
 
-        public unsafe bool IsInDb => ObjectsApiEntry.FilerObjectIsInDb(m_pFilerObject);
-
         /// <summary>
         /// Data other applications attach to the object under their name.
         /// </summary>

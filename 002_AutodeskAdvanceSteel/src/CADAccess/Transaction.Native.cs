@@ -12,11 +12,6 @@ namespace Autodesk.AdvanceSteel.CADAccess
             m_pTransaction = null;
         }
 
-        public void Commit()
-        {
-            Commit(true);
-        }
-
         /// <summary>
         /// Ends the transaction undoing what was done in it.
         /// </summary>

@@ -16,7 +16,5 @@ namespace Autodesk.AdvanceSteel.Modelling
             ObjectsApiEntry.SetText(m_pFilerObject, "SectionName", sectionName);
             Kernel.Set(m_pFilerObject, "Orientation", Kernel.Snap(vOrientation.Native, sizeof(AstGeomVector3d)));
         }
-
-        public unsafe string SectionName => ObjectsApiEntry.GetText(m_pFilerObject, "SectionName");
     }
 }

@@ -86,24 +86,11 @@ namespace Autodesk.AdvanceSteel.Geometry
         }
 
         /// <summary>
-        /// this = mat * this.
+        /// this * mat, as a new matrix.
         /// </summary>
-        public Matrix3d PreMultiplyBy(Matrix3d mat)
-        {
-            return Store(Product(mat, this));
-        }
-
-        /// <summary>
-        /// this = this * mat.
-        /// </summary>
-        public Matrix3d PostMultiplyBy(Matrix3d mat)
-        {
-            return Store(Product(this, mat));
-        }
-
         public Matrix3d Multiply(Matrix3d mat)
         {
-            return new Matrix3d(this).PostMultiplyBy(mat);
+            return new Matrix3d().Store(Product(this, mat));
         }
 
         /// <summary>

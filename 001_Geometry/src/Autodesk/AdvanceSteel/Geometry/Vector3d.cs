@@ -120,11 +120,6 @@ namespace Autodesk.AdvanceSteel.Geometry
             return Set(r[0], r[1], r[2]);
         }
 
-        public bool IsZeroLength()
-        {
-            return GetLength() <= new Tol().EqualVector;
-        }
-
         public bool IsParallelTo(Vector3d v)
         {
             return IsParallelTo(v, new Tol());
@@ -134,12 +129,6 @@ namespace Autodesk.AdvanceSteel.Geometry
         {
             double len = GetLength() * v.GetLength();
             return len > 0.0 && CrossProduct(v).GetLength() / len <= tol.EqualVector;
-        }
-
-        public bool IsPerpendicularTo(Vector3d v, Tol tol)
-        {
-            double len = GetLength() * v.GetLength();
-            return len > 0.0 && Math.Abs(DotProduct(v)) / len <= tol.EqualVector;
         }
 
         public bool IsEqualTo(Vector3d v, Tol tol)
