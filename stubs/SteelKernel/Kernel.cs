@@ -87,8 +87,9 @@ internal static unsafe class Kernel
         {
             return (T)Convert.ChangeType(v, t);
         }
-        catch (InvalidCastException)
+        catch (Exception e) when (e is InvalidCastException || e is FormatException || e is OverflowException)
         {
+            // A value stored in another form than the getter reads (a block read as a number).
             return dflt;
         }
     }

@@ -118,12 +118,14 @@ namespace Tests.Steel
                 anchors.Ny = 2;
                 anchors.Dx = 100;
                 anchors.ScrewDiameter = 16;
+                anchors.Standard = "14399-4";
                 anchors.Connect(new HashSet<FilerObject> { plate }, AtomicElement.eAssemblyLocation.kInShop);
 
                 Assert.Equal(6, anchors.NumberOfScrews);
                 Assert.Equal(200, anchors.Wx, 9);
                 Assert.Equal(160, anchors.Dy, 9);
                 Assert.Equal(16, anchors.ScrewDiameter);
+                Assert.Equal("14399-4", ((ScrewBoltPattern)FindByHandle(anchors.Handle)).Standard);
                 Assert.Equal(new[] { plate.Handle }, anchors.Drivers.Select(id => id.Handle));
                 Assert.Contains(anchors.Handle, plate.Drivens.Select(id => id.Handle));
             }

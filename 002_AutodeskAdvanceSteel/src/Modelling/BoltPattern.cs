@@ -114,7 +114,7 @@ namespace Autodesk.AdvanceSteel.Modelling
     /// Native screw bolt pattern; the doubles read 0 when the native object is missing, which
     /// cannot be told apart from a stored 0.
     /// </summary>
-    public class ScrewBoltPattern : BoltPattern
+    public partial class ScrewBoltPattern : BoltPattern
     {
         public override FilerObject.eObjectType Type()
         {

@@ -12,7 +12,7 @@ namespace Autodesk.AdvanceSteel.Modelling
 	/// Managed wrapper over a native connector object; every member checks the native pointer first
 	/// and does nothing, or returns a default, when it is null.
 	/// </summary>
-	public class Connector : AtomicElement
+	public partial class Connector : AtomicElement
 	{
 		public override Autodesk.AdvanceSteel.CADAccess.FilerObject.eObjectType Type()
 		{
