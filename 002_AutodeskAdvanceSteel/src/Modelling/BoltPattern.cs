@@ -114,7 +114,7 @@ namespace Autodesk.AdvanceSteel.Modelling
     /// Native screw bolt pattern; the doubles read 0 when the native object is missing, which
     /// cannot be told apart from a stored 0.
     /// </summary>
-    public class ScrewBoltPattern : BoltPattern
+    public partial class ScrewBoltPattern : BoltPattern
     {
         public override FilerObject.eObjectType Type()
         {
@@ -347,7 +347,7 @@ namespace Autodesk.AdvanceSteel.Modelling
     /// Anchor pattern wrapper; adds grid counts, spacing, arranger sizes and anchor geometry on top
     /// of the screw bolt pattern.
     /// </summary>
-    public class AnchorPattern : ScrewBoltPattern
+    public partial class AnchorPattern : ScrewBoltPattern
     {
         public override FilerObject.eObjectType Type()
         {

@@ -86,24 +86,11 @@ namespace Autodesk.AdvanceSteel.Geometry
         }
 
         /// <summary>
-        /// this = mat * this.
+        /// this * mat, as a new matrix.
         /// </summary>
-        public Matrix3d PreMultiplyBy(Matrix3d mat)
-        {
-            return Store(Product(mat, this));
-        }
-
-        /// <summary>
-        /// this = this * mat.
-        /// </summary>
-        public Matrix3d PostMultiplyBy(Matrix3d mat)
-        {
-            return Store(Product(this, mat));
-        }
-
         public Matrix3d Multiply(Matrix3d mat)
         {
-            return new Matrix3d(this).PostMultiplyBy(mat);
+            return new Matrix3d().Store(Product(this, mat));
         }
 
         /// <summary>
@@ -131,6 +118,53 @@ namespace Autodesk.AdvanceSteel.Geometry
                 result[r * 4 + 3] = -(result[r * 4] * this[0, 3] + result[r * 4 + 1] * this[1, 3] + result[r * 4 + 2] * this[2, 3]);
             result[15] = 1.0;
             return Store(result);
+        }
+
+        public static Matrix3d kIdentity => new Matrix3d();
+
+        public static Matrix3d GetTranslation(Vector3d v)
+        {
+            return new Matrix3d().SetToTranslation(v);
+        }
+
+        /// <summary>
+        /// The rotation by angle (radians, counter-clockwise looking down the axis) about an axis
+        /// through the origin.
+        /// </summary>
+        public static Matrix3d GetRotation(double angle, Vector3d axis)
+        {
+            Vector3d u = new Vector3d(axis).Normalize();
+            double c = Math.Cos(angle), s = Math.Sin(angle), t = 1.0 - c;
+            Matrix3d m = new Matrix3d();
+            m[0, 0] = t * u.x * u.x + c; m[0, 1] = t * u.x * u.y - s * u.z; m[0, 2] = t * u.x * u.z + s * u.y;
+            m[1, 0] = t * u.x * u.y + s * u.z; m[1, 1] = t * u.y * u.y + c; m[1, 2] = t * u.y * u.z - s * u.x;
+            m[2, 0] = t * u.x * u.z - s * u.y; m[2, 1] = t * u.y * u.z + s * u.x; m[2, 2] = t * u.z * u.z + c;
+            return m;
+        }
+
+        public Matrix3d GetInverse()
+        {
+            return new Matrix3d(this).Invert();
+        }
+
+        /// <summary>
+        /// The sixteen values row by row.
+        /// </summary>
+        public double[] Values
+        {
+            get
+            {
+                double[] values = new double[16];
+                for (int i = 0; i < 16; i++)
+                    values[i] = this[i / 4, i % 4];
+                return values;
+            }
+            set => Store(value);
+        }
+
+        public static Matrix3d operator *(Matrix3d a, Matrix3d b)
+        {
+            return a.Multiply(b);
         }
 
         internal double[] Apply(double x, double y, double z, double w)

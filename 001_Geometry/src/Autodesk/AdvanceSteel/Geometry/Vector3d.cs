@@ -120,11 +120,6 @@ namespace Autodesk.AdvanceSteel.Geometry
             return Set(r[0], r[1], r[2]);
         }
 
-        public bool IsZeroLength()
-        {
-            return GetLength() <= new Tol().EqualVector;
-        }
-
         public bool IsParallelTo(Vector3d v)
         {
             return IsParallelTo(v, new Tol());
@@ -136,15 +131,47 @@ namespace Autodesk.AdvanceSteel.Geometry
             return len > 0.0 && CrossProduct(v).GetLength() / len <= tol.EqualVector;
         }
 
-        public bool IsPerpendicularTo(Vector3d v, Tol tol)
-        {
-            double len = GetLength() * v.GetLength();
-            return len > 0.0 && Math.Abs(DotProduct(v)) / len <= tol.EqualVector;
-        }
-
         public bool IsEqualTo(Vector3d v, Tol tol)
         {
             return new Vector3d(this).Subtract(v).GetLength() <= tol.EqualVector;
+        }
+
+        /// <summary>
+        /// Parallel and pointing the same way.
+        /// </summary>
+        public bool IsCodirectionalTo(Vector3d v)
+        {
+            return IsCodirectionalTo(v, new Tol());
+        }
+
+        public bool IsCodirectionalTo(Vector3d v, Tol tol)
+        {
+            return IsParallelTo(v, tol) && DotProduct(v) > 0.0;
+        }
+
+        public static Vector3d operator +(Vector3d a, Vector3d b)
+        {
+            return new Vector3d(a).Add(b);
+        }
+
+        public static Vector3d operator -(Vector3d a, Vector3d b)
+        {
+            return new Vector3d(a).Subtract(b);
+        }
+
+        public static Vector3d operator *(Vector3d a, double d)
+        {
+            return new Vector3d(a).Multiply(d);
+        }
+
+        public static Vector3d operator /(Vector3d a, double d)
+        {
+            return new Vector3d(a).Multiply(1.0 / d);
+        }
+
+        public static Vector3d operator *(double d, Vector3d a)
+        {
+            return new Vector3d(a).Multiply(d);
         }
 
         public override string ToString()
