@@ -3,6 +3,9 @@ using Xunit;
 
 namespace Tests.SteelDatabase
 {
+    // The class, not the design add-in's AstorBase namespace.
+    using AstorBase = Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess.AstorBase;
+
     /// <summary>Units made as the program makes them: UnitsSet.SetUnit reads the unit tables of the steel database.</summary>
     public class UnitsTests
     {
@@ -100,7 +103,7 @@ namespace Tests.SteelDatabase
         public void UnitsDialogListsComeFromTheUnitTables()
         {
             // What the units dialog (WPF) lists: units, the representations of a unit's basis, their precisions.
-            var db = Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess.AstorBase.Instance;
+            var db = AstorBase.Instance;
             string display, key;
             System.Data.DataRow foot = db.GetUnitsOfDistanceTable(out display, out key).Select("[Key]=1")[0];
             Assert.Equal("Foot", foot[1]);
