@@ -4,6 +4,7 @@ using Xunit;
 
 namespace Tests.SteelDatabase
 {
+    // The class, not the design add-in's AstorBase namespace.
     using AstorBase = Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess.AstorBase;
 
     /// <summary>The steel database lookups, read from the SQLite files made from the shipped SQL scripts.</summary>
