@@ -135,7 +135,7 @@ namespace Autodesk.Revit.Proxy.DB.Structure
 
 namespace Autodesk.Revit.Proxy.DB.Steel
 {
-    internal class SteelElementGeometryHistoryDataProxy : ProxyObject { }
+    internal partial class SteelElementGeometryHistoryDataProxy : ProxyObject { }
     internal class SteelBeamVoidIntervalProxy : ProxyObject
     {
         /// <summary>Axial min/max, transverse Y min/max, transverse Z min/max.</summary>
@@ -143,10 +143,10 @@ namespace Autodesk.Revit.Proxy.DB.Steel
     }
     internal class SteelModelManagerProxy : ProxyObject { }
     internal class SteelModelInfoProxy : ProxyObject { }
-    internal class SteelElementTempGeometryContainerProxy : ProxyObject { }
+    internal partial class SteelElementTempGeometryContainerProxy : ProxyObject { }
     internal class SteelModelSaveBackupProxy : ProxyObject { }
     internal class SteelProxyElementProxy : ProxyObject { }
-    internal class SteelElementGeometryDataProxy : ProxyObject { }
+    internal partial class SteelElementGeometryDataProxy : ProxyObject { }
     internal class FramingProfileServiceDataProxy : ProxyObject { }
     internal class FITManagerProxy : ProxyObject { }
     internal class AsyncWarningsProxy : ProxyObject { }

@@ -102,8 +102,6 @@ namespace Autodesk.Revit.DB.Steel
 
         public void ClearUndoStack(Document doc) { UndoItems.Remove(doc); }
 
-        public SteelElementTempGeometryContainer GetSteelElementTempGeometryContainer(Document doc) => null;
-
         public bool IsAnySteelTaskSecondaryData(Document doc) => false;
 
         public void ConnectionUpdateRequested(Document doc, string connectionUid, string data) { }

@@ -7,7 +7,7 @@ namespace Autodesk.Revit.DB.Steel
     /// <summary>
     /// Managed face over a FramingProfileServiceDataProxy handed to framing profile servers.
     /// </summary>
-    public class FramingProfileServiceData : IDisposable
+    public partial class FramingProfileServiceData : IDisposable
     {
         internal FramingProfileServiceDataProxy m_proxy;
 

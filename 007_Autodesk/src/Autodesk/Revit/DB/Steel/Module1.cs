@@ -112,7 +112,7 @@ namespace Autodesk.Revit.DB.Steel
     /// <summary>
     /// Same ownership rules as SteelBeamVoidInterval: the proxy is freed only on explicit disposal.
     /// </summary>
-    public class SteelElementGeometryHistoryData : IDisposable
+    public partial class SteelElementGeometryHistoryData : IDisposable
     {
         internal Autodesk.Revit.Proxy.DB.Steel.SteelElementGeometryHistoryDataProxy m_proxy;
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
@@ -403,7 +403,7 @@ namespace Autodesk.Revit.DB.Steel
     /// <summary>
     /// Wraps native temporary geometry; disposing it releases the native container proxy.
     /// </summary>
-    public class SteelElementTempGeometryContainer : IDisposable
+    public partial class SteelElementTempGeometryContainer : IDisposable
     {
         internal Autodesk.Revit.Proxy.DB.Steel.SteelElementTempGeometryContainerProxy m_proxy;
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
@@ -669,7 +669,7 @@ namespace Autodesk.Revit.DB.Steel
 }
 namespace Autodesk.Revit.DB.Steel
 {
-    public class SteelProxyElement : Element
+    public partial class SteelProxyElement : Element
     {
         /// <summary>
         /// The cast yields null for a proxy of any other type, and that null is passed on to the

@@ -14,7 +14,7 @@ namespace Autodesk.Revit.DB.Steel
     /// Managed handle for native steel geometry data. The native proxy is released on Dispose; the
     /// finalizer releases nothing managed.
     /// </summary>
-    public class SteelElementGeometryData : IDisposable
+    public partial class SteelElementGeometryData : IDisposable
     {
         internal SteelElementGeometryDataProxy m_proxy;
         internal SteelElementGeometryData(object proxy)
