@@ -119,6 +119,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public struct ObjectId : IEquatable<ObjectId>
     {
         public ObjectId(IntPtr oldId) { OldIdPtr = oldId; }
+        public ObjectId(long oldId) : this(new IntPtr(oldId)) { }
         public IntPtr OldIdPtr { get; }
         public static ObjectId Null => new ObjectId(IntPtr.Zero);
         public bool IsNull => OldIdPtr == IntPtr.Zero;

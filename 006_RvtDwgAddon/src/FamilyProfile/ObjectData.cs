@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
@@ -12,7 +13,7 @@ namespace RvtDwgAddon.FamilyProfile
     /// providers, stored in object changes). SaveTo/SetFrom give its byte layout; SetFrom reads
     /// exactly what SaveTo wrote.
     /// </summary>
-    internal abstract class ObjectData : IDisposable
+    internal class ObjectData : IDisposable
     {
         internal enum StructuralObjectType
         {
@@ -57,8 +58,23 @@ namespace RvtDwgAddon.FamilyProfile
             }
         }
 
-        protected abstract void Write(BinaryWriter writer);
-        protected abstract void Read(BinaryReader reader);
+        /// <summary>
+        /// Whether the steel model can take the data; failures lists why not (or what is doubtful).
+        /// Data of an unknown kind of element is not supported.
+        /// </summary>
+        internal virtual bool IsDataValid(out List<Autodesk.Revit.DB.FailureDefinitionId> failures)
+        {
+            failures = new List<Autodesk.Revit.DB.FailureDefinitionId> { RvtExtWarnings.InputElementNotSupported };
+            return false;
+        }
+
+        protected virtual void Write(BinaryWriter writer)
+        {
+        }
+
+        protected virtual void Read(BinaryReader reader)
+        {
+        }
 
         protected static void Write(BinaryWriter writer, Point3d pt)
         {
@@ -122,6 +138,19 @@ namespace RvtDwgAddon.FamilyProfile
         internal double EndCutBack { get; set; }
 
         /// <summary>
+        /// A beam needs distinct end points, and a steel beam a known section.
+        /// </summary>
+        internal override bool IsDataValid(out List<Autodesk.Revit.DB.FailureDefinitionId> failures)
+        {
+            failures = new List<Autodesk.Revit.DB.FailureDefinitionId>();
+            if (StartPoint.DistanceTo(EndPoint) < 1e-6)
+                failures.Add(RvtExtWarnings.StartEndPointsOverlap_Error);
+            if (ProfType == null && !IsConcreteObject)
+                failures.Add(RvtExtWarnings.InputElementShapeNotRecognized);
+            return failures.Count == 0;
+        }
+
+        /// <summary>
         /// Moves the end points back out by the cut-backs, to the ends of the uncut beam.
         /// </summary>
         internal void RemoveCutBacks()
@@ -183,6 +212,14 @@ namespace RvtDwgAddon.FamilyProfile
         internal double Width { get; set; }
         internal double Height { get; set; }
 
+        internal override bool IsDataValid(out List<Autodesk.Revit.DB.FailureDefinitionId> failures)
+        {
+            failures = new List<Autodesk.Revit.DB.FailureDefinitionId>();
+            if (Length <= 0 || Width <= 0 || Height <= 0)
+                failures.Add(RvtExtWarnings.InputElementIncompleteDefinition);
+            return failures.Count == 0;
+        }
+
         protected override void Write(BinaryWriter writer)
         {
             Write(writer, Origin);
@@ -207,6 +244,14 @@ namespace RvtDwgAddon.FamilyProfile
     {
         internal Polyline3d Contour { get; set; }
         internal double Thickness { get; set; }
+
+        internal override bool IsDataValid(out List<Autodesk.Revit.DB.FailureDefinitionId> failures)
+        {
+            failures = new List<Autodesk.Revit.DB.FailureDefinitionId>();
+            if (Contour == null || Contour.VertexCount < 3 || Thickness <= 0)
+                failures.Add(RvtExtWarnings.InputElementIncompleteDefinition);
+            return failures.Count == 0;
+        }
 
         protected override void Write(BinaryWriter writer)
         {

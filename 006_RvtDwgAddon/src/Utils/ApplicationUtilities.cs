@@ -23,7 +23,7 @@ namespace RvtDwgAddon.Utils
         /// <summary>
         /// Writes a comment to the host's journal; with bTimeStamp the time comes first.
         /// </summary>
-        internal static void WriteJournalComment(string comment, bool bTimeStamp)
+        internal static void WriteJournalComment(string comment, bool bTimeStamp = true)
         {
             if (App != null)
                 App.WriteJournalComment(comment, bTimeStamp);

@@ -446,15 +446,20 @@ namespace RvtDwgAddon.Utils
         }
 
         /// <summary>
-        /// Runs the action inside a Revit transaction of that name, committed when the action ends.
+        /// Runs the action inside a Revit transaction of that name: committed when the action
+        /// reports success, rolled back otherwise.
         /// </summary>
-        internal static void StartAndCommit(Document doc, string transactionName, Action action)
+        internal static bool StartAndCommit(Document doc, string transactionName, Func<bool> action)
         {
             using (Transaction trans = new Transaction(doc, transactionName))
             {
                 trans.Start();
-                action();
-                trans.Commit();
+                bool ok = action();
+                if (ok)
+                    trans.Commit();
+                else
+                    trans.RollBack();
+                return ok;
             }
         }
 

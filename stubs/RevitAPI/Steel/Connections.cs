@@ -229,7 +229,7 @@ namespace Autodesk.Revit.DB.Steel
     public partial class SteelModelInfo
     {
         /// <summary>Forgets the model: id, data and increments.</summary>
-        public void Reset()
+        public void Reset(Document doc)
         {
             foreach (Parameter parameter in _storage.Parameters.ToList())
                 _storage.SetParameterValue(parameter.Definition.Name, string.Empty);

@@ -365,7 +365,7 @@ namespace Autodesk.Revit.DB.Structure
         public string ConnectionGroup { get; set; }
         public int ConnectionId { get; set; }
         public ElementId CategoryId { get; set; } = ElementId.InvalidElementId;
-        public int Order { get; set; }
+        public ConnectedElementOrder Order { get; set; }
         public bool CodeChecking { get; set; }
         internal object PreviewImage { get; private set; }
         internal object DetailedPreviewImage { get; private set; }

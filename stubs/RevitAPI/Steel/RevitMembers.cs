@@ -72,6 +72,9 @@ namespace Autodesk.Revit.DB
         }
 
         public ICollection<ElementId> Delete(ElementId id) => Delete(new List<ElementId> { id });
+
+        /// <summary>The element with that unique id.</summary>
+        public Element GetElement(string uniqueId) => Elements.FirstOrDefault(e => e.UniqueId == uniqueId);
     }
 
     public partial class FailureMessageKey
@@ -85,6 +88,11 @@ namespace Autodesk.Revit.DB
 
     public partial class FilteredElementCollector
     {
+        /// <summary>The elements visible in the view: all of the document's in this host.</summary>
+        public FilteredElementCollector(Document document, ElementId viewId) : this(document)
+        {
+        }
+
         public FilteredElementCollector(Document document, ICollection<ElementId> ids) : this(document)
         {
             HashSet<ElementId> set = new HashSet<ElementId>(ids);
