@@ -337,7 +337,7 @@ namespace RvtDwgAddon
                 // The handler is attached only around Insert so the guid map is captured for this
                 // paste alone; it is removed even after a caught failure.
                 using (FabricationTransaction transaction = new FabricationTransaction(
-                    targetDoc, false, "Paste fabrication data", true, resumable: false))
+                    targetDoc, false, "Paste fabrication data", true))
                 {
                     OpenDatabase pasteDb = pasteDbAttach.Db;
 

@@ -208,7 +208,7 @@ namespace RvtDwgAddon
         /// General constructor. Read sessions may nest on an existing entry by incrementing
         /// Embedded; a write session fails if any session is already open on the model.
         /// </summary>
-        internal FabricationOnlyTransaction(Document doc, bool isReadOnly, bool bAskRevit2UpdateGraphics, bool bAllowASChangesPropagation = true)
+        internal FabricationOnlyTransaction(Document doc, bool isReadOnly = false, bool bAskRevit2UpdateGraphics = true, bool bAllowASChangesPropagation = true)
         {
             _isFinished = true;
             _isReadOnly = isReadOnly;

@@ -266,7 +266,7 @@ namespace RvtDwgAddon
     /// <summary>
     /// Returns null and asserts when attachments is null. Callers must check the result before use.
     /// </summary>
-    internal DocumentAccess GetASLowLevelModelAccess(SteelAttDocument attachments, bool bReadOnly, bool bPropagateChanges)
+    internal DocumentAccess GetASLowLevelModelAccess(SteelAttDocument attachments, bool bReadOnly = false, bool bPropagateChanges = false)
     {
       DocumentAccess da = null;
       if (null != attachments)
@@ -1584,8 +1584,8 @@ namespace RvtDwgAddon
     /// Only the first load registers an attachment. A later call with the same id does nothing, and
     /// a different id asserts.
     /// </summary>
-    internal void LoadAttachedModel(Document doc, SteelModelFlavour flavour, int nNumLastSTCChanges,
-      SteelModelChangesIncrement extraChangesToApply)
+    internal void LoadAttachedModel(Document doc, SteelModelFlavour flavour, int nNumLastSTCChanges = 0,
+      SteelModelChangesIncrement extraChangesToApply = null)
     {
       string strExtModelId;
       string strFullFilePath;

@@ -88,6 +88,12 @@ namespace Autodesk.AdvanceSteel.ASRealDWGLoader
 
 namespace Autodesk.AdvanceSteel.ConstructionTypes
 {
+    /// <summary>Finds the host element an external steel object stands for.</summary>
+    public interface IExternalElementResolver
+    {
+        IExternalElement Resolve(ExternalConElement element);
+    }
+
     /// <summary>A host element a steel object stands for: its placement and material.</summary>
     public interface IExternalElement
     {

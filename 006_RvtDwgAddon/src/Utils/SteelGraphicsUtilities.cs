@@ -49,8 +49,8 @@ namespace RvtDwgAddon.Utils
             out IList<GeometryObject> coarseGrep,
             out Transform trf,
             GraphicsGenerationDataHistory oldGraphicsData,
-            bool bExpectNoChanges,
-            bool bShowDrivenFeatures)
+            bool bExpectNoChanges = false,
+            bool bShowDrivenFeatures = false)
         {
             SteelHeart.Instance.ImAlive();
             // Default result is the previous history, so early returns and failures keep the old

@@ -33,6 +33,8 @@ namespace Autodesk.Revit.DB
 
     public partial class XYZ
     {
+        public XYZ() : this(0, 0, 0) { }
+
         public static readonly XYZ BasisX = new XYZ(1, 0, 0);
         public static readonly XYZ BasisY = new XYZ(0, 1, 0);
 
@@ -81,6 +83,8 @@ namespace Autodesk.Revit.DB
     /// <summary>A rigid (or scaled, mirrored) transform: origin and three basis vectors.</summary>
     public partial class Transform : APIObject
     {
+        public Transform() : this(XYZ.Zero, XYZ.BasisX, XYZ.BasisY, XYZ.BasisZ) { }
+
         public Transform(Transform source)
         {
             Origin = source.Origin;
