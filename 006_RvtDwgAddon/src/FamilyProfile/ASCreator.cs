@@ -60,8 +60,9 @@ namespace RvtDwgAddon.FamilyProfile
         }
 
         /// <summary>The beam follows the data: system line, offsets and cut-backs.</summary>
-        internal static void Update(Document doc, BeamData data, Beam beam)
+        internal static void Update(Document doc, ObjectData objectData, Beam beam)
         {
+            BeamData data = objectData as BeamData;
             if (data == null || beam == null)
                 return;
             beam.SetSysStart(data.StartPoint);

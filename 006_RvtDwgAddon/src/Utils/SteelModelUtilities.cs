@@ -428,6 +428,15 @@ namespace RvtDwgAddon.Utils
             return type;
         }
 
+        /// <summary>The Revit element of the main element the steel object with that handle is a subelement of.</summary>
+        internal static ElementId GetRvtSubelementFromASObjHandle(Document doc, string handle)
+        {
+            SteelAttDocument att = SteelModelManager.Instance.GetAttachments(doc);
+            if (att == null || att.RevitLink == null)
+                return ElementId.InvalidElementId;
+            return GetParentForSubelement(doc, att.RevitLink.GetExtUniqueId(handle));
+        }
+
         internal static IEnumerable<Solid> GetSolidsFromGeometryElem(GeometryElement geometryElement)
         {
             List<Solid> solids = new List<Solid>();
@@ -447,9 +456,9 @@ namespace RvtDwgAddon.Utils
 
         /// <summary>
         /// Runs the action inside a Revit transaction of that name: committed when the action
-        /// reports success, rolled back otherwise.
+        /// reports success, rolled back otherwise (then onRolledBack runs).
         /// </summary>
-        internal static bool StartAndCommit(Document doc, string transactionName, Func<bool> action)
+        internal static bool StartAndCommit(Document doc, string transactionName, Func<bool> action, Action onRolledBack = null)
         {
             using (Transaction trans = new Transaction(doc, transactionName))
             {
@@ -458,7 +467,10 @@ namespace RvtDwgAddon.Utils
                 if (ok)
                     trans.Commit();
                 else
+                {
                     trans.RollBack();
+                    onRolledBack?.Invoke();
+                }
                 return ok;
             }
         }

@@ -169,9 +169,9 @@ namespace Autodesk.Revit.DB.Steel
         }
 
         /// <summary>This host has no edit mode for custom connections.</summary>
-        public static bool IsCustomConnectionInEditMode(Document doc, out string uniqueId)
+        public static bool IsCustomConnectionInEditMode(Document doc, out ElementId connectionId)
         {
-            uniqueId = string.Empty;
+            connectionId = ElementId.InvalidElementId;
             return false;
         }
 

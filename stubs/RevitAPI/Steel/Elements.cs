@@ -130,6 +130,8 @@ namespace Autodesk.Revit.DB
     public partial class UV
     {
         public UV(double u, double v) { U = u; V = v; }
+        public static UV operator -(UV a, UV b) => new UV(a.U - b.U, a.V - b.V);
+        public double GetLength() => Math.Sqrt(U * U + V * V);
         public double U { get; }
         public double V { get; }
     }
@@ -397,7 +399,7 @@ namespace Autodesk.Revit.DB.Structure.StructuralSections
         public StructuralSectionShape StructuralSectionShape { get; set; }
     }
 
-    public enum StructuralSectionShape { NotDefined, IWideFlange, RectangleHSS, PipeStandard, Channel, LAngle }
+    public enum StructuralSectionShape { NotDefined, IWideFlange, RectangleHSS, PipeStandard, Channel, LAngle, WideFlange, Tee, Tube }
 }
 
 namespace Autodesk.Revit.DB.Structure.StructuralSections.Steel
@@ -410,5 +412,13 @@ namespace Autodesk.Revit.DB.ExternalService
     {
         public ExternalServiceId(Guid guid) { Guid = guid; }
         public Guid Guid { get; }
+    }
+}
+
+namespace Autodesk.Revit.DB
+{
+    public partial class LogicalOrFilter
+    {
+        public LogicalOrFilter(ElementFilter a, ElementFilter b) : this(new List<ElementFilter> { a, b }) { }
     }
 }

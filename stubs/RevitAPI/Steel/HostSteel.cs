@@ -39,7 +39,11 @@ namespace Autodesk.Revit.DB.Steel
     {
     }
 
+    /// <summary>The host's drawing runtime, which the steel add-in starts and stops.</summary>
     public static partial class ExtRevitDwgHost
     {
+        internal static bool Started { get; private set; }
+        public static void StartExtRealDwg() { Started = true; }
+        public static void StopExtRealDWG() { Started = false; }
     }
 }

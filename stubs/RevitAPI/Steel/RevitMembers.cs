@@ -38,6 +38,7 @@ namespace Autodesk.Revit.DB
         public static partial class StructuralCustomConnectionFailures
         {
             public static FailureDefinitionId StructuralCustomConnectionComponentsNotSupported { get; } = new FailureDefinitionId(new Guid("5c8a5d3e-2b8f-4a53-9a43-6e8a4a6d0b02"));
+            public static FailureDefinitionId StructuralCustomConnectionComponentsRelationship { get; } = new FailureDefinitionId(new Guid("5c8a5d3e-2b8f-4a53-9a43-6e8a4a6d0b03"));
         }
     }
 
@@ -227,6 +228,14 @@ namespace Autodesk.Revit.DB
 
     public abstract partial class Curve
     {
+        /// <summary>The point at a parameter; normalized runs 0 (start) to 1 (end).</summary>
+        public virtual XYZ Evaluate(double parameter, bool normalized)
+        {
+            XYZ a = GetEndPoint(0), b = GetEndPoint(1);
+            double t = normalized ? parameter : (Length > 0 ? parameter / Length : 0);
+            return a + (b - a) * t;
+        }
+
         public virtual Curve CreateReversed() => Line.CreateBound(GetEndPoint(1), GetEndPoint(0));
     }
 
@@ -285,6 +294,11 @@ namespace Autodesk.Revit.DB
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
+    public partial class FaceArray : List<Face>
+    {
+        public int Size => Count;
+    }
+
     public abstract partial class Face
     {
         public EdgeArrayArray EdgeLoops { get; } = new EdgeArrayArray();
@@ -293,7 +307,7 @@ namespace Autodesk.Revit.DB
 
     public partial class Solid
     {
-        public List<Face> Faces { get; } = new List<Face>();
+        public FaceArray Faces { get; } = new FaceArray();
         public EdgeArray Edges { get; } = new EdgeArray();
         public BoundingBoxXYZ GetBoundingBox() => new BoundingBoxXYZ { Min = XYZ.Zero, Max = XYZ.Zero };
     }
@@ -310,6 +324,7 @@ namespace Autodesk.Revit.DB
 
     public partial class Family : Element
     {
+        public Autodesk.Revit.DB.Structure.StructuralSections.StructuralSectionShape StructuralSectionShape { get; set; }
     }
 
     public partial class FamilySymbol
@@ -529,7 +544,7 @@ namespace Autodesk.Revit.DB.Structure
 
     public partial class StructuralConnectionsProviderData
     {
-        public int ConnectionId { get; set; }
+        public ElementId ConnectionId { get; set; } = ElementId.InvalidElementId;
     }
 }
 

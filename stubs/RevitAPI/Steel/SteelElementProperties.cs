@@ -178,7 +178,7 @@ namespace Autodesk.Revit.DB.Steel
             return doc.GetElement(materialId)?.LookupParameter(MaterialKeyParameter)?.AsString() ?? string.Empty;
         }
 
-        public static ICollection<ElementId> GetAllRevitMaterialsIds(Document doc)
+        public static IList<ElementId> GetAllRevitMaterialsIds(Document doc)
         {
             return doc.Elements.OfType<Material>().Where(m => m.LookupParameter(MaterialKeyParameter) != null).Select(m => m.Id).ToList();
         }
