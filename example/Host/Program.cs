@@ -25,6 +25,11 @@ namespace Host
             {
                 Console.WriteLine($"[host] {addIn.GetType().FullName}.OnStartup: {addIn.OnStartup(controlled)}");
             }
+            var dbAddIns = LoadDBApplications(("RvtDwgAddon.dll", "RvtDwgAddon.Main"));
+            foreach (var addIn in dbAddIns)
+            {
+                Console.WriteLine($"[host] {addIn.GetType().FullName}.OnStartup: {addIn.OnStartup(application.ControlledApplication)}");
+            }
             PrintRibbon(application);
 
             string line;
@@ -49,6 +54,7 @@ namespace Host
                 try
                 {
                     application.RunPendingExternalEvents();
+                    application.Idle();
                 }
                 catch (Exception e)
                 {
@@ -60,6 +66,10 @@ namespace Host
             {
                 Console.WriteLine($"[host] {addIn.GetType().FullName}.OnShutdown: {addIn.OnShutdown(controlled)}");
             }
+            foreach (var addIn in dbAddIns)
+            {
+                Console.WriteLine($"[host] {addIn.GetType().FullName}.OnShutdown: {addIn.OnShutdown(application.ControlledApplication)}");
+            }
             return 0;
         }
 
@@ -68,18 +78,32 @@ namespace Host
             var document = application.ActiveUIDocument;
             switch (command)
             {
+                case "new":
+                    document = application.NewDocument();
+                    Console.WriteLine("[host] new document");
+                    break;
                 case "open":
-                    document = application.OpenAndActivateDocument(rest);
+                    document = application.OpenDocument(rest);
                     Console.WriteLine($"[host] opened {document.Document.PathName}: {document.Document.Elements.Count()} elements");
                     break;
                 case "save":
-                    ActiveDocument(document).SaveAs(rest);
+                    ActiveDocument(document);
+                    application.SaveActiveDocument(rest);
                     Console.WriteLine($"[host] saved {document.Document.PathName}");
                     break;
                 case "close":
                     ActiveDocument(document);
-                    application.CloseActiveDocument();
+                    application.CloseDocument();
                     Console.WriteLine("[host] closed");
+                    break;
+                case "sync":
+                    ActiveDocument(document);
+                    application.SynchronizeWithCentral();
+                    Console.WriteLine("[host] synchronized with central");
+                    break;
+                case "undo":
+                    ActiveDocument(document);
+                    Console.WriteLine($"[host] undo: {application.Undo()}");
                     break;
                 case "list":
                     foreach (var element in ActiveDocument(document).Elements)
@@ -101,9 +125,29 @@ namespace Host
                     PrintRibbon(application);
                     break;
                 default:
-                    Console.WriteLine("[host] commands: open FILE, save FILE, close, list, select ID..., click BUTTON, quit");
+                    Console.WriteLine("[host] commands: new, open FILE, save FILE, close, sync, undo, list, select ID..., click BUTTON, quit");
                     break;
             }
+        }
+
+        /// <summary>
+        /// The add-ins without a user interface the manifests name (assembly beside the host, class):
+        /// those whose assembly is present are made.
+        /// </summary>
+        private static List<IExternalDBApplication> LoadDBApplications(params (string assembly, string type)[] manifests)
+        {
+            var result = new List<IExternalDBApplication>();
+            foreach (var (assembly, type) in manifests)
+            {
+                var path = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, assembly);
+                if (!System.IO.File.Exists(path))
+                {
+                    Console.WriteLine($"[host] {assembly} is not installed");
+                    continue;
+                }
+                result.Add((IExternalDBApplication)System.Reflection.Assembly.LoadFrom(path).CreateInstance(type));
+            }
+            return result;
         }
 
         private static Document ActiveDocument(UIDocument document)

@@ -192,6 +192,7 @@ namespace Autodesk.Revit.DB
             {
                 _document.Read(_before);
             }
+            _document.TransactionEnded(Name, _before, status);
             return Status = status;
         }
 

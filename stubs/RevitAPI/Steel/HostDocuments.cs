@@ -1,0 +1,133 @@
+// Stand-in for the host's document life cycle: new, open, save, close and synchronize raise the application's document events; a committed transaction raises DocumentChanged and runs the updaters; undo rolls the last one back.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB.Events;
+using Newtonsoft.Json.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public partial class Document
+    {
+        private readonly Stack<KeyValuePair<string, JObject>> _undoStack = new Stack<KeyValuePair<string, JObject>>();
+
+        /// <summary>The application the document is open in (its events are raised there).</summary>
+        internal ControlledApplication Application { get; set; }
+
+        /// <summary>
+        /// After a transaction: a committed one is kept for undo, its changes go to the updaters
+        /// whose triggers they match, and DocumentChanged is raised.
+        /// </summary>
+        internal void TransactionEnded(string name, JObject before, TransactionStatus status)
+        {
+            if (status != TransactionStatus.Committed)
+                return;
+            _undoStack.Push(new KeyValuePair<string, JObject>(name, before));
+            Dictionary<int, string> old = ((JArray)before["elements"]).Cast<JObject>().ToDictionary(e => (int)e["id"], e => e.ToString());
+            Dictionary<int, string> now = ((JArray)Write()["elements"]).Cast<JObject>().ToDictionary(e => (int)e["id"], e => e.ToString());
+            List<ElementId> added = now.Keys.Where(k => !old.ContainsKey(k)).Select(k => new ElementId(k)).ToList();
+            List<ElementId> deleted = old.Keys.Where(k => !now.ContainsKey(k)).Select(k => new ElementId(k)).ToList();
+            List<ElementId> modified = now.Keys.Where(k => old.ContainsKey(k) && old[k] != now[k]).Select(k => new ElementId(k)).ToList();
+            if (added.Count + deleted.Count + modified.Count > 0)
+                UpdaterRegistry.Run(this, added, modified, deleted);
+            Application?.RaiseDocumentChanged(this, UndoOperation.TransactionCommitted, name);
+        }
+
+        /// <summary>Undoes the last committed transaction; false when there is none.</summary>
+        internal bool Undo()
+        {
+            if (_undoStack.Count == 0 || IsModifiable)
+                return false;
+            KeyValuePair<string, JObject> last = _undoStack.Pop();
+            Read(last.Value);
+            Application?.RaiseDocumentChanged(this, UndoOperation.TransactionUndone, last.Key);
+            return true;
+        }
+    }
+}
+
+namespace Autodesk.Revit.UI
+{
+    using Autodesk.Revit.DB;
+    using Autodesk.Revit.DB.Steel;
+
+    public partial class UIApplication
+    {
+        /// <summary>A new empty document, made active (DocumentCreating, DocumentCreated).</summary>
+        public UIDocument NewDocument()
+        {
+            ControlledApplication.RaiseDocumentCreating();
+            Document document = new Document { Application = ControlledApplication };
+            UIDocument active = Activate(document);
+            ControlledApplication.RaiseDocumentCreated(document);
+            return active;
+        }
+
+        /// <summary>Opens a document and makes it active (DocumentOpening, DocumentOpened).</summary>
+        public UIDocument OpenDocument(string fileName)
+        {
+            ControlledApplication.RaiseDocumentOpening(fileName);
+            Document document = Document.Load(fileName);
+            document.Application = ControlledApplication;
+            UIDocument active = Activate(document);
+            ControlledApplication.RaiseDocumentOpened(document);
+            return active;
+        }
+
+        /// <summary>
+        /// Saves the active document (DocumentSaving, or DocumentSavingAs for a new path); the steel
+        /// model's data is stored in the document first.
+        /// </summary>
+        public void SaveActiveDocument(string fileName)
+        {
+            Document document = ActiveUIDocument?.Document ?? throw new InvalidOperationException("No document is open.");
+            if (string.IsNullOrEmpty(fileName) || string.Equals(System.IO.Path.GetFullPath(fileName), document.PathName, StringComparison.OrdinalIgnoreCase))
+                ControlledApplication.RaiseDocumentSaving(document);
+            else
+                ControlledApplication.RaiseDocumentSavingAs(document, fileName);
+            SteelModelManager.GetInstance().Callback?.SaveModelData(document);
+            document.SaveAs(string.IsNullOrEmpty(fileName) ? document.PathName : fileName);
+        }
+
+        /// <summary>Closes the active document (DocumentClosing, DocumentClosed).</summary>
+        public void CloseDocument()
+        {
+            Document document = ActiveUIDocument?.Document ?? throw new InvalidOperationException("No document is open.");
+            ControlledApplication.RaiseDocumentClosing(document);
+            int id = document.DocumentId;
+            document.IsValidObject = false;
+            CloseActiveDocument();
+            ControlledApplication.RaiseDocumentClosed(id);
+        }
+
+        /// <summary>
+        /// Synchronizes the active document with its central model: the central file is written
+        /// (DocumentSynchronizingWithCentral, DocumentSynchronizedWithCentral).
+        /// </summary>
+        public void SynchronizeWithCentral()
+        {
+            Document document = ActiveUIDocument?.Document ?? throw new InvalidOperationException("No document is open.");
+            ControlledApplication.RaiseDocumentSynchronizingWithCentral(document);
+            if (!string.IsNullOrEmpty(document.PathName))
+                document.SaveAs(document.PathName);
+            ControlledApplication.RaiseDocumentSynchronizedWithCentral(document);
+        }
+
+        /// <summary>Undoes the active document's last transaction; the steel model undoes its own item too.</summary>
+        public bool Undo()
+        {
+            Document document = ActiveUIDocument?.Document ?? throw new InvalidOperationException("No document is open.");
+            SteelModelManager.GetInstance().Undo(document);
+            return document.Undo();
+        }
+
+        /// <summary>What the host does when idle: the steel model's queued tasks run.</summary>
+        public void Idle()
+        {
+            Document document = ActiveUIDocument?.Document;
+            if (document != null)
+                SteelModelManager.GetInstance().OnIdling(document);
+        }
+    }
+}
