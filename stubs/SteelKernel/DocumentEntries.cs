@@ -90,7 +90,9 @@ internal static unsafe partial class ObjectsApiEntry
 {
     public static void* NewDocument(string fileName)
     {
-        void* db = NativeHeap.New(new KernelDatabase { FileName = fileName });
+        KernelDatabase database = new KernelDatabase { FileName = fileName };
+        void* db = NativeHeap.New(database);
+        database.Self = (IntPtr)db;
         return NativeHeap.New(new KernelDocument { Database = (IntPtr)db });
     }
 
@@ -181,6 +183,7 @@ internal static unsafe partial class ObjectsApiEntry
         o.Database = db;
         db.Objects[o.Handle] = new IntPtrBox { Pointer = (IntPtr)p };
         foreach (KernelTransaction t in OpenTransactions(doc)) t.Written.Add((IntPtr)p);
+        Notify(DatabasePointer(db), p, (w, d, fo) => w.objectAppended(d, fo));
     }
 
     private static IEnumerable<KernelTransaction> OpenTransactions(ASObjectsAPI.Document* doc)
@@ -198,6 +201,7 @@ internal static unsafe partial class ObjectsApiEntry
     {
         KernelObject o = NativeHeap.Cell<KernelObject>(p);
         if (o == null || o.Database == null) return;
+        Notify(DatabasePointer(o.Database), p, (w, d, fo) => w.objectErased(d, fo));
         o.Database.Objects.Remove(o.Handle);
         o.Database = null;
     }

@@ -2060,17 +2060,6 @@ internal static unsafe partial class ObjectsApiEntry
         return Kernel.At(found, 0, default(int));
     }
 
-    public static void AddDatabaseWatcher(void* a0, Autodesk.AdvanceSteel.DocumentManagement.OpenDatabase a1)
-    {
-        Kernel.Set(a0, "AddWatcher", Kernel.V(a1));
-    }
-
-    public static void* GetDatabaseWatcherManager()
-    {
-        object[] found = Kernel.Get(null, "AddWatcher");
-        return (void*)Kernel.Ptr(found, 0);
-    }
-
     public static void* AstStringCStr(AstString* a0)
     {
         object[] found = Kernel.Get(a0, "ManagedString");

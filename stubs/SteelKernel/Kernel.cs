@@ -23,7 +23,10 @@ internal static unsafe class Kernel
 
     public static void Set(void* self, string key, params object[] args)
     {
-        Obj(self).Store(key, args);
+        KernelObject o = Obj(self);
+        o.Store(key, args);
+        if (o.Database != null)
+            ObjectsApiEntry.Notify(ObjectsApiEntry.DatabasePointer(o.Database), self, (w, d, fo) => w.objectModified(d, fo));
     }
 
     public static object[] Get(void* self, string key, params object[] lead)

@@ -8,6 +8,9 @@ internal sealed class KernelDatabase
 {
     public string FileName = string.Empty;
 
+    /// <summary>The pointer the database is known by (its OpenDatabase*).</summary>
+    public System.IntPtr Self;
+
     public readonly Dictionary<long, IntPtrBox> Objects = new Dictionary<long, IntPtrBox>();
 
     public int Locks;

@@ -215,6 +215,27 @@ namespace Tests.Steel
         }
 
         [Fact]
+        public void OpenDatabaseTellsOfAppendedChangedAndErasedObjects()
+        {
+            List<string> events = new List<string>();
+            using (Document doc = DocumentManager.GetCurrentDocument())
+            using (OpenDatabase db = doc.CurrentDatabase)
+            using (new DocumentAccess(doc))
+            {
+                db.ObjectAppended += (s, e) => events.Add("appended " + e.Obj.Handle);
+                db.ObjectModified += (s, e) => events.Add("modified " + e.Obj.Handle);
+                db.ObjectErased += (s, e) => events.Add("erased " + e.Obj.Handle);
+                Plate plate = NewPlate();
+
+                plate.WriteToDb();
+                plate.Thickness = 12;
+                plate.DelFromDb();
+
+                Assert.Equal(new[] { "appended " + plate.Handle, "modified " + plate.Handle, "erased " + plate.Handle }, events);
+            }
+        }
+
+        [Fact]
         public void KindChecks()
         {
             StraightBeam beam = new StraightBeam("HEA 100", new Point3d(), new Point3d(1, 0, 0), Vector3d.kZAxis);
