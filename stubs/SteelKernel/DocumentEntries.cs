@@ -34,11 +34,20 @@ internal static unsafe partial class Module1
 
     private static ASObjectsAPI.Document* Doc(ASObjectsAPI.Document* doc) { return doc != null ? doc : ecz(); }
 
+    /// <summary>Starts a transaction on the document, telling TransactionManager's listeners.</summary>
     public static ASObjectsAPI.Transaction* ecm(ASObjectsAPI.Document* doc, bool readOnly)
     {
         KernelDatabase db = ObjectsApiEntry.Db(Doc(doc));
+        Autodesk.AdvanceSteel.CADAccess.TransactionManager.TransactionAboutToStart(OpenDb(db));
         db.OpenTransactions++;
-        return (ASObjectsAPI.Transaction*)NativeHeap.New(new KernelTransaction { Document = (IntPtr)Doc(doc), ReadOnly = readOnly });
+        ASObjectsAPI.Transaction* trans = (ASObjectsAPI.Transaction*)NativeHeap.New(new KernelTransaction { Document = (IntPtr)Doc(doc), ReadOnly = readOnly });
+        Autodesk.AdvanceSteel.CADAccess.TransactionManager.TransactionStarted(OpenDb(db));
+        return trans;
+    }
+
+    private static Autodesk.AdvanceSteel.DocumentManagement.OpenDatabase OpenDb(KernelDatabase db)
+    {
+        return new Autodesk.AdvanceSteel.DocumentManagement.OpenDatabase((ASObjectsAPI.OpenDatabase*)db.Self);
     }
 
     public static ASObjectsAPI.Transaction* ecm(long doc, bool readOnly) { return ecm((ASObjectsAPI.Document*)doc, readOnly); }
@@ -48,8 +57,11 @@ internal static unsafe partial class Module1
     {
         KernelTransaction t = NativeHeap.Cell<KernelTransaction>(trans);
         if (t == null) return;
-        ObjectsApiEntry.Db((ASObjectsAPI.Document*)t.Document).OpenTransactions--;
+        KernelDatabase db = ObjectsApiEntry.Db((ASObjectsAPI.Document*)t.Document);
+        Autodesk.AdvanceSteel.CADAccess.TransactionManager.TransactionAboutToEnd(OpenDb(db));
+        db.OpenTransactions--;
         NativeHeap.Delete(trans);
+        Autodesk.AdvanceSteel.CADAccess.TransactionManager.TransactionEnded(OpenDb(db));
     }
 
     public static int ecl(ASObjectsAPI.Document* doc) { ObjectsApiEntry.Db(Doc(doc)).Locks++; return 1; }
@@ -138,8 +150,12 @@ internal static unsafe partial class ObjectsApiEntry
     {
         KernelTransaction t = NativeHeap.Cell<KernelTransaction>(trans);
         if (t == null) return;
+        KernelDatabase db = Db((ASObjectsAPI.Document*)t.Document);
+        Autodesk.AdvanceSteel.CADAccess.TransactionManager.TransactionAboutToCancel(OpenDb(db));
         foreach (IntPtr p in t.Written) FilerObjectDelFromDb((ASObjectsAPI.FilerObject*)p);
-        Module1.dkh(trans, false);
+        db.OpenTransactions--;
+        NativeHeap.Delete(trans);
+        Autodesk.AdvanceSteel.CADAccess.TransactionManager.TransactionCanceled(OpenDb(db));
     }
 
     // filer objects
@@ -184,6 +200,11 @@ internal static unsafe partial class ObjectsApiEntry
         db.Objects[o.Handle] = new IntPtrBox { Pointer = (IntPtr)p };
         foreach (KernelTransaction t in OpenTransactions(doc)) t.Written.Add((IntPtr)p);
         Notify(DatabasePointer(db), p, (w, d, fo) => w.objectAppended(d, fo));
+    }
+
+    private static Autodesk.AdvanceSteel.DocumentManagement.OpenDatabase OpenDb(KernelDatabase db)
+    {
+        return new Autodesk.AdvanceSteel.DocumentManagement.OpenDatabase((ASObjectsAPI.OpenDatabase*)db.Self);
     }
 
     private static IEnumerable<KernelTransaction> OpenTransactions(ASObjectsAPI.Document* doc)

@@ -105,6 +105,34 @@ namespace Tests.Steel
         }
 
         [Fact]
+        public void TransactionEventsTellOfStartEndAndCancel()
+        {
+            List<string> events = new List<string>();
+            TransactionManager.TransactionStateEvent started = db => events.Add("started " + db.getFileName());
+            TransactionManager.TransactionStateEvent ended = db => events.Add("ended");
+            TransactionManager.TransactionStateEvent canceled = db => events.Add("canceled");
+            TransactionManager.TransactionStartedEvent += started;
+            TransactionManager.TransactionEndedEvent += ended;
+            TransactionManager.TransactionCanceledEvent += canceled;
+            try
+            {
+                using (new DocumentAccess(DocumentManager.GetCurrentDocument()))
+                {
+                }
+                using (DocumentAccess access = new DocumentAccess(DocumentManager.GetCurrentDocument()))
+                    access.DiscardAllChanges();
+            }
+            finally
+            {
+                TransactionManager.TransactionStartedEvent -= started;
+                TransactionManager.TransactionEndedEvent -= ended;
+                TransactionManager.TransactionCanceledEvent -= canceled;
+            }
+
+            Assert.Equal(new[] { "started Drawing1.dwg", "ended", "started Drawing1.dwg", "canceled" }, events);
+        }
+
+        [Fact]
         public void AnchorPatternConnectedToItsPlate()
         {
             using (new DocumentAccess(DocumentManager.GetCurrentDocument()))
