@@ -2265,14 +2265,6 @@ internal static unsafe partial class Native
         return Kernel.At(found, 0, default(int));
     }
 
-    public static void UpdateDrivenConstruction(ASObjectsAPI.PassiveConstructionObject* a0)
-    {
-    }
-
-    public static void UpdateDependencies()
-    {
-    }
-
     public static void SaveData(ASObjectsAPI.UserAutoConstructionObject* a0)
     {
     }

@@ -209,3 +209,21 @@ internal static unsafe partial class Module1
 
     public static int NodeElemKey_get_ElementEnd(ASObjectsAPI.NodeElemKey* key) { return Kernel.R(Kernel.Get(key, "ElementEnd"), 0); }
 }
+
+internal static unsafe partial class Native
+{
+    /// <summary>
+    /// Updates a joint in a database: tells UserAutoConstructionObject's listeners that the
+    /// update begins and that it is done (its inputs and parameters are already stored).
+    /// </summary>
+    public static void UpdateDrivenConstruction(ASObjectsAPI.PassiveConstructionObject* joint)
+    {
+        KernelObject j = NativeHeap.Cell<KernelObject>(joint);
+        if (j == null || j.Database == null) return;
+        Autodesk.AdvanceSteel.DocumentManagement.OpenDatabase db = new Autodesk.AdvanceSteel.DocumentManagement.OpenDatabase((ASObjectsAPI.OpenDatabase*)j.Database.Self);
+        Autodesk.AdvanceSteel.ConstructionTypes.UserAutoConstructionObject.JointBeginUpdate(db, new Autodesk.AdvanceSteel.CADLink.Database.ObjectId(j.Handle));
+        Autodesk.AdvanceSteel.ConstructionTypes.UserAutoConstructionObject.JointUpdated(db, new Autodesk.AdvanceSteel.CADLink.Database.ObjectId(j.Handle));
+    }
+
+    public static void UpdateDependencies() { }
+}

@@ -112,6 +112,16 @@ namespace Tests.Steel
                 Assert.Equal(1, node.RemoveDriver(plate.GetObjectId()));
                 Assert.Empty(node.Drivers);
 
+                List<string> updates = new List<string>();
+                UserAutoConstructionObject.UpdatedEvent began = (db, id) => updates.Add("began " + id.Handle);
+                UserAutoConstructionObject.UpdatedEvent updated = (db, id) => updates.Add("updated " + id.Handle);
+                UserAutoConstructionObject.BeginUpdate += began;
+                UserAutoConstructionObject.Updated += updated;
+                joint.UpdateDrivenConstruction();
+                UserAutoConstructionObject.BeginUpdate -= began;
+                UserAutoConstructionObject.Updated -= updated;
+                Assert.Equal(new[] { "began " + joint.Handle, "updated " + joint.Handle }, updates);
+
                 joint.SetInputObjects(new FilerObject[] { plate, column }, new[] { 1, 2 });
                 Assert.Equal(new[] { column.Handle, plate.Handle }, joint.InputObjects.Select(o => o.Handle));
                 joint.SetInputObjects(new FilerObject[] { plate }, new[] { 1, 2 });
