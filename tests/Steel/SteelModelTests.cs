@@ -105,6 +105,34 @@ namespace Tests.Steel
         }
 
         [Fact]
+        public void TransactionEventsTellOfStartEndAndCancel()
+        {
+            List<string> events = new List<string>();
+            TransactionManager.TransactionStateEvent started = db => events.Add("started " + db.getFileName());
+            TransactionManager.TransactionStateEvent ended = db => events.Add("ended");
+            TransactionManager.TransactionStateEvent canceled = db => events.Add("canceled");
+            TransactionManager.TransactionStartedEvent += started;
+            TransactionManager.TransactionEndedEvent += ended;
+            TransactionManager.TransactionCanceledEvent += canceled;
+            try
+            {
+                using (new DocumentAccess(DocumentManager.GetCurrentDocument()))
+                {
+                }
+                using (DocumentAccess access = new DocumentAccess(DocumentManager.GetCurrentDocument()))
+                    access.DiscardAllChanges();
+            }
+            finally
+            {
+                TransactionManager.TransactionStartedEvent -= started;
+                TransactionManager.TransactionEndedEvent -= ended;
+                TransactionManager.TransactionCanceledEvent -= canceled;
+            }
+
+            Assert.Equal(new[] { "started Drawing1.dwg", "ended", "started Drawing1.dwg", "canceled" }, events);
+        }
+
+        [Fact]
         public void AnchorPatternConnectedToItsPlate()
         {
             using (new DocumentAccess(DocumentManager.GetCurrentDocument()))
@@ -211,6 +239,27 @@ namespace Tests.Steel
                 Assert.DoesNotContain(plate.Handle, onlyBeams.Select(id => id.Handle));
                 Assert.Contains(beam.Handle, noPlates.Select(id => id.Handle));
                 Assert.DoesNotContain(plate.Handle, noPlates.Select(id => id.Handle));
+            }
+        }
+
+        [Fact]
+        public void OpenDatabaseTellsOfAppendedChangedAndErasedObjects()
+        {
+            List<string> events = new List<string>();
+            using (Document doc = DocumentManager.GetCurrentDocument())
+            using (OpenDatabase db = doc.CurrentDatabase)
+            using (new DocumentAccess(doc))
+            {
+                db.ObjectAppended += (s, e) => events.Add("appended " + e.Obj.Handle);
+                db.ObjectModified += (s, e) => events.Add("modified " + e.Obj.Handle);
+                db.ObjectErased += (s, e) => events.Add("erased " + e.Obj.Handle);
+                Plate plate = NewPlate();
+
+                plate.WriteToDb();
+                plate.Thickness = 12;
+                plate.DelFromDb();
+
+                Assert.Equal(new[] { "appended " + plate.Handle, "modified " + plate.Handle, "erased " + plate.Handle }, events);
             }
         }
 
