@@ -68,6 +68,12 @@ namespace RvtDwgAddon
 
         internal Autodesk.AdvanceSteel.DocumentManagement.OpenDatabase Db { get; set; }
 
+        /// <summary>The steel database objects of this attachment are looked up in.</summary>
+        internal object GetHandle()
+        {
+            return Db;
+        }
+
         // where Revit's steel structure is linked in Advance Steel
         internal string ExtModelId { get; set; }
         internal string ExtModelFilePath { get; set; }

@@ -183,7 +183,7 @@ namespace RvtDwgAddon
         // transaction that is committed before any Revit connection is created.
         using (var trans = new FabricationOnlyTransaction(doc, true, false, true))
         {
-          ExtObjectId extObj = att.RevitLink.GetExtObjectId(schId);
+          ExtObjectId extObj = att.GetExtObjectId(schId);
           FilerObject fObj = sF.GetObject(att.GetHandle(), extObj.ExtId, true);
           var connObj = fObj as Autodesk.AdvanceSteel.ConstructionTypes.AutoConstructionObject;
           if (connObj != null)

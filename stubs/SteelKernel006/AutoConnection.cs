@@ -5,7 +5,7 @@ using System.Linq;
 using Autodesk.AdvanceSteel.CADAccess;
 using Autodesk.AdvanceSteel.Geometry;
 
-namespace Autodesk.AdvanceSteel.AutoConnection
+namespace Autodesk.AdvanceSteel.Geometry
 {
     /// <summary>An axis-aligned box around points.</summary>
     public class Extents
@@ -49,10 +49,13 @@ namespace Autodesk.AdvanceSteel.AutoConnection
             && MinPoint.y <= other.MaxPoint.y && other.MinPoint.y <= MaxPoint.y
             && MinPoint.z <= other.MaxPoint.z && other.MinPoint.z <= MaxPoint.z;
     }
+}
 
+namespace Autodesk.AdvanceSteel.AutoConnection
+{
     public class ConnectionZone
     {
-        public enum ZoneId { kBeamStartConnection, kBeamEndConnection, kMidConnection, kSurfaceConnection }
+        public enum ZoneId { kBeamStartConnection, kBeamEndConnection, kMidConnection, kSurfaceConnection, kPotentialConnection }
 
         public ConnectionZone(AutoConnectionDescriptor owner) { Owner = owner; }
         public AutoConnectionDescriptor Owner { get; }

@@ -150,7 +150,7 @@ namespace RvtDwgAddon.FamilyProfile
             // model.
             rvtStartPoint = startPoint.ScaleToFeet().ToXYZ();
             rvtEndPoint = endPoint.ScaleToFeet().ToXYZ();
-            HelperMethods.ConvertRefAxis2Justification(isMirrored, beam.RefAxis, out yJustification, out zJustification);
+            HelperMethods.ConvertRefAxis2Justification(isMirrored, (GeomRefAxis)beam.RefAxis, out yJustification, out zJustification);
             curve = null;
             if (beam is BentBeam || beam is ConcreteBentBeam)
             {
@@ -296,7 +296,7 @@ namespace RvtDwgAddon.FamilyProfile
 
             rvtStartPoint = startPoint.ScaleToFeet().ToXYZ();
             rvtEndPoint = endPoint.ScaleToFeet().ToXYZ();
-            HelperMethods.ConvertRefAxis2Justification(isMirrored, beam.RefAxis, out yJustification, out zJustification);
+            HelperMethods.ConvertRefAxis2Justification(isMirrored, (GeomRefAxis)beam.RefAxis, out yJustification, out zJustification);
             curve = null;
             if (beam is BentBeam || beam is ConcreteBentBeam)
             {

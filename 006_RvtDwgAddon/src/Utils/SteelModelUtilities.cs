@@ -460,7 +460,7 @@ namespace RvtDwgAddon.Utils
         /// </summary>
         internal static bool StartAndCommit(Document doc, string transactionName, Func<bool> action, Action onRolledBack = null)
         {
-            using (Transaction trans = new Transaction(doc, transactionName))
+            using (Autodesk.Revit.DB.Transaction trans = new Autodesk.Revit.DB.Transaction(doc, transactionName))
             {
                 trans.Start();
                 bool ok = action();

@@ -131,6 +131,9 @@ namespace Autodesk.Revit.DB
     {
         public UV(double u, double v) { U = u; V = v; }
         public static UV operator -(UV a, UV b) => new UV(a.U - b.U, a.V - b.V);
+        public static UV operator +(UV a, UV b) => new UV(a.U + b.U, a.V + b.V);
+        public static UV operator *(double f, UV a) => new UV(a.U * f, a.V * f);
+        public static UV operator *(UV a, double f) => new UV(a.U * f, a.V * f);
         public double GetLength() => Math.Sqrt(U * U + V * V);
         public double U { get; }
         public double V { get; }
