@@ -184,7 +184,7 @@ namespace RvtDwgAddon
         using (var trans = new FabricationOnlyTransaction(doc, true, false, true))
         {
           ExtObjectId extObj = att.GetExtObjectId(schId);
-          FilerObject fObj = sF.GetObject(att.GetHandle(), extObj.ExtId, true);
+          Autodesk.AdvanceSteel.CADAccess.FilerObject fObj = sF.GetObject(att.GetHandle(), extObj.ExtId, true);
           var connObj = fObj as Autodesk.AdvanceSteel.ConstructionTypes.AutoConstructionObject;
           if (connObj != null)
           {

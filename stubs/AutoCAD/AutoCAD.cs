@@ -192,7 +192,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         private readonly Database _db;
         internal Transaction(Database db) { _db = db; }
-        public DBObject GetObject(ObjectId id, OpenMode mode) => _db.Find(id) ?? Database.Find(id);
+        public DBObject GetObject(ObjectId id, OpenMode mode) => _db.Find(id) ?? Database.FindAnywhere(id);
         public void Commit() { }
         public void Abort() { }
     }

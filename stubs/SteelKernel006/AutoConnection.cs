@@ -10,6 +10,8 @@ namespace Autodesk.AdvanceSteel.Geometry
     /// <summary>An axis-aligned box around points.</summary>
     public class Extents
     {
+        public bool IsValid => MinPoint != null;
+
         public Point3d MinPoint { get; private set; }
         public Point3d MaxPoint { get; private set; }
 

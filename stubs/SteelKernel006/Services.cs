@@ -23,6 +23,12 @@ namespace Autodesk.AdvanceSteel.ConstructionTypes
         public enum eType { kInt = 0, kDouble = 1, kString = 2 }
     }
 
+}
+
+namespace Autodesk.AdvanceSteel.Modelling
+{
+    using Autodesk.AdvanceSteel.ConstructionTypes;
+
     /// <summary>
     /// A connection's code-check settings, read from a filer: the design module, whether detailed
     /// torsors are used, and the efforts (load cases) the check uses.
