@@ -1,9 +1,6 @@
 using System;
 using System.Runtime.ExceptionServices;
-using Autodesk.AdvanceSteel.DotNetRoots.Units;
-using Autodesk.AdvanceSteel.DotNetRoots.RTF;
 using Autodesk.AdvanceSteel.Geometry;
-using Autodesk.AdvanceSteel.DatabaseServices;
 using Autodesk.AdvanceSteel.CADAccess;
 using Autodesk.AdvanceSteel.Connection;
 
@@ -12,7 +9,7 @@ namespace Autodesk.AdvanceSteel.Modelling
     /// <summary>
     /// Connection hole feature tied to one plate, which GetPlate returns.
     /// </summary>
-    public class ConnectionHolePlate : ConnectionHoleFeature
+    public partial class ConnectionHolePlate : ConnectionHoleFeature
     {
         public override FilerObject.eObjectType Type()
         {

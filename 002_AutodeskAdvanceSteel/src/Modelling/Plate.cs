@@ -5,14 +5,13 @@ using System.Runtime.InteropServices;
 using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.AdvanceSteel.CADLink.Database;
 using Autodesk.AdvanceSteel.ConstructionTypes;
-using Autodesk.AdvanceSteel.Stamping.Flange;
 
 namespace Autodesk.AdvanceSteel.Modelling
 {
 	/// <summary>
 	/// Functions for accessing a plate.
 	/// </summary>
-	public class Plate : PlateBase
+	public partial class Plate : PlateBase
 	{
 		public override eObjectType Type()
 		{ return eObjectType.kPlate; }

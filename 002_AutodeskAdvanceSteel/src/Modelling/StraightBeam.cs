@@ -2,7 +2,6 @@ using System;
 using System.Runtime.ExceptionServices;
 using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.AdvanceSteel.Modelling;
-using Autodesk.AdvanceSteel.DotNetRoots.Units;
 using Autodesk.AdvanceSteel.CADAccess;
 
 namespace Autodesk.AdvanceSteel.Modelling
@@ -10,7 +9,7 @@ namespace Autodesk.AdvanceSteel.Modelling
     /// <summary>
     /// Beam with a saw cut query. UnfoldedStraightBeam derives from it.
     /// </summary>
-    public class StraightBeam : Beam
+    public partial class StraightBeam : Beam
     {
         public override FilerObject.eObjectType Type()
         {
