@@ -13,6 +13,10 @@ namespace Autodesk.AdvanceSteel.DocumentManagement
                 db.Native = ObjectsApiEntry.DocumentDatabase(m_pDocument);
                 return db;
             }
+            set
+            {
+                ObjectsApiEntry.SetDocumentDatabase(m_pDocument, value.Native);
+            }
         }
 
         private void ReleaseNative()

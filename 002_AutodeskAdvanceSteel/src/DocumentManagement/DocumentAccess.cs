@@ -9,7 +9,7 @@ namespace Autodesk.AdvanceSteel.DocumentManagement
 	/// Locks the document and opens a transaction when constructed; disposing commits and unlocks.
 	/// Use it in a using block so the lock is always released.
 	/// </summary>
-	public class DocumentAccess : IDisposable
+	public partial class DocumentAccess : IDisposable
 	{
 		private Transaction _trans;
 
