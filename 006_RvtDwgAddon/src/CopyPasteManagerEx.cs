@@ -467,7 +467,7 @@ namespace RvtDwgAddon
                     if (filerObj != null)
                     {
                         Autodesk.AdvanceSteel.CADLink.Database.ObjectId acadObjId = DatabaseManager.GetReprId(filerObj);
-                        if (!acadObjId.IsNull())
+                        if (!acadObjId.IsNull)
                         {
                             // Turns the Advance Steel id into an AutoCAD id through its old-id
                             // value so it can go into an ObjectIdCollection.
@@ -485,7 +485,7 @@ namespace RvtDwgAddon
                     if (filerObj != null)
                     {
                         Autodesk.AdvanceSteel.CADLink.Database.ObjectId acadObjId = DatabaseManager.GetReprId(filerObj);
-                        if (!acadObjId.IsNull())
+                        if (!acadObjId.IsNull)
                         {
                             ObjectId asdkId = new ObjectId(acadObjId.AsOldId());
                             arrAcadEntIds.Add(asdkId);

@@ -653,7 +653,7 @@ namespace RvtDwgAddon
             if (mapping.Contains(acadObjectId))
             {
                 pair = mapping[acadObjectId];
-                mappedId = new ObjectId(pair.Value.OldIdPtr);
+                mappedId = new ObjectId((long)pair.Value.OldIdPtr);
             }
             return mappedId;
         }
@@ -670,7 +670,7 @@ namespace RvtDwgAddon
                 if (obj != null)
                 {
                     ObjectId reprId = DatabaseManager.GetReprId(obj);
-                    if (!reprId.IsNull())
+                    if (!reprId.IsNull)
                     {
                         Autodesk.AutoCAD.DatabaseServices.ObjectId acadObjectId = new Autodesk.AutoCAD.DatabaseServices.ObjectId(reprId.AsOldId());
                         ret.Add(acadObjectId);

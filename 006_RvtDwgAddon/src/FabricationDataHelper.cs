@@ -180,7 +180,7 @@ namespace RvtDwgAddon
                 {
                     RvtFeaturesProvider featureProvider = new RvtFeaturesProvider(rvtBeam);
                     var beamObjId = FamilyProfile.ASCreator.Create(doc, bData);
-                    if (!beamObjId.IsNull())
+                    if (!beamObjId.IsNull)
                     {
                         var asBeam = DatabaseManager.Open(beamObjId) as Beam;
                         if (asBeam != null)

@@ -3211,7 +3211,7 @@ namespace RvtDwgAddon
                                 {
                                     AutoCAD.DatabaseServices.IdPair pair = idmapoerator[id];
 
-                                    AdvSteel.CADLink.Database.ObjectId clonedId = new AdvSteel.CADLink.Database.ObjectId(pair.Value.OldIdPtr);
+                                    AdvSteel.CADLink.Database.ObjectId clonedId = new AdvSteel.CADLink.Database.ObjectId((long)pair.Value.OldIdPtr);
                                     var xclonedId = dbprj.getFilerObjectIdFromHandle(clonedId.Handle);
 
                                     var partcreated = AdvSteel.CADAccess.DatabaseManager.Open(xclonedId) as AdvSteel.ConstructionTypes.ConstructionElement;

@@ -242,7 +242,7 @@ namespace RvtDwgAddon.Utils
                             // if bodies failed we fallback to regular geometry
                             ObjectId reprId = DatabaseManager.GetReprId(fo);
 
-                            if (!reprId.IsNull())
+                            if (!reprId.IsNull)
                             {
                                 // This reverses the outer scope: the saved modeler type is
                                 // restored while drawing, and 1 is put back on dispose.

@@ -8,7 +8,7 @@ namespace Autodesk.AdvanceSteel.Geometry
     /// Managed wrapper over a native three-dimensional circular arc lying in the plane given by
     /// Normal.
     /// </summary>
-    public class CircArc3d : Curve3d
+    public partial class CircArc3d : Curve3d
     {
         /// <summary>
         /// Order must match the kernel's codes because Type casts the native value directly.

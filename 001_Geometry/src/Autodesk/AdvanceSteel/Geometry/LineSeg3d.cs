@@ -5,7 +5,7 @@ using Autodesk.AdvanceSteel.CADAccess;
 
 namespace Autodesk.AdvanceSteel.Geometry
 {
-    unsafe public class LineSeg3d : Curve3d
+    unsafe public partial class LineSeg3d : Curve3d
     {
         private void ReleaseManagedResources()
         {

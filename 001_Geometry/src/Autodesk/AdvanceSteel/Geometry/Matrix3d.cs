@@ -148,18 +148,28 @@ namespace Autodesk.AdvanceSteel.Geometry
         }
 
         /// <summary>
-        /// The sixteen values row by row.
+        /// The four rows of four values.
         /// </summary>
-        public double[] Values
+        public double[][] Values
         {
             get
             {
+                double[][] rows = new double[4][];
+                for (int r = 0; r < 4; r++)
+                {
+                    rows[r] = new double[4];
+                    for (int c = 0; c < 4; c++)
+                        rows[r][c] = this[r, c];
+                }
+                return rows;
+            }
+            set
+            {
                 double[] values = new double[16];
                 for (int i = 0; i < 16; i++)
-                    values[i] = this[i / 4, i % 4];
-                return values;
+                    values[i] = value[i / 4][i % 4];
+                Store(values);
             }
-            set => Store(value);
         }
 
         public static Matrix3d operator *(Matrix3d a, Matrix3d b)
