@@ -1,4 +1,5 @@
 using System;
+using System.IO.Compression;
 using System.Linq;
 using System.Windows.Forms;
 using Autodesk.AdvanceSteel.ConstructionTypes;

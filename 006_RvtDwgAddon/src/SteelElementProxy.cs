@@ -1116,7 +1116,7 @@ namespace RvtDwgAddon
                         {
                             Autodesk.AdvanceSteel.Modelling.AnchorPattern anchor = ace as Autodesk.AdvanceSteel.Modelling.AnchorPattern;
                             arrType = anchor.ArrangerType;
-                            bndSide = anchor.BoundedSide;
+                            bndSide = (Autodesk.AdvanceSteel.Arrangement.Arranger.eBoundedSide)anchor.BoundedSide;
                         }
                         else
                             bGetOut = true;

@@ -79,15 +79,10 @@ public static unsafe class ElementMembers
 
         public string Role { get => Text(e, "Role"); set => Text(e, "Role", value); }
 
-        public FeatureObject[] GetFeatures()
+        /// <summary>The ids of the features added to the part.</summary>
+        public IEnumerable<ObjectId> GetFeatures(bool openForWrite = false)
         {
-            return e.GetFeatures(true);
-        }
-
-        /// <summary>The features added to the part.</summary>
-        public FeatureObject[] GetFeatures(bool bAll)
-        {
-            return Kernel.Obj(P(e)).Items.OfType<IntPtr>().Select(Object).OfType<FeatureObject>().ToArray();
+            return Kernel.Obj(P(e)).Items.OfType<IntPtr>().Select(Object).OfType<FeatureObject>().Select(f => f.GetObjectId()).ToList();
         }
 
         /// <summary>The connection object the part belongs to, when one was made.</summary>
@@ -100,6 +95,11 @@ public static unsafe class ElementMembers
         public void GetConnectedElements(out IEnumerable<ObjectId> ids)
         {
             ids = ByHandles(e, Kernel.Obj(P(e)).Drivers.ToList()).Select(o => o.GetObjectId()).ToList();
+        }
+
+        public void GetConnectedElements(out IEnumerable<ObjectId> ids, int level)
+        {
+            e.GetConnectedElements(out ids);
         }
 
         public void RemoveConnectedObjects(IEnumerable<FilerObject> objects)
@@ -120,7 +120,7 @@ public static unsafe class ElementMembers
 
     extension(ActiveConstructionElement ace)
     {
-        public Matrix3d CS => StoredCs(ace);
+        public Matrix3d CS { get => StoredCs(ace); set => StoreCs(ace, value); }
 
         public void SetCS(Matrix3d m) { StoreCs(ace, m); }
     }
@@ -179,6 +179,15 @@ public static unsafe class ElementMembers
         }
     }
 
+    extension(MainAlias ma)
+    {
+        /// <summary>The weight at the given density (kg/mm3): the standard weight is that of steel.</summary>
+        public double GetStandardWeight(int calcMethod, double density)
+        {
+            return ma.GetStandardWeight(calcMethod) * density / 7.85e-6;
+        }
+    }
+
     extension(Plate p)
     {
         public double Volume => p.GetArea() * p.Thickness;
@@ -191,7 +200,14 @@ public static unsafe class ElementMembers
             return Text(p, "Name");
         }
 
-        public Vector3d PlateNormal => Get<Vector3d>(p, "Normal", null) ?? Vector3d.kZAxis;
+        public Vector3d PlateNormal
+        {
+            get
+            {
+                double[] n = ObjectsApiEntry.Contour(P(p)).Normal;
+                return new Vector3d(n[0], n[1], n[2]);
+            }
+        }
 
         public Polyline3d GetOuterContour(Matrix3d mat, bool bIncludeFeatures, bool bInWCS, BodyContext.eBodyContext context)
         {
@@ -239,9 +255,7 @@ public static unsafe class ElementMembers
     private static Polyline3d Contour(Plate p)
     {
         Polyline3d poly = new Polyline3d();
-        KernelObject o = Kernel.Obj(P(p));
-        if (o.Contour != null)
-            mg.astgeomPolyline3d_assign(poly.Native, (AstGeomPolyline3d*)NativeHeap.New(o.Contour.Clone()));
+        mg.astgeomPolyline3d_assign(poly.Native, (AstGeomPolyline3d*)NativeHeap.New(ObjectsApiEntry.Contour(P(p)).Clone()));
         return poly;
     }
 

@@ -130,6 +130,15 @@ public static class GeometryMembers
         }
     }
 
+    extension(Plane plane)
+    {
+        /// <summary>The distance of the point from the plane, positive on the side the normal points to.</summary>
+        public double GetSignedDistanceTo(Point3d pt)
+        {
+            return pt.Subtract(plane.PointOnPlane).DotProduct(plane.Normal.Normalize());
+        }
+    }
+
     extension(Point3d)
     {
         public static Point3d operator -(Point3d p, Vector3d v) => p.Subtract(v);

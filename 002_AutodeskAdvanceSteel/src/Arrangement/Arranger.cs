@@ -17,14 +17,23 @@ namespace Autodesk.AdvanceSteel.Arrangement
 			kUndefined,
 			kCircle,
 			kRectangular,
-			kBounded
+			kBounded,
+			kMiddleLineArrangerType,
+			kIncludedAngle,
+			kInvalid = kUndefined,
+			kCircular = kCircle,
+			kCircularArrangerType = kCircle,
+			kBoltedRectangularArrangerType = kRectangular,
+			kBoundedRectangular = kBounded
 		}
 
 		public enum eBoundedSide
 		{
 			kUndefinedBounding,
 			kAll,
-			kLowerLeft
+			kLowerLeft,
+			kNoBounded = kUndefinedBounding,
+			kBoundedSides = kAll
 		}
 
 		public enum eFixSide

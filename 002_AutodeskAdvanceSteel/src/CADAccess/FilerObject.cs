@@ -139,7 +139,8 @@ namespace Autodesk.AdvanceSteel.CADAccess
             kWeldPattern,
             kWeldStraight,
             kWorkArea,
-            kWorkingPlane
+            kWorkingPlane,
+            kUnknown = -1
         }
 
         public enum eOpenMode

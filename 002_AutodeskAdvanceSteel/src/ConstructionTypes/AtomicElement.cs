@@ -18,7 +18,8 @@ namespace Autodesk.AdvanceSteel.ConstructionTypes
             kUnknown = -1,
             kOnSite = 0,
             kSiteDrill = 1,
-            kInShop = 2
+            kInShop = 2,
+            kShopSite = kInShop
         }
 
         /// <summary>

@@ -9,7 +9,7 @@ namespace Autodesk.AdvanceSteel.ConstructionTypes
 	/// Managed wrapper for an external connection element; type checks put its own kind first, then
 	/// defer to the base class.
 	/// </summary>
-	public class ExternalConElement : ActiveConstructionElement
+	public partial class ExternalConElement : ActiveConstructionElement
 	{
 		public override FilerObject.eObjectType Type()
 		{

@@ -6,7 +6,7 @@ namespace Autodesk.AdvanceSteel.ConstructionTypes
     /// <summary>
     /// Named values a joint reads and writes (its parameters), with a version number.
     /// </summary>
-    public interface IFiler
+    public interface IFiler : IDisposable
     {
         Dictionary<string, object> GetItems();
 

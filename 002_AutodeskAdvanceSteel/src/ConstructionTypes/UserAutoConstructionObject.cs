@@ -39,7 +39,8 @@ namespace Autodesk.AdvanceSteel.ConstructionTypes
             NodeUnknownStatus,                              // Status was not yet verified
             NodeWithoutConnection,                          // Node without connection. Eg: only 1 member into this node
             NodeSupported,                                  // Node can generate standard connection
-            NodeNotSupported                                // Node is not supported by any joint dlg
+            NodeNotSupported,                               // Node is not supported by any joint dlg
+            eCalculationComplete
         }
         #endregion
 

@@ -19,7 +19,13 @@ namespace Autodesk.AdvanceSteel.Contours
             kBlindHole = 4,
             kThreadHole = 5,
             kSunkBolt = 6,
-            kPunchMark = 7
+            kPunchMark = 7,
+            kStandardHole = kHole,
+            Slotted = kSlottedHole,
+            kRefHole = 8,
+            kCircularNotch,
+            kRectangularNotch,
+            kExtendedHole
 
         }
 

@@ -20,7 +20,10 @@ namespace Autodesk.AdvanceSteel.Contours
         {
             kArcAlong,
             kXAxis,
-            kYAxis
+            kYAxis,
+            kAlongX = kXAxis,
+            Longitudinal = kXAxis,
+            Transversal = kYAxis
         }
 
         internal unsafe SlottedHole(ASObjectsAPI.Hole* pNative)

@@ -20,7 +20,11 @@ namespace Autodesk.AdvanceSteel.Modeler
             kGTENormal,
             kNC,
             kUnNotchedHullBox,
-            kMaxDetailed
+            kMaxDetailed,
+            kReprMesh,
+            kNoContext,
+            kCutRef,
+            kData
         }
     }
 }

@@ -17,7 +17,10 @@ namespace Autodesk.AdvanceSteel.Modelling
             kMid,
             kStart,
             kEnd,
-            kNoEnd
+            kNoEnd,
+            kEndAtStart = kStart,
+            kEndAtEnd = kEnd,
+            kEndUndefined = kNoEnd
         }
 
         public enum eGeomId
@@ -60,7 +63,8 @@ namespace Autodesk.AdvanceSteel.Modelling
         public enum eTag
         {
             kThisSide,
-            kOtherSide
+            kOtherSide,
+            kOrigin
         }
 
         public override FilerObject.eObjectType Type()
@@ -191,6 +195,7 @@ namespace Autodesk.AdvanceSteel.Modelling
         /// </summary>
         public unsafe Vector2d Offsets
         {
+            get => StoredOffsets();
             set
             {
                 if (m_pFilerObject != null)

@@ -8,7 +8,7 @@ namespace Autodesk.AdvanceSteel.Modelling
 	/// Wraps a native multi-contour notch; every member forwards to it and does nothing once the
 	/// native pointer is null.
 	/// </summary>
-	public class BeamMultiContourNotch : Autodesk.AdvanceSteel.ConstructionTypes.FeatureObject
+	public partial class BeamMultiContourNotch : Autodesk.AdvanceSteel.ConstructionTypes.FeatureObject
     {
 		public override Autodesk.AdvanceSteel.CADAccess.FilerObject.eObjectType Type()
             { 

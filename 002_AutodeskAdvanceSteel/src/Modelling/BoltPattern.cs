@@ -313,7 +313,12 @@ namespace Autodesk.AdvanceSteel.Modelling
             tInfinitRect = 1,
             tInfinitMid = 2,
             tCircle = 3,
-            tAnchor = 4
+            tAnchor = 4,
+            kRectangularNoAngle = tFinitRect,
+            kRectangularAngle = tInfinitRect,
+            kRectangularOnEdge = tInfinitMid,
+            kCircularPattern = tCircle,
+            kAnchor = tAnchor
         }
 
         #region CPP_CONSTRUCT_OBJECTS
@@ -643,14 +648,16 @@ namespace Autodesk.AdvanceSteel.Modelling
             kAllOutside = 3,
             kAllInside = 4,
             kInsideRotated = 5,
-            kOutsideRotated = 6
+            kOutsideRotated = 6,
+            kPattern
         }
 
         public enum eBoundedSide
         {
             kUndefinedBounding = 0,
             kAll = 1,
-            kLowerLeft = 2
+            kLowerLeft = 2,
+            kRight
         }
 
         public unsafe AnchorPattern.eOrientationType OrientationType

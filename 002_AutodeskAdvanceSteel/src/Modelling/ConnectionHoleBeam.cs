@@ -8,7 +8,7 @@ namespace Autodesk.AdvanceSteel.Modelling
   /// Initializes a new beam connection hole object.
   /// The ConnectionHoleBeam is an object that defines the properties of holes drilled on a particular beam.
   /// </summary>
-  public class ConnectionHoleBeam : ConnectionHoleFeature
+  public partial class ConnectionHoleBeam : ConnectionHoleFeature
   {
     #region general virtual methods
     /// <summary>

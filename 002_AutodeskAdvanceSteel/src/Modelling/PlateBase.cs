@@ -15,7 +15,7 @@ namespace Autodesk.AdvanceSteel.Modelling
 	/// A plate is a 2d Plane defined within the WCS. The <see cref="PlateBase.Thickness">thickness</see> distance <br/>
 	/// is thus created specified in the positive Z direction and can be parametrized.
 	/// </summary>
-	public class PlateBase : MainAlias
+	public partial class PlateBase : MainAlias
 	{
 		/// <summary>
 		/// Reports the most derived tag of this wrapper; IsKindOf is the check to use when a
@@ -171,10 +171,11 @@ namespace Autodesk.AdvanceSteel.Modelling
 
 		#region Property DefinitionPlane          
 		/// <summary>
-		/// Write-only: no getter is exposed, so the plane cannot be read back through this wrapper.
+		/// The plane of the plate's outline.
 		/// </summary>
 		public Autodesk.AdvanceSteel.Geometry.Plane DefinitionPlane
 		{
+			get => StoredDefinitionPlane();
 			[MethodImpl(MethodImplOptions.AggressiveInlining)]
 			set
 			{

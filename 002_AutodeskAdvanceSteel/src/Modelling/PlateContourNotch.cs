@@ -16,7 +16,7 @@ namespace Autodesk.AdvanceSteel.Modelling
   /// Wraps a native notch cut in a plate contour. Each property maps to a pair of native getter and
   /// setter calls, and a detached wrapper returns 0 and ignores writes.
   /// </summary>
-  public class PlateContourNotch : PlateFeatVertex
+  public partial class PlateContourNotch : PlateFeatVertex
   {
     /// <summary>
     /// AutoCAD entity custom type

@@ -25,7 +25,10 @@ namespace Autodesk.AdvanceSteel.Modelling
 		public enum eSeamPosition
 		{
 			kUpper,
-			kLower
+			kLower,
+			kMain = kUpper,
+			kDouble = kLower,
+			Double = kLower
 		}
 
 		public enum eWeldSurface
@@ -72,7 +75,8 @@ namespace Autodesk.AdvanceSteel.Modelling
 			kDUWeld,
 			kDHUWeld,
 			kVUWeld,
-			kDoubleFilletWeld
+			kDoubleFilletWeld,
+			kNone = 0
 		}
 
 		public override FilerObject.eObjectType Type()

@@ -30,7 +30,9 @@ public enum eBeamNotchCornerType
     { 	
 	kStraight	=	0,
 	kRound	=	1,
-	kBoringOut	=	2 
+	kBoringOut	=	2,
+	Clip = kStraight,
+	Round = kRound 
     }
 
 public unsafe Beam GetBeam ()

@@ -7,7 +7,7 @@ namespace Autodesk.AdvanceSteel.Modelling
 	/// <summary>
 	/// Rotated notch: adds angle and rotation-mode settings on top of the plain notch.
 	/// </summary>
-	public class BeamNotchEx : BeamNotch
+	public partial class BeamNotchEx : BeamNotch
     {
 		public override Autodesk.AdvanceSteel.CADAccess.FilerObject.eObjectType Type()
             { 
@@ -28,7 +28,10 @@ namespace Autodesk.AdvanceSteel.Modelling
 public enum eXRotation
     { 	
 	kAroundNotch	=	0,
-	kAroundBeam	=	1 
+	kAroundBeam	=	1,
+	RotateXZ = kAroundNotch,
+	RotateZX = kAroundBeam,
+	kCCW = kAroundBeam 
     }
 
 internal unsafe BeamNotchEx (ASObjectsAPI.FilerObject* pTrueObj) : base (pTrueObj)
