@@ -15,11 +15,18 @@ namespace RvtDwgAddon
         {
             get
             {
+                // The dialog dispatcher is made on first use, so that asserts that hold name no window type.
+                if (!_DispatcherSet)
+                {
+                    _Dispatcher = new ErrorDialogDispatcher();
+                    _DispatcherSet = true;
+                }
                 return _Dispatcher;
             }
             set
             {
                 _Dispatcher = value;
+                _DispatcherSet = true;
             }
         }
 
@@ -41,7 +48,8 @@ namespace RvtDwgAddon
             }
         }
 
-        static IErrorDispatcher _Dispatcher = new ErrorDialogDispatcher();
+        static IErrorDispatcher _Dispatcher;
+        static bool _DispatcherSet;
 
         private static void Assert(string message)
         {
@@ -51,9 +59,9 @@ namespace RvtDwgAddon
                 return;
             }
 
-            if (_Dispatcher != null)
+            if (Dispatcher != null)
             {
-                _Dispatcher.ProcessError(message);
+                Dispatcher.ProcessError(message);
             }
         }
     }
