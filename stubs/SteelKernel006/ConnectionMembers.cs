@@ -25,7 +25,7 @@ public static unsafe class ConnectionMembers
     private static void WriteTo(FilerObject fo, OpenDatabase db)
     {
         KernelObject o = Kernel.Obj(P(fo));
-        KernelDatabase kdb = db == null ? null : NativeHeap.Cell<KernelDatabase>((void*)db.Internal);
+        KernelDatabase kdb = db == null ? null : NativeHeap.Cell<KernelDatabase>(db.Native);
         if (kdb == null)
         {
             fo.WriteToDb();
@@ -217,7 +217,7 @@ namespace Autodesk.AdvanceSteel.CADAccess
         public unsafe FilerObject GetObject(object database, Guid uniqueId, bool openForWrite)
         {
             Autodesk.AdvanceSteel.DocumentManagement.OpenDatabase db = database as Autodesk.AdvanceSteel.DocumentManagement.OpenDatabase;
-            KernelDatabase kdb = db == null ? null : NativeHeap.Cell<KernelDatabase>((void*)db.Internal);
+            KernelDatabase kdb = db == null ? null : NativeHeap.Cell<KernelDatabase>(db.Native);
             if (kdb != null)
                 foreach (IntPtrBox box in kdb.Objects.Values)
                 {

@@ -12,7 +12,7 @@ using CadDatabase = Autodesk.AdvanceSteel.CADLink.Database.Database;
 using ObjectId = Autodesk.AdvanceSteel.CADLink.Database.ObjectId;
 
 /// <summary>
-/// A CAD database is known by the pointer of its steel database (OpenDatabase.Internal, Database.UnmanagedObject);
+/// A CAD database is known by the pointer of its steel database (OpenDatabase.Native, Database.UnmanagedObject);
 /// a document holds the databases registered with it and one current database.
 /// </summary>
 public static unsafe class DocumentMembers
@@ -92,7 +92,7 @@ public static unsafe class DocumentMembers
 
     extension(OpenDatabase db)
     {
-        public CadDatabase CADDatabase => db.Internal == IntPtr.Zero ? null : new CadDatabase(db.Internal);
+        public unsafe CadDatabase CADDatabase => db.Native == null ? null : new CadDatabase((IntPtr)db.Native);
 
         public ObjectId getObjectIdFromHandle(string handle)
         {
@@ -101,7 +101,7 @@ public static unsafe class DocumentMembers
 
         public UidDictionary getUidDictionary()
         {
-            return new UidDictionary((ASObjectsAPI.UidDictionary*)NativeHeap.New(new UidDictionaryCell { Database = db.Internal }));
+            return new UidDictionary((ASObjectsAPI.UidDictionary*)NativeHeap.New(new UidDictionaryCell { Database = (IntPtr)db.Native }));
         }
 
         public Autodesk.AdvanceSteel.DotNetRoots.Units.UnitsSet Units => new Autodesk.AdvanceSteel.DotNetRoots.Units.UnitsSet();
@@ -134,7 +134,7 @@ public static unsafe class DocumentMembers
             {
                 List<OpenDatabase> list = new List<OpenDatabase> { doc.CurrentDatabase };
                 foreach (IntPtr p in Registered(doc))
-                    if (Kdb(p) != null && p != list[0].Internal)
+                    if (Kdb(p) != null && p != (IntPtr)list[0].Native)
                         list.Add(new OpenDatabase((ASObjectsAPI.OpenDatabase*)p));
                 return list;
             }

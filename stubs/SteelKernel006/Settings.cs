@@ -16,6 +16,12 @@ namespace Autodesk.AdvanceSteel.ASSettings
 
         public static ASSettingsHandler Instance { get; } = new ASSettingsHandler();
 
+        /// <summary>The machine's settings name the kernel's data folder: the steel databases' folder.</summary>
+        private ASSettingsHandler()
+        {
+            SetValue(ASSettingsUtils.ASSettingsPath_MachineEnvironment, "DataPath", ASRepository.DatabaseFactory.DataFolder);
+        }
+
         public object GetValue(string path, string key, object defaultValue)
         {
             return _values.TryGetValue(path + "/" + key, out object value) ? value : defaultValue;
