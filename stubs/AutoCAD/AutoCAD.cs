@@ -218,7 +218,14 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Database() : this(true, false) { }
 
         public Database(bool buildDefaultDrawing, bool noDocument)
+            : this(Autodesk.AdvanceSteel.CADLink.Database.Database.CreateDatabase(buildDefaultDrawing, noDocument))
         {
+        }
+
+        /// <summary>The drawing over the steel database (the steel objects live in it).</summary>
+        private Database(Autodesk.AdvanceSteel.CADLink.Database.Database steel)
+        {
+            Steel = steel;
             s_databases.Add(new WeakReference<Database>(this));
             BlockTable table = new BlockTable();
             BlockTableId = Add(table);
@@ -227,6 +234,18 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
 
         public string FileName { get; private set; } = string.Empty;
+
+        /// <summary>The steel database of the drawing.</summary>
+        internal Autodesk.AdvanceSteel.CADLink.Database.Database Steel { get; }
+
+        /// <summary>The drawing over the steel database.</summary>
+        internal static Database Of(Autodesk.AdvanceSteel.CADLink.Database.Database steel)
+        {
+            foreach (WeakReference<Database> reference in s_databases)
+                if (reference.TryGetTarget(out Database db) && db.Steel.UnmanagedObject == steel.UnmanagedObject)
+                    return db;
+            return new Database(steel);
+        }
         public ObjectId BlockTableId { get; }
         public TransactionManager TransactionManager { get; }
 
@@ -262,7 +281,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// <summary>A new database with a copy of this one's objects.</summary>
         public Database Wblock()
         {
-            Database copy = new Database(true, true);
+            Database copy = new Database(Steel.Wblock(null));
             foreach (var pair in _objects.Where(p => !(p.Value is BlockTable) && !(p.Value is BlockTableRecord)))
                 copy._objects[pair.Key] = pair.Value;
             return copy;
@@ -270,7 +289,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public Database Wblock(ObjectIdCollection ids, Point3d basePoint)
         {
-            Database copy = new Database(true, true);
+            Database copy = new Database(Steel.Wblock(ids.Cast<ObjectId>().Select(id => id.OldIdPtr.ToInt64())));
             foreach (ObjectId id in ids)
             {
                 DBObject obj = Find(id);
@@ -282,6 +301,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public void Insert(Matrix3d transform, Database source, bool preserveSourceDatabase)
         {
+            Steel.Insert(source.Steel);
             foreach (var pair in source._objects.Where(p => !(p.Value is BlockTable) && !(p.Value is BlockTableRecord)))
                 _objects[pair.Key] = pair.Value;
         }
@@ -298,16 +318,16 @@ namespace Autodesk.AutoCAD.DatabaseServices
             WblockCloneObjects(ids, ownerId, mapping, DuplicateRecordCloning.Ignore, deferTranslation);
         }
 
-        /// <summary>Writes the drawing file: its handles, one a line.</summary>
+        /// <summary>Writes the drawing file: its steel objects.</summary>
         public void SaveAs(string fileName, DwgVersion version)
         {
-            File.WriteAllLines(fileName, _objects.Keys.Select(k => k.Handle.ToString()));
+            Steel.SaveAs(fileName);
             FileName = fileName;
         }
 
         public void ReadDwgFile(string fileName, FileShare share, bool allowCPConversion, string password)
         {
-            if (!File.Exists(fileName))
+            if (!Steel.Open(fileName))
                 throw new FileNotFoundException(fileName);
             FileName = fileName;
         }
@@ -315,9 +335,18 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void CloseInput(bool closeFile) { }
     }
 
+    /// <summary>The working drawing is the one over the current steel document's database.</summary>
     public static class HostApplicationServices
     {
-        public static Database WorkingDatabase { get; set; }
+        public static Database WorkingDatabase
+        {
+            get
+            {
+                Autodesk.AdvanceSteel.CADLink.Database.Database steel = Autodesk.AdvanceSteel.DocumentManagement.DocumentManager.GetCurrentDatabase();
+                return steel == null ? null : Database.Of(steel);
+            }
+            set { Autodesk.AdvanceSteel.DocumentManagement.DocumentManager.GetCurrentDocument().CurrentCADDatabase = value.Steel; }
+        }
     }
 
     public static class SymbolUtilityServices

@@ -19,6 +19,8 @@ public static unsafe class DocumentMembers
 {
     private static readonly Dictionary<IntPtr, List<IntPtr>> registered = new Dictionary<IntPtr, List<IntPtr>>();
 
+    private static readonly Dictionary<IntPtr, Autodesk.AdvanceSteel.DotNetRoots.Units.UnitsSet> unitsOf = new Dictionary<IntPtr, Autodesk.AdvanceSteel.DotNetRoots.Units.UnitsSet>();
+
     private static KernelDatabase Kdb(IntPtr p)
     {
         return NativeHeap.Cell<KernelDatabase>((void*)p);
@@ -46,12 +48,27 @@ public static unsafe class DocumentMembers
 
         public string FileName => Kdb(db.UnmanagedObject)?.FileName ?? string.Empty;
 
-        /// <summary>Reads the database's file: true when it is there.</summary>
+        /// <summary>Reads the database's file (written by SaveAs): its objects join the database under their handles.</summary>
         public bool Open(string fileName)
         {
             KernelDatabase kdb = Kdb(db.UnmanagedObject);
             if (kdb == null || !File.Exists(fileName))
                 return false;
+            using (BinaryReader r = new BinaryReader(File.OpenRead(fileName), System.Text.Encoding.UTF8))
+            {
+                if (r.BaseStream.Length < 4)
+                    return false;
+                for (int n = r.ReadInt32(); n > 0; n--)
+                {
+                    KernelObject o = new KernelObject { Handle = r.ReadInt64(), Database = kdb };
+                    KernelObjectBytes.Read(r, o);
+                    kdb.Objects[o.Handle] = new IntPtrBox { Pointer = (IntPtr)NativeHeap.New(o) };
+                    // New objects take handles after the ones read.
+                    while (KernelObject.NextHandle() < o.Handle)
+                    {
+                    }
+                }
+            }
             kdb.FileName = fileName;
             return true;
         }
@@ -66,27 +83,70 @@ public static unsafe class DocumentMembers
             db.SaveAs(db.FileName);
         }
 
-        /// <summary>Writes the handles and kinds of the database's objects, one a line.</summary>
+        /// <summary>Writes the database's objects: their number, then each one's handle and bytes.</summary>
         public bool SaveAs(string fileName)
         {
             KernelDatabase kdb = Kdb(db.UnmanagedObject);
             if (kdb == null || string.IsNullOrEmpty(fileName))
                 return false;
-            List<string> lines = new List<string>();
-            foreach (KeyValuePair<long, IntPtrBox> o in kdb.Objects)
+            using (BinaryWriter w = new BinaryWriter(File.Create(fileName), System.Text.Encoding.UTF8))
             {
-                KernelObject ko = NativeHeap.Cell<KernelObject>((void*)o.Value.Pointer);
-                lines.Add(o.Key.ToString("X") + "\t" + (ko != null && ko.ManagedType != null ? ko.ManagedType.Name : string.Empty));
+                List<KeyValuePair<long, KernelObject>> objects = new List<KeyValuePair<long, KernelObject>>();
+                foreach (KeyValuePair<long, IntPtrBox> o in kdb.Objects)
+                {
+                    KernelObject ko = NativeHeap.Cell<KernelObject>((void*)o.Value.Pointer);
+                    if (ko != null)
+                        objects.Add(new KeyValuePair<long, KernelObject>(o.Key, ko));
+                }
+                w.Write(objects.Count);
+                foreach (KeyValuePair<long, KernelObject> o in objects)
+                {
+                    w.Write(o.Key);
+                    KernelObjectBytes.Write(w, o.Value);
+                }
             }
-            File.WriteAllLines(fileName, lines);
             kdb.FileName = fileName;
             return true;
+        }
+
+        /// <summary>A new database with copies of the objects (all, or those with the handles given), under their handles.</summary>
+        public CadDatabase Wblock(IEnumerable<long> handles)
+        {
+            CadDatabase copy = CadDatabase.CreateDatabase(true, true);
+            Copy(Kdb(db.UnmanagedObject), Kdb(copy.UnmanagedObject), handles == null ? null : new HashSet<long>(handles), false);
+            return copy;
+        }
+
+        /// <summary>Copies of the source's objects join the database under new handles.</summary>
+        public void Insert(CadDatabase source)
+        {
+            Copy(Kdb(source.UnmanagedObject), Kdb(db.UnmanagedObject), null, true);
         }
 
         public void ReleaseDatabase()
         {
             if (Kdb(db.UnmanagedObject) != null)
                 NativeHeap.Delete((void*)db.UnmanagedObject);
+        }
+    }
+
+    private static void Copy(KernelDatabase from, KernelDatabase to, HashSet<long> handles, bool newHandles)
+    {
+        if (from == null || to == null)
+            return;
+        foreach (KeyValuePair<long, IntPtrBox> o in from.Objects.ToList())
+        {
+            KernelObject source = NativeHeap.Cell<KernelObject>((void*)o.Value.Pointer);
+            if (source == null || (handles != null && !handles.Contains(o.Key)))
+                continue;
+            MemoryStream ms = new MemoryStream();
+            using (BinaryWriter w = new BinaryWriter(ms, System.Text.Encoding.UTF8, true))
+                KernelObjectBytes.Write(w, source);
+            ms.Position = 0;
+            KernelObject copy = new KernelObject { Database = to, Handle = newHandles ? KernelObject.NextHandle() : o.Key };
+            using (BinaryReader r = new BinaryReader(ms, System.Text.Encoding.UTF8))
+                KernelObjectBytes.Read(r, copy);
+            to.Objects[copy.Handle] = new IntPtrBox { Pointer = (IntPtr)NativeHeap.New(copy) };
         }
     }
 
@@ -104,7 +164,22 @@ public static unsafe class DocumentMembers
             return new UidDictionary((ASObjectsAPI.UidDictionary*)NativeHeap.New(new UidDictionaryCell { Database = (IntPtr)db.Native }));
         }
 
-        public Autodesk.AdvanceSteel.DotNetRoots.Units.UnitsSet Units => new Autodesk.AdvanceSteel.DotNetRoots.Units.UnitsSet();
+        /// <summary>The database's units: distances in millimetres, as the kernel keeps them, until set otherwise.</summary>
+        public unsafe Autodesk.AdvanceSteel.DotNetRoots.Units.UnitsSet Units
+        {
+            get
+            {
+                Autodesk.AdvanceSteel.DotNetRoots.Units.UnitsSet units;
+                if (!unitsOf.TryGetValue((IntPtr)db.Native, out units))
+                {
+                    units = new Autodesk.AdvanceSteel.DotNetRoots.Units.UnitsSet();
+                    units.SetUnit(Autodesk.AdvanceSteel.DotNetRoots.Units.Unit.eUnitType.kDistance, Autodesk.AdvanceSteel.DotNetRoots.Units.Unit.eBasisUnit.kMeter,
+                        0, Autodesk.AdvanceSteel.DotNetRoots.Units.Unit.eSystemRepresentation.kDecimal, 1.0, "mm");
+                    unitsOf[(IntPtr)db.Native] = units;
+                }
+                return units;
+            }
+        }
 
         /// <summary>Nothing is kept in a database that no object uses: there is nothing to purge.</summary>
         public void purge()

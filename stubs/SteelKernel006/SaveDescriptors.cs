@@ -7,10 +7,7 @@ using Autodesk.AdvanceSteel.CADAccess;
 
 namespace Autodesk.AdvanceSteel.ExternalDb
 {
-    /// <summary>
-    /// The bytes of a descriptor: the object's unique id (16 bytes), its kind, its class, then its
-    /// values that hold one text, number, flag or block each.
-    /// </summary>
+    /// <summary>A descriptor holds an object's bytes (see KernelObjectBytes).</summary>
     public partial class FilerObjectSaveDescriptor
     {
         private unsafe KernelObject Described()
@@ -35,25 +32,7 @@ namespace Autodesk.AdvanceSteel.ExternalDb
                 return Kernel.R<byte[]>(Kernel.Get(m_pNative, "Bytes"), null) ?? new byte[0];
             MemoryStream ms = new MemoryStream();
             using (BinaryWriter w = new BinaryWriter(ms, Encoding.UTF8))
-            {
-                w.Write(o.UniqueId.ToByteArray());
-                w.Write(o.Kind);
-                w.Write(o.ManagedType == null ? string.Empty : o.ManagedType.AssemblyQualifiedName);
-                List<KeyValuePair<string, object>> values = new List<KeyValuePair<string, object>>();
-                foreach (KeyValuePair<string, List<object[]>> kv in o.Values)
-                    if (kv.Value.Count == 1 && kv.Value[0].Length == 1 && (kv.Value[0][0] is string || kv.Value[0][0] is long || kv.Value[0][0] is double || kv.Value[0][0] is bool || kv.Value[0][0] is byte[]))
-                        values.Add(new KeyValuePair<string, object>(kv.Key, kv.Value[0][0]));
-                w.Write(values.Count);
-                foreach (KeyValuePair<string, object> kv in values)
-                {
-                    w.Write(kv.Key);
-                    if (kv.Value is string) { w.Write((byte)0); w.Write((string)kv.Value); }
-                    else if (kv.Value is long) { w.Write((byte)1); w.Write((long)kv.Value); }
-                    else if (kv.Value is double) { w.Write((byte)2); w.Write((double)kv.Value); }
-                    else if (kv.Value is bool) { w.Write((byte)3); w.Write((bool)kv.Value); }
-                    else { w.Write((byte)4); w.Write(((byte[])kv.Value).Length); w.Write((byte[])kv.Value); }
-                }
-            }
+                KernelObjectBytes.Write(w, o);
             return ms.ToArray();
         }
 
@@ -74,23 +53,9 @@ namespace Autodesk.AdvanceSteel.ExternalDb
             long start = ms.Position;
             try
             {
-                BinaryReader r = new BinaryReader(ms, Encoding.UTF8);
-                Guid id = new Guid(r.ReadBytes(16));
-                r.ReadInt32();
-                r.ReadString();
-                int n = r.ReadInt32();
-                for (int i = 0; i < n; i++)
-                {
-                    r.ReadString();
-                    switch (r.ReadByte())
-                    {
-                        case 0: r.ReadString(); break;
-                        case 1: r.ReadInt64(); break;
-                        case 2: r.ReadDouble(); break;
-                        case 3: r.ReadBoolean(); break;
-                        default: r.ReadBytes(r.ReadInt32()); break;
-                    }
-                }
+                KernelObject read = new KernelObject();
+                KernelObjectBytes.Read(new BinaryReader(ms, Encoding.UTF8), read);
+                Guid id = read.UniqueId;
                 int length = (int)(ms.Position - start);
                 byte[] bytes = new byte[length];
                 Array.Copy(ms.GetBuffer(), start, bytes, 0, length);
@@ -109,27 +74,7 @@ namespace Autodesk.AdvanceSteel.ExternalDb
         internal void ApplyTo(KernelObject o)
         {
             using (BinaryReader r = new BinaryReader(new MemoryStream(Bytes()), Encoding.UTF8))
-            {
-                o.UniqueId = new Guid(r.ReadBytes(16));
-                o.Kind = r.ReadInt32();
-                string type = r.ReadString();
-                o.ManagedType = type.Length == 0 ? null : Type.GetType(type);
-                int n = r.ReadInt32();
-                for (int i = 0; i < n; i++)
-                {
-                    string key = r.ReadString();
-                    object value;
-                    switch (r.ReadByte())
-                    {
-                        case 0: value = r.ReadString(); break;
-                        case 1: value = r.ReadInt64(); break;
-                        case 2: value = r.ReadDouble(); break;
-                        case 3: value = r.ReadBoolean(); break;
-                        default: value = r.ReadBytes(r.ReadInt32()); break;
-                    }
-                    o.Store(key, new[] { value });
-                }
-            }
+                KernelObjectBytes.Read(r, o);
         }
     }
 
@@ -178,6 +123,62 @@ namespace Autodesk.AdvanceSteel.ExternalDb
 
         public void Dispose()
         {
+        }
+    }
+}
+
+/// <summary>
+/// An object as bytes: its unique id (16 bytes), kind, class, the handles of its drivers, then its
+/// values that hold one text, number, flag or block each (other values stay behind).
+/// </summary>
+internal static class KernelObjectBytes
+{
+    public static void Write(BinaryWriter w, KernelObject o)
+    {
+        w.Write(o.UniqueId.ToByteArray());
+        w.Write(o.Kind);
+        w.Write(o.ManagedType == null ? string.Empty : o.ManagedType.AssemblyQualifiedName);
+        w.Write(o.Drivers.Count);
+        foreach (long h in o.Drivers)
+            w.Write(h);
+        List<KeyValuePair<string, object>> values = new List<KeyValuePair<string, object>>();
+        foreach (KeyValuePair<string, List<object[]>> kv in o.Values)
+            if (kv.Value.Count == 1 && kv.Value[0].Length == 1 && (kv.Value[0][0] is string || kv.Value[0][0] is long || kv.Value[0][0] is double || kv.Value[0][0] is bool || kv.Value[0][0] is byte[]))
+                values.Add(new KeyValuePair<string, object>(kv.Key, kv.Value[0][0]));
+        w.Write(values.Count);
+        foreach (KeyValuePair<string, object> kv in values)
+        {
+            w.Write(kv.Key);
+            if (kv.Value is string) { w.Write((byte)0); w.Write((string)kv.Value); }
+            else if (kv.Value is long) { w.Write((byte)1); w.Write((long)kv.Value); }
+            else if (kv.Value is double) { w.Write((byte)2); w.Write((double)kv.Value); }
+            else if (kv.Value is bool) { w.Write((byte)3); w.Write((bool)kv.Value); }
+            else { w.Write((byte)4); w.Write(((byte[])kv.Value).Length); w.Write((byte[])kv.Value); }
+        }
+    }
+
+    public static void Read(BinaryReader r, KernelObject o)
+    {
+        o.UniqueId = new Guid(r.ReadBytes(16));
+        o.Kind = r.ReadInt32();
+        string type = r.ReadString();
+        o.ManagedType = type.Length == 0 ? null : Type.GetType(type);
+        o.Drivers.Clear();
+        for (int n = r.ReadInt32(); n > 0; n--)
+            o.Drivers.Add(r.ReadInt64());
+        for (int n = r.ReadInt32(); n > 0; n--)
+        {
+            string key = r.ReadString();
+            object value;
+            switch (r.ReadByte())
+            {
+                case 0: value = r.ReadString(); break;
+                case 1: value = r.ReadInt64(); break;
+                case 2: value = r.ReadDouble(); break;
+                case 3: value = r.ReadBoolean(); break;
+                default: value = r.ReadBytes(r.ReadInt32()); break;
+            }
+            o.Store(key, new[] { value });
         }
     }
 }

@@ -157,10 +157,15 @@ namespace Autodesk.Revit.DB.Steel
             set => Write("ExtModelId", value);
         }
 
+        /// <summary>The model data of each flavour saved; the latest saved is also the drawing (DWGSCI3D) and the latest model.</summary>
         public void SetExtModelData(SteelModelFlavour flavour, IntPtr data, int size, Guid hash)
         {
-            Write("Data." + flavour, Convert.ToBase64String(ToBytes(data, size)));
-            Write("Hash." + flavour, hash.ToString());
+            string bytes = Convert.ToBase64String(ToBytes(data, size));
+            foreach (SteelModelFlavour f in new[] { flavour, SteelModelFlavour.Latest, SteelModelFlavour.DWGSCI3D })
+            {
+                Write("Data." + f, bytes);
+                Write("Hash." + f, hash.ToString());
+            }
         }
 
         public bool GetExtModelDataHash(SteelModelFlavour flavour, out Guid hash)
