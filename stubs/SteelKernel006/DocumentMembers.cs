@@ -234,13 +234,28 @@ public static unsafe class DocumentMembers
             return DocumentManager.GetCurrentDocument().CurrentCADDatabase;
         }
 
-        /// <summary>Takes the database out of every document that registered it.</summary>
+        /// <summary>
+        /// Takes the database out of every document that registered it; a document whose current
+        /// database it was goes on with another one it registered, or with a new empty one.
+        /// </summary>
         public static void DestroyDatabase(CadDatabase db)
         {
             if (db == null)
                 return;
             foreach (List<IntPtr> list in registered.Values)
                 list.Remove(db.UnmanagedObject);
+            foreach (object cell in NativeHeap.Cells())
+            {
+                KernelDocument d = cell as KernelDocument;
+                if (d == null || d.Database != db.UnmanagedObject)
+                    continue;
+                List<IntPtr> others;
+                registered.TryGetValue((IntPtr)NativeHeap.Find(d), out others);
+                IntPtr next = others == null ? IntPtr.Zero : others.FirstOrDefault(p => Kdb(p) != null);
+                if (next == IntPtr.Zero)
+                    next = CadDatabase.CreateDatabase(true, false).UnmanagedObject;
+                d.Database = next;
+            }
         }
 
         public static List<Document> GetAllDocuments()

@@ -15,6 +15,7 @@ using Document = Autodesk.Revit.DB.Document;
 namespace Tests.SteelAddin
 {
     /// <summary>The steel add-in started by the stand-in host, as the example starts it.</summary>
+    [Collection("Steel kernel")]
     public class SteelAddinTests : IDisposable
     {
         private const BindingFlags Internal = BindingFlags.Instance | BindingFlags.NonPublic;
@@ -24,6 +25,10 @@ namespace Tests.SteelAddin
         private readonly UIApplication _host = new UIApplication(new ControlledApplication("2022", LanguageType.English_USA));
         private readonly RvtDwgAddon.Main _addIn = new RvtDwgAddon.Main();
 
+        // The steel session's document and its database, given back when the test ends.
+        private readonly AsDocument _session = DocumentManager.GetCurrentDocument();
+        private readonly Autodesk.AdvanceSteel.CADLink.Database.Database _sessionDb = DocumentManager.GetCurrentDocument().CurrentCADDatabase;
+
         public SteelAddinTests()
         {
             Assert.Equal(ExternalDBApplicationResult.Succeeded, _addIn.OnStartup(_host.ControlledApplication));
@@ -32,6 +37,8 @@ namespace Tests.SteelAddin
         public void Dispose()
         {
             _addIn.OnShutdown(_host.ControlledApplication);
+            DocumentManager.SetCurrentDocument(_session);
+            _session.CurrentCADDatabase = _sessionDb;
         }
 
         private static object Manager => AddIn.GetType("RvtDwgAddon.SteelModelManager").GetProperty("Instance", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
