@@ -64,6 +64,60 @@ namespace Tests.SteelAddin
             System.Linq.Enumerable.Where((System.Collections.Generic.List<string>)typeof(ControlledApplication).GetField("Journal", Internal).GetValue(_host.ControlledApplication),
                 line => line.Contains("Assertion failed"));
 
+        /// <summary>Raises one of the host application's events, as the host does.</summary>
+        private void Raise(string name, params object[] args) =>
+            typeof(ControlledApplication).GetMethod("Raise" + name, Internal).Invoke(_host.ControlledApplication, args);
+
+        private static bool DuringLinkProjectOpen =>
+            (bool)AddIn.GetType("RvtDwgAddon.SteelModelSyncState").GetProperty("DuringLinkProjectOpen", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+
+        [Fact]
+        public void OnStartup_RegistersWithTheHost_AndOnShutdownTakesItBack()
+        {
+            var updaterId = (UpdaterId)AddIn.GetType("RvtDwgAddon.SteelModelDynamicUpdater").GetProperty("UpdaterId").GetValue(null);
+            var steelHost = Autodesk.Revit.DB.Steel.SteelModelManager.GetInstance();
+            object Host(object target, string property) => target.GetType().GetProperty(property, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic).GetValue(target);
+            Type providers = typeof(Autodesk.Revit.DB.Structure.StructuralConnectionsProviderRegistry);
+            object Provider() => providers.GetProperty("Provider", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+
+            Assert.True(UpdaterRegistry.IsUpdaterRegistered(updaterId));
+            Assert.IsType(AddIn.GetType("RvtDwgAddon.StructuralConnectionsProvider"), Provider());
+            Assert.NotNull(Host(steelHost, "Callback"));
+            Assert.IsType(AddIn.GetType("RvtDwgAddon.SteelModelLibrary"), Host(steelHost, "Library"));
+
+            Assert.Equal(ExternalDBApplicationResult.Succeeded, _addIn.OnShutdown(_host.ControlledApplication));
+            Assert.False(UpdaterRegistry.IsUpdaterRegistered(updaterId));
+            Assert.Null(Provider());
+            Assert.Null(Host(steelHost, "Library"));
+            Assert.Equal(ExternalDBApplicationResult.Succeeded, _addIn.OnStartup(_host.ControlledApplication));
+        }
+
+        [Fact]
+        public void ClosedDocument_MustBeTheOneThatWasClosing()
+        {
+            Document first = _host.NewDocument().Document;
+            _host.CloseDocument();
+            Assert.Empty(Assertions());
+
+            Document second = _host.NewDocument().Document;
+            Raise("DocumentClosing", second);
+            Raise("DocumentClosed", first.DocumentId);
+            Assert.Single(Assertions(), line => line.Contains("documents closing events order"));
+        }
+
+        [Fact]
+        public void NestedLinkedDocuments_KeepTheLinkOpenUntilTheOutermostIsOpened()
+        {
+            Document host = _host.NewDocument().Document;
+            Raise("LinkedResourceOpening", "outer.rvt");
+            Raise("LinkedResourceOpening", "inner.rvt");
+            Raise("LinkedResourceOpened", new Document());
+            Assert.True(DuringLinkProjectOpen);
+            Raise("LinkedResourceOpened", new Document());
+            Assert.False(DuringLinkProjectOpen);
+            Assert.Empty(Assertions());
+        }
+
         [Fact]
         public void OpenSaveClose_KeepsTheSteelModelWithTheDocument()
         {
