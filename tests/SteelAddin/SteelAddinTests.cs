@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Autodesk.AdvanceSteel.CADAccess;
 using Autodesk.AdvanceSteel.DocumentManagement;
@@ -8,22 +10,31 @@ using Autodesk.AdvanceSteel.Modelling;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
+using RvtDwgAddon;
 using Xunit;
 using AsDocument = Autodesk.AdvanceSteel.DocumentManagement.Document;
 using Document = Autodesk.Revit.DB.Document;
 
 namespace Tests.SteelAddin
 {
+    /// <summary>The add-in's user interface, as far as the steel add-in calls it.</summary>
+    internal class UserInterface : IUIProxy
+    {
+        public void DocStatusChanged(EventArgs e) { }
+
+        public void DisplayWarning(string strTitle, string strWarning, string strAdditionalInfo = "") { }
+
+        public bool IsInSketchMode(Document doc) => false;
+    }
+
     /// <summary>The steel add-in started by the stand-in host, as the example starts it.</summary>
     [Collection("Steel kernel")]
     public class SteelAddinTests : IDisposable
     {
-        private const BindingFlags Internal = BindingFlags.Instance | BindingFlags.NonPublic;
-
-        private static readonly Assembly AddIn = typeof(RvtDwgAddon.Main).Assembly;
+        private const BindingFlags HostInternal = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic;
 
         private readonly UIApplication _host = new UIApplication(new ControlledApplication("2022", LanguageType.English_USA));
-        private readonly RvtDwgAddon.Main _addIn = new RvtDwgAddon.Main();
+        private readonly Main _addIn = new Main();
 
         // The steel session's document and its database, given back when the test ends.
         private readonly AsDocument _session = DocumentManager.GetCurrentDocument();
@@ -36,60 +47,73 @@ namespace Tests.SteelAddin
 
         public void Dispose()
         {
+            SteelModelManager.Instance.UIProxy = null;
             _addIn.OnShutdown(_host.ControlledApplication);
             DocumentManager.SetCurrentDocument(_session);
             _session.CurrentCADDatabase = _sessionDb;
         }
 
-        private static object Manager => AddIn.GetType("RvtDwgAddon.SteelModelManager").GetProperty("Instance", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-
-        private static object Call(string method, params object[] args) =>
-            Manager.GetType().GetMethod(method, Internal, null, Array.ConvertAll(args, a => a.GetType()), null).Invoke(Manager, args);
-
-        private static object Attachments(Document doc) => Call("GetAttachments", doc);
-
-        private static T Get<T>(object o, string property) => (T)o.GetType().GetProperty(property, Internal).GetValue(o);
-
-        /// <summary>The attached model of the document, made current in the steel session.</summary>
-        private static AsDocument SteelModel(Document doc)
-        {
-            object att = Attachments(doc);
-            AsDocument asDoc = Get<AsDocument>(att, "ASDoc");
-            asDoc.CurrentDatabase = Get<OpenDatabase>(att, "Db");
-            return asDoc;
-        }
-
-        /// <summary>The add-in's failed assertions, as written to the host's journal.</summary>
-        private System.Collections.Generic.IEnumerable<string> Assertions() =>
-            System.Linq.Enumerable.Where((System.Collections.Generic.List<string>)typeof(ControlledApplication).GetField("Journal", Internal).GetValue(_host.ControlledApplication),
-                line => line.Contains("Assertion failed"));
+        /// <summary>A value the stand-in host keeps to itself.</summary>
+        private static object Host(object target, Type type, string property) => type.GetProperty(property, HostInternal).GetValue(target);
 
         /// <summary>Raises one of the host application's events, as the host does.</summary>
         private void Raise(string name, params object[] args) =>
-            typeof(ControlledApplication).GetMethod("Raise" + name, Internal).Invoke(_host.ControlledApplication, args);
+            typeof(ControlledApplication).GetMethod("Raise" + name, HostInternal).Invoke(_host.ControlledApplication, args);
 
-        private static bool DuringLinkProjectOpen =>
-            (bool)AddIn.GetType("RvtDwgAddon.SteelModelSyncState").GetProperty("DuringLinkProjectOpen", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        /// <summary>The add-in's failed assertions, as written to the host's journal.</summary>
+        private IEnumerable<string> Assertions() =>
+            ((List<string>)typeof(ControlledApplication).GetField("Journal", HostInternal).GetValue(_host.ControlledApplication)).Where(line => line.Contains("Assertion failed"));
+
+        /// <summary>A beam written to the document's steel model through the add-in's transaction.</summary>
+        private static StraightBeam NewBeam(Document doc)
+        {
+            using (var transaction = new FabricationTransaction(doc, false, "Beam"))
+            {
+                StraightBeam beam = new StraightBeam("HEA 200", new Point3d(0, 0, 0), new Point3d(0, 0, 3000), Vector3d.kXAxis);
+                beam.WriteToDb();
+                beam.Angle = 0.5;
+                transaction.Commit();
+                return beam;
+            }
+        }
 
         [Fact]
         public void OnStartup_RegistersWithTheHost_AndOnShutdownTakesItBack()
         {
-            var updaterId = (UpdaterId)AddIn.GetType("RvtDwgAddon.SteelModelDynamicUpdater").GetProperty("UpdaterId").GetValue(null);
             var steelHost = Autodesk.Revit.DB.Steel.SteelModelManager.GetInstance();
-            object Host(object target, string property) => target.GetType().GetProperty(property, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic).GetValue(target);
             Type providers = typeof(Autodesk.Revit.DB.Structure.StructuralConnectionsProviderRegistry);
-            object Provider() => providers.GetProperty("Provider", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
 
-            Assert.True(UpdaterRegistry.IsUpdaterRegistered(updaterId));
-            Assert.IsType(AddIn.GetType("RvtDwgAddon.StructuralConnectionsProvider"), Provider());
-            Assert.NotNull(Host(steelHost, "Callback"));
-            Assert.IsType(AddIn.GetType("RvtDwgAddon.SteelModelLibrary"), Host(steelHost, "Library"));
+            Assert.True(UpdaterRegistry.IsUpdaterRegistered(SteelModelDynamicUpdater.UpdaterId));
+            Assert.IsType<StructuralConnectionsProvider>(Host(null, providers, "Provider"));
+            Assert.NotNull(Host(steelHost, steelHost.GetType(), "Callback"));
+            Assert.Same(SteelModelLibrary.Instance, Host(steelHost, steelHost.GetType(), "Library"));
 
             Assert.Equal(ExternalDBApplicationResult.Succeeded, _addIn.OnShutdown(_host.ControlledApplication));
-            Assert.False(UpdaterRegistry.IsUpdaterRegistered(updaterId));
-            Assert.Null(Provider());
-            Assert.Null(Host(steelHost, "Library"));
+            Assert.False(UpdaterRegistry.IsUpdaterRegistered(SteelModelDynamicUpdater.UpdaterId));
+            Assert.Null(Host(null, providers, "Provider"));
+            Assert.Null(Host(steelHost, steelHost.GetType(), "Library"));
             Assert.Equal(ExternalDBApplicationResult.Succeeded, _addIn.OnStartup(_host.ControlledApplication));
+        }
+
+        [Fact]
+        public void OpenSaveClose_KeepsTheSteelModelWithTheDocument()
+        {
+            Document doc = _host.NewDocument().Document;
+            string handle = NewBeam(doc).Handle;
+
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rvt");
+            _host.SaveActiveDocument(path);
+            _host.CloseDocument();
+            Assert.Null(SteelModelManager.Instance.GetAttachments(doc));
+
+            Document reopened = _host.OpenDocument(path).Document;
+            SteelAttDocument att = SteelModelManager.Instance.GetAttachments(reopened);
+            att.ASDoc.CurrentDatabase = att.Db;
+            StraightBeam found = Assert.IsType<StraightBeam>(DatabaseManager.Open(att.Db.getFilerObjectIdFromHandle(handle)));
+            Assert.Equal(0.5, found.Angle);
+            Assert.Equal(3000, found.SysLength, 9);
+            _host.CloseDocument();
+            Assert.Empty(Assertions());
         }
 
         [Fact]
@@ -108,45 +132,36 @@ namespace Tests.SteelAddin
         [Fact]
         public void NestedLinkedDocuments_KeepTheLinkOpenUntilTheOutermostIsOpened()
         {
-            Document host = _host.NewDocument().Document;
+            _host.NewDocument();
             Raise("LinkedResourceOpening", "outer.rvt");
             Raise("LinkedResourceOpening", "inner.rvt");
             Raise("LinkedResourceOpened", new Document());
-            Assert.True(DuringLinkProjectOpen);
+            Assert.True(SteelModelSyncState.DuringLinkProjectOpen);
             Raise("LinkedResourceOpened", new Document());
-            Assert.False(DuringLinkProjectOpen);
+            Assert.False(SteelModelSyncState.DuringLinkProjectOpen);
             Assert.Empty(Assertions());
         }
 
         [Fact]
-        public void OpenSaveClose_KeepsTheSteelModelWithTheDocument()
+        public void Undo_DropsTheChangesQueuedInTheUndoneTransaction()
         {
             Document doc = _host.NewDocument().Document;
-            string handle;
-            using (var transaction = new RvtDwgAddon.FabricationTransaction(doc, false, "Beam"))
+            Guid beamUid = NewBeam(doc).GetUniqueId();
+            SteelModelManager.Instance.UIProxy = new UserInterface();
+            SteelAttDocument att = SteelModelManager.Instance.GetAttachments(doc);
+
+            // A change to the beam in a host transaction that waits for its failures to be processed.
+            using (var transaction = new Autodesk.Revit.DB.Transaction(doc, "Change"))
             {
-                StraightBeam beam = new StraightBeam("HEA 200", new Point3d(0, 0, 0), new Point3d(0, 0, 3000), Vector3d.kXAxis);
-                beam.WriteToDb();
-                beam.Angle = 0.5;
-                handle = beam.Handle;
+                transaction.Start();
+                Assert.True(att.RevitChanges.RegisterChange(new ChangeInfo_BasicChange(SteelElementChangeType.kPropChanged, beamUid)));
+                SteelModelManager.Instance.ExtModelCallback.CreateUndoItemForSteelElementsChanges(doc, true, TransactionStatus.Pending);
                 transaction.Commit();
             }
+            Assert.Single(att.GetUndoInfo().GetPendingTasks());
 
-            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rvt");
-            _host.SaveActiveDocument(path);
-            _host.CloseDocument();
-            Assert.Null(Attachments(doc));
-
-            Document reopened = _host.OpenDocument(path).Document;
-            AsDocument model = SteelModel(reopened);
-            using (OpenDatabase db = model.CurrentDatabase)
-            {
-                StraightBeam found = Assert.IsType<StraightBeam>(DatabaseManager.Open(db.getFilerObjectIdFromHandle(handle)));
-                Assert.Equal(0.5, found.Angle);
-                Assert.Equal(3000, found.SysLength, 9);
-            }
-            _host.CloseDocument();
-            Assert.Empty(Assertions());
+            Assert.True(_host.Undo());
+            Assert.Empty(att.GetUndoInfo().GetPendingTasks());
         }
     }
 }
