@@ -275,7 +275,7 @@ internal sealed class BaseplateAnchorBuilder
                 double lengthA2 = (double)connection.AnchorPlate.LengthA;
                 plate = new Plate(plane, point, lengthA2);
             }
-            else if (connection.AnchorPlate.PlateShape == PlateShape.Polygon)
+            else if (connection.AnchorPlate.PlateShape == PlateShape.Custom)
             {
                 Point3d[] points = BaseplateAnchorBuilder.GetModifiedPolygonPlatePoints(point, connection.CalculatedData.AnchorPlatePoints);
                 plate = new Plate(plane, points);
@@ -314,7 +314,7 @@ internal sealed class BaseplateAnchorBuilder
 
         // The pattern mapping is chosen by the design's anchor layout id. It is stored in the
         // shared catalog, and SecondRotateAnchorPattern reads it later.
-        BaseplateAnchorBuilder.catalog.SetCurrentMapping(AnchorManager.GetPatternMappings().FirstOrDefault(pm => pm.AnchorLayoutId == connection.Anchor.AnchorLayoutId));
+        BaseplateAnchorBuilder.catalog.SetCurrentMapping(AnchorManager.GetPatternMappings().FirstOrDefault(pm => pm.AnchorLayoutId == connection.AnchorLayout.AnchorLayoutId));
 
         if (BaseplateAnchorBuilder.catalog.GetCurrentMapping() == null)
         {
@@ -409,7 +409,7 @@ internal sealed class BaseplateAnchorBuilder
         // For a Cartesian pattern, the first layout point gives the half extents. For example, a
         // first point of (-100, 80) spans a corner-to-corner box from x-100,y-80 to x+100,y+80
         // around the foot point.
-        if (BaseplateAnchorBuilder.catalog.GetCurrentMapping().PatternType == PatternType.Cartesian)
+        if (BaseplateAnchorBuilder.catalog.GetCurrentMapping().PatternType == PatternType.Rectangular)
         {
             anchorPattern =
                 new AnchorPattern(new Point3d(point.x - Math.Abs(connection.CalculatedData.AnchorLayoutPoints.FirstOrDefault().X), point.y - Math.Abs(connection.CalculatedData.AnchorLayoutPoints.FirstOrDefault().Y), point.z),
@@ -419,7 +419,7 @@ internal sealed class BaseplateAnchorBuilder
             anchorPattern.Nx = BaseplateAnchorBuilder.catalog.GetCurrentMapping().Nx;
             anchorPattern.Ny = BaseplateAnchorBuilder.catalog.GetCurrentMapping().Ny;
         }
-        else if (BaseplateAnchorBuilder.catalog.GetCurrentMapping().PatternType == PatternType.Radial)
+        else if (BaseplateAnchorBuilder.catalog.GetCurrentMapping().PatternType == PatternType.Circular)
         {
             // For a radial pattern, the radius is the distance of the first layout point from the
             // origin, and the screw count is the number of layout points. For example, a point at
@@ -432,7 +432,7 @@ internal sealed class BaseplateAnchorBuilder
                            (double)connection.CalculatedData.AnchorLayoutPoints.FirstOrDefault().Y).DistanceTo(
                                new Point2d(0.0, 0.0)),
                     NumberOfScrews = connection.CalculatedData.AnchorLayoutPoints.Count(),
-                    ArrangerType = Arranger.eArrangerType.kRadial,
+                    ArrangerType = Arranger.eArrangerType.kCircle,
                 }
                        );
         }
@@ -547,7 +547,7 @@ internal sealed class BaseplateAnchorBuilder
         });
 
         Guid fabricationUniqueID = SteelElementProperties.GetFabricationUniqueID(revitDoc, revitRef);
-        long handle = currentDatabase.getUidDictionary().GetHandle(fabricationUniqueID);
+        string handle = currentDatabase.getUidDictionary().GetHandle(fabricationUniqueID);
         filerObject = FilerObject.GetFilerObjectByHandle(handle);
         return filerObject;
     }

@@ -22,6 +22,7 @@ namespace PelnoDor.Controller
             // AuthenticationService must be assigned first because the HTTP provider is built from
             // it.
             HttpProviderService = new HttpProviderService(AuthenticationService);
+            _dbController = this;
             // This records the location of the assembly that contains this controller, not of the
             // host application.
             ApplicationSettings.PluginAssemblyLocation = Assembly.GetExecutingAssembly().Location;

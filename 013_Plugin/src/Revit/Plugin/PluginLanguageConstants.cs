@@ -48,6 +48,9 @@ namespace Revit.Plugin
         public const string VersionLanguageConstant = Constants.Labels.Version;
         public const string UserInformationLanguageConstant = Constants.Labels.UserName;
         public const string WebsiteLanguageConstant = Constants.Labels.Website;
+        /// <summary>The anchor pattern mappings, beside the DLL.</summary>
+        public const string PatternMappingsFileConstant = "PatternMappings.json";
+        public const string DesignFileFilterConstant = "Design files (*.xml)|*.xml|All files (*.*)|*.*";
         public const string SelectTaskDialogMainContentLanguageConstant = "Select a structural column, framing or foundation";
     }
 }

@@ -13,7 +13,7 @@ using Revit.Plugin.Extensions;
 namespace Revit.Plugin.Commands
 {
     /// <summary>
-    /// Downloads the technical data of the country of the host's UI language for the anchor
+    /// Downloads the technical data of the country of the host's UI language into the anchor
     /// database.
     /// </summary>
     public class UpdateDatabaseCmd : IExternalCommand
@@ -29,7 +29,7 @@ namespace Revit.Plugin.Commands
             {
                 new UIController(culture.Name, application.VersionNumber, authenticationService.Data);
                 // Run off the host's UI thread: the downloads' awaits then never wait for it.
-                var summary = Task.Run(() => DownloadAsync(authenticationService, culture)).GetAwaiter().GetResult();
+                var summary = Task.Run(() => DownloadAsync(authenticationService, culture, application.VersionNumber)).GetAwaiter().GetResult();
                 TaskDialog.Show(title, summary);
                 return Result.Succeeded;
             }
@@ -43,7 +43,11 @@ namespace Revit.Plugin.Commands
             }
         }
 
-        private static async Task<string> DownloadAsync(IAuthenticationService authenticationService, CultureInfo culture)
+        /// <summary>
+        /// Downloads the country's technical data and writes its anchors into the steel database's
+        /// anchor tables.
+        /// </summary>
+        private static async Task<string> DownloadAsync(IAuthenticationService authenticationService, CultureInfo culture, string version)
         {
             var controller = new TechnicalDBController(authenticationService);
             var region = new RegionInfo(culture.Name).EnglishName;
@@ -53,9 +57,11 @@ namespace Revit.Plugin.Commands
                 return $"The technical database has no data for {region}.";
             }
 
-            var model = await controller.FillPelnoDor(countryId.Value);
-            return $"{model.Country?.Region}: {model.FastenerFamilies.Count} fastener families, {model.Fasteners.Count} fasteners, " +
-                   $"{model.Inserts.Count} inserts, {model.Mortars.Count} mortars downloaded.";
+            controller.SetDBPath(version, culture.Name, true);
+            var updated = await controller.UpdateAstorBase(string.Empty, countryId.Value);
+            var anchors = controller.ReadIdMappings().AnchorNameMapping.Count;
+            controller.CloseConnection();
+            return updated ? $"{region}: the anchor database is updated ({anchors} anchor definitions)." : $"{region}: the anchor database could not be updated.";
         }
     }
 }
