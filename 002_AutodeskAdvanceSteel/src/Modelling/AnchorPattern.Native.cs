@@ -23,6 +23,12 @@ namespace Autodesk.AdvanceSteel.Modelling
         {
             ObjectsApiEntry.PlacePattern(m_pFilerObject, ptCenter.Native, null, vx.Native, vy.Native);
         }
+
+        /// <summary>
+        /// The anchors' part name as the anchor tables write it: standard, diameter and length,
+        /// e.g. "HAS M20x300".
+        /// </summary>
+        public string AnchorPartName => string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} M{1}x{2}", Standard, ScrewDiameter, ScrewLength);
     }
 
     public partial class FinitRectScrewBoltPattern
