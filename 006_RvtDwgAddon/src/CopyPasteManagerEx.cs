@@ -337,7 +337,7 @@ namespace RvtDwgAddon
                 // The handler is attached only around Insert so the guid map is captured for this
                 // paste alone; it is removed even after a caught failure.
                 using (FabricationTransaction transaction = new FabricationTransaction(
-                    targetDoc, false, "Paste fabrication data", true, resumable: false))
+                    targetDoc, false, "Paste fabrication data", true))
                 {
                     OpenDatabase pasteDb = pasteDbAttach.Db;
 
@@ -467,7 +467,7 @@ namespace RvtDwgAddon
                     if (filerObj != null)
                     {
                         Autodesk.AdvanceSteel.CADLink.Database.ObjectId acadObjId = DatabaseManager.GetReprId(filerObj);
-                        if (!acadObjId.IsNull())
+                        if (!acadObjId.IsNull)
                         {
                             // Turns the Advance Steel id into an AutoCAD id through its old-id
                             // value so it can go into an ObjectIdCollection.
@@ -485,7 +485,7 @@ namespace RvtDwgAddon
                     if (filerObj != null)
                     {
                         Autodesk.AdvanceSteel.CADLink.Database.ObjectId acadObjId = DatabaseManager.GetReprId(filerObj);
-                        if (!acadObjId.IsNull())
+                        if (!acadObjId.IsNull)
                         {
                             ObjectId asdkId = new ObjectId(acadObjId.AsOldId());
                             arrAcadEntIds.Add(asdkId);

@@ -19,7 +19,6 @@ using ASModelerMgd = Autodesk.AdvanceSteel.Modelling;
 using ASGeomMgd = Autodesk.AdvanceSteel.Geometry;
 
 using RvtOptions = Autodesk.Revit.DB.Options;
-using ASDocument = Autodesk.AdvanceSteel.CADAccess.Document;
 using Document = Autodesk.Revit.DB.Document;
 using Autodesk.Revit.DB.Structure.StructuralSections;
 using RvtFamilyMapping;
@@ -156,7 +155,7 @@ namespace RvtDwgAddon
         {
             // Linked documents use the linked pending state only in the master process. Everywhere
             // else they go through the host path.
-            if (SteelModelManager.GetInstance().IsMasterProcess() && doc.IsLinked)
+            if (Autodesk.Revit.DB.Steel.SteelModelManager.GetInstance().IsMasterProcess() && doc.IsLinked)
             {
                 if (_stateForLinkedDocBeingOpened != null)
                 {

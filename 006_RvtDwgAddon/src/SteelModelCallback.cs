@@ -20,7 +20,7 @@ namespace RvtDwgAddon
     /// attached fabrication database, registers the matching change, then flushes pending warnings
     /// so affected elements get a graphical update.
     /// </summary>
-    internal class SteelModelCallback : Autodesk.Revit.DB.Steel.ISteelModelCallback
+    internal partial class SteelModelCallback : Autodesk.Revit.DB.Steel.ISteelModelCallback
     {
         /// <summary>
         /// Creates a contour-based feature (plate, hole, notch, bolt, anchor or stud pattern) from
@@ -3211,7 +3211,7 @@ namespace RvtDwgAddon
                                 {
                                     AutoCAD.DatabaseServices.IdPair pair = idmapoerator[id];
 
-                                    AdvSteel.CADLink.Database.ObjectId clonedId = new AdvSteel.CADLink.Database.ObjectId(pair.Value.OldIdPtr);
+                                    AdvSteel.CADLink.Database.ObjectId clonedId = new AdvSteel.CADLink.Database.ObjectId((long)pair.Value.OldIdPtr);
                                     var xclonedId = dbprj.getFilerObjectIdFromHandle(clonedId.Handle);
 
                                     var partcreated = AdvSteel.CADAccess.DatabaseManager.Open(xclonedId) as AdvSteel.ConstructionTypes.ConstructionElement;

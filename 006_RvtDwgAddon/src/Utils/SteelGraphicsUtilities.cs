@@ -22,12 +22,10 @@ using Autodesk.AdvanceSteel.ConstructionTypes;
 using Autodesk.AdvanceSteel.Profiles;
 using Autodesk.AdvanceSteel.Modelling;
 using RvtASGeomConversions;
-using Vec = Autodesk.AutoCAD.Geometry.Vector3d;
 using Matrix = Autodesk.AdvanceSteel.Geometry.Matrix3d;
 using ApCon = Autodesk.AdvanceSteel.Connection;
 using Geom = Autodesk.AdvanceSteel.Geometry;
 using ACG = Autodesk.AdvanceSteel.Geometry;
-using AcDb = Autodesk.AutoCAD.DatabaseServices;
 
 namespace RvtDwgAddon.Utils
 {
@@ -51,8 +49,8 @@ namespace RvtDwgAddon.Utils
             out IList<GeometryObject> coarseGrep,
             out Transform trf,
             GraphicsGenerationDataHistory oldGraphicsData,
-            bool bExpectNoChanges,
-            bool bShowDrivenFeatures)
+            bool bExpectNoChanges = false,
+            bool bShowDrivenFeatures = false)
         {
             SteelHeart.Instance.ImAlive();
             // Default result is the previous history, so early returns and failures keep the old
@@ -244,7 +242,7 @@ namespace RvtDwgAddon.Utils
                             // if bodies failed we fallback to regular geometry
                             ObjectId reprId = DatabaseManager.GetReprId(fo);
 
-                            if (!reprId.IsNull())
+                            if (!reprId.IsNull)
                             {
                                 // This reverses the outer scope: the saved modeler type is
                                 // restored while drawing, and 1 is put back on dispose.

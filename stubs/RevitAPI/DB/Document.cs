@@ -151,7 +151,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public enum TransactionStatus { Uninitialized, Started, Committed, RolledBack }
+    public enum TransactionStatus { Uninitialized, Started, Committed, RolledBack, Pending, Proceed }
 
     public partial class Transaction : IDisposable
     {
@@ -192,6 +192,7 @@ namespace Autodesk.Revit.DB
             {
                 _document.Read(_before);
             }
+            _document.TransactionEnded(Name, _before, status);
             return Status = status;
         }
 

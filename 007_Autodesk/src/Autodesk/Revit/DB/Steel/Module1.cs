@@ -2,7 +2,6 @@ using Autodesk.Revit.Attributes;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using System.Runtime.InteropServices.Marshalling;
 
 namespace Autodesk.Revit.DB.Steel
 {
@@ -113,7 +112,7 @@ namespace Autodesk.Revit.DB.Steel
     /// <summary>
     /// Same ownership rules as SteelBeamVoidInterval: the proxy is freed only on explicit disposal.
     /// </summary>
-    public class SteelElementGeometryHistoryData : IDisposable
+    public partial class SteelElementGeometryHistoryData : IDisposable
     {
         internal Autodesk.Revit.Proxy.DB.Steel.SteelElementGeometryHistoryDataProxy m_proxy;
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
@@ -181,7 +180,7 @@ namespace Autodesk.Revit.DB.Steel
     /// Managed view of a library implemented natively; disposing it releases the native wrapper it
     /// holds.
     /// </summary>
-    internal class ISteelModelLibraryProxy : ISteelModelLibrary, IDisposable
+    internal partial class ISteelModelLibraryProxy : ISteelModelLibrary, IDisposable
     {
         private Autodesk.Revit.Proxy.DB.Steel.ISteelModelLibraryNativeWrapper m_proxy;
         internal ISteelModelLibraryProxy(object pNativeWrapper)
@@ -404,7 +403,7 @@ namespace Autodesk.Revit.DB.Steel
     /// <summary>
     /// Wraps native temporary geometry; disposing it releases the native container proxy.
     /// </summary>
-    public class SteelElementTempGeometryContainer : IDisposable
+    public partial class SteelElementTempGeometryContainer : IDisposable
     {
         internal Autodesk.Revit.Proxy.DB.Steel.SteelElementTempGeometryContainerProxy m_proxy;
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
@@ -538,7 +537,7 @@ namespace Autodesk.Revit.DB.Steel
     /// <summary>
     /// Handle for native model information, disposed like the other steel wrappers.
     /// </summary>
-    public class SteelModelInfo : IDisposable
+    public partial class SteelModelInfo : IDisposable
     {
         internal Autodesk.Revit.Proxy.DB.Steel.SteelModelInfoProxy m_proxy;
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
@@ -606,7 +605,7 @@ namespace Autodesk.Revit.DB.Steel
     /// Handle for the native steel model manager; dispose it explicitly, because finalization does
     /// not release the proxy.
     /// </summary>
-    public class SteelModelManager : IDisposable
+    public partial class SteelModelManager : IDisposable
     {
         internal Autodesk.Revit.Proxy.DB.Steel.SteelModelManagerProxy m_proxy;
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
@@ -670,7 +669,7 @@ namespace Autodesk.Revit.DB.Steel
 }
 namespace Autodesk.Revit.DB.Steel
 {
-    public class SteelProxyElement : Element
+    public partial class SteelProxyElement : Element
     {
         /// <summary>
         /// The cast yields null for a proxy of any other type, and that null is passed on to the
