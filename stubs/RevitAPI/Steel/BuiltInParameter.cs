@@ -179,5 +179,7 @@ namespace Autodesk.Revit.DB
         Y_OFFSET_VALUE = -1001061,
         Z_JUSTIFICATION = -1001062,
         Z_OFFSET_VALUE = -1001063,
+        STEEL_ELEM_ANCHOR_NAME = -1001064,
+        STEEL_ELEM_BASE_THICKNESS = -1001065,
     }
 }

@@ -144,6 +144,8 @@ namespace Autodesk.Revit.DB.Steel
         {
             SteelProxyElement element = new SteelProxyElement { Category = new Category(BuiltInCategory.OST_GenericModel) };
             element.SetParameterValue("GeomObjectType", (int)type);
+            if (type == GeomObjectType.AnchorPattern || type == GeomObjectType.ExtAnchorPattern)
+                element.SetParameterValue(nameof(BuiltInParameter.STEEL_ELEM_ANCHOR_NAME), string.Empty);
             return doc.AddElement(element);
         }
     }
