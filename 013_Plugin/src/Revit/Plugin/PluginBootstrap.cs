@@ -6,7 +6,8 @@ namespace Revit.Plugin
 {
     /// <summary>
     /// Starts the add-in's parts once IoC, translations and the pane are set up: the ribbon and the
-    /// controller that keeps it in step with the login state, which the commands reach through here.
+    /// controller that keeps it in step with the login state, which the commands reach through here,
+    /// and the external event of the baseplate builder.
     /// </summary>
     public static class PluginBootstrap
     {
@@ -21,6 +22,11 @@ namespace Revit.Plugin
 
             RibbonManager = new RibbonManager(application);
             StateController = new PluginStateController(RibbonManager);
+
+            // The event that places baseplates and anchors from the imported design; no connection
+            // is picked at start.
+            BaseplateAnchorBuilder.CreateExternalEvent();
+            BaseplateAnchorBuilder.SetConnectionHandler(null);
         }
     }
 }

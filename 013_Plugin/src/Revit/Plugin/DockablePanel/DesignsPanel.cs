@@ -25,6 +25,9 @@ namespace Revit.Plugin.DockablePanel
                 DockableRegister.HidePane();
             };
 
+            // Importing a design places it on the selected columns, through the external event.
+            control.Notify += BaseplateAnchorBuilder.RaiseOrWarn;
+
             data.FrameworkElement = control;
             data.InitialState = new DockablePaneState
             {
