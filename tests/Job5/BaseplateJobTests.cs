@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using AstorBase.Model;
+using Autodesk.AdvanceSteel.Geometry;
+using Autodesk.AdvanceSteel.Modelling;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
@@ -23,6 +25,9 @@ namespace Tests.Job5
         private readonly string dataFolder = ASRepository.DatabaseFactory.DataFolder;
         private readonly TextWriter console = Console.Out;
         private readonly StringWriter output = new StringWriter();
+        private RvtDwgAddon.Main steelAddIn;
+        private ControlledApplication steelHost;
+        private readonly Autodesk.AdvanceSteel.DocumentManagement.Document steelDocument = Autodesk.AdvanceSteel.DocumentManagement.DocumentManager.GetCurrentDocument();
 
         public BaseplateJobTests()
         {
@@ -35,6 +40,9 @@ namespace Tests.Job5
             Console.SetOut(console);
             ASRepository.DatabaseFactory.DataFolder = dataFolder;
             SelectedDocument.SelectedDocumentModel = null;
+            steelAddIn?.OnShutdown(steelHost);
+            // The host's documents have steel models of their own: the steel session's stays current.
+            Autodesk.AdvanceSteel.DocumentManagement.DocumentManager.SetCurrentDocument(steelDocument);
         }
 
         private static string DataPath(string name) => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", name);
@@ -66,6 +74,49 @@ namespace Tests.Job5
         {
             SelectedDocument.SelectedDocumentModel = design;
             BaseplateAnchorBuilder.RaiseOrWarn(null, EventArgs.Empty);
+        }
+
+        [Fact]
+        public void ImportedDesign_PlacesABaseplateAndAnchors_AtTheFootOfTheSelectedColumn()
+        {
+            AddAnchor("Threaded anchor rod");
+            var host = new UIApplication(new ControlledApplication("2022", LanguageType.English_GB));
+            steelAddIn = new RvtDwgAddon.Main();
+            Assert.Equal(ExternalDBApplicationResult.Succeeded, steelAddIn.OnStartup(host.ControlledApplication));
+            steelHost = host.ControlledApplication;
+            Assert.Equal(Result.Succeeded, new Startup().OnStartup(new UIControlledApplication(host)));
+            var document = host.OpenDocument(DataPath("columns.json"));
+            Document model = document.Document;
+            // Column C2 (at 6 m, turned 0.5 rad) already has its steel column, 3 m high.
+            Element column = model.GetElement(new ElementId(2));
+            using (var transaction = new RvtDwgAddon.FabricationTransaction(model, false, "Column"))
+            {
+                var beam = new StraightBeam("HEA 200", new Point3d(6000, 0, 3000), new Point3d(6000, 0, 0), Vector3d.kXAxis);
+                beam.WriteToDb();
+                Autodesk.Revit.DB.Steel.SteelElementProperties.AddToElement(column, beam.GetUniqueId(), true);
+                transaction.Commit();
+            }
+            document.Selection.SetElementIds(new[] { column.Id });
+
+            Import(File.ReadAllText(DataPath("column-foot.xml")));
+            Assert.Equal(1, host.RunPendingExternalEvents());
+
+            var placed = model.Elements.OfType<Autodesk.Revit.DB.Steel.SteelProxyElement>().ToDictionary(SteelObject, e => e);
+            var plate = placed.Keys.OfType<Plate>().Single();
+            plate.GetBaseContourPolygon(0, out Polyline3d outline);
+            Assert.True(outline.GravityCenter.IsEqualTo(new Point3d(6000, 0, 0)));
+            Assert.Equal((300.0, 250.0, 20.0), (plate.Length, plate.Width, plate.Thickness));
+            var anchors = placed.Keys.OfType<AnchorPattern>().Single();
+            Assert.Equal((2, 2, 200.0, 150.0), (anchors.Nx, anchors.Ny, anchors.Dx, anchors.Dy));
+            Assert.Equal(("Threaded anchor rod", "5.8", "Nut-Washer", 20.0, 260.0), (anchors.Standard, anchors.Grade, anchors.BoltAssembly, anchors.ScrewDiameter, anchors.ScrewLength));
+            Assert.Equal("Threaded anchor rod M20x260", placed[anchors].get_Parameter(BuiltInParameter.STEEL_ELEM_ANCHOR_NAME).AsString());
+        }
+
+        private static Autodesk.AdvanceSteel.CADAccess.FilerObject SteelObject(Element proxy)
+        {
+            Guid uid = Autodesk.Revit.DB.Steel.SteelElementProperties.GetSteelElementProperties(proxy).UniqueID;
+            var database = Autodesk.AdvanceSteel.DocumentManagement.DocumentManager.GetCurrentDocument().CurrentDatabase;
+            return Autodesk.AdvanceSteel.CADAccess.FilerObject.GetFilerObjectByHandle(database.getUidDictionary().GetHandle(uid));
         }
 
         [Fact]
