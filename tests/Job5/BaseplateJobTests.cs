@@ -20,6 +20,7 @@ namespace Tests.Job5
     /// (which raises the builder's event), the host running the event. Each test has a steel
     /// database of its own.
     /// </summary>
+    [Collection("Steel kernel")]
     public class BaseplateJobTests : IDisposable
     {
         private readonly string dataFolder = ASRepository.DatabaseFactory.DataFolder;
@@ -27,7 +28,9 @@ namespace Tests.Job5
         private readonly StringWriter output = new StringWriter();
         private RvtDwgAddon.Main steelAddIn;
         private ControlledApplication steelHost;
+        // The steel session's document and its database, given back when the test ends.
         private readonly Autodesk.AdvanceSteel.DocumentManagement.Document steelDocument = Autodesk.AdvanceSteel.DocumentManagement.DocumentManager.GetCurrentDocument();
+        private readonly Autodesk.AdvanceSteel.CADLink.Database.Database steelDatabase = Autodesk.AdvanceSteel.DocumentManagement.DocumentManager.GetCurrentDocument().CurrentCADDatabase;
 
         public BaseplateJobTests()
         {
@@ -41,8 +44,8 @@ namespace Tests.Job5
             ASRepository.DatabaseFactory.DataFolder = dataFolder;
             SelectedDocument.SelectedDocumentModel = null;
             steelAddIn?.OnShutdown(steelHost);
-            // The host's documents have steel models of their own: the steel session's stays current.
             Autodesk.AdvanceSteel.DocumentManagement.DocumentManager.SetCurrentDocument(steelDocument);
+            steelDocument.CurrentCADDatabase = steelDatabase;
         }
 
         private static string DataPath(string name) => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", name);
