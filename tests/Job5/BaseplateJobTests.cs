@@ -1,0 +1,156 @@
+using System;
+using System.IO;
+using System.Linq;
+using AstorBase.Model;
+using Autodesk.AdvanceSteel.Geometry;
+using Autodesk.AdvanceSteel.Modelling;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using PelnoDor.Controller;
+using Plugins.Common.ViewModels;
+using Revit.Plugin;
+using Xunit;
+
+namespace Tests.Job5
+{
+    /// <summary>
+    /// Baseplates and anchors placed from a design on the selected columns, as the host runs it:
+    /// the add-ins started, a model opened, columns picked, a design imported on the designs pane
+    /// (which raises the builder's event), the host running the event. Each test has a steel
+    /// database of its own.
+    /// </summary>
+    [Collection("Steel kernel")]
+    public class BaseplateJobTests : IDisposable
+    {
+        private readonly string dataFolder = ASRepository.DatabaseFactory.DataFolder;
+        private readonly TextWriter console = Console.Out;
+        private readonly StringWriter output = new StringWriter();
+        private RvtDwgAddon.Main steelAddIn;
+        private ControlledApplication steelHost;
+        // The steel session's document and its database, given back when the test ends.
+        private readonly Autodesk.AdvanceSteel.DocumentManagement.Document steelDocument = Autodesk.AdvanceSteel.DocumentManagement.DocumentManager.GetCurrentDocument();
+        private readonly Autodesk.AdvanceSteel.CADLink.Database.Database steelDatabase = Autodesk.AdvanceSteel.DocumentManagement.DocumentManager.GetCurrentDocument().CurrentCADDatabase;
+
+        public BaseplateJobTests()
+        {
+            ASRepository.DatabaseFactory.DataFolder = Path.Combine(Path.GetTempPath(), "baseplate-tests-" + Guid.NewGuid().ToString("N"));
+            Console.SetOut(output);
+        }
+
+        public void Dispose()
+        {
+            Console.SetOut(console);
+            ASRepository.DatabaseFactory.DataFolder = dataFolder;
+            SelectedDocument.SelectedDocumentModel = null;
+            steelAddIn?.OnShutdown(steelHost);
+            Autodesk.AdvanceSteel.DocumentManagement.DocumentManager.SetCurrentDocument(steelDocument);
+            steelDocument.CurrentCADDatabase = steelDatabase;
+        }
+
+        private static string DataPath(string name) => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", name);
+
+        /// <summary>The anchor of the design (article 100104 of fastener 4) as the update writes it.</summary>
+        private static void AddAnchor(string standard, bool withFastener = true)
+        {
+            var updater = new TechnicalDBController(null);
+            updater.UpsertAnchors(new AnchorStandard { Key = standard, RunName = standard }, "AnchorsStandard");
+            if (withFastener)
+            {
+                updater.UpsertAnchors(new AnchorsName { ID = 4, Standard = "Threaded anchor rod", MaterialKey = "5.8", Diameter = 20, SetName = "Nut-Washer" }, "AnchorsName");
+            }
+
+            updater.UpsertAnchors(new AnchorDefinition { ID = 4, AnchorID = 4, Length = 260, PartName = "100104" }, "AnchorsDefinition");
+            updater.CloseConnection();
+        }
+
+        private static UIApplication StartWithColumnSelected()
+        {
+            var host = new UIApplication(new ControlledApplication("2022", LanguageType.English_GB));
+            Assert.Equal(Result.Succeeded, new Startup().OnStartup(new UIControlledApplication(host)));
+            host.OpenDocument(DataPath("columns.json")).Selection.SetElementIds(new[] { new ElementId(2) });
+            return host;
+        }
+
+        /// <summary>What the designs pane does on import: the design's text, then its Notify.</summary>
+        private static void Import(string design)
+        {
+            SelectedDocument.SelectedDocumentModel = design;
+            BaseplateAnchorBuilder.RaiseOrWarn(null, EventArgs.Empty);
+        }
+
+        [Fact]
+        public void ImportedDesign_PlacesABaseplateAndAnchors_AtTheFootOfTheSelectedColumn()
+        {
+            AddAnchor("Threaded anchor rod");
+            var host = new UIApplication(new ControlledApplication("2022", LanguageType.English_GB));
+            steelAddIn = new RvtDwgAddon.Main();
+            Assert.Equal(ExternalDBApplicationResult.Succeeded, steelAddIn.OnStartup(host.ControlledApplication));
+            steelHost = host.ControlledApplication;
+            Assert.Equal(Result.Succeeded, new Startup().OnStartup(new UIControlledApplication(host)));
+            var document = host.OpenDocument(DataPath("columns.json"));
+            Document model = document.Document;
+            // Column C2 (at 6 m, turned 0.5 rad) already has its steel column, 3 m high.
+            Element column = model.GetElement(new ElementId(2));
+            using (var transaction = new RvtDwgAddon.FabricationTransaction(model, false, "Column"))
+            {
+                var beam = new StraightBeam("HEA 200", new Point3d(6000, 0, 3000), new Point3d(6000, 0, 0), Vector3d.kXAxis);
+                beam.WriteToDb();
+                Autodesk.Revit.DB.Steel.SteelElementProperties.AddToElement(column, beam.GetUniqueId(), true);
+                transaction.Commit();
+            }
+            document.Selection.SetElementIds(new[] { column.Id });
+
+            Import(File.ReadAllText(DataPath("column-foot.xml")));
+            Assert.Equal(1, host.RunPendingExternalEvents());
+
+            var placed = model.Elements.OfType<Autodesk.Revit.DB.Steel.SteelProxyElement>().ToDictionary(SteelObject, e => e);
+            var plate = placed.Keys.OfType<Plate>().Single();
+            plate.GetBaseContourPolygon(0, out Polyline3d outline);
+            Assert.True(outline.GravityCenter.IsEqualTo(new Point3d(6000, 0, 0)));
+            Assert.Equal((300.0, 250.0, 20.0), (plate.Length, plate.Width, plate.Thickness));
+            var anchors = placed.Keys.OfType<AnchorPattern>().Single();
+            Assert.Equal((2, 2, 200.0, 150.0), (anchors.Nx, anchors.Ny, anchors.Dx, anchors.Dy));
+            Assert.Equal(("Threaded anchor rod", "5.8", "Nut-Washer", 20.0, 260.0), (anchors.Standard, anchors.Grade, anchors.BoltAssembly, anchors.ScrewDiameter, anchors.ScrewLength));
+            Assert.Equal("Threaded anchor rod M20x260", placed[anchors].get_Parameter(BuiltInParameter.STEEL_ELEM_ANCHOR_NAME).AsString());
+        }
+
+        private static Autodesk.AdvanceSteel.CADAccess.FilerObject SteelObject(Element proxy)
+        {
+            Guid uid = Autodesk.Revit.DB.Steel.SteelElementProperties.GetSteelElementProperties(proxy).UniqueID;
+            var database = Autodesk.AdvanceSteel.DocumentManagement.DocumentManager.GetCurrentDocument().CurrentDatabase;
+            return Autodesk.AdvanceSteel.CADAccess.FilerObject.GetFilerObjectByHandle(database.getUidDictionary().GetHandle(uid));
+        }
+
+        [Fact]
+        public void Import_WithoutADesign_WarnsAndRaisesNoEvent()
+        {
+            var host = StartWithColumnSelected();
+
+            Import(null);
+
+            Assert.Equal(0, host.RunPendingExternalEvents());
+            Assert.Contains("[task dialog] There is no model: No design is selected.", output.ToString());
+        }
+
+        [Theory]
+        [InlineData(null, "The design's anchor is not in the anchor database.")]
+        [InlineData("Threaded anchor rod", "The design's fastener is not in the anchor database.")]
+        [InlineData("Other rod", "The design's anchor standard is not in the anchor database.")]
+        public void Design_WhoseAnchorTheDatabaseLacks_IsRejected(string standard, string message)
+        {
+            if (standard != null)
+            {
+                AddAnchor(standard, withFastener: standard != "Threaded anchor rod");
+            }
+
+            var host = StartWithColumnSelected();
+
+            Import(File.ReadAllText(DataPath("column-foot.xml")));
+
+            Assert.Equal(1, host.RunPendingExternalEvents());
+            Assert.Contains("[task dialog] Error: " + message, output.ToString());
+            Assert.DoesNotContain(host.ActiveUIDocument.Document.Elements, e => e is Autodesk.Revit.DB.Steel.SteelProxyElement);
+        }
+    }
+}
