@@ -990,10 +990,10 @@ namespace RvtDwgAddon
 
         public override void CancelTransaction()
         {
-            // The base call marks the session finished before this check runs.
+            bool wasFinished = IsFinished;
             base.CancelTransaction();
 
-            if (!IsFinished)
+            if (!wasFinished)
             {
                 if (!IsReadOnly && _rvtTrans != null)
                 {

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Runtime.CompilerServices;
 using RvtDwgAddon.Utils;
 using RvtDwgAddon.Audit;
 using System.Windows.Forms;
@@ -18,7 +19,7 @@ namespace RvtDwgAddon
                 // The dialog dispatcher is made on first use, so that asserts that hold name no window type.
                 if (!_DispatcherSet)
                 {
-                    _Dispatcher = new ErrorDialogDispatcher();
+                    _Dispatcher = NewDialogDispatcher();
                     _DispatcherSet = true;
                 }
                 return _Dispatcher;
@@ -47,6 +48,10 @@ namespace RvtDwgAddon
                 Assert(message); // calls the dispatcher
             }
         }
+
+        // The dialog names WPF types: it is made in a method of its own, so that a dispatcher set in its place runs without them.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static IErrorDispatcher NewDialogDispatcher() => new ErrorDialogDispatcher();
 
         static IErrorDispatcher _Dispatcher;
         static bool _DispatcherSet;

@@ -178,9 +178,19 @@ internal static unsafe partial class ObjectsApiEntry
 
     public static ASObjectsAPI.ClassTypeFilter* CreateClassTypeFilter() { return (ASObjectsAPI.ClassTypeFilter*)NativeHeap.New(new FilterCell()); }
 
-    /// <summary>Rejections win over acceptances; with AcceptAllFirst what is not rejected passes.</summary>
-    public static bool ClassTypeFilterAccepts(ASObjectsAPI.ClassTypeFilter* p, Func<int, bool> isKindOf, int type)
+    /// <summary>The kernel's object classes of every beam and every plate, by the kind each one is.</summary>
+    private static readonly Dictionary<int, int> objectClasses = new Dictionary<int, int>
     {
+        { (int)ASObjectsAPI.FilerObject.eObjectType.kBeamObj, (int)ASObjectsAPI.FilerObject.eObjectType.kBeam },
+        { (int)ASObjectsAPI.FilerObject.eObjectType.kBeamObject, (int)ASObjectsAPI.FilerObject.eObjectType.kBeam },
+        { (int)ASObjectsAPI.FilerObject.eObjectType.kPlateObj, (int)ASObjectsAPI.FilerObject.eObjectType.kPlateBase },
+        { (int)ASObjectsAPI.FilerObject.eObjectType.kPlateObject, (int)ASObjectsAPI.FilerObject.eObjectType.kPlateBase },
+    };
+
+    /// <summary>Rejections win over acceptances; with AcceptAllFirst what is not rejected passes.</summary>
+    public static bool ClassTypeFilterAccepts(ASObjectsAPI.ClassTypeFilter* p, Func<int, bool> isKindOfType, int type)
+    {
+        Func<int, bool> isKindOf = t => isKindOfType(objectClasses.TryGetValue(t, out int kind) ? kind : t);
         FilterCell f = NativeHeap.Cell<FilterCell>(p);
         if (f == null) return true;
         if (f.Rejected.Contains(type) || f.RejectedBase.Exists(t => isKindOf(t))) return false;

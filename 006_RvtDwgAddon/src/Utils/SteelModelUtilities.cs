@@ -428,13 +428,14 @@ namespace RvtDwgAddon.Utils
             return type;
         }
 
-        /// <summary>The Revit element of the main element the steel object with that handle is a subelement of.</summary>
+        /// <summary>The Revit element of the main element the steel object with that handle is a subelement of; null when it is none's.</summary>
         internal static ElementId GetRvtSubelementFromASObjHandle(Document doc, string handle)
         {
             SteelAttDocument att = SteelModelManager.Instance.GetAttachments(doc);
             if (att == null || att.RevitLink == null)
-                return ElementId.InvalidElementId;
-            return GetParentForSubelement(doc, att.RevitLink.GetExtUniqueId(handle));
+                return null;
+            ElementId parent = GetParentForSubelement(doc, att.RevitLink.GetExtUniqueId(handle));
+            return parent == ElementId.InvalidElementId ? null : parent;
         }
 
         internal static IEnumerable<Solid> GetSolidsFromGeometryElem(GeometryElement geometryElement)

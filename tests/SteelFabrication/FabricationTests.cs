@@ -1,0 +1,285 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Autodesk.AdvanceSteel.CADAccess;
+using Autodesk.AdvanceSteel.ConstructionTypes;
+using Autodesk.AdvanceSteel.DocumentManagement;
+using Autodesk.AdvanceSteel.Geometry;
+using Autodesk.AdvanceSteel.Modelling;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Steel;
+using Autodesk.Revit.UI;
+using RvtDwgAddon;
+using RvtDwgAddon.Audit;
+using Xunit;
+using AsDocument = Autodesk.AdvanceSteel.DocumentManagement.Document;
+using Document = Autodesk.Revit.DB.Document;
+using SteelModelManager = RvtDwgAddon.SteelModelManager;
+using Transaction = Autodesk.Revit.DB.Transaction;
+
+namespace Tests.SteelFabrication
+{
+    /// <summary>Fabrication transactions, the audit and the assert path of the steel add-in, started by the stand-in host.</summary>
+    [Collection("Steel kernel")]
+    public class FabricationTests : IDisposable
+    {
+        private const BindingFlags HostInternal = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic;
+
+        private readonly UIApplication _host = new UIApplication(new ControlledApplication("2022", LanguageType.English_USA));
+        private readonly Main _addIn = new Main();
+        private readonly Document _doc;
+
+        // The steel session's document and its database, given back when the test ends.
+        private readonly AsDocument _session = DocumentManager.GetCurrentDocument();
+        private readonly Autodesk.AdvanceSteel.CADLink.Database.Database _sessionDb = DocumentManager.GetCurrentDocument().CurrentCADDatabase;
+
+        public FabricationTests()
+        {
+            Assert.Equal(ExternalDBApplicationResult.Succeeded, _addIn.OnStartup(_host.ControlledApplication));
+            _doc = _host.NewDocument().Document;
+        }
+
+        public void Dispose()
+        {
+            SteelDwgSettingsManager.Instance.EnableAudit = false;
+            SteelDwgSettingsManager.Instance.EnableErrorMessages = false;
+            _host.CloseDocument();
+            _addIn.OnShutdown(_host.ControlledApplication);
+            DocumentManager.SetCurrentDocument(_session);
+            _session.CurrentCADDatabase = _sessionDb;
+        }
+
+        private SteelAttDocument Steel => SteelModelManager.Instance.GetAttachments(_doc);
+
+        /// <summary>The add-in's failed assertions, as written to the host's journal.</summary>
+        private IEnumerable<string> Assertions() => Journal().Where(line => line.Contains("Assertion failed"));
+
+        private List<string> Journal() =>
+            (List<string>)typeof(ControlledApplication).GetField("Journal", HostInternal).GetValue(_host.ControlledApplication);
+
+        private static Plate NewPlate()
+        {
+            Plate plate = new Plate(new Autodesk.AdvanceSteel.Geometry.Plane(new Point3d(), Vector3d.kZAxis), new Point3d(100, 50, 0), 200, 100);
+            plate.WriteToDb();
+            return plate;
+        }
+
+        /// <summary>The steel object with that handle in the document's steel model, or null.</summary>
+        private FilerObject Find(string handle)
+        {
+            using (new FabricationReadOnlyTransaction(_doc))
+                return DatabaseManager.Open(Steel.Db.getFilerObjectIdFromHandle(handle));
+        }
+
+        /// <summary>A plate written to the steel model and given its host element in one fabrication transaction.</summary>
+        private string CommitPlate()
+        {
+            using (var transaction = new FabricationTransaction(_doc, false, "Plate"))
+            {
+                string handle = NewPlate().Handle;
+                transaction.Commit();
+                return handle;
+            }
+        }
+
+        [Fact]
+        public void Commit_WritesTheSteelChangeAndItsHostElementInOneHostTransaction()
+        {
+            string handle;
+            using (var transaction = new FabricationTransaction(_doc, false, "Plate"))
+            {
+                Assert.True(_doc.IsModifiable);
+                Assert.True(FabricationOnlyTransaction.IsWriteTransactionStarted(_doc));
+                handle = NewPlate().Handle;
+                transaction.Commit();
+            }
+
+            Assert.False(_doc.IsModifiable);
+            Assert.False(FabricationOnlyTransaction.IsWriteTransactionStarted(_doc));
+            Assert.IsType<Plate>(Find(handle));
+            Assert.IsType<SteelProxyElement>(_doc.GetElement(Steel.RevitLink.GetRevitId(handle)));
+            Assert.Empty(Assertions());
+        }
+
+        [Fact]
+        public void Dispose_WithoutCommit_DiscardsTheSteelChangeAndRollsBackTheHostTransaction()
+        {
+            string handle;
+            using (new FabricationTransaction(_doc, false, "Plate"))
+                handle = NewPlate().Handle;
+
+            Assert.Null(Find(handle));
+            Assert.False(_doc.IsModifiable);
+            Assert.False(FabricationOnlyTransaction.IsWriteTransactionStarted(_doc));
+            using (var next = new Transaction(_doc, "Next"))
+                Assert.Equal(TransactionStatus.Started, next.Start());
+        }
+
+        [Fact]
+        public void Commit_InTheCallersHostTransaction_LeavesThatTransactionToTheCaller()
+        {
+            using (var hostTransaction = new Transaction(_doc, "Host"))
+            {
+                hostTransaction.Start();
+                using (var transaction = new FabricationTransaction(_doc, false, "Plate", true))
+                {
+                    NewPlate();
+                    transaction.Commit();
+                }
+                Assert.True(_doc.IsModifiable);
+                Assert.Single(_doc.Elements.OfType<SteelProxyElement>());
+                hostTransaction.RollBack();
+            }
+            Assert.Empty(_doc.Elements.OfType<SteelProxyElement>());
+        }
+
+        [Fact]
+        public void ReadSessionsNestInAWrite_ButNoSecondWriteDoes()
+        {
+            string handle;
+            using (var write = new FabricationOnlyTransaction(_doc))
+            {
+                handle = NewPlate().Handle;
+                using (var read = new FabricationOnlyTransaction(_doc, true))
+                {
+                    Assert.NotNull(Find(handle));
+                    read.Commit();
+                }
+                Assert.True(FabricationOnlyTransaction.IsWriteTransactionStarted(_doc));
+
+                Assert.Throws<InvalidOperationException>(() => new FabricationOnlyTransaction(_doc));
+                Assert.Throws<InvalidOperationException>(() => new FabricationOnlyTransaction(_doc, Steel.RevitChanges));
+                Assert.Equal(2, Assertions().Count(line => line.Contains("illegal nesting")));
+                write.Commit();
+            }
+            Assert.False(FabricationOnlyTransaction.IsWriteTransactionStarted(_doc));
+            Assert.NotNull(Find(handle));
+
+            // A write neither nests in a read.
+            using (new FabricationOnlyTransaction(_doc, true))
+                Assert.Throws<InvalidOperationException>(() => new FabricationOnlyTransaction(_doc));
+            using (var write = new FabricationOnlyTransaction(_doc))
+                write.Commit();
+        }
+
+        [Fact]
+        public void AWrite_IsRefusedWhileSteelTasksAreQueued()
+        {
+            SteelModelManager.Instance.CreateAttachedModel(_doc);
+            Steel.Tasks.Enqueue(Steel.RevitChanges);
+            try
+            {
+                Assert.Throws<InvalidOperationException>(() => new FabricationOnlyTransaction(_doc));
+                using (var read = new FabricationOnlyTransaction(_doc, true))
+                    read.Commit();
+                Assert.False(FabricationOnlyTransaction.IsWriteTransactionStarted(_doc));
+            }
+            finally
+            {
+                Steel.Tasks.RemoveTask(Steel.RevitChanges);
+            }
+        }
+
+        [Fact]
+        public void Commit_DeletesANewJointThatHasNoKnownConnectionType()
+        {
+            string plate, joint;
+            using (var transaction = new FabricationTransaction(_doc, false, "Joint"))
+            {
+                Plate input = NewPlate();
+                UserAutoConstructionObject newJoint = new UserAutoConstructionObject("No such connection", new Dictionary<FilerObject, Point3d> { { input, new Point3d() } });
+                newJoint.WriteToDb();
+                plate = input.Handle;
+                joint = newJoint.Handle;
+                transaction.Commit();
+            }
+            Assert.NotNull(Find(plate));
+            Assert.Null(Find(joint));
+        }
+
+        [Fact]
+        public void Audit_RunsAfterEachHostChange_AndFindsACommittedModelWhole()
+        {
+            SteelDwgSettingsManager.Instance.EnableAudit = true;
+            CommitPlate();
+
+            Assert.Contains(Journal(), line => line.Contains("Audit time"));
+            Assert.Empty(Assertions());
+            Assert.True(AuditHelper.CheckCurrentModel(_doc));
+        }
+
+        [Fact]
+        public void Audit_ReportsASteelObjectWhoseHostElementLostItsLink()
+        {
+            string handle = CommitPlate();
+            using (var transaction = new Transaction(_doc, "Unlink"))
+            {
+                transaction.Start();
+                Steel.RevitLink.RemoveLink(Steel.RevitLink.GetRevitId(handle));
+                transaction.Commit();
+            }
+
+            Assert.False(AuditHelper.CheckCurrentModel(_doc));
+            Assert.Single(Assertions(), line => line.Contains("revit elements (0) differs from the number of objects (1)"));
+        }
+
+        [Fact]
+        public void Audit_ReportsAnObjectThatTheLinkLost_OnceNoSteelTaskIsQueued()
+        {
+            string handle = CommitPlate();
+            Element proxy = _doc.GetElement(Steel.RevitLink.GetRevitId(handle));
+            using (var transaction = new Transaction(_doc, "Relink"))
+            {
+                transaction.Start();
+                SteelElementProperties.AddToElement(proxy, Guid.NewGuid(), true);
+                transaction.Commit();
+            }
+
+            Steel.Tasks.Enqueue(Steel.RevitChanges);
+            Assert.True(AuditHelper.CheckCurrentModel(_doc));
+            Steel.Tasks.RemoveTask(Steel.RevitChanges);
+            Assert.Empty(Assertions());
+
+            Assert.False(AuditHelper.CheckCurrentModel(_doc));
+            Assert.Single(Assertions(), line => line.Contains("doesn't have a RVT subelement counterpart"));
+        }
+
+        [Fact]
+        public void FailedAssertion_IsJournaled_AndShownOnlyWhenErrorMessagesAreOn()
+        {
+            CollectErrorsDispatcher shown = new CollectErrorsDispatcher();
+            SCAssert.Dispatcher = shown;
+            try
+            {
+                using (new FabricationOnlyTransaction(_doc))
+                {
+                    Assert.Throws<InvalidOperationException>(() => new FabricationOnlyTransaction(_doc));
+                    SteelDwgSettingsManager.Instance.EnableErrorMessages = true;
+                    Assert.Throws<InvalidOperationException>(() => new FabricationOnlyTransaction(_doc));
+                }
+            }
+            finally
+            {
+                SCAssert.Dispatcher = null;
+            }
+
+            Assert.Equal(2, Assertions().Count());
+            Assert.Equal(new[] { "Revit model extension error: illegal nesting of fabrication transactions" }, shown.GetErrors());
+        }
+
+        [Fact]
+        public void CollectedErrors_TravelAsBinaryData()
+        {
+            CollectErrorsDispatcher collected = new CollectErrorsDispatcher();
+            Assert.Null(collected.GetBinaryData());
+            Assert.Empty(new CollectErrorsDispatcher(null).GetErrors());
+
+            collected.ProcessError("Audit: één");
+            collected.ProcessError("");
+            collected.ProcessError("second");
+            Assert.Equal(new[] { "Audit: één", "", "second" }, new CollectErrorsDispatcher(collected.GetBinaryData()).GetErrors());
+        }
+    }
+}
