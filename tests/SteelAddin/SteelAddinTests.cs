@@ -113,6 +113,7 @@ namespace Tests.SteelAddin
             Assert.Equal(0.5, found.Angle);
             Assert.Equal(3000, found.SysLength, 9);
             _host.CloseDocument();
+            File.Delete(path);
             Assert.Empty(Assertions());
         }
 
