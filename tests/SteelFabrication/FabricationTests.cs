@@ -183,6 +183,25 @@ namespace Tests.SteelFabrication
         }
 
         [Fact]
+        public void ATaskCommit_LeavesTheGraphicsOfItsChangesToTheHost()
+        {
+            SteelModelManager.Instance.CreateAttachedModel(_doc);
+            Guid uid;
+            using (var transaction = new FabricationOnlyTransaction(_doc, Steel.RevitChanges))
+            {
+                uid = NewPlate().GetUniqueId();
+                transaction.Commit();
+            }
+
+            // The host's temporary container, where it takes a task's graphics from.
+            var container = Autodesk.Revit.DB.Steel.SteelModelManager.GetInstance().GetSteelElementTempGeometryContainer(_doc);
+            object cached = container.GetType().GetField("m_proxy", HostInternal).GetValue(container);
+            foreach (string kind in new[] { "Geometry", "History" })
+                Assert.Equal(new object[] { uid }, ((System.Collections.IDictionary)cached.GetType().GetField(kind, HostInternal).GetValue(cached)).Keys.Cast<object>());
+            Assert.Empty(Assertions());
+        }
+
+        [Fact]
         public void Commit_DeletesANewJointThatHasNoKnownConnectionType()
         {
             string plate, joint;
