@@ -183,7 +183,7 @@ namespace RvtDwgAddon
       {
          SteelDwgServices steelServices = SteelDwgServices.Instance;
 
-         string dataPath = ASSettingsHandler.Instance.GetValue(ASSettingsUtils.ASSettingsPath_MachineEnvironment, "DataPath", "").ToString() + @"\SteelConnectionsData.xml";
+         string dataPath = ASSettingsHandler.Instance.GetValue(ASSettingsUtils.ASSettingsPath_MachineEnvironment, "DataPath", "").ToString() + Path.DirectorySeparatorChar + "SteelConnectionsData.xml";
          // When deserialization returns null, the palette stays empty.
          PaletteData paletteData = HelperMethods.Deserialize<PaletteData>(dataPath);
          if (paletteData != null)

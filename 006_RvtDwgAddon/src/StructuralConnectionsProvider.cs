@@ -101,6 +101,30 @@ namespace RvtDwgAddon
       // expect.
       data.Order = ConnectedElementOrder.OrderByConnectors;
 
+      try
+      {
+        SetImages(data, psDerived);
+      }
+      catch (System.IO.FileNotFoundException)
+      {
+        // Where WPF's imaging is missing, the type has no preview images.
+      }
+
+      data.CodeChecking = psDerived.HasCodeCheckEngine;
+
+      data.ConnectionGroup = psDerived.CategoryName; 
+
+      data.CategoryId = new ElementId(psDerived.GetRvtCategory());
+
+      return true;
+    }
+
+    /// <summary>
+    /// The type's images, in a method of their own so that the type's info is filled where WPF is
+    /// missing.
+    /// </summary>
+    private static void SetImages(StructuralConnectionTypeInfoData data, PaletteItem psDerived)
+    {
       BitmapImage bitmapIcon = ConnectionTypesContainer.Instance.GetImage(psDerived);
       if (bitmapIcon != null)
       {
@@ -112,14 +136,6 @@ namespace RvtDwgAddon
       {
         data.SetDetailedPreviewImage(bitmapIcon);
       }
-
-      data.CodeChecking = psDerived.HasCodeCheckEngine;
-
-      data.ConnectionGroup = psDerived.CategoryName; 
-
-      data.CategoryId = new ElementId(psDerived.GetRvtCategory());
-
-      return true;
     }
 
     public bool GetTypeCodeCheckingStatus(StructuralConnectionTypeInfoData data)

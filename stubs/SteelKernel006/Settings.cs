@@ -16,14 +16,11 @@ namespace Autodesk.AdvanceSteel.ASSettings
 
         public static ASSettingsHandler Instance { get; } = new ASSettingsHandler();
 
-        /// <summary>The machine's settings name the kernel's data folder: the steel databases' folder.</summary>
-        private ASSettingsHandler()
-        {
-            SetValue(ASSettingsUtils.ASSettingsPath_MachineEnvironment, "DataPath", ASRepository.DatabaseFactory.DataFolder);
-        }
-
+        /// <summary>The machine's settings name the kernel's data folder: the steel databases' folder, wherever it is now.</summary>
         public object GetValue(string path, string key, object defaultValue)
         {
+            if (path == ASSettingsUtils.ASSettingsPath_MachineEnvironment && key == "DataPath" && !_values.ContainsKey(path + "/" + key))
+                return ASRepository.DatabaseFactory.DataFolder;
             return _values.TryGetValue(path + "/" + key, out object value) ? value : defaultValue;
         }
 

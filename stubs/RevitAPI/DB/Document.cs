@@ -187,6 +187,8 @@ namespace Autodesk.Revit.DB
             {
                 throw new Exceptions.InvalidOperationException("The transaction is not started.");
             }
+            if (status == TransactionStatus.Committed)
+                _document.RunUpdaters(_before);
             _document.ActiveTransaction = null;
             if (status == TransactionStatus.RolledBack)
             {

@@ -1,4 +1,4 @@
-// Stand-in for the host's document life cycle: new, open, save, close and synchronize raise the application's document events; a committed transaction raises DocumentChanged and runs the updaters; undo rolls the last one back.
+// Stand-in for the host's document life cycle: new, open, save, close and synchronize raise the application's document events; a transaction runs the updaters as it commits and then raises DocumentChanged; undo rolls the last one back.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,14 +16,11 @@ namespace Autodesk.Revit.DB
         internal ControlledApplication Application { get; set; }
 
         /// <summary>
-        /// After a transaction: a committed one is kept for undo, its changes go to the updaters
-        /// whose triggers they match, and DocumentChanged is raised.
+        /// While a transaction commits (still open): its changes go to the updaters whose triggers
+        /// they match, and what the updaters change is part of the transaction.
         /// </summary>
-        internal void TransactionEnded(string name, JObject before, TransactionStatus status)
+        internal void RunUpdaters(JObject before)
         {
-            if (status != TransactionStatus.Committed)
-                return;
-            _undoStack.Push(new KeyValuePair<string, JObject>(name, before));
             Dictionary<int, string> old = ((JArray)before["elements"]).Cast<JObject>().ToDictionary(e => (int)e["id"], e => e.ToString());
             Dictionary<int, string> now = ((JArray)Write()["elements"]).Cast<JObject>().ToDictionary(e => (int)e["id"], e => e.ToString());
             List<ElementId> added = now.Keys.Where(k => !old.ContainsKey(k)).Select(k => new ElementId(k)).ToList();
@@ -31,6 +28,14 @@ namespace Autodesk.Revit.DB
             List<ElementId> modified = now.Keys.Where(k => old.ContainsKey(k) && old[k] != now[k]).Select(k => new ElementId(k)).ToList();
             if (added.Count + deleted.Count + modified.Count > 0)
                 UpdaterRegistry.Run(this, added, modified, deleted);
+        }
+
+        /// <summary>After a transaction: a committed one is kept for undo, and DocumentChanged is raised.</summary>
+        internal void TransactionEnded(string name, JObject before, TransactionStatus status)
+        {
+            if (status != TransactionStatus.Committed)
+                return;
+            _undoStack.Push(new KeyValuePair<string, JObject>(name, before));
             Application?.RaiseDocumentChanged(this, UndoOperation.TransactionCommitted, name);
         }
 

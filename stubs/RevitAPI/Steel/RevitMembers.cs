@@ -59,16 +59,18 @@ namespace Autodesk.Revit.DB
 
         public Creation.Document Create => new Creation.Document(this);
 
-        /// <summary>Deletes the elements (in a transaction); returns the ids deleted.</summary>
+        /// <summary>Deletes the elements (in a transaction); returns the ids deleted. The steel add-in is told of deleted steel elements.</summary>
         public ICollection<ElementId> Delete(ICollection<ElementId> ids)
         {
             AssertModifiable();
+            Dictionary<ElementId, Guid> steel = ids.Distinct().ToDictionary(id => id, id => Steel.SteelElementProperties.GetExternalId(this, id));
             List<ElementId> deleted = new List<ElementId>();
             foreach (ElementId id in ids.ToList())
             {
                 if (_elements.Remove(id.IntegerValue))
                     deleted.Add(id);
             }
+            Steel.SteelModelManager.GetInstance().SteelElementsDeleted(this, deleted.Where(id => steel[id] != Guid.Empty).ToList(), steel);
             return deleted;
         }
 

@@ -1,0 +1,47 @@
+// Stand-in for what the host asks of the steel add-in beyond documents: it tells of deleted steel elements, and asks the registered connections provider for connection types, their descriptions and code-check status.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB.Steel
+{
+    public partial class SteelModelManager
+    {
+        /// <summary>Elements standing for steel objects were deleted: the add-in is told their ids and steel uids.</summary>
+        internal void SteelElementsDeleted(Document doc, IList<ElementId> ids, IDictionary<ElementId, Guid> uids)
+        {
+            if (Callback != null && ids.Count > 0)
+                Callback.ElementsDeleted(doc, ids, ids.Select(id => uids[id]).ToList());
+        }
+    }
+}
+
+namespace Autodesk.Revit.DB.Structure
+{
+    public static partial class StructuralConnectionsProviderRegistry
+    {
+        /// <summary>
+        /// The connection types the provider offers for a connection element, or for none (every
+        /// type); null when there is no provider or it fails.
+        /// </summary>
+        internal static IList<Guid> GetAvailableConnectionTypes(Document doc, ElementId connectionId)
+        {
+            StructuralConnectionsProviderData data = new StructuralConnectionsProviderData(doc) { ConnectionId = connectionId ?? ElementId.InvalidElementId };
+            return Provider != null && Provider.GetAvailableConnectionTypes(data) ? data.ConnectionTypeGuids : null;
+        }
+
+        /// <summary>A connection type's description from the provider; null when there is none.</summary>
+        internal static StructuralConnectionTypeInfoData GetTypeInfo(Document doc, Guid connectionTypeGuid)
+        {
+            StructuralConnectionTypeInfoData data = new StructuralConnectionTypeInfoData(doc, connectionTypeGuid);
+            return Provider != null && Provider.GetTypeInfo(data) ? data : null;
+        }
+
+        /// <summary>Whether the type can be code-checked; null when the provider does not know the type.</summary>
+        internal static bool? GetTypeCodeCheckingStatus(Document doc, Guid connectionTypeGuid)
+        {
+            StructuralConnectionTypeInfoData data = new StructuralConnectionTypeInfoData(doc, connectionTypeGuid);
+            return Provider != null && Provider.GetTypeCodeCheckingStatus(data) ? data.CodeChecking : (bool?)null;
+        }
+    }
+}
