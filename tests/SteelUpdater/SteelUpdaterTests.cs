@@ -58,49 +58,96 @@ namespace Tests.SteelUpdater
             return (UserDefinedPoint)create((IntPtr)Pointer.Unbox(native));
         }
 
-        /// <summary>A host element standing for the steel object.</summary>
-        private static T StandFor<T>(T element, FilerObject steel) where T : Element
+        /// <summary>A new document with its steel model, the session's steel document working on it.</summary>
+        private Document NewSteelDocument(bool workshared = false)
         {
-            SteelElementProperties.AddToElement(element, steel.GetUniqueId(), false);
-            return element;
+            Document doc = _host.NewDocument().Document;
+            typeof(Document).GetProperty("IsWorkshared").SetValue(doc, workshared);
+            Assert.True(SteelModelManager.Instance.CreateAttachedModel(doc));
+            SteelAttDocument att = SteelModelManager.Instance.GetAttachments(doc);
+            att.ASDoc.CurrentDatabase = att.Db;
+            return doc;
+        }
+
+        /// <summary>
+        /// A custom joint on a beam, driven by a user point, written through the add-in's transaction
+        /// (which gives the joint and the point their host elements); the beam stands for a host element.
+        /// </summary>
+        private static (ElementId connection, ElementId point, ElementId beam) NewJoint(Document doc)
+        {
+            StraightBeam beam = new StraightBeam("HEA 200", new Point3d(0, 0, 0), new Point3d(0, 0, 3000), Vector3d.kXAxis);
+            UserDefinedPoint point = NewUserPoint();
+            UserAutoConstructionObject joint;
+            using (var transaction = new FabricationTransaction(doc, false, "Joint"))
+            {
+                beam.WriteToDb();
+                point.WriteToDb();
+                joint = new UserAutoConstructionObject("baseplate", new Dictionary<FilerObject, Point3d> { { beam, new Point3d() }, { point, new Point3d(0, 0, 3000) } });
+                joint.WriteToDb();
+                transaction.Commit();
+            }
+            using (var transaction = new Autodesk.Revit.DB.Transaction(doc, "Beam"))
+            {
+                transaction.Start();
+                Element beamElement = doc.AddElement(new Element());
+                SteelElementProperties.AddToElement(beamElement, beam.GetUniqueId(), false);
+                transaction.Commit();
+            }
+            return (SteelElementProperties.GetRevitId(doc, joint.GetUniqueId()), SteelElementProperties.GetRevitId(doc, point.GetUniqueId()),
+                SteelElementProperties.GetRevitId(doc, beam.GetUniqueId()));
+        }
+
+        /// <summary>The user deletes the element in a host transaction.</summary>
+        private static void Delete(Document doc, ElementId id)
+        {
+            using (var transaction = new Autodesk.Revit.DB.Transaction(doc, "Delete"))
+            {
+                transaction.Start();
+                doc.Delete(id);
+                transaction.Commit();
+            }
+        }
+
+        private static ISet<ElementId> ElementsToCheckout(Document doc)
+        {
+            SteelModelManager.Instance.ExtModelCallback.GetElementsToCheckout(doc, out ISet<ElementId> ids);
+            return ids;
         }
 
         [Fact]
         public void DeletingACustomJoint_TheUpdaterDeletesTheElementsOfItsUserPoints()
         {
-            Document doc = _host.NewDocument().Document;
-            Assert.True(SteelModelManager.Instance.CreateAttachedModel(doc));
-            SteelAttDocument att = SteelModelManager.Instance.GetAttachments(doc);
-            att.ASDoc.CurrentDatabase = att.Db;
-            UserAutoConstructionObject joint;
-            UserDefinedPoint point;
-            using (var steel = new FabricationTransaction(doc, false, "Joint"))
-            {
-                StraightBeam beam = new StraightBeam("HEA 200", new Point3d(0, 0, 0), new Point3d(0, 0, 3000), Vector3d.kXAxis);
-                beam.WriteToDb();
-                point = NewUserPoint();
-                point.WriteToDb();
-                joint = new UserAutoConstructionObject("baseplate", new Dictionary<FilerObject, Point3d> { { beam, new Point3d() }, { point, new Point3d() } });
-                joint.WriteToDb();
-                steel.Commit();
-            }
-            Element connection, pointElement;
-            using (var transaction = new Autodesk.Revit.DB.Transaction(doc, "Connection"))
-            {
-                transaction.Start();
-                connection = StandFor(StructuralConnectionHandler.Create(doc, new List<ElementId>(), ElementId.InvalidElementId), joint);
-                pointElement = StandFor(doc.AddElement(new Element()), point);
-                transaction.Commit();
-            }
+            Document doc = NewSteelDocument();
+            var joint = NewJoint(doc);
+            Assert.NotNull(doc.GetElement(joint.point));
 
-            using (var transaction = new Autodesk.Revit.DB.Transaction(doc, "Delete"))
-            {
-                transaction.Start();
-                doc.Delete(connection.Id);
-                Assert.NotNull(doc.GetElement(pointElement.Id));
-                transaction.Commit();
-            }
-            Assert.Null(doc.GetElement(pointElement.Id));
+            Delete(doc, joint.connection);
+            Assert.Null(doc.GetElement(joint.point));
+            Assert.NotNull(doc.GetElement(joint.beam));
+            Assert.Empty(ElementsToCheckout(doc));
+        }
+
+        [Fact]
+        public void WhileSynchronizingWithCentral_TheUpdaterDeletesNothing()
+        {
+            Document doc = NewSteelDocument();
+            var joint = NewJoint(doc);
+            SteelModelSyncState.Instance(doc).DuringSTC = true;
+
+            Delete(doc, joint.connection);
+            Assert.NotNull(doc.GetElement(joint.point));
+        }
+
+        [Fact]
+        public void InAWorksharedDocument_TheDeletedJointsClosureIsToBeCheckedOut_Once()
+        {
+            Document doc = NewSteelDocument(workshared: true);
+            var joint = NewJoint(doc);
+
+            Delete(doc, joint.connection);
+            Assert.Null(doc.GetElement(joint.point));
+            Assert.Equal(new[] { joint.point, joint.beam }.OrderBy(id => id.IntegerValue), ElementsToCheckout(doc).OrderBy(id => id.IntegerValue));
+            Assert.Empty(ElementsToCheckout(doc));
         }
 
         [Fact]
@@ -125,6 +172,22 @@ namespace Tests.SteelUpdater
 
             Assert.Equal(true, AskProvider("GetTypeCodeCheckingStatus", doc, BasePlate));
             Assert.Equal(false, AskProvider("GetTypeCodeCheckingStatus", doc, EndPlate));
+        }
+
+        [Fact]
+        public void ConnectionsProvider_RefusesUnknownTypesAndElementsThatAreNoConnection_AcceptsAnEmptyTypeUnfilled()
+        {
+            Document doc = NewSteelDocument();
+            var joint = NewJoint(doc);
+
+            Assert.Null(AskProvider("GetTypeInfo", doc, Guid.NewGuid()));
+            Assert.Null(AskProvider("GetTypeCodeCheckingStatus", doc, Guid.NewGuid()));
+            Assert.Null(AskProvider("GetAvailableConnectionTypes", doc, joint.beam));
+            Assert.Empty((IList<Guid>)AskProvider("GetAvailableConnectionTypes", doc, joint.connection));
+
+            var empty = (StructuralConnectionTypeInfoData)AskProvider("GetTypeInfo", doc, Guid.Empty);
+            Assert.Null(empty.Name);
+            Assert.Equal(ElementId.InvalidElementId, empty.CategoryId);
         }
     }
 }
