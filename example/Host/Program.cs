@@ -119,13 +119,20 @@ namespace Host
                     document.Selection.SetElementIds(ids);
                     Console.WriteLine($"[host] selected {ids.Count} elements");
                     break;
+                case "connections":
+                    ActiveDocument(document);
+                    foreach (var type in application.GetConnectionTypes(rest.Length > 0 ? new ElementId(int.Parse(rest)) : ElementId.InvalidElementId))
+                    {
+                        Console.WriteLine($"  {type.ConnectionTypeGuid} '{type.Name}' ({type.ConnectionGroup}) {type.Description}; code checking: {type.CodeChecking}");
+                    }
+                    break;
                 case "click":
                     var result = application.PressButton(rest, out var message);
                     Console.WriteLine($"[host] {rest}: {result}" + (string.IsNullOrEmpty(message) ? string.Empty : " - " + message));
                     PrintRibbon(application);
                     break;
                 default:
-                    Console.WriteLine("[host] commands: new, open FILE, save FILE, close, sync, undo, list, select ID..., click BUTTON, quit");
+                    Console.WriteLine("[host] commands: new, open FILE, save FILE, close, sync, undo, list, select ID..., connections [ID], click BUTTON, quit");
                     break;
             }
         }

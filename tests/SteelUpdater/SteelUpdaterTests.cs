@@ -154,11 +154,10 @@ namespace Tests.SteelUpdater
         public void ConnectionsProvider_OffersThePalettesTypes_WithTheirInfoAndCodeCheckStatus()
         {
             Document doc = _host.NewDocument().Document;
+            var types = _host.GetConnectionTypes(ElementId.InvalidElementId).OrderBy(t => t.ConnectionTypeGuid == EndPlate).ToList();
+            Assert.Equal(new[] { BasePlate, EndPlate }, types.Select(t => t.ConnectionTypeGuid));
 
-            var types = (IList<Guid>)AskProvider("GetAvailableConnectionTypes", doc, ElementId.InvalidElementId);
-            Assert.Equal(new[] { BasePlate, EndPlate }, types.OrderBy(t => t == EndPlate));
-
-            var basePlate = (StructuralConnectionTypeInfoData)AskProvider("GetTypeInfo", doc, BasePlate);
+            StructuralConnectionTypeInfoData basePlate = types[0], endPlate = types[1];
             Assert.Equal("Base plate", basePlate.Name);
             Assert.Equal("A plate at the foot of a column, anchored to the footing", basePlate.Description);
             Assert.Equal("Base plates", basePlate.ConnectionGroup);
@@ -166,7 +165,6 @@ namespace Tests.SteelUpdater
             Assert.Equal(ConnectedElementOrder.OrderByConnectors, basePlate.Order);
             Assert.True(basePlate.CodeChecking);
 
-            var endPlate = (StructuralConnectionTypeInfoData)AskProvider("GetTypeInfo", doc, EndPlate);
             Assert.Equal((int)BuiltInCategory.OST_StructuralFraming, endPlate.CategoryId.IntegerValue);
             Assert.False(endPlate.CodeChecking);
 

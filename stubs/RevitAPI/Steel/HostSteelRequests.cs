@@ -45,3 +45,23 @@ namespace Autodesk.Revit.DB.Structure
         }
     }
 }
+
+namespace Autodesk.Revit.UI
+{
+    using Autodesk.Revit.DB;
+    using Autodesk.Revit.DB.Structure;
+
+    public partial class UIApplication
+    {
+        /// <summary>
+        /// The connection types the host lists for the active document's connection (or for none):
+        /// each type the provider offers, described by it.
+        /// </summary>
+        public IList<StructuralConnectionTypeInfoData> GetConnectionTypes(ElementId connectionId)
+        {
+            Document document = ActiveUIDocument?.Document ?? throw new InvalidOperationException("No document is open.");
+            IList<Guid> types = StructuralConnectionsProviderRegistry.GetAvailableConnectionTypes(document, connectionId) ?? new List<Guid>();
+            return types.Select(t => StructuralConnectionsProviderRegistry.GetTypeInfo(document, t)).Where(info => info != null).ToList();
+        }
+    }
+}
