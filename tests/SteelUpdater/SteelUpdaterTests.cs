@@ -49,6 +49,11 @@ namespace Tests.SteelUpdater
         private static object AskProvider(string request, Document doc, object argument) =>
             typeof(StructuralConnectionsProviderRegistry).GetMethod(request, HostInternal).Invoke(null, new[] { doc, argument });
 
+        /// <summary>The add-in's failed assertions, as written to the host's journal.</summary>
+        private IEnumerable<string> Assertions() =>
+            ((List<string>)typeof(ControlledApplication).GetField("Journal", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(_host.ControlledApplication))
+                .Where(line => line.Contains("Assertion failed"));
+
         /// <summary>A user point, as the steel engine makes one for a joint (its constructor is the kernel's).</summary>
         private static unsafe UserDefinedPoint NewUserPoint()
         {
@@ -148,6 +153,31 @@ namespace Tests.SteelUpdater
             Assert.Null(doc.GetElement(joint.point));
             Assert.Equal(new[] { joint.point, joint.beam }.OrderBy(id => id.IntegerValue), ElementsToCheckout(doc).OrderBy(id => id.IntegerValue));
             Assert.Empty(ElementsToCheckout(doc));
+        }
+
+        [Fact]
+        public void InAWorksharedDocument_AConnectionAboutToBeCreatedMarksItsMembersForCheckout()
+        {
+            Document doc = NewSteelDocument(workshared: true);
+            StraightBeam beam = new StraightBeam("HEA 200", new Point3d(0, 0, 0), new Point3d(0, 0, 3000), Vector3d.kXAxis);
+            using (var transaction = new FabricationTransaction(doc, false, "Beam"))
+            {
+                beam.WriteToDb();
+                transaction.Commit();
+            }
+            Element beamElement;
+            using (var transaction = new Autodesk.Revit.DB.Transaction(doc, "Beam"))
+            {
+                transaction.Start();
+                beamElement = doc.AddElement(new Element());
+                SteelElementProperties.AddToElement(beamElement, beam.GetUniqueId(), false);
+                transaction.Commit();
+            }
+
+            // As the callback announces a connection it creates on the beam.
+            SteelModelDynamicUpdater.FabricationElementWillBeCreated(doc, GeomObjectType.GEOM_JOINT, new[] { beam.GetUniqueId() });
+            Assert.Equal(new[] { beamElement.Id }, ElementsToCheckout(doc));
+            Assert.Empty(Assertions());
         }
 
         [Fact]
