@@ -109,9 +109,27 @@ public static unsafe class ElementMembers
                 o.Drivers.Remove(Kernel.Obj(P(fo)).Handle);
         }
 
+        /// <summary>
+        /// The part's body, built by the modeler of the current type: a box of a plate's length,
+        /// width and thickness, or along a beam's system line around its section; none for other
+        /// parts or without a modeler.
+        /// </summary>
         public bool GetModelerBodyList(BodyContext.eBodyContext context, ref ModelerBody[] bodies)
         {
             bodies = new ModelerBody[0];
+            IModeler modeler = Utilities.CreateModeler();
+            if (modeler != null && e is PlateBase plate)
+            {
+                modeler.CreateBox(new Point3d(-plate.Length / 2, -plate.Width / 2, 0), new Point3d(plate.Length / 2, plate.Width / 2, plate.Thickness), plate.CS);
+                bodies = new[] { new ModelerBody(modeler) };
+            }
+            else if (modeler != null && e is Beam beam)
+            {
+                Point3d min = new Point3d(), max = new Point3d();
+                beam.GetProfType()?.GetGeomExtents(out min, out max);
+                modeler.CreateBox(new Point3d(0, min.y, min.z), new Point3d(beam.SysLength, max.y, max.z), beam.PhysCSStart);
+                bodies = new[] { new ModelerBody(modeler) };
+            }
             return true;
         }
 
@@ -160,7 +178,7 @@ public static unsafe class ElementMembers
         public string GetName(out int popCount)
         {
             popCount = 0;
-            return Text(b, "Name");
+            return Text(b, "SectionName");
         }
 
         public ProfileType GetProfType()

@@ -75,6 +75,8 @@ namespace Autodesk.Revit.DB
 
         private bool Store(object value)
         {
+            if (SteelElement != null)
+                return SetSteelValue(value);
             Element.Document?.AssertModifiable();
             Value = value;
             return true;

@@ -10,7 +10,7 @@ namespace Autodesk.Revit.DB
     public partial class Element
     {
         public virtual GeometryElement get_Geometry(Options options) => new GeometryElement();
-        public Parameter get_Parameter(BuiltInParameter parameter) => LookupParameter(parameter.ToString());
+        public Parameter get_Parameter(BuiltInParameter parameter) => LookupParameter(parameter.ToString()) ?? SteelParameter(parameter);
         public bool IsValidObject => Document == null || Document.GetElement(Id) == this;
         public string UniqueId => Document != null ? Document.DocumentId.ToString("x8") + "-" + Id.IntegerValue.ToString("x8") : string.Empty;
 
