@@ -129,6 +129,38 @@ namespace Tests.SteelProxy
         }
 
         [Fact]
+        public void APendingHoleType_HoldsBackTheOtherParameters()
+        {
+            ISteelElement plate = Proxy(NewPlate());
+            ElementId holeType = new ElementId(BuiltInParameter.STEEL_ELEM_HOLE_TYPE), length = new ElementId(BuiltInParameter.STEEL_ELEM_PLATE_LENGTH);
+            SteelModelManager.Instance.UIProxy = new Tests.SteelAddin.UserInterface();
+
+            Assert.True(plate.SetParameterValue(holeType, new IntegerParameterValue(2)));
+            Assert.Equal(2, Assert.IsType<IntegerParameterValue>(plate.GetParameterValue(holeType)).Value);
+            Assert.True(plate.IsParameterModifiable(holeType));
+            Assert.Null(plate.GetParameterValue(length));
+            Assert.False(plate.IsParameterModifiable(length));
+        }
+
+        [Fact]
+        public void AHostMoveOfASteelElement_IsItsPendingTransform()
+        {
+            Plate plate = NewPlate();
+            Element element = HostElement(plate);
+            SteelModelManager.Instance.UIProxy = new Tests.SteelAddin.UserInterface();
+
+            using (var transaction = new Transaction(_doc, "Rotate"))
+            {
+                transaction.Start();
+                ElementTransformUtils.RotateElement(_doc, element.Id, Line.CreateBound(new XYZ(1, 0, 0), new XYZ(1, 0, 1)), Math.PI / 2);
+                transaction.Commit();
+            }
+            XYZ moved = Proxy(plate).GetTrickTransform().OfPoint(new XYZ(2, 0, 0));
+            Assert.Equal(1, moved.X, 9);
+            Assert.Equal(1, moved.Y, 9);
+        }
+
+        [Fact]
         public void AnObjectTheSteelModelDoesNotHold_HasNoProxy()
         {
             NewPlate();
