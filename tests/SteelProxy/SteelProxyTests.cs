@@ -161,6 +161,26 @@ namespace Tests.SteelProxy
         }
 
         [Fact]
+        public void ASteelMaterial_ReadsAsTheHostMaterialThatStandsForIt()
+        {
+            Material steel;
+            using (var transaction = new Transaction(_doc, "Material"))
+            {
+                transaction.Start();
+                steel = _doc.AddElement(new Material { Name = "Steel S355" });
+                SteelElementProperties.RegisterMaterial(_doc, steel.Id, "S355");
+                transaction.Commit();
+            }
+            Plate plate = new Plate(new Plane(new Point3d(), Vector3d.kZAxis), new Point3d(), 200, 100);
+            plate.Material = "S355";
+            Element element = HostElement(Write(plate));
+
+            Parameter material = element.get_Parameter(BuiltInParameter.STEEL_ELEM_MATERIAL_PARAM);
+            Assert.Equal(StorageType.ElementId, material.StorageType);
+            Assert.Equal(steel.Id, material.AsElementId());
+        }
+
+        [Fact]
         public void AnObjectTheSteelModelDoesNotHold_HasNoProxy()
         {
             NewPlate();
