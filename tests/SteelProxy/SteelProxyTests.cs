@@ -96,6 +96,28 @@ namespace Tests.SteelProxy
         }
 
         [Fact]
+        public void AnOpenedDocumentsSteelElements_GetTheirGraphicsOnceItsSteelModelIsLoaded()
+        {
+            ElementId id = HostElement(NewPlate()).Id;
+            string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid() + ".rvt");
+            _host.SaveActiveDocument(path);
+            _host.CloseDocument();
+            try
+            {
+                Element reopened = _host.OpenDocument(path).Document.GetElement(id);
+                Assert.IsType<SteelProxyElement>(reopened);
+                Assert.Empty(reopened.get_Geometry(new Options()));
+
+                _host.Idle();
+                Assert.IsType<Solid>(Assert.Single(reopened.get_Geometry(new Options())));
+            }
+            finally
+            {
+                System.IO.File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void ABeamIsTheHostsBeamKind_AndListsItsProfile()
         {
             ISteelElement beam = Proxy(Write(new StraightBeam("HEA 200", new Point3d(0, 0, 0), new Point3d(0, 0, 3000), Vector3d.kXAxis)));

@@ -129,6 +129,7 @@ namespace Autodesk.Revit.DB
                 case nameof(Structure.StructuralConnectionHandler): return new Structure.StructuralConnectionHandler();
                 case nameof(Structure.StructuralConnectionHandlerType): return new Structure.StructuralConnectionHandlerType();
                 case nameof(DataStorage): return new DataStorage();
+                case nameof(Steel.SteelProxyElement): return new Steel.SteelProxyElement();
                 case nameof(ElementType): return new ElementType();
                 default: return new Element();
             }

@@ -64,12 +64,13 @@ namespace Autodesk.Revit.UI
             return active;
         }
 
-        /// <summary>Opens a document and makes it active (DocumentOpening, DocumentOpened).</summary>
+        /// <summary>Opens a document, regenerates its steel elements and makes it active (DocumentOpening, DocumentOpened).</summary>
         public UIDocument OpenDocument(string fileName)
         {
             ControlledApplication.RaiseDocumentOpening(fileName);
             Document document = Document.Load(fileName);
             document.Application = ControlledApplication;
+            SteelModelManager.GetInstance().RegenerateSteelElements(document, document.Elements.Select(e => e.Id));
             UIDocument active = Activate(document);
             ControlledApplication.RaiseDocumentOpened(document);
             return active;
@@ -122,10 +123,12 @@ namespace Autodesk.Revit.UI
             return document.Undo();
         }
 
-        /// <summary>What the host does when idle: the steel model's queued tasks run.</summary>
+        /// <summary>What the host does when idle: the steel elements asked for are regenerated, and the steel model's queued tasks run.</summary>
         public void Idle()
         {
             Document document = ActiveUIDocument?.Document;
+            if (document != null)
+                SteelModelManager.GetInstance().RegenerateRequestedGraphics(document);
             if (document != null)
                 SteelModelManager.GetInstance().OnIdling(document);
         }

@@ -1,6 +1,7 @@
-// Stand-in for the host's steel proxy elements: their graphics and their steel parameters come from the steel add-in's proxy of the element's steel object (the callback's GetObject), as the host asks for them.
+// Stand-in for the host's steel proxy elements: their graphics (made when the host regenerates them: at open, when the add-in asks, or when first shown) and their steel parameters come from the steel add-in's proxy of the element's steel object (the callback's GetObject).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Revit.DB.Steel;
 
 namespace Autodesk.Revit.DB
@@ -45,22 +46,31 @@ namespace Autodesk.Revit.DB.Steel
             }
         }
 
+        /// <summary>The graphics the host made when it last regenerated the element; null before.</summary>
+        private SteelElementGeometryData _graphics;
+
+        /// <summary>The host regenerates the element: it asks the add-in's proxy for new graphics (none without a proxy).</summary>
+        internal void Regenerate()
+        {
+            ISteelElement steel = SteelElement;
+            _graphics = new SteelElementGeometryData();
+            if (steel != null)
+                steel.GetGraphics(false, _graphics);
+        }
+
         /// <summary>
-        /// The graphics the add-in makes for the element: the fine view shows the nailing
-        /// representation, the coarse view all of it, and the main one stands in for either when
-        /// missing.
+        /// The graphics of the element's last regeneration (made now when it has had none): the
+        /// fine view shows the nailing representation, the coarse view all of it, and the main one
+        /// stands in for either when missing.
         /// </summary>
         public override GeometryElement get_Geometry(Options options)
         {
+            if (_graphics == null)
+                Regenerate();
+            IList<GeometryObject> shown = options?.DetailLevel == ViewDetailLevel.Fine ? _graphics.m_proxy.Nailing
+                : options?.DetailLevel == ViewDetailLevel.Coarse ? _graphics.m_proxy.All : null;
             GeometryElement geometry = new GeometryElement();
-            ISteelElement steel = SteelElement;
-            SteelElementGeometryData data = new SteelElementGeometryData();
-            if (steel != null && steel.GetGraphics(false, data))
-            {
-                IList<GeometryObject> shown = options?.DetailLevel == ViewDetailLevel.Fine ? data.m_proxy.Nailing
-                    : options?.DetailLevel == ViewDetailLevel.Coarse ? data.m_proxy.All : null;
-                geometry.Objects.AddRange(shown ?? data.MainRepresentation ?? new List<GeometryObject>());
-            }
+            geometry.Objects.AddRange(shown ?? _graphics.MainRepresentation ?? new List<GeometryObject>());
             return geometry;
         }
 
@@ -77,6 +87,26 @@ namespace Autodesk.Revit.DB.Steel
             object stored = value is DoubleParameterValue d ? d.Value : value is IntegerParameterValue i ? (object)i.Value
                 : value is StringParameterValue s ? s.Value : (value as ElementIdParameterValue)?.Value;
             return new Parameter(this, parameter.ToString(), stored) { SteelElement = steel };
+        }
+    }
+
+    public partial class SteelModelManager
+    {
+        /// <summary>The host regenerates the steel proxy elements among the ids.</summary>
+        internal void RegenerateSteelElements(Document doc, IEnumerable<ElementId> ids)
+        {
+            foreach (SteelProxyElement element in ids.Select(doc.GetElement).OfType<SteelProxyElement>().ToList())
+                element.Regenerate();
+        }
+
+        /// <summary>When idle, the host regenerates the steel elements the add-in asked it to, once.</summary>
+        internal void RegenerateRequestedGraphics(Document doc)
+        {
+            if (GraphicsRequests.TryGetValue(doc, out HashSet<ElementId> ids))
+            {
+                GraphicsRequests.Remove(doc);
+                RegenerateSteelElements(doc, ids);
+            }
         }
     }
 }
