@@ -16,6 +16,8 @@ namespace Autodesk.AdvanceSteel.ASSettings
 
         public static ASSettingsHandler Instance { get; } = new ASSettingsHandler();
 
+        private ASSettingsHandler() { }
+
         /// <summary>The machine's settings name the kernel's data folder: the steel databases' folder, wherever it is now.</summary>
         public object GetValue(string path, string key, object defaultValue)
         {
