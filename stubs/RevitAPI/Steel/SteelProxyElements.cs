@@ -1,0 +1,112 @@
+// Stand-in for the host's steel proxy elements: their graphics (made when the host regenerates them: at open, when the add-in asks, or when first shown) and their steel parameters come from the steel add-in's proxy of the element's steel object (the callback's GetObject).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.Steel;
+
+namespace Autodesk.Revit.DB
+{
+    public partial class Element
+    {
+        /// <summary>A parameter the element has through the steel add-in (none for a host element).</summary>
+        internal virtual Parameter SteelParameter(BuiltInParameter parameter) => null;
+    }
+
+    public partial class Parameter
+    {
+        /// <summary>The steel add-in's proxy that holds this parameter's value; null for a host parameter.</summary>
+        internal ISteelElement SteelElement { get; set; }
+
+        /// <summary>A new value goes to the steel add-in, when its proxy lets the parameter change.</summary>
+        private bool SetSteelValue(object value)
+        {
+            Element.Document?.AssertModifiable();
+            ElementId id = new ElementId((BuiltInParameter)Enum.Parse(typeof(BuiltInParameter), Definition.Name));
+            ParameterValue steelValue = value is double d ? new DoubleParameterValue(d) : value is int i ? new IntegerParameterValue(i)
+                : value is string s ? new StringParameterValue(s) : (ParameterValue)new ElementIdParameterValue((ElementId)value);
+            if (!SteelElement.IsParameterModifiable(id) || !SteelElement.SetParameterValue(id, steelValue))
+                return false;
+            Value = value;
+            return true;
+        }
+    }
+}
+
+namespace Autodesk.Revit.DB.Steel
+{
+    public partial class SteelProxyElement
+    {
+        /// <summary>The steel add-in's proxy of the element's steel object; null when the add-in gives none.</summary>
+        private ISteelElement SteelElement
+        {
+            get
+            {
+                Guid uid = SteelElementProperties.GetSteelElementProperties(this)?.UniqueID ?? Guid.Empty;
+                return uid == Guid.Empty ? null : SteelModelManager.GetInstance().Callback?.GetObject(Document, uid);
+            }
+        }
+
+        /// <summary>The graphics the host made when it last regenerated the element; null before.</summary>
+        private SteelElementGeometryData _graphics;
+
+        /// <summary>The host regenerates the element: it asks the add-in's proxy for new graphics (none without a proxy).</summary>
+        internal void Regenerate()
+        {
+            ISteelElement steel = SteelElement;
+            _graphics = new SteelElementGeometryData();
+            if (steel != null)
+                steel.GetGraphics(false, _graphics);
+        }
+
+        /// <summary>
+        /// The graphics of the element's last regeneration (made now when it has had none): the
+        /// fine view shows the nailing representation, the coarse view all of it, and the main one
+        /// stands in for either when missing.
+        /// </summary>
+        public override GeometryElement get_Geometry(Options options)
+        {
+            if (_graphics == null)
+                Regenerate();
+            IList<GeometryObject> shown = options?.DetailLevel == ViewDetailLevel.Fine ? _graphics.m_proxy.Nailing
+                : options?.DetailLevel == ViewDetailLevel.Coarse ? _graphics.m_proxy.All : null;
+            GeometryElement geometry = new GeometryElement();
+            geometry.Objects.AddRange(shown ?? _graphics.MainRepresentation ?? new List<GeometryObject>());
+            return geometry;
+        }
+
+        /// <summary>A steel parameter the add-in's proxy takes for the element and gives a value of.</summary>
+        internal override Parameter SteelParameter(BuiltInParameter parameter)
+        {
+            ISteelElement steel = SteelElement;
+            ElementId id = new ElementId(parameter);
+            if (steel == null || !steel.IsParameterValid(id))
+                return null;
+            ParameterValue value = steel.GetParameterValue(id);
+            if (value == null)
+                return null;
+            object stored = value is DoubleParameterValue d ? d.Value : value is IntegerParameterValue i ? (object)i.Value
+                : value is StringParameterValue s ? s.Value : (value as ElementIdParameterValue)?.Value;
+            return new Parameter(this, parameter.ToString(), stored) { SteelElement = steel };
+        }
+    }
+
+    public partial class SteelModelManager
+    {
+        /// <summary>The host regenerates the steel proxy elements among the ids.</summary>
+        internal void RegenerateSteelElements(Document doc, IEnumerable<ElementId> ids)
+        {
+            foreach (SteelProxyElement element in ids.Select(doc.GetElement).OfType<SteelProxyElement>().ToList())
+                element.Regenerate();
+        }
+
+        /// <summary>When idle, the host regenerates the steel elements the add-in asked it to, once.</summary>
+        internal void RegenerateRequestedGraphics(Document doc)
+        {
+            if (GraphicsRequests.TryGetValue(doc, out HashSet<ElementId> ids))
+            {
+                GraphicsRequests.Remove(doc);
+                RegenerateSteelElements(doc, ids);
+            }
+        }
+    }
+}
