@@ -202,20 +202,31 @@ namespace Tests.SteelFabrication
         }
 
         [Fact]
-        public void Commit_DeletesANewJointThatHasNoKnownConnectionType()
+        public void Commit_KeepsOnlyTheNewJointsOfAKnownConnectionTypeOverTheirInputs()
         {
-            string plate, joint;
-            using (var transaction = new FabricationTransaction(_doc, false, "Joint"))
+            string plate, known, unknown, withoutInput;
+            using (var transaction = new FabricationTransaction(_doc, false, "Joints"))
             {
                 Plate input = NewPlate();
-                UserAutoConstructionObject newJoint = new UserAutoConstructionObject("No such connection", new Dictionary<FilerObject, Point3d> { { input, new Point3d() } });
-                newJoint.WriteToDb();
                 plate = input.Handle;
-                joint = newJoint.Handle;
+                known = NewJoint("baseplate", input);
+                unknown = NewJoint("No such connection", input);
+                withoutInput = NewJoint("baseplate");
                 transaction.Commit();
             }
             Assert.NotNull(Find(plate));
-            Assert.Null(Find(joint));
+            Assert.NotNull(Find(known));
+            Assert.Null(Find(unknown));
+            Assert.Null(Find(withoutInput));
+            Assert.IsType<Autodesk.Revit.DB.Structure.StructuralConnectionHandler>(_doc.GetElement(Steel.RevitLink.GetRevitId(known)));
+            Assert.Empty(Assertions());
+        }
+
+        private static string NewJoint(string rule, params FilerObject[] inputs)
+        {
+            UserAutoConstructionObject joint = new UserAutoConstructionObject(rule, inputs.ToDictionary(input => input, input => new Point3d()));
+            joint.WriteToDb();
+            return joint.Handle;
         }
 
         [Fact]
