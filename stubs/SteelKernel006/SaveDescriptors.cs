@@ -1,4 +1,4 @@
-// Stand-in for the steel kernel's object save descriptors and model proxy (the objects of a steel model change, as bytes, applied to another copy of the model).
+// Stand-in for the steel kernel's object save descriptors and model proxy (the objects of a steel model change, as bytes, applied to another copy of the model; a plate's outline goes with its object).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -155,6 +155,36 @@ internal static class KernelObjectBytes
             else if (kv.Value is bool) { w.Write((byte)3); w.Write((bool)kv.Value); }
             else { w.Write((byte)4); w.Write(((byte[])kv.Value).Length); w.Write((byte[])kv.Value); }
         }
+        // A plate's outline.
+        w.Write(o.Contour != null);
+        if (o.Contour == null)
+            return;
+        w.Write(o.Contour.Closed);
+        WriteDoubles(w, o.Contour.Normal);
+        w.Write(o.Contour.Points.Count);
+        foreach (double[] point in o.Contour.Points)
+            WriteDoubles(w, point);
+        w.Write(o.Contour.Infos.Count);
+        foreach (KeyValuePair<int, double[]> info in o.Contour.Infos)
+        {
+            w.Write(info.Key);
+            WriteDoubles(w, info.Value);
+        }
+    }
+
+    private static void WriteDoubles(BinaryWriter w, double[] values)
+    {
+        w.Write(values.Length);
+        foreach (double v in values)
+            w.Write(v);
+    }
+
+    private static double[] ReadDoubles(BinaryReader r)
+    {
+        double[] values = new double[r.ReadInt32()];
+        for (int i = 0; i < values.Length; i++)
+            values[i] = r.ReadDouble();
+        return values;
     }
 
     public static void Read(BinaryReader r, KernelObject o)
@@ -180,5 +210,12 @@ internal static class KernelObjectBytes
             }
             o.Store(key, new[] { value });
         }
+        if (!r.ReadBoolean())
+            return;
+        o.Contour = new PolylineCell { Closed = r.ReadBoolean(), Normal = ReadDoubles(r) };
+        for (int n = r.ReadInt32(); n > 0; n--)
+            o.Contour.Points.Add(ReadDoubles(r));
+        for (int n = r.ReadInt32(); n > 0; n--)
+            o.Contour.Infos[r.ReadInt32()] = ReadDoubles(r);
     }
 }

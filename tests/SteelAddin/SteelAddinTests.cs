@@ -158,9 +158,12 @@ namespace Tests.SteelAddin
                 SteelModelManager.Instance.ExtModelCallback.CreateUndoItemForSteelElementsChanges(doc, true, TransactionStatus.Pending);
                 transaction.Commit();
             }
-            Assert.Single(att.GetUndoInfo().GetPendingTasks());
+            // The host's commit lets the pending change proceed: it is queued with the host.
+            var queued = (Dictionary<Document, List<Guid>>)typeof(Autodesk.Revit.DB.Steel.SteelModelManager).GetField("QueuedTasks", HostInternal).GetValue(Autodesk.Revit.DB.Steel.SteelModelManager.GetInstance());
+            Assert.Single(queued[doc]);
 
             Assert.True(_host.Undo());
+            Assert.Empty(queued[doc]);
             Assert.Empty(att.GetUndoInfo().GetPendingTasks());
         }
     }

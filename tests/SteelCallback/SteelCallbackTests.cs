@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Autodesk.AdvanceSteel.DocumentManagement;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Steel;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.UI;
+using RvtDwgAddon;
+using Xunit;
+using AsDocument = Autodesk.AdvanceSteel.DocumentManagement.Document;
+using Document = Autodesk.Revit.DB.Document;
+using SteelModelManager = RvtDwgAddon.SteelModelManager;
+
+namespace Tests.SteelCallback
+{
+    [Collection("Steel kernel")]
+    public class SteelCallbackTests : IDisposable
+    {
+        private const BindingFlags HostInternal = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic;
+
+        private readonly UIApplication _host = new UIApplication(new ControlledApplication("2022", LanguageType.English_USA));
+        private readonly Main _addIn = new Main();
+        private readonly AsDocument _session = DocumentManager.GetCurrentDocument();
+        private readonly Autodesk.AdvanceSteel.CADLink.Database.Database _sessionDb = DocumentManager.GetCurrentDocument().CurrentCADDatabase;
+
+        public SteelCallbackTests()
+        {
+            Assert.Equal(ExternalDBApplicationResult.Succeeded, _addIn.OnStartup(_host.ControlledApplication));
+        }
+
+        public void Dispose()
+        {
+            _addIn.OnShutdown(_host.ControlledApplication);
+            DocumentManager.SetCurrentDocument(_session);
+            _session.CurrentCADDatabase = _sessionDb;
+        }
+
+        /// <summary>The callback the add-in registered with the host.</summary>
+        private ISteelModelCallback Callback
+        {
+            get
+            {
+                var steelHost = Autodesk.Revit.DB.Steel.SteelModelManager.GetInstance();
+                return (ISteelModelCallback)steelHost.GetType().GetProperty("Callback", HostInternal).GetValue(steelHost);
+            }
+        }
+
+        /// <summary>The add-in's failed assertions, as written to the host's journal.</summary>
+        private IEnumerable<string> Assertions() =>
+            ((List<string>)typeof(ControlledApplication).GetField("Journal", HostInternal).GetValue(_host.ControlledApplication)).Where(line => line.Contains("Assertion failed"));
+
+        private static CurveLoop Square(double size)
+        {
+            var corners = new[] { XYZ.Zero, new XYZ(size, 0, 0), new XYZ(size, size, 0), new XYZ(0, size, 0) };
+            return CurveLoop.Create(corners.Select((c, i) => (Curve)Line.CreateBound(c, corners[(i + 1) % 4])).ToList());
+        }
+
+        /// <summary>A host beam standing for a steel beam from start to end (millimetres).</summary>
+        private static FamilyInstance NewBeam(Document doc, Autodesk.AdvanceSteel.Geometry.Point3d start, Autodesk.AdvanceSteel.Geometry.Point3d end)
+        {
+            Guid uid;
+            using (var transaction = new FabricationTransaction(doc, false, "Beam", true))
+            {
+                var beam = new Autodesk.AdvanceSteel.Modelling.StraightBeam("HEA 200", start, end, Autodesk.AdvanceSteel.Geometry.Vector3d.kXAxis);
+                beam.WriteToDb();
+                uid = beam.GetUniqueId();
+                transaction.Commit();
+            }
+            FamilyInstance element = doc.Create.NewFamilyInstance(Line.CreateBound(new XYZ(start.x, start.y, start.z) / 304.8, new XYZ(end.x, end.y, end.z) / 304.8), new FamilySymbol(), null, StructuralType.Beam);
+            SteelElementProperties.AddToElement(element, uid, false);
+            return element;
+        }
+
+        /// <summary>What the host does when the user sketches a plate: a steel proxy element, then the callback with its contour.</summary>
+        private bool SketchPlate(Document doc, ref ElementId id, CurveLoop contour)
+        {
+            using (var transaction = new Transaction(doc, "Plate"))
+            {
+                transaction.Start();
+                if (id == null)
+                    id = SteelProxyElement.Create(doc, GeomObjectType.GEOM_BODY).Id;
+                bool created = Callback.CreateExternalElement(doc, id, GeomObjectType.GEOM_BODY, new List<CurveLoop> { contour }, new List<Reference>(), XYZ.BasisZ, out int key);
+                transaction.Commit();
+                return created;
+            }
+        }
+
+        /// <summary>The plate's outer contour's vertices (millimetres), read from the steel model.</summary>
+        private static List<Autodesk.AdvanceSteel.Geometry.Point3d> Contour(Document doc, ElementId id)
+        {
+            using (new FabricationReadOnlyTransaction(doc))
+            {
+                var plate = Assert.IsType<Autodesk.AdvanceSteel.Modelling.Plate>(SteelModelManager.Instance.GetASObject(doc, SteelElementProperties.GetExternalId(doc, id)));
+                return plate.GetOuterContour(new Autodesk.AdvanceSteel.Geometry.Matrix3d(), false, false, Autodesk.AdvanceSteel.Modeler.BodyContext.eBodyContext.kData).Vertices.ToList();
+            }
+        }
+
+        [Fact]
+        public void SketchedPlate_IsMadeInTheSteelModel_AndASecondSketchChangesItsContour()
+        {
+            Document doc = _host.NewDocument().Document;
+            ElementId id = null;
+            Assert.True(SketchPlate(doc, ref id, Square(1)));
+            Guid uid = SteelElementProperties.GetExternalId(doc, id);
+            Assert.NotEqual(Guid.Empty, uid);
+            Assert.Equal(304.8, Contour(doc, id).Max(p => p.x), 6);
+
+            Assert.True(SketchPlate(doc, ref id, Square(2)));
+            Assert.Equal(uid, SteelElementProperties.GetExternalId(doc, id));
+            Assert.Equal(609.6, Contour(doc, id).Max(p => p.y), 6);
+            Assert.Empty(Assertions());
+        }
+    
+        [Fact]
+        public void SavedDocument_KeepsTheSketchedPlateInItsSteelModel()
+        {
+            Document doc = _host.NewDocument().Document;
+            ElementId id = null;
+            Assert.True(SketchPlate(doc, ref id, Square(1)));
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rvt");
+            try
+            {
+                _host.SaveActiveDocument(path);
+                Assert.True(SteelModelInfo.Instance(doc).GetExtModelDataHash(SteelModelFlavour.Latest, out Guid hash));
+                _host.CloseDocument();
+
+                Document reopened = _host.OpenDocument(path).Document;
+                Assert.Equal(304.8, Contour(reopened, id).Max(p => p.x), 6);
+                _host.CloseDocument();
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+            Assert.Empty(Assertions());
+        }
+    }
+}
