@@ -138,5 +138,42 @@ namespace Tests.SteelCallback
             }
             Assert.Empty(Assertions());
         }
+    
+        /// <summary>What the host does when the user connects members with a connection type: the handler, then the callback.</summary>
+        private StructuralConnectionHandler Connect(Document doc, string rule, out bool created)
+        {
+            using (var transaction = new Transaction(doc, "Connection"))
+            {
+                transaction.Start();
+                var column = NewBeam(doc, new Autodesk.AdvanceSteel.Geometry.Point3d(0, 0, 0), new Autodesk.AdvanceSteel.Geometry.Point3d(0, 0, 3000));
+                var beam = NewBeam(doc, new Autodesk.AdvanceSteel.Geometry.Point3d(0, 0, 3000), new Autodesk.AdvanceSteel.Geometry.Point3d(5000, 0, 3000));
+                var type = StructuralConnectionHandlerType.Create(doc, rule, Guid.NewGuid(), rule, new ElementId(BuiltInCategory.OST_StructConnections));
+                var connection = StructuralConnectionHandler.Create(doc, new List<ElementId> { column.Id, beam.Id }, type.Id);
+                created = Callback.CreateExternalElement(doc, connection.Id, GeomObjectType.GEOM_JOINT, new List<XYZ>(), new List<Guid>());
+                transaction.Commit();
+                return connection;
+            }
+        }
+
+        /// <summary>The connection's joint in the steel model.</summary>
+        private static Autodesk.AdvanceSteel.ConstructionTypes.UserAutoConstructionObject Joint(Document doc, ElementId id)
+        {
+            using (new FabricationReadOnlyTransaction(doc))
+                return Assert.IsType<Autodesk.AdvanceSteel.ConstructionTypes.UserAutoConstructionObject>(SteelModelManager.Instance.GetASObject(doc, SteelElementProperties.GetExternalId(doc, id)));
+        }
+
+        [Fact]
+        public void ConnectedMembers_GetAJointOverTheirSteelBeams()
+        {
+            Document doc = _host.NewDocument().Document;
+            StructuralConnectionHandler connection = Connect(doc, "Shear plate", out bool created);
+            Assert.True(created);
+            var joint = Joint(doc, connection.Id);
+            using (new FabricationReadOnlyTransaction(doc))
+            {
+                Assert.Equal(connection.GetConnectedElementIds().Select(id => SteelElementProperties.GetExternalId(doc, id)), joint.InputObjects.Select(o => o.GetUniqueId()));
+            }
+            Assert.Empty(Assertions());
+        }
     }
 }

@@ -11,6 +11,7 @@ namespace Autodesk.AdvanceSteel.ConstructionTypes
         /// <summary>
         /// A joint of the given rule over its input objects (each with the point it was picked
         /// at), with the parameters from pFiler; uniqueId, when given, becomes its unique id.
+        /// With inputs it is written to the current database.
         /// </summary>
         public UserAutoConstructionObject(string ruleName, Dictionary<FilerObject, Point3d> inputDrivers, IFiler pFiler, Guid? uniqueId)
             : this(ruleName, inputDrivers == null ? null : inputDrivers.Select(kv => Tuple.Create(kv.Key, kv.Value)).ToList(), pFiler, uniqueId)
@@ -33,6 +34,9 @@ namespace Autodesk.AdvanceSteel.ConstructionTypes
                     ObjectsApiEntry.AddDriver(m_pFilerObject, input.Item1.GetFilerObject());
             if (pFiler != null)
                 ObjectsApiEntry.SetFilerItems(m_pFilerObject, pFiler.GetItems());
+            // Built over its inputs, the joint is in the current database at once.
+            if (inputDrivers != null)
+                WriteToDb();
         }
 
         private void DestroyObject()
