@@ -163,7 +163,7 @@ namespace Tests.SteelCallback
         }
 
         [Fact]
-        public void ConnectedMembers_GetAJointOverTheirSteelBeams()
+        public void ConnectedMembers_GetAJointOfTheConnectionsRule_OverTheirSteelBeams()
         {
             Document doc = _host.NewDocument().Document;
             StructuralConnectionHandler connection = Connect(doc, "Shear plate", out bool created);
@@ -171,7 +171,32 @@ namespace Tests.SteelCallback
             var joint = Joint(doc, connection.Id);
             using (new FabricationReadOnlyTransaction(doc))
             {
+                Assert.Equal("Shear plate", joint.NewRuleTypeRunName);
                 Assert.Equal(connection.GetConnectedElementIds().Select(id => SteelElementProperties.GetExternalId(doc, id)), joint.InputObjects.Select(o => o.GetUniqueId()));
+            }
+            Assert.Empty(Assertions());
+        }
+    
+        [Fact]
+        public void ConnectionTypeChanged_RebuildsTheJointWithTheNewRule_UnderItsUid()
+        {
+            Document doc = _host.NewDocument().Document;
+            StructuralConnectionHandler connection = Connect(doc, "Shear plate", out bool created);
+            Guid uid = SteelElementProperties.GetExternalId(doc, connection.Id);
+            using (var transaction = new Transaction(doc, "Type"))
+            {
+                transaction.Start();
+                var type = StructuralConnectionHandlerType.Create(doc, "Clip angle", Guid.NewGuid(), "Clip angle", new ElementId(BuiltInCategory.OST_StructConnections));
+                connection.ChangeTypeId(type.Id);
+                Assert.True(Callback.ConnectionTypeOrInputChanged(doc, connection.Id, true));
+                transaction.Commit();
+            }
+            Assert.Equal(uid, SteelElementProperties.GetExternalId(doc, connection.Id));
+            var joint = Joint(doc, connection.Id);
+            using (new FabricationReadOnlyTransaction(doc))
+            {
+                Assert.Equal("Clip angle", joint.NewRuleTypeRunName);
+                Assert.Equal(2, joint.InputObjects.Count());
             }
             Assert.Empty(Assertions());
         }
