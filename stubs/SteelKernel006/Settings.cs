@@ -1,4 +1,4 @@
-// Stand-in for the steel kernel's settings store and drawing loader: named settings with their defaults, and the current drawing database with its undo marks.
+// Stand-in for the steel kernel's settings store and drawing loader: named settings with their defaults, and the current drawing database with its undo steps.
 using System;
 using System.Collections.Generic;
 
@@ -36,12 +36,23 @@ namespace Autodesk.AdvanceSteel.ASRealDWGLoader
     using Autodesk.AdvanceSteel.CADLink.Database;
 
     /// <summary>
-    /// The drawing runtime of a process: the current database and the undo marks set in each
-    /// database (a start and an end around each change).
+    /// The drawing runtime of a process: the current database and the undo steps of each database
+    /// (its objects as they were at a step's start and at its end).
     /// </summary>
     public class ASRealDWGEnabler
     {
-        private readonly Dictionary<Database, Stack<int>> _marks = new Dictionary<Database, Stack<int>>();
+        /// <summary>Each object of a database by handle: its pointer and its bytes.</summary>
+        private sealed class State : Dictionary<long, KeyValuePair<IntPtr, byte[]>> { }
+
+        private sealed class Steps
+        {
+            public readonly Stack<State> Starts = new Stack<State>();
+            public readonly Stack<KeyValuePair<State, State>> Undo = new Stack<KeyValuePair<State, State>>();
+            public readonly Stack<KeyValuePair<State, State>> Redo = new Stack<KeyValuePair<State, State>>();
+        }
+
+        // By the database's unmanaged object: each CADDatabase read is a new wrapper of it.
+        private readonly Dictionary<IntPtr, Steps> _steps = new Dictionary<IntPtr, Steps>();
 
         public ASRealDWGEnabler(Database defaultDb, bool withUndo)
         {
@@ -56,38 +67,100 @@ namespace Autodesk.AdvanceSteel.ASRealDWGLoader
         {
             if (db == null)
                 return false;
-            if (!_marks.ContainsKey(db))
-                _marks[db] = new Stack<int>();
+            if (!_steps.ContainsKey(db.UnmanagedObject))
+                _steps[db.UnmanagedObject] = new Steps();
             return true;
         }
 
-        public bool MarkUndoStart(Database db) => EnableUndo(db);
-
-        public bool MarkUndoEnd(Database db)
+        public bool MarkUndoStart(Database db)
         {
             if (!EnableUndo(db))
                 return false;
-            _marks[db].Push(_marks[db].Count);
+            _steps[db.UnmanagedObject].Starts.Push(Snapshot(db));
+            return true;
+        }
+
+        public bool MarkUndoEnd(Database db)
+        {
+            if (!EnableUndo(db) || _steps[db.UnmanagedObject].Starts.Count == 0)
+                return false;
+            Steps steps = _steps[db.UnmanagedObject];
+            steps.Undo.Push(new KeyValuePair<State, State>(steps.Starts.Pop(), Snapshot(db)));
+            steps.Redo.Clear();
             return true;
         }
 
         /// <summary>Steps back over the last marked changes; false when there are not that many.</summary>
         public bool Undo(Database db, int steps)
         {
-            if (db == null || !_marks.TryGetValue(db, out var marks) || marks.Count < steps)
+            if (db == null || !_steps.TryGetValue(db.UnmanagedObject, out Steps s) || s.Undo.Count < steps)
                 return false;
             for (int i = 0; i < steps; ++i)
-                marks.Pop();
+            {
+                KeyValuePair<State, State> step = s.Undo.Pop();
+                Restore(db, step.Key);
+                s.Redo.Push(step);
+            }
             return true;
         }
 
+        /// <summary>Steps forward over the last undone changes; false when there are not that many.</summary>
         public bool Redo(Database db, int steps)
         {
-            if (!EnableUndo(db))
+            if (db == null || !_steps.TryGetValue(db.UnmanagedObject, out Steps s) || s.Redo.Count < steps)
                 return false;
             for (int i = 0; i < steps; ++i)
-                _marks[db].Push(_marks[db].Count);
+            {
+                KeyValuePair<State, State> step = s.Redo.Pop();
+                Restore(db, step.Value);
+                s.Undo.Push(step);
+            }
             return true;
+        }
+
+        private static unsafe State Snapshot(Database db)
+        {
+            State state = new State();
+            KernelDatabase kdb = NativeHeap.Cell<KernelDatabase>((void*)db.UnmanagedObject);
+            if (kdb == null)
+                return state;
+            foreach (KeyValuePair<long, IntPtrBox> o in kdb.Objects)
+            {
+                KernelObject ko = NativeHeap.Cell<KernelObject>((void*)o.Value.Pointer);
+                if (ko == null)
+                    continue;
+                System.IO.MemoryStream ms = new System.IO.MemoryStream();
+                using (System.IO.BinaryWriter w = new System.IO.BinaryWriter(ms, System.Text.Encoding.UTF8))
+                    KernelObjectBytes.Write(w, ko);
+                state[o.Key] = new KeyValuePair<IntPtr, byte[]>(o.Value.Pointer, ms.ToArray());
+            }
+            return state;
+        }
+
+        /// <summary>The database's objects become those of the state: objects made since leave it, erased ones come back.</summary>
+        private static unsafe void Restore(Database db, State state)
+        {
+            KernelDatabase kdb = NativeHeap.Cell<KernelDatabase>((void*)db.UnmanagedObject);
+            if (kdb == null)
+                return;
+            foreach (KeyValuePair<long, IntPtrBox> o in new List<KeyValuePair<long, IntPtrBox>>(kdb.Objects))
+                if (!state.ContainsKey(o.Key))
+                    ObjectsApiEntry.FilerObjectDelFromDb((ASObjectsAPI.FilerObject*)o.Value.Pointer);
+            foreach (KeyValuePair<long, KeyValuePair<IntPtr, byte[]>> o in state)
+            {
+                IntPtr pointer = o.Value.Key;
+                KernelObject ko = NativeHeap.Cell<KernelObject>((void*)pointer);
+                if (ko == null)
+                {
+                    ko = new KernelObject();
+                    pointer = (IntPtr)NativeHeap.New(ko);
+                }
+                using (System.IO.BinaryReader r = new System.IO.BinaryReader(new System.IO.MemoryStream(o.Value.Value), System.Text.Encoding.UTF8))
+                    KernelObjectBytes.Read(r, ko);
+                ko.Handle = o.Key;
+                ko.Database = kdb;
+                kdb.Objects[o.Key] = new IntPtrBox { Pointer = pointer };
+            }
         }
     }
 }

@@ -200,5 +200,23 @@ namespace Tests.SteelCallback
             }
             Assert.Empty(Assertions());
         }
+    
+        [Fact]
+        public void UndoAndRedo_TakeTheSketchedPlateOutOfTheSteelModel_AndBringItBack()
+        {
+            Document doc = _host.NewDocument().Document;
+            ElementId id = null;
+            Assert.True(SketchPlate(doc, ref id, Square(1)));
+            Guid uid = SteelElementProperties.GetExternalId(doc, id);
+
+            Assert.True(_host.Undo());
+            using (new FabricationReadOnlyTransaction(doc))
+                Assert.Null(SteelModelManager.Instance.GetASObject(doc, uid));
+
+            Assert.True(_host.Redo());
+            Assert.Equal(uid, SteelElementProperties.GetExternalId(doc, id));
+            Assert.Equal(304.8, Contour(doc, id).Max(p => p.x), 6);
+            Assert.Empty(Assertions());
+        }
     }
 }

@@ -27,6 +27,7 @@ namespace Autodesk.Revit.DB
             if (status != TransactionStatus.Committed)
                 return;
             _undoStack.Push(new KeyValuePair<string, JObject>(name, before));
+            _redoStack.Clear();
             Dictionary<int, string> old = ((JArray)before["elements"]).Cast<JObject>().ToDictionary(e => (int)e["id"], e => e.ToString());
             Dictionary<int, string> now = ((JArray)Write()["elements"]).Cast<JObject>().ToDictionary(e => (int)e["id"], e => e.ToString());
             List<ElementId> added = now.Keys.Where(k => !old.ContainsKey(k)).Select(k => new ElementId(k)).ToList();
@@ -43,6 +44,7 @@ namespace Autodesk.Revit.DB
             if (_undoStack.Count == 0 || IsModifiable)
                 return false;
             KeyValuePair<string, JObject> last = _undoStack.Pop();
+            _redoStack.Push(new KeyValuePair<string, JObject>(last.Key, Write()));
             Read(last.Value);
             Application?.RaiseDocumentChanged(this, UndoOperation.TransactionUndone, last.Key);
             return true;

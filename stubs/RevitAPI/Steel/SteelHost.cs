@@ -120,6 +120,7 @@ namespace Autodesk.Revit.DB.Steel
                 return false;
             Guid uid = items[items.Count - 1];
             items.RemoveAt(items.Count - 1);
+            RedoItems(doc).Add(uid);
             Callback.OnUndo(doc, uid);
             return true;
         }
