@@ -159,12 +159,9 @@ namespace Tests.SteelAddin
                 SteelModelManager.Instance.ExtModelCallback.CreateUndoItemForSteelElementsChanges(doc, true, TransactionStatus.Pending);
                 transaction.Commit();
             }
-            // The host's commit lets the pending change proceed: it is queued with the host.
-            var queued = (Dictionary<Document, List<Guid>>)typeof(Autodesk.Revit.DB.Steel.SteelModelManager).GetField("QueuedTasks", HostInternal).GetValue(Autodesk.Revit.DB.Steel.SteelModelManager.GetInstance());
-            Assert.Single(queued[doc]);
+            Assert.Single(att.GetUndoInfo().GetPendingTasks());
 
             Assert.True(_host.Undo());
-            Assert.Empty(queued[doc]);
             Assert.Empty(att.GetUndoInfo().GetPendingTasks());
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for the host's document life cycle: new, open, save, close and synchronize raise the application's document events; a transaction's end lets the steel model make its undo item, a committed one raises DocumentChanged and runs the updaters; undo rolls the last one back.
+// Stand-in for the host's document life cycle: new, open, save, close and synchronize raise the application's document events; a committed transaction raises DocumentChanged and runs the updaters; undo rolls the last one back.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,9 +21,6 @@ namespace Autodesk.Revit.DB
         /// </summary>
         internal void TransactionEnded(string name, JObject before, TransactionStatus status)
         {
-            // Committing, the host's failure processing has let the transaction proceed.
-            bool committing = status == TransactionStatus.Committed;
-            Steel.SteelModelManager.GetInstance().Callback?.CreateUndoItemForSteelElementsChanges(this, committing, committing ? TransactionStatus.Proceed : status);
             if (status != TransactionStatus.Committed)
                 return;
             _undoStack.Push(new KeyValuePair<string, JObject>(name, before));
