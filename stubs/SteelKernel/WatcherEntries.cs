@@ -1,4 +1,4 @@
-// Stand-in for the steel kernel's database watchers: tells open databases of objects appended, changed, erased.
+// Stand-in for the steel kernel's database watchers: tells open databases of objects appended, changed, erased, inserted.
 using System;
 using System.Collections.Generic;
 using Autodesk.AdvanceSteel.DocumentManagement;
@@ -45,6 +45,17 @@ internal static unsafe partial class ObjectsApiEntry
         Autodesk.AdvanceSteel.CADAccess.FilerObject fo = Autodesk.AdvanceSteel.CADAccess.FilerObject.GetFilerObject((ASObjectsAPI.FilerObject*)obj);
         foreach (OpenDatabase o in targets)
             raise(o, new Autodesk.AdvanceSteel.CADLink.Database.Database(db), fo);
+    }
+
+    /// <summary>Raises the event on each open database of the database that watches it.</summary>
+    internal static void NotifyDatabase(IntPtr db, Action<OpenDatabase> raise)
+    {
+        List<OpenDatabase> targets = new List<OpenDatabase>();
+        lock (watchers)
+            foreach (WeakReference w in watchers.Watchers)
+                if (w.Target is OpenDatabase o && (IntPtr)o.Native == db) targets.Add(o);
+        foreach (OpenDatabase o in targets)
+            raise(o);
     }
 
     internal static IntPtr DatabasePointer(KernelDatabase db)

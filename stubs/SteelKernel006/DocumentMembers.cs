@@ -117,10 +117,15 @@ public static unsafe class DocumentMembers
             return copy;
         }
 
-        /// <summary>Copies of the source's objects join the database under new handles.</summary>
+        /// <summary>
+        /// Copies of the source's objects join the database under new handles and unique ids; the
+        /// database's watchers are told which copy each unique id became.
+        /// </summary>
         public void Insert(CadDatabase source)
         {
-            Copy(Kdb(source.UnmanagedObject), Kdb(db.UnmanagedObject), null, true);
+            Dictionary<Guid, Guid> uids = new Dictionary<Guid, Guid>();
+            Copy(Kdb(source.UnmanagedObject), Kdb(db.UnmanagedObject), null, true, uids);
+            ObjectsApiEntry.NotifyDatabase(db.UnmanagedObject, o => o.objectsInserted(source, db, uids));
         }
 
         public void ReleaseDatabase()
@@ -130,7 +135,7 @@ public static unsafe class DocumentMembers
         }
     }
 
-    private static void Copy(KernelDatabase from, KernelDatabase to, HashSet<long> handles, bool newHandles)
+    private static void Copy(KernelDatabase from, KernelDatabase to, HashSet<long> handles, bool newHandles, Dictionary<Guid, Guid> newUids = null)
     {
         if (from == null || to == null)
             return;
@@ -146,6 +151,8 @@ public static unsafe class DocumentMembers
             KernelObject copy = new KernelObject { Database = to, Handle = newHandles ? KernelObject.NextHandle() : o.Key };
             using (BinaryReader r = new BinaryReader(ms, System.Text.Encoding.UTF8))
                 KernelObjectBytes.Read(r, copy);
+            if (newUids != null)
+                newUids[source.UniqueId] = copy.UniqueId = Guid.NewGuid();
             to.Objects[copy.Handle] = new IntPtrBox { Pointer = (IntPtr)NativeHeap.New(copy) };
         }
     }

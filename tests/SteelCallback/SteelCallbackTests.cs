@@ -218,5 +218,26 @@ namespace Tests.SteelCallback
             Assert.Equal(304.8, Contour(doc, id).Max(p => p.x), 6);
             Assert.Empty(Assertions());
         }
+    
+        [Fact]
+        public void CopiedPlate_GetsASteelPlateOfItsOwn()
+        {
+            Document doc = _host.NewDocument().Document;
+            ElementId id = null;
+            Assert.True(SketchPlate(doc, ref id, Square(1)));
+            ElementId copy;
+            using (var transaction = new Transaction(doc, "Copy"))
+            {
+                transaction.Start();
+                copy = Assert.Single(ElementTransformUtils.CopyElements(doc, new List<ElementId> { id }, XYZ.Zero));
+                transaction.Commit();
+            }
+            Guid uid = SteelElementProperties.GetExternalId(doc, id), copyUid = SteelElementProperties.GetExternalId(doc, copy);
+            Assert.NotEqual(Guid.Empty, copyUid);
+            Assert.NotEqual(uid, copyUid);
+            Assert.Equal(304.8, Contour(doc, copy).Max(p => p.x), 6);
+            Assert.Equal(304.8, Contour(doc, id).Max(p => p.x), 6);
+            Assert.Empty(Assertions());
+        }
     }
 }
