@@ -57,8 +57,9 @@ namespace Autodesk.AdvanceSteel.ExternalDb
                 KernelObjectBytes.Read(new BinaryReader(ms, Encoding.UTF8), read);
                 Guid id = read.UniqueId;
                 int length = (int)(ms.Position - start);
+                // The stream may be over a buffer it does not expose.
                 byte[] bytes = new byte[length];
-                Array.Copy(ms.GetBuffer(), start, bytes, 0, length);
+                Array.Copy(ms.ToArray(), start, bytes, 0, length);
                 Kernel.Set(m_pNative, "Id", id);
                 Kernel.Set(m_pNative, "Bytes", bytes);
                 bytesRead += length;

@@ -239,5 +239,43 @@ namespace Tests.SteelCallback
             Assert.Equal(304.8, Contour(doc, id).Max(p => p.x), 6);
             Assert.Empty(Assertions());
         }
+    
+        [Fact]
+        public void Synchronize_ChecksTheSteelChangesIn_AsTheCentralModelsNextIncrement()
+        {
+            Document doc = _host.NewDocument().Document;
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rvt");
+            try
+            {
+                doc.EnableWorksharing("Shared Levels and Grids", "Workset1");
+                _host.SaveActiveDocument(path);
+                ElementId id = null;
+                Assert.True(SketchPlate(doc, ref id, Square(1)));
+                _host.SynchronizeWithCentral();
+
+                SteelModelInfo info = SteelModelInfo.Instance(doc);
+                Assert.Equal(1, info.GetExtModelChangesIncrementsCount());
+                Assert.Equal(0, info.GetExtModelLocalChangesIncrementSize());
+                int size = info.GetExtModelChangesIncrementSize(0);
+                IntPtr buffer = System.Runtime.InteropServices.Marshal.AllocHGlobal(size);
+                try
+                {
+                    Assert.True(info.GetExtModelChangesIncrement(0, buffer, size));
+                    byte[] bytes = new byte[size];
+                    System.Runtime.InteropServices.Marshal.Copy(buffer, bytes, 0, size);
+                    Assert.Contains(SteelElementProperties.GetExternalId(doc, id), new SteelModelChangesIncrement(bytes).NewItems);
+                }
+                finally
+                {
+                    System.Runtime.InteropServices.Marshal.FreeHGlobal(buffer);
+                }
+                _host.CloseDocument();
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+            Assert.Empty(Assertions());
+        }
     }
 }

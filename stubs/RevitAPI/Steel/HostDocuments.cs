@@ -105,15 +105,18 @@ namespace Autodesk.Revit.UI
         }
 
         /// <summary>
-        /// Synchronizes the active document with its central model: the central file is written
-        /// (DocumentSynchronizingWithCentral, DocumentSynchronizedWithCentral).
+        /// Synchronizes the active document with its central model: the steel model's changes are
+        /// checked in and the central file is written (DocumentSynchronizingWithCentral,
+        /// DocumentSynchronizedWithCentral).
         /// </summary>
         public void SynchronizeWithCentral()
         {
             Document document = ActiveUIDocument?.Document ?? throw new InvalidOperationException("No document is open.");
             ControlledApplication.RaiseDocumentSynchronizingWithCentral(document);
+            CheckInSteelModel(document);
             if (!string.IsNullOrEmpty(document.PathName))
                 document.SaveAs(document.PathName);
+            SteelModelManager.GetInstance().Callback?.CheckinEnded(document);
             ControlledApplication.RaiseDocumentSynchronizedWithCentral(document);
         }
 
