@@ -277,5 +277,56 @@ namespace Tests.SteelCallback
             }
             Assert.Empty(Assertions());
         }
+    
+        [Fact]
+        public void Plate_NeedsAContourAndAnElement()
+        {
+            Document doc = _host.NewDocument().Document;
+            using (var transaction = new Transaction(doc, "Plate"))
+            {
+                transaction.Start();
+                ElementId id = SteelProxyElement.Create(doc, GeomObjectType.GEOM_BODY).Id;
+                Assert.False(Callback.CreateExternalElement(doc, id, GeomObjectType.GEOM_BODY, new List<CurveLoop>(), new List<Reference>(), XYZ.BasisZ, out int key));
+                Assert.Equal(-1, key);
+                Assert.False(Callback.CreateExternalElement(doc, ElementId.InvalidElementId, GeomObjectType.GEOM_BODY, new List<CurveLoop> { Square(1) }, new List<Reference>(), XYZ.BasisZ, out key));
+                Assert.Equal(Guid.Empty, SteelElementProperties.GetExternalId(doc, id));
+                transaction.Commit();
+            }
+        }
+
+        [Fact]
+        public void Connection_OfAMemberWithoutSteel_GetsNoJoint()
+        {
+            Document doc = _host.NewDocument().Document;
+            using (var transaction = new Transaction(doc, "Connection"))
+            {
+                transaction.Start();
+                var beam = NewBeam(doc, new Autodesk.AdvanceSteel.Geometry.Point3d(0, 0, 0), new Autodesk.AdvanceSteel.Geometry.Point3d(5000, 0, 0));
+                var plain = doc.Create.NewFamilyInstance(XYZ.Zero, new FamilySymbol(), null, StructuralType.Column);
+                var type = StructuralConnectionHandlerType.Create(doc, "Shear plate", Guid.NewGuid(), "Shear plate", new ElementId(BuiltInCategory.OST_StructConnections));
+                var connection = StructuralConnectionHandler.Create(doc, new List<ElementId> { beam.Id, plain.Id }, type.Id);
+                Assert.False(Callback.CreateExternalElement(doc, connection.Id, GeomObjectType.GEOM_JOINT, new List<XYZ>(), new List<Guid>()));
+                Assert.Equal(Guid.Empty, SteelElementProperties.GetExternalId(doc, connection.Id));
+                transaction.Commit();
+            }
+        }
+
+        [Fact]
+        public void ConnectionTypeWithoutSteelRule_TakesTheJointAway()
+        {
+            Document doc = _host.NewDocument().Document;
+            StructuralConnectionHandler connection = Connect(doc, "Shear plate", out bool created);
+            Guid uid = SteelElementProperties.GetExternalId(doc, connection.Id);
+            using (var transaction = new Transaction(doc, "Type"))
+            {
+                transaction.Start();
+                connection.ChangeTypeId(StructuralConnectionHandlerType.CreateDefaultStructuralConnectionHandlerType(doc));
+                Assert.True(Callback.ConnectionTypeOrInputChanged(doc, connection.Id, true));
+                transaction.Commit();
+            }
+            Assert.Equal(Guid.Empty, SteelElementProperties.GetExternalId(doc, connection.Id));
+            Assert.False(SteelModelManager.Instance.ObjectExists(doc, uid));
+            Assert.Empty(Assertions());
+        }
     }
 }
