@@ -328,5 +328,44 @@ namespace Tests.SteelCallback
             Assert.False(SteelModelManager.Instance.ObjectExists(doc, uid));
             Assert.Empty(Assertions());
         }
+    
+        [Fact]
+        public void Synchronize_ReloadsTheSteelChangesOthersCheckedIn()
+        {
+            string central = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rvt");
+            string mine = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rvt"), theirs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rvt");
+            try
+            {
+                Document doc = _host.NewDocument().Document;
+                doc.EnableWorksharing("Shared Levels and Grids", "Workset1");
+                _host.SaveActiveDocument(central);
+                _host.CloseDocument();
+                File.Copy(central, mine);
+
+                // Another user's local copy: a plate, checked in.
+                doc = _host.OpenLocal(central, theirs).Document;
+                ElementId id = null;
+                Assert.True(SketchPlate(doc, ref id, Square(1)));
+                Guid uid = SteelElementProperties.GetExternalId(doc, id);
+                _host.SynchronizeWithCentral();
+                _host.CloseDocument();
+
+                // This user's local copy, made before: the synchronization brings the plate in.
+                doc = _host.OpenLocal(central, mine).Document;
+                using (new FabricationReadOnlyTransaction(doc))
+                    Assert.Null(SteelModelManager.Instance.GetASObject(doc, uid));
+                _host.SynchronizeWithCentral();
+                Assert.Equal(1, SteelModelInfo.Instance(doc).GetExtModelChangesIncrementsCount());
+                using (new FabricationReadOnlyTransaction(doc))
+                    Assert.IsType<Autodesk.AdvanceSteel.Modelling.Plate>(SteelModelManager.Instance.GetASObject(doc, uid));
+                _host.CloseDocument();
+            }
+            finally
+            {
+                foreach (string path in new[] { central, mine, theirs })
+                    File.Delete(path);
+            }
+            Assert.Empty(Assertions());
+        }
     }
 }

@@ -114,8 +114,11 @@ namespace Autodesk.Revit.UI
             Document document = ActiveUIDocument?.Document ?? throw new InvalidOperationException("No document is open.");
             ControlledApplication.RaiseDocumentSynchronizingWithCentral(document);
             CheckInSteelModel(document);
-            if (!string.IsNullOrEmpty(document.PathName))
-                document.SaveAs(document.PathName);
+            string local = document.PathName;
+            if (document.CentralPath != null)
+                document.SaveAs(document.CentralPath);
+            if (!string.IsNullOrEmpty(local))
+                document.SaveAs(local);
             SteelModelManager.GetInstance().Callback?.CheckinEnded(document);
             ControlledApplication.RaiseDocumentSynchronizedWithCentral(document);
         }
