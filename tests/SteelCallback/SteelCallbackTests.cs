@@ -367,5 +367,23 @@ namespace Tests.SteelCallback
             }
             Assert.Empty(Assertions());
         }
+    
+        [Fact]
+        public void OverridingTheTypesParameters_GivesTheTypeTheJointsParameters()
+        {
+            Document doc = _host.NewDocument().Document;
+            StructuralConnectionHandler connection = Connect(doc, "Shear plate", out bool created);
+            var type = (StructuralConnectionHandlerType)doc.GetElement(connection.GetTypeId());
+            Assert.Equal(0, type.GetDetailedParametersBufferSize());
+            using (var transaction = new Transaction(doc, "Override"))
+            {
+                transaction.Start();
+                connection.OverrideTypeParams = true;
+                Assert.True(Callback.ConnectionOverrideParametersChanged(doc, connection.Id));
+                transaction.Commit();
+            }
+            Assert.True(((StructuralConnectionHandlerType)doc.GetElement(connection.GetTypeId())).GetDetailedParametersBufferSize() > 0);
+            Assert.Empty(Assertions());
+        }
     }
 }
