@@ -105,6 +105,19 @@ namespace Host
                     ActiveDocument(document);
                     Console.WriteLine($"[host] undo: {application.Undo()}");
                     break;
+                case "redo":
+                    ActiveDocument(document);
+                    Console.WriteLine($"[host] redo: {application.Redo()}");
+                    break;
+                case "copy":
+                    using (var transaction = new Transaction(ActiveDocument(document), "Copy"))
+                    {
+                        transaction.Start();
+                        var copies = ElementTransformUtils.CopyElements(document.Document, rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(s => new ElementId(int.Parse(s))).ToList(), XYZ.Zero);
+                        transaction.Commit();
+                        Console.WriteLine($"[host] copied as {string.Join(" ", copies)}");
+                    }
+                    break;
                 case "list":
                     foreach (var element in ActiveDocument(document).Elements)
                     {
