@@ -17,6 +17,7 @@ using SteelModelManager = RvtDwgAddon.SteelModelManager;
 
 namespace Tests.SteelCallback
 {
+    /// <summary>The host's calls to the steel add-in's callback (job 10), with both started as the example starts them.</summary>
     [Collection("Steel kernel")]
     public class SteelCallbackTests : IDisposable
     {
@@ -53,6 +54,7 @@ namespace Tests.SteelCallback
         private IEnumerable<string> Assertions() =>
             ((List<string>)typeof(ControlledApplication).GetField("Journal", HostInternal).GetValue(_host.ControlledApplication)).Where(line => line.Contains("Assertion failed"));
 
+        /// <summary>A square of the given side (feet) from the origin, in the XY plane.</summary>
         private static CurveLoop Square(double size)
         {
             var corners = new[] { XYZ.Zero, new XYZ(size, 0, 0), new XYZ(size, size, 0), new XYZ(0, size, 0) };
@@ -114,7 +116,7 @@ namespace Tests.SteelCallback
             Assert.Equal(609.6, Contour(doc, id).Max(p => p.y), 6);
             Assert.Empty(Assertions());
         }
-    
+
         [Fact]
         public void SavedDocument_KeepsTheSketchedPlateInItsSteelModel()
         {
@@ -138,7 +140,7 @@ namespace Tests.SteelCallback
             }
             Assert.Empty(Assertions());
         }
-    
+
         /// <summary>What the host does when the user connects members with a connection type: the handler, then the callback.</summary>
         private StructuralConnectionHandler Connect(Document doc, string rule, out bool created)
         {
@@ -176,7 +178,7 @@ namespace Tests.SteelCallback
             }
             Assert.Empty(Assertions());
         }
-    
+
         [Fact]
         public void ConnectionTypeChanged_RebuildsTheJointWithTheNewRule_UnderItsUid()
         {
@@ -200,7 +202,7 @@ namespace Tests.SteelCallback
             }
             Assert.Empty(Assertions());
         }
-    
+
         [Fact]
         public void UndoAndRedo_TakeTheSketchedPlateOutOfTheSteelModel_AndBringItBack()
         {
@@ -218,7 +220,7 @@ namespace Tests.SteelCallback
             Assert.Equal(304.8, Contour(doc, id).Max(p => p.x), 6);
             Assert.Empty(Assertions());
         }
-    
+
         [Fact]
         public void CopiedPlate_GetsASteelPlateOfItsOwn()
         {
@@ -239,7 +241,7 @@ namespace Tests.SteelCallback
             Assert.Equal(304.8, Contour(doc, id).Max(p => p.x), 6);
             Assert.Empty(Assertions());
         }
-    
+
         [Fact]
         public void Synchronize_ChecksTheSteelChangesIn_AsTheCentralModelsNextIncrement()
         {
@@ -277,7 +279,7 @@ namespace Tests.SteelCallback
             }
             Assert.Empty(Assertions());
         }
-    
+
         [Fact]
         public void Plate_NeedsAContourAndAnElement()
         {
@@ -328,7 +330,7 @@ namespace Tests.SteelCallback
             Assert.False(SteelModelManager.Instance.ObjectExists(doc, uid));
             Assert.Empty(Assertions());
         }
-    
+
         [Fact]
         public void Synchronize_ReloadsTheSteelChangesOthersCheckedIn()
         {
@@ -367,7 +369,7 @@ namespace Tests.SteelCallback
             }
             Assert.Empty(Assertions());
         }
-    
+
         [Fact]
         public void OverridingTheTypesParameters_GivesTheTypeTheJointsParameters()
         {
