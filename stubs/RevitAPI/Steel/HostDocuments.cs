@@ -36,6 +36,7 @@ namespace Autodesk.Revit.DB
             if (status != TransactionStatus.Committed)
                 return;
             _undoStack.Push(new KeyValuePair<string, JObject>(name, before));
+            _redoStack.Clear();
             Application?.RaiseDocumentChanged(this, UndoOperation.TransactionCommitted, name);
         }
 
@@ -45,6 +46,7 @@ namespace Autodesk.Revit.DB
             if (_undoStack.Count == 0 || IsModifiable)
                 return false;
             KeyValuePair<string, JObject> last = _undoStack.Pop();
+            _redoStack.Push(new KeyValuePair<string, JObject>(last.Key, Write()));
             Read(last.Value);
             Application?.RaiseDocumentChanged(this, UndoOperation.TransactionUndone, last.Key);
             return true;
@@ -108,15 +110,21 @@ namespace Autodesk.Revit.UI
         }
 
         /// <summary>
-        /// Synchronizes the active document with its central model: the central file is written
-        /// (DocumentSynchronizingWithCentral, DocumentSynchronizedWithCentral).
+        /// Synchronizes the active document with its central model: the steel model's changes are
+        /// checked in and the central file is written (DocumentSynchronizingWithCentral,
+        /// DocumentSynchronizedWithCentral).
         /// </summary>
         public void SynchronizeWithCentral()
         {
             Document document = ActiveUIDocument?.Document ?? throw new InvalidOperationException("No document is open.");
             ControlledApplication.RaiseDocumentSynchronizingWithCentral(document);
-            if (!string.IsNullOrEmpty(document.PathName))
-                document.SaveAs(document.PathName);
+            CheckInSteelModel(document);
+            string local = document.PathName;
+            if (document.CentralPath != null)
+                document.SaveAs(document.CentralPath);
+            if (!string.IsNullOrEmpty(local))
+                document.SaveAs(local);
+            SteelModelManager.GetInstance().Callback?.CheckinEnded(document);
             ControlledApplication.RaiseDocumentSynchronizedWithCentral(document);
         }
 
