@@ -144,25 +144,24 @@ namespace Tests.SteelAddin
         }
 
         [Fact]
-        public void Undo_DropsTheChangesQueuedInTheUndoneTransaction()
+        public void Undo_DropsTheTaskQueuedInTheUndoneTransaction()
         {
             Document doc = _host.NewDocument().Document;
             Guid beamUid = NewBeam(doc).GetUniqueId();
             SteelModelManager.Instance.UIProxy = new UserInterface();
             SteelAttDocument att = SteelModelManager.Instance.GetAttachments(doc);
 
-            // A change to the beam in a host transaction that waits for its failures to be processed.
+            // A change to the beam in a host transaction: as it ends, the change becomes a queued task.
             using (var transaction = new Autodesk.Revit.DB.Transaction(doc, "Change"))
             {
                 transaction.Start();
                 Assert.True(att.RevitChanges.RegisterChange(new ChangeInfo_BasicChange(SteelElementChangeType.kPropChanged, beamUid)));
-                SteelModelManager.Instance.ExtModelCallback.CreateUndoItemForSteelElementsChanges(doc, true, TransactionStatus.Pending);
                 transaction.Commit();
             }
-            Assert.Single(att.GetUndoInfo().GetPendingTasks());
+            Assert.Single(att.Tasks.Tasks);
 
             Assert.True(_host.Undo());
-            Assert.Empty(att.GetUndoInfo().GetPendingTasks());
+            Assert.Empty(att.Tasks.Tasks);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the host's document life cycle: new, open, save, close and synchronize raise the application's document events; a transaction runs the updaters as it commits and then raises DocumentChanged; undo rolls the last one back.
+// Stand-in for the host's document life cycle: new, open, save, close and synchronize raise the application's document events; a transaction runs the updaters as it commits, has the steel add-in make its undo item as it ends, and then raises DocumentChanged; undo rolls the last one back; idle runs the steel add-in's queued tasks.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,9 +30,15 @@ namespace Autodesk.Revit.DB
                 UpdaterRegistry.Run(this, added, modified, deleted);
         }
 
-        /// <summary>After a transaction: a committed one is kept for undo, and DocumentChanged is raised.</summary>
+        /// <summary>
+        /// After a transaction: the steel add-in makes its undo item of the steel changes (a commit
+        /// has no failures left to process, so it proceeds); a committed one is kept for undo, and
+        /// DocumentChanged is raised.
+        /// </summary>
         internal void TransactionEnded(string name, JObject before, TransactionStatus status)
         {
+            bool committing = status == TransactionStatus.Committed;
+            Steel.SteelModelManager.GetInstance().Callback?.CreateUndoItemForSteelElementsChanges(this, committing, committing ? TransactionStatus.Proceed : status);
             if (status != TransactionStatus.Committed)
                 return;
             _undoStack.Push(new KeyValuePair<string, JObject>(name, before));
