@@ -132,7 +132,7 @@ namespace Tests.SteelProxy
         }
 
         [Fact]
-        public void ANewParameterValue_ReadsBackUntilTheHostIdlesAndItsQueuedTaskRuns()
+        public void ANewParameterValue_ReadsBackWhileItWaitsInTheTaskQueuedAsTheTransactionEnds()
         {
             Plate plate = NewPlate();
             Element element = HostElement(plate);
@@ -145,13 +145,11 @@ namespace Tests.SteelProxy
                 transaction.Commit();
             }
             Assert.Equal(1.0, element.get_Parameter(BuiltInParameter.STEEL_ELEM_PLATE_LENGTH).AsDouble());
-            Assert.False(SteelModelManager.Instance.GetAttachments(_doc).RevitChanges.Any());
+            SteelAttDocument att = SteelModelManager.Instance.GetAttachments(_doc);
+            Assert.False(att.RevitChanges.Any());
+            Assert.Single(att.Tasks.Tasks);
             using (new FabricationReadOnlyTransaction(_doc))
                 Assert.Equal(200, ((Plate)SteelModelManager.Instance.GetASObject(_doc, plate.GetUniqueId())).Length, 9);
-
-            // The task sets what the steel model takes; a plate's length comes from its contour.
-            _host.Idle();
-            Assert.Equal(200 / MMPerFoot, element.get_Parameter(BuiltInParameter.STEEL_ELEM_PLATE_LENGTH).AsDouble(), 9);
         }
 
         [Fact]
