@@ -2101,6 +2101,7 @@ internal static unsafe partial class ObjectsApiEntry
     public static void ConstructionElementTransformBy(ASObjectsAPI.ConstructionElement* a0, AstGeomMatrix3d* a1)
     {
         Kernel.Set(a0, "TransformBy", Kernel.Snap(a1, sizeof(AstGeomMatrix3d)));
+        ObjectsApiEntry.TransformObject(a0, a1);
     }
 
     public static int ConstructionElementGetReprMode(ASObjectsAPI.ConstructionElement* a0)

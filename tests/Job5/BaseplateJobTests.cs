@@ -107,8 +107,11 @@ namespace Tests.Job5
             var placed = model.Elements.OfType<Autodesk.Revit.DB.Steel.SteelProxyElement>().ToDictionary(SteelObject, e => e);
             var plate = placed.Keys.OfType<Plate>().Single();
             plate.GetBaseContourPolygon(0, out Polyline3d outline);
-            Assert.True(outline.GravityCenter.IsEqualTo(new Point3d(6000, 0, 0)));
-            Assert.Equal((300.0, 250.0, 20.0), (plate.Length, plate.Width, plate.Thickness));
+            // Turned 0.5 rad with the column, about its foot (19.685 ft in the model, 5999.988 mm).
+            Assert.True(outline.GravityCenter.DistanceTo(new Point3d(6000, 0, 0)) < 0.1);
+            Vector3d firstEdge = outline.Vertices[1] - outline.Vertices[0];
+            Assert.Equal(0.5, Math.Atan2(firstEdge.y, firstEdge.x), 6);
+            Assert.Equal((300.0, 250.0, 20.0), (Math.Round(plate.Length, 6), Math.Round(plate.Width, 6), plate.Thickness));
             var anchors = placed.Keys.OfType<AnchorPattern>().Single();
             Assert.Equal((2, 2, 200.0, 150.0), (anchors.Nx, anchors.Ny, anchors.Dx, anchors.Dy));
             Assert.Equal(("Threaded anchor rod", "5.8", "Nut-Washer", 20.0, 260.0), (anchors.Standard, anchors.Grade, anchors.BoltAssembly, anchors.ScrewDiameter, anchors.ScrewLength));
