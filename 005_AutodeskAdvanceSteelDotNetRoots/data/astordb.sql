@@ -7,7 +7,7 @@ CREATE TABLE IF NOT EXISTS [Default_STR] ([Key] TEXT PRIMARY KEY, [Value] TEXT);
 INSERT INTO [Default_STR] VALUES ('DefaultGrade', 'S235');
 
 CREATE TABLE IF NOT EXISTS [Default_DBL] ([Key] TEXT PRIMARY KEY, [Value] DOUBLE);
-INSERT INTO [Default_DBL] VALUES ('BoltHoleTolerance', 2);
+INSERT INTO [Default_DBL] VALUES ('BoltHoleTolerance', 2), ('PlateThickness', 20);
 
 CREATE TABLE IF NOT EXISTS [AnchorDefaults] ([Key] INT PRIMARY KEY, [AnchorType] TEXT, [Assembly] TEXT, [Grade] TEXT, [Diameter] DOUBLE, [Length] DOUBLE);
 INSERT INTO [AnchorDefaults] VALUES (1, 'HAS', 'Nut-Washer', '8.8', 20, 300);

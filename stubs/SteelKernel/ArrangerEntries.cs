@@ -19,11 +19,20 @@ internal sealed class ArrangerCell : ICloneable
         return c;
     }
 
-    /// <summary>A bounded arranger fills its area with as many rows and columns as the spacings allow.</summary>
+    /// <summary>
+    /// A bounded arranger fills its area with as many rows and columns as the spacings allow (the
+    /// count set, until a spacing is).
+    /// </summary>
     public int Count(double extent, double spacing, int n)
     {
         if (Type != 3) return n;
-        return spacing > 0 ? (int)Math.Floor(extent / spacing + 1e-9) + 1 : 1;
+        return spacing > 0 ? (int)Math.Floor(extent / spacing + 1e-9) + 1 : n;
+    }
+
+    /// <summary>A bounded arranger given a count spreads that many over its extent.</summary>
+    public static double Spacing(ArrangerCell c, double extent, int n, double spacing)
+    {
+        return c.Type != 3 ? spacing : n > 1 ? extent / (n - 1) : 0;
     }
 
     public int NumberOfElements => Type == 1 ? Number : Count(Wx, Dx, Nx) * Count(Wy, Dy, Ny);
@@ -79,11 +88,11 @@ internal static unsafe partial class Module1
 
     public static int dpr(ASObjectsAPI.Arranger* p) { ArrangerCell c = A(p); return c.Count(c.Wx, c.Dx, c.Nx); }
 
-    public static void dpq(ASObjectsAPI.Arranger* p, int n) { A(p).Nx = n; }
+    public static void dpq(ASObjectsAPI.Arranger* p, int n) { ArrangerCell c = A(p); c.Nx = n; c.Dx = ArrangerCell.Spacing(c, c.Wx, n, c.Dx); }
 
     public static int dpp(ASObjectsAPI.Arranger* p) { ArrangerCell c = A(p); return c.Count(c.Wy, c.Dy, c.Ny); }
 
-    public static void dpo(ASObjectsAPI.Arranger* p, int n) { A(p).Ny = n; }
+    public static void dpo(ASObjectsAPI.Arranger* p, int n) { ArrangerCell c = A(p); c.Ny = n; c.Dy = ArrangerCell.Spacing(c, c.Wy, n, c.Dy); }
 
     public static int dpn(ASObjectsAPI.Arranger* p) { return A(p).BoundedSide; }
 

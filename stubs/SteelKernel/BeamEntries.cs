@@ -26,6 +26,25 @@ internal static unsafe partial class ObjectsApiEntry
         return length;
     }
 
+    /// <summary>The volume of the beam's body (mm3): its section's area along its length.</summary>
+    public static double BeamVolume(void* beam)
+    {
+        Autodesk.AdvanceSteel.Profiles.ProfileType section = Autodesk.AdvanceSteel.Profiles.ProfilesManager.GetProfileType(new Autodesk.AdvanceSteel.Profiles.ProfileName(GetText(beam, "SectionName")));
+        return section == null ? 0 : section.Area * BeamLength(beam);
+    }
+
+    /// <summary>
+    /// The weight of a plate's or a beam's body in steel (7.85e-6 kg per cubic millimetre); 0 for
+    /// other objects.
+    /// </summary>
+    public static double SteelWeight(void* p)
+    {
+        KernelObject o = Kernel.Obj(p);
+        if (o.Contour != null)
+            return FootingIsolated_Property.PlateBase_GetWeight((ASObjectsAPI.PlateBase*)p, 0);
+        return o.ManagedType != null && typeof(Autodesk.AdvanceSteel.Modelling.Beam).IsAssignableFrom(o.ManagedType) ? BeamVolume(p) * 7.85e-6 : 0;
+    }
+
     /// <summary>The start (or end) point moved offset along the system line, towards the other end.</summary>
     public static void* BeamPointAt(void* beam, bool start, double offset)
     {

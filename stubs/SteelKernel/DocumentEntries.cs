@@ -8,12 +8,12 @@ internal sealed class KernelDocument
     public IntPtr Database;
 }
 
-/// <summary>A transaction: its document and the objects written while it ran.</summary>
+/// <summary>A transaction: its document and its database's objects as they were when it started.</summary>
 internal sealed class KernelTransaction
 {
     public IntPtr Document;
     public bool ReadOnly;
-    public readonly List<IntPtr> Written = new List<IntPtr>();
+    public KernelState Start;
 }
 
 internal static unsafe partial class Module1
@@ -40,7 +40,7 @@ internal static unsafe partial class Module1
         KernelDatabase db = ObjectsApiEntry.Db(Doc(doc));
         Autodesk.AdvanceSteel.CADAccess.TransactionManager.TransactionAboutToStart(OpenDb(db));
         db.OpenTransactions++;
-        ASObjectsAPI.Transaction* trans = (ASObjectsAPI.Transaction*)NativeHeap.New(new KernelTransaction { Document = (IntPtr)Doc(doc), ReadOnly = readOnly });
+        ASObjectsAPI.Transaction* trans = (ASObjectsAPI.Transaction*)NativeHeap.New(new KernelTransaction { Document = (IntPtr)Doc(doc), ReadOnly = readOnly, Start = KernelState.Of(db) });
         Autodesk.AdvanceSteel.CADAccess.TransactionManager.TransactionStarted(OpenDb(db));
         return trans;
     }
@@ -145,14 +145,14 @@ internal static unsafe partial class ObjectsApiEntry
         return handles;
     }
 
-    /// <summary>Undoes the transaction: the objects written while it ran leave the database.</summary>
+    /// <summary>Undoes the transaction: the objects written while it ran leave the database, the others get back the values they had.</summary>
     public static void AbortTransaction(ASObjectsAPI.Transaction* trans)
     {
         KernelTransaction t = NativeHeap.Cell<KernelTransaction>(trans);
         if (t == null) return;
         KernelDatabase db = Db((ASObjectsAPI.Document*)t.Document);
         Autodesk.AdvanceSteel.CADAccess.TransactionManager.TransactionAboutToCancel(OpenDb(db));
-        foreach (IntPtr p in t.Written) FilerObjectDelFromDb((ASObjectsAPI.FilerObject*)p);
+        t.Start.RestoreTo(db);
         db.OpenTransactions--;
         NativeHeap.Delete(trans);
         Autodesk.AdvanceSteel.CADAccess.TransactionManager.TransactionCanceled(OpenDb(db));
@@ -198,24 +198,12 @@ internal static unsafe partial class ObjectsApiEntry
         o.Handle = KernelObject.NextHandle();
         o.Database = db;
         db.Objects[o.Handle] = new IntPtrBox { Pointer = (IntPtr)p };
-        foreach (KernelTransaction t in OpenTransactions(doc)) t.Written.Add((IntPtr)p);
         Notify(DatabasePointer(db), p, (w, d, fo) => w.objectAppended(d, fo));
     }
 
     private static Autodesk.AdvanceSteel.DocumentManagement.OpenDatabase OpenDb(KernelDatabase db)
     {
         return new Autodesk.AdvanceSteel.DocumentManagement.OpenDatabase((ASObjectsAPI.OpenDatabase*)db.Self);
-    }
-
-    private static IEnumerable<KernelTransaction> OpenTransactions(ASObjectsAPI.Document* doc)
-    {
-        List<KernelTransaction> list = new List<KernelTransaction>();
-        foreach (object cell in NativeHeap.Cells())
-        {
-            KernelTransaction t = cell as KernelTransaction;
-            if (t != null && t.Document == (IntPtr)doc) list.Add(t);
-        }
-        return list;
     }
 
     public static void FilerObjectDelFromDb(ASObjectsAPI.FilerObject* p)

@@ -1,6 +1,7 @@
 // Stand-in for the steel kernel's native entry points the managed layer calls (generated from
 // the call sites): a setter stores its arguments on the object, the matching getter returns them.
 using System;
+using System.Collections.Generic;
 
 internal static unsafe partial class Module1
 {
@@ -56,36 +57,43 @@ internal static unsafe partial class Module1
 
     public static ASObjectsAPI.FilerObject* cyi(ASObjectsAPI.Connection* a0, int a1)
     {
-        object[] found = Kernel.Get(a0, "Means", Kernel.V(a1));
-        return (ASObjectsAPI.FilerObject*)Kernel.Ptr(found, 0);
+        List<IntPtr> means = ObjectsApiEntry.Means(a0);
+        return a1 >= 0 && a1 < means.Count ? (ASObjectsAPI.FilerObject*)means[a1] : null;
     }
 
+    /// <summary>The element (a bolt or weld pattern) joins the connection's means; its connection is this one from now on.</summary>
     public static void cyh(ASObjectsAPI.Connection* a0, ASObjectsAPI.AtomicElement* a1, ASObjectsAPI.AtomicElement.eAssemblyLocation a2)
     {
-        Kernel.Set(a0, "addMeans", Kernel.P(a1), Kernel.V(a2));
+        List<IntPtr> means = ObjectsApiEntry.Means(a0);
+        if (!means.Contains((IntPtr)a1))
+            Kernel.Set(a0, "Means", new List<IntPtr>(means) { (IntPtr)a1 });
+        Kernel.Set(a0, "AssembleLocation", Kernel.P(a1), Kernel.V(a2));
+        Kernel.Set(a1, "Connection", Kernel.P(a0));
     }
 
     public static int cyg(ASObjectsAPI.Connection* a0, ASObjectsAPI.FilerObject* a1)
     {
-        object[] found = Kernel.Get(a0, "delMeans", Kernel.P(a1));
-        return Kernel.At(found, 0, default(int));
+        List<IntPtr> means = new List<IntPtr>(ObjectsApiEntry.Means(a0));
+        if (!means.Remove((IntPtr)a1))
+            return 0;
+        Kernel.Set(a0, "Means", means);
+        Kernel.Set(a1, "Connection", Kernel.P(null));
+        return 1;
     }
 
     public static int cyf(ASObjectsAPI.Connection* a0, ASObjectsAPI.AtomicElement* a1)
     {
-        object[] found = Kernel.Get(a0, "MeanNumber", Kernel.P(a1));
-        return Kernel.At(found, 0, default(int));
+        return ObjectsApiEntry.Means(a0).IndexOf((IntPtr)a1);
     }
 
     public static int cye(ASObjectsAPI.Connection* a0)
     {
-        object[] found = Kernel.Get(a0, "NumberOfMeans");
-        return Kernel.At(found, 0, default(int));
+        return ObjectsApiEntry.Means(a0).Count;
     }
 
     public static int cyd(ASObjectsAPI.Connection* a0, int a1, ASObjectsAPI.AtomicElement* a2)
     {
-        Kernel.Set(a0, "AssembleLocation", Kernel.V(a1), Kernel.P(a2));
+        Kernel.Set(a0, "AssembleLocation", Kernel.P(a2), Kernel.V(a1));
         return 1;
     }
 
@@ -108,8 +116,7 @@ internal static unsafe partial class Module1
 
     public static double eis(ASObjectsAPI.MainAlias* a0, int a1, long a2)
     {
-        object[] found = Kernel.Get(a0, "StandardWeight", Kernel.V(a1), Kernel.V(a2));
-        return Kernel.At(found, 0, default(double));
+        return ObjectsApiEntry.SteelWeight(a0);
     }
 
     public static int eir(ASObjectsAPI.MainAlias* a0)
@@ -717,10 +724,17 @@ internal static unsafe partial class Module1
         Kernel.Set(a0, "AssemblyLocation", Kernel.V(a1));
     }
 
+    /// <summary>The pattern's type, by its kind: anchors, circular, rectangular (finite, infinite, infinite from the middle).</summary>
     public static int eme(ASObjectsAPI.ScrewBoltPattern* a0)
     {
-        object[] found = Kernel.Get(a0, "ScrewBoltType");
-        return Kernel.At(found, 0, default(int));
+        switch ((Autodesk.AdvanceSteel.CADAccess.FilerObject.eObjectType)Kernel.Obj(a0).Kind)
+        {
+            case Autodesk.AdvanceSteel.CADAccess.FilerObject.eObjectType.kAnchorPattern: return (int)Autodesk.AdvanceSteel.Modelling.ScrewBoltPattern.eScrewBoltType.kAnchor;
+            case Autodesk.AdvanceSteel.CADAccess.FilerObject.eObjectType.kCircleScrewBoltPattern: return (int)Autodesk.AdvanceSteel.Modelling.ScrewBoltPattern.eScrewBoltType.kCircularPattern;
+            case Autodesk.AdvanceSteel.CADAccess.FilerObject.eObjectType.kInfinitRectScrewBoltPattern: return (int)Autodesk.AdvanceSteel.Modelling.ScrewBoltPattern.eScrewBoltType.kRectangularAngle;
+            case Autodesk.AdvanceSteel.CADAccess.FilerObject.eObjectType.kInfinitMidScrewBoltPattern: return (int)Autodesk.AdvanceSteel.Modelling.ScrewBoltPattern.eScrewBoltType.kRectangularOnEdge;
+            default: return (int)Autodesk.AdvanceSteel.Modelling.ScrewBoltPattern.eScrewBoltType.kRectangularNoAngle;
+        }
     }
 
     public static double dmw(ASObjectsAPI.AnchorPattern* a0)

@@ -40,6 +40,12 @@ internal static unsafe partial class ObjectsApiEntry
         if (o != null && o.Handle != 0 && !p.Drivers.Contains(o.Handle)) p.Drivers.Add(o.Handle);
     }
 
+    /// <summary>The means (bolt and weld patterns) of a connection.</summary>
+    public static List<IntPtr> Means(void* connection)
+    {
+        return Kernel.R<List<IntPtr>>(Kernel.Get(connection, "Means"), null) ?? new List<IntPtr>();
+    }
+
     /// <summary>The pattern's or hole feature's arranger; made on first use (rectangular, one element).</summary>
     public static ArrangerCell ArrangerOf(void* p)
     {
@@ -121,7 +127,7 @@ internal static unsafe partial class ObjectsApiEntry
 
 internal static unsafe partial class Plate_Methods
 {
-    /// <summary>A new plate with the polyline as its outline.</summary>
+    /// <summary>A new plate with the polyline as its outline, of the model's default thickness (the steel database's).</summary>
     public static ASObjectsAPI.Plate* Static_Create(AstGeomPolyline3d* poly)
     {
         PolylineCell c = NativeHeap.Cell<PolylineCell>(poly);
@@ -132,6 +138,7 @@ internal static unsafe partial class Plate_Methods
         contour.ReinitializeNormal();
         contour.ReinitializeValidity();
         Kernel.Obj(plate).Contour = contour;
+        Kernel.Set(plate, "Thickness", Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess.AstorSettings.Instance.GetDefaultDouble("PlateThickness"));
         return (ASObjectsAPI.Plate*)plate;
     }
 

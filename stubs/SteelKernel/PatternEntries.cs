@@ -12,11 +12,11 @@ internal static unsafe partial class Module1
 
     public static int dnr(ASObjectsAPI.AnchorPattern* p) { return dpr((ASObjectsAPI.Arranger*)ObjectsApiEntry.GetArranger(p)); }
 
-    public static void dnq(ASObjectsAPI.AnchorPattern* p, int n) { Arr(p).Nx = n; }
+    public static void dnq(ASObjectsAPI.AnchorPattern* p, int n) { dpq(ObjectsApiEntry.GetArranger(p), n); }
 
     public static int dnp(ASObjectsAPI.AnchorPattern* p) { return dpp(ObjectsApiEntry.GetArranger(p)); }
 
-    public static void dno(ASObjectsAPI.AnchorPattern* p, int n) { Arr(p).Ny = n; }
+    public static void dno(ASObjectsAPI.AnchorPattern* p, int n) { dpo(ObjectsApiEntry.GetArranger(p), n); }
 
     public static double dnn(ASObjectsAPI.AnchorPattern* p) { return dpz(ObjectsApiEntry.GetArranger(p)); }
 
@@ -99,11 +99,11 @@ namespace ASObjectsAPI
     {
         internal static int CountableScrewBoltPattern_GetNx(ASObjectsAPI.CountableScrewBoltPattern* p) { return Module1.dpr(ObjectsApiEntry.GetArranger(p)); }
 
-        internal static void CountableScrewBoltPattern_SetNx(ASObjectsAPI.CountableScrewBoltPattern* p, int n) { ObjectsApiEntry.ArrangerOf(p).Nx = n; }
+        internal static void CountableScrewBoltPattern_SetNx(ASObjectsAPI.CountableScrewBoltPattern* p, int n) { Module1.dpq(ObjectsApiEntry.GetArranger(p), n); }
 
         internal static int CountableScrewBoltPattern_GetNy(ASObjectsAPI.CountableScrewBoltPattern* p) { return Module1.dpp(ObjectsApiEntry.GetArranger(p)); }
 
-        internal static void CountableScrewBoltPattern_SetNy(ASObjectsAPI.CountableScrewBoltPattern* p, int n) { ObjectsApiEntry.ArrangerOf(p).Ny = n; }
+        internal static void CountableScrewBoltPattern_SetNy(ASObjectsAPI.CountableScrewBoltPattern* p, int n) { Module1.dpo(ObjectsApiEntry.GetArranger(p), n); }
 
         internal static double CountableScrewBoltPattern_GetDx(ASObjectsAPI.CountableScrewBoltPattern* p) { return ObjectsApiEntry.ArrangerOf(p).Dx; }
 

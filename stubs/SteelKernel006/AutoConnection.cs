@@ -1,7 +1,10 @@
 // Stand-in for the steel kernel's automatic connection engine: descriptors of the members a connection may join (zones, axis, section), and the engine's matching of connection types to members.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Xml;
+using Autodesk.AdvanceSteel.ASSettings;
 using Autodesk.AdvanceSteel.CADAccess;
 using Autodesk.AdvanceSteel.Geometry;
 
@@ -114,16 +117,34 @@ namespace Autodesk.AdvanceSteel.AutoConnection
     /// </summary>
     public static class AutoConnectionUtilities
     {
-        /// <summary>The connection types registered with the engine, with the member count each joins.</summary>
-        public static readonly Dictionary<string, int> ConnectionTypes = new Dictionary<string, int>();
+        /// <summary>
+        /// The connection types registered with the engine, with the member count each joins: those
+        /// of the palette data in the steel data folder (SteelConnectionsData.xml; an item's Members,
+        /// 2 when it gives none).
+        /// </summary>
+        public static readonly Dictionary<string, int> ConnectionTypes = PaletteTypes();
+
+        private static Dictionary<string, int> PaletteTypes()
+        {
+            Dictionary<string, int> types = new Dictionary<string, int>();
+            string file = Path.Combine(ASSettingsHandler.Instance.GetValue(ASSettingsUtils.ASSettingsPath_MachineEnvironment, "DataPath", "").ToString(), "SteelConnectionsData.xml");
+            if (!File.Exists(file))
+                return types;
+            XmlDocument palette = new XmlDocument();
+            palette.Load(file);
+            foreach (XmlElement item in palette.GetElementsByTagName("PaletteItem"))
+                if (item["Command"] != null)
+                    types[item["Command"].InnerText] = int.TryParse(item["Members"]?.InnerText, out int members) ? members : 2;
+            return types;
+        }
 
         private static bool Meet(AutoConnectionDescriptor a, AutoConnectionDescriptor b) =>
             a.Zones.Any(za => za.GeomExtents != null && b.Zones.Any(zb => zb.GeomExtents != null && za.GeomExtents.Intersects(zb.GeomExtents)));
 
-        /// <summary>The types that join this many members, when every member meets another.</summary>
+        /// <summary>The types that join this many members, when every member meets another (one member meets none).</summary>
         public static string[] ApplyFiltering(AutoConnectionDescriptor[] descriptors)
         {
-            if (descriptors.Length < 2 || descriptors.Any(d => !descriptors.Any(o => o != d && Meet(d, o))))
+            if (descriptors.Length == 0 || (descriptors.Length > 1 && descriptors.Any(d => !descriptors.Any(o => o != d && Meet(d, o)))))
                 return new string[0];
             return ConnectionTypes.Where(t => t.Value == descriptors.Length).Select(t => t.Key).ToArray();
         }

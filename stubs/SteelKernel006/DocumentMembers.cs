@@ -54,6 +54,7 @@ public static unsafe class DocumentMembers
             KernelDatabase kdb = Kdb(db.UnmanagedObject);
             if (kdb == null || !File.Exists(fileName))
                 return false;
+            KernelLinks links = new KernelLinks();
             using (BinaryReader r = new BinaryReader(File.OpenRead(fileName), System.Text.Encoding.UTF8))
             {
                 if (r.BaseStream.Length < 4)
@@ -61,7 +62,7 @@ public static unsafe class DocumentMembers
                 for (int n = r.ReadInt32(); n > 0; n--)
                 {
                     KernelObject o = new KernelObject { Handle = r.ReadInt64(), Database = kdb };
-                    KernelObjectBytes.Read(r, o);
+                    KernelObjectBytes.Read(r, o, links);
                     kdb.Objects[o.Handle] = new IntPtrBox { Pointer = (IntPtr)NativeHeap.New(o) };
                     // New objects take handles after the ones read.
                     while (KernelObject.NextHandle() < o.Handle)
@@ -69,6 +70,7 @@ public static unsafe class DocumentMembers
                     }
                 }
             }
+            links.Resolve(kdb);
             kdb.FileName = fileName;
             return true;
         }
@@ -139,22 +141,20 @@ public static unsafe class DocumentMembers
     {
         if (from == null || to == null)
             return;
+        KernelLinks links = new KernelLinks();
         foreach (KeyValuePair<long, IntPtrBox> o in from.Objects.ToList())
         {
             KernelObject source = NativeHeap.Cell<KernelObject>((void*)o.Value.Pointer);
             if (source == null || (handles != null && !handles.Contains(o.Key)))
                 continue;
-            MemoryStream ms = new MemoryStream();
-            using (BinaryWriter w = new BinaryWriter(ms, System.Text.Encoding.UTF8, true))
-                KernelObjectBytes.Write(w, source);
-            ms.Position = 0;
             KernelObject copy = new KernelObject { Database = to, Handle = newHandles ? KernelObject.NextHandle() : o.Key };
-            using (BinaryReader r = new BinaryReader(ms, System.Text.Encoding.UTF8))
-                KernelObjectBytes.Read(r, copy);
+            KernelObjectBytes.Read(KernelObjectBytes.Bytes(source), copy, links);
             if (newUids != null)
                 newUids[source.UniqueId] = copy.UniqueId = Guid.NewGuid();
             to.Objects[copy.Handle] = new IntPtrBox { Pointer = (IntPtr)NativeHeap.New(copy) };
         }
+        // The copies link to each other, and to the objects of the database they join.
+        links.Resolve(to, newUids);
     }
 
     extension(OpenDatabase db)

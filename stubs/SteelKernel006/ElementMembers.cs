@@ -173,7 +173,7 @@ public static unsafe class ElementMembers
             }
         }
 
-        public double Volume => Get(b, "Volume", 0.0);
+        public double Volume => ObjectsApiEntry.BeamVolume(P(b));
 
         public string GetName(out int popCount)
         {
@@ -181,9 +181,10 @@ public static unsafe class ElementMembers
             return Text(b, "SectionName");
         }
 
+        /// <summary>The section the beam was made with (by its name), from the profiles the kernel knows.</summary>
         public ProfileType GetProfType()
         {
-            return Get<ProfileType>(b, "ProfType", null);
+            return ProfilesManager.GetProfileType(new ProfileName(Text(b, "SectionName")));
         }
 
         /// <summary>The point of the system line nearest the point.</summary>

@@ -1,8 +1,11 @@
 // Stand-in for the steel kernel's profile catalogue: section types by name, their geometric data, and the dynamic (user-made) profiles a model carries.
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
+using System.Linq;
 using System.Text;
+using Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess;
 using Autodesk.AdvanceSteel.Geometry;
 
 namespace Autodesk.AdvanceSteel.Profiles
@@ -42,7 +45,11 @@ namespace Autodesk.AdvanceSteel.Profiles
             _data[eCommonData.kRight] = width / 2;
             _data[eCommonData.kTop] = height / 2;
             _data[eCommonData.kBottom] = height / 2;
+            Area = height * width;
         }
+
+        /// <summary>The section's area (mm2): the profile table's, or that of the height by width box.</summary>
+        internal double Area { get; set; }
 
         public string InternalName { get; }
         public eProfType Type { get; }
@@ -109,16 +116,44 @@ namespace Autodesk.AdvanceSteel.Profiles
         }
     }
 
-    /// <summary>The profiles known to the kernel: those registered, by name (an unknown name has none).</summary>
+    /// <summary>
+    /// The profiles known to the kernel, by name: those registered, and the steel sections of the
+    /// profile tables the steel database ships, by internal name ("HEA#@§@#HEA200") or by standard
+    /// name ("HEA 200"). An unknown name has none.
+    /// </summary>
     public static class ProfilesManager
     {
         private static readonly Dictionary<string, ProfileType> s_profiles = new Dictionary<string, ProfileType>();
 
         public static ProfileType GetProfileType(ProfileName name)
         {
-            if (name == null || !s_profiles.TryGetValue(name.FullName, out ProfileType profile))
+            if (name == null)
                 return null;
+            if (!s_profiles.TryGetValue(name.FullName, out ProfileType profile) && (profile = FromTables(name.FullName)) != null)
+                s_profiles[name.FullName] = profile;
             return profile;
+        }
+
+        /// <summary>The section of the profile tables with the name, under its internal name; null when none has it.</summary>
+        private static ProfileType FromTables(string name)
+        {
+            AstorProfiles tables = AstorProfiles.Instance;
+            string[] parts = name.Split(new[] { "#@§@#" }, StringSplitOptions.None);
+            DataTable classes = tables.getProfileMasterTable();
+            foreach (DataRow sectionClass in classes == null ? new DataRow[0] : classes.Select())
+            {
+                string classKey = sectionClass["TypeNameText"].ToString(), table = sectionClass["TableName"].ToString();
+                if (parts.Length == 2 && classKey != parts[0])
+                    continue;
+                DataRow row = parts.Length == 2 ? tables.getSectionRowByKey(table, parts[1])
+                    : tables.getSectionsTable(table)?.Select("StandardName = '" + name.Replace("'", "''") + "'").FirstOrDefault();
+                if (row != null)
+                    return new ProfileType(classKey + "#@§@#" + row["SectionName"], ProfileType.eProfType.ASStandardProf, Convert.ToDouble(row["h = Height"]), Convert.ToDouble(row["b = Width"]))
+                    {
+                        Area = Convert.ToDouble(row["A = Sectional Area"]),
+                    };
+            }
+            return null;
         }
 
         public static void Register(ProfileType profile) => RegisterDynamic(profile);

@@ -40,14 +40,11 @@ namespace Autodesk.AdvanceSteel.ASRealDWGLoader
     /// </summary>
     public class ASRealDWGEnabler
     {
-        /// <summary>Each object of a database by handle: its pointer and its bytes.</summary>
-        private sealed class State : Dictionary<long, KeyValuePair<IntPtr, byte[]>> { }
-
         private sealed class Steps
         {
-            public readonly Stack<State> Starts = new Stack<State>();
-            public readonly Stack<KeyValuePair<State, State>> Undo = new Stack<KeyValuePair<State, State>>();
-            public readonly Stack<KeyValuePair<State, State>> Redo = new Stack<KeyValuePair<State, State>>();
+            public readonly Stack<KernelState> Starts = new Stack<KernelState>();
+            public readonly Stack<KeyValuePair<KernelState, KernelState>> Undo = new Stack<KeyValuePair<KernelState, KernelState>>();
+            public readonly Stack<KeyValuePair<KernelState, KernelState>> Redo = new Stack<KeyValuePair<KernelState, KernelState>>();
         }
 
         // By the database's unmanaged object: each CADDatabase read is a new wrapper of it.
@@ -84,7 +81,7 @@ namespace Autodesk.AdvanceSteel.ASRealDWGLoader
             if (!EnableUndo(db) || _steps[db.UnmanagedObject].Starts.Count == 0)
                 return false;
             Steps steps = _steps[db.UnmanagedObject];
-            steps.Undo.Push(new KeyValuePair<State, State>(steps.Starts.Pop(), Snapshot(db)));
+            steps.Undo.Push(new KeyValuePair<KernelState, KernelState>(steps.Starts.Pop(), Snapshot(db)));
             steps.Redo.Clear();
             return true;
         }
@@ -96,7 +93,7 @@ namespace Autodesk.AdvanceSteel.ASRealDWGLoader
                 return false;
             for (int i = 0; i < steps; ++i)
             {
-                KeyValuePair<State, State> step = s.Undo.Pop();
+                KeyValuePair<KernelState, KernelState> step = s.Undo.Pop();
                 Restore(db, step.Key);
                 s.Redo.Push(step);
             }
@@ -110,56 +107,21 @@ namespace Autodesk.AdvanceSteel.ASRealDWGLoader
                 return false;
             for (int i = 0; i < steps; ++i)
             {
-                KeyValuePair<State, State> step = s.Redo.Pop();
+                KeyValuePair<KernelState, KernelState> step = s.Redo.Pop();
                 Restore(db, step.Value);
                 s.Undo.Push(step);
             }
             return true;
         }
 
-        private static unsafe State Snapshot(Database db)
+        private static unsafe KernelState Snapshot(Database db)
         {
-            State state = new State();
-            KernelDatabase kdb = NativeHeap.Cell<KernelDatabase>((void*)db.UnmanagedObject);
-            if (kdb == null)
-                return state;
-            foreach (KeyValuePair<long, IntPtrBox> o in kdb.Objects)
-            {
-                KernelObject ko = NativeHeap.Cell<KernelObject>((void*)o.Value.Pointer);
-                if (ko == null)
-                    continue;
-                System.IO.MemoryStream ms = new System.IO.MemoryStream();
-                using (System.IO.BinaryWriter w = new System.IO.BinaryWriter(ms, System.Text.Encoding.UTF8))
-                    KernelObjectBytes.Write(w, ko);
-                state[o.Key] = new KeyValuePair<IntPtr, byte[]>(o.Value.Pointer, ms.ToArray());
-            }
-            return state;
+            return KernelState.Of(NativeHeap.Cell<KernelDatabase>((void*)db.UnmanagedObject));
         }
 
-        /// <summary>The database's objects become those of the state: objects made since leave it, erased ones come back.</summary>
-        private static unsafe void Restore(Database db, State state)
+        private static unsafe void Restore(Database db, KernelState state)
         {
-            KernelDatabase kdb = NativeHeap.Cell<KernelDatabase>((void*)db.UnmanagedObject);
-            if (kdb == null)
-                return;
-            foreach (KeyValuePair<long, IntPtrBox> o in new List<KeyValuePair<long, IntPtrBox>>(kdb.Objects))
-                if (!state.ContainsKey(o.Key))
-                    ObjectsApiEntry.FilerObjectDelFromDb((ASObjectsAPI.FilerObject*)o.Value.Pointer);
-            foreach (KeyValuePair<long, KeyValuePair<IntPtr, byte[]>> o in state)
-            {
-                IntPtr pointer = o.Value.Key;
-                KernelObject ko = NativeHeap.Cell<KernelObject>((void*)pointer);
-                if (ko == null)
-                {
-                    ko = new KernelObject();
-                    pointer = (IntPtr)NativeHeap.New(ko);
-                }
-                using (System.IO.BinaryReader r = new System.IO.BinaryReader(new System.IO.MemoryStream(o.Value.Value), System.Text.Encoding.UTF8))
-                    KernelObjectBytes.Read(r, ko);
-                ko.Handle = o.Key;
-                ko.Database = kdb;
-                kdb.Objects[o.Key] = new IntPtrBox { Pointer = pointer };
-            }
+            state.RestoreTo(NativeHeap.Cell<KernelDatabase>((void*)db.UnmanagedObject));
         }
     }
 }

@@ -165,18 +165,12 @@ namespace Tests.SteelUpdater
                 beam.WriteToDb();
                 transaction.Commit();
             }
-            Element beamElement;
-            using (var transaction = new Autodesk.Revit.DB.Transaction(doc, "Beam"))
-            {
-                transaction.Start();
-                beamElement = doc.AddElement(new Element());
-                SteelElementProperties.AddToElement(beamElement, beam.GetUniqueId(), false);
-                transaction.Commit();
-            }
+            // The add-in gave the beam its host element as the transaction ended.
+            ElementId beamElement = SteelElementProperties.GetRevitId(doc, beam.GetUniqueId());
 
             // As the callback announces a connection it creates on the beam.
             SteelModelDynamicUpdater.FabricationElementWillBeCreated(doc, GeomObjectType.GEOM_JOINT, new[] { beam.GetUniqueId() });
-            Assert.Equal(new[] { beamElement.Id }, ElementsToCheckout(doc));
+            Assert.Equal(new[] { beamElement }, ElementsToCheckout(doc));
             Assert.Empty(Assertions());
         }
 

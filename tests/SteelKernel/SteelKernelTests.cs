@@ -1,0 +1,233 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Autodesk.AdvanceSteel.Connection;
+using Autodesk.AdvanceSteel.DocumentManagement;
+using Autodesk.AdvanceSteel.Geometry;
+using Autodesk.AdvanceSteel.Modelling;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Steel;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.UI;
+using RvtDwgAddon;
+using Xunit;
+using AsDocument = Autodesk.AdvanceSteel.DocumentManagement.Document;
+using Document = Autodesk.Revit.DB.Document;
+using Line = Autodesk.Revit.DB.Line;
+using SteelModelManager = RvtDwgAddon.SteelModelManager;
+
+namespace Tests.SteelKernel
+{
+    /// <summary>
+    /// What the steel add-in keeps in the steel model, through the kernel: sketched elements' values,
+    /// and all that an object holds across save and reopen, undo and an aborted transaction.
+    /// </summary>
+    [Collection("Steel kernel")]
+    public class SteelKernelTests : IDisposable
+    {
+        private const double MMPerFoot = 304.8;
+
+        private readonly UIApplication _host = new UIApplication(new ControlledApplication("2022", LanguageType.English_USA));
+        private readonly Main _addIn = new Main();
+        private readonly AsDocument _session = DocumentManager.GetCurrentDocument();
+        private readonly Autodesk.AdvanceSteel.CADLink.Database.Database _sessionDb = DocumentManager.GetCurrentDocument().CurrentCADDatabase;
+        private readonly Document _doc;
+
+        public SteelKernelTests()
+        {
+            Assert.Equal(ExternalDBApplicationResult.Succeeded, _addIn.OnStartup(_host.ControlledApplication));
+            _doc = _host.NewDocument().Document;
+        }
+
+        public void Dispose()
+        {
+            if (_host.ActiveUIDocument != null)
+                _host.CloseDocument();
+            _addIn.OnShutdown(_host.ControlledApplication);
+            DocumentManager.SetCurrentDocument(_session);
+            _session.CurrentCADDatabase = _sessionDb;
+        }
+
+        /// <summary>The callback the add-in registered with the host (the host's sketch calls it).</summary>
+        private static ISteelModelCallback Callback
+        {
+            get
+            {
+                var steelHost = Autodesk.Revit.DB.Steel.SteelModelManager.GetInstance();
+                return (ISteelModelCallback)steelHost.GetType().GetProperty("Callback", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(steelHost);
+            }
+        }
+
+        /// <summary>A length by width rectangle (millimetres) from the corner given, in the XY plane.</summary>
+        private static CurveLoop Rectangle(double x, double y, double length, double width)
+        {
+            var corners = new[] { new XYZ(x, y, 0), new XYZ(x + length, y, 0), new XYZ(x + length, y + width, 0), new XYZ(x, y + width, 0) }.Select(c => c / MMPerFoot).ToArray();
+            return CurveLoop.Create(corners.Select((c, i) => (Curve)Line.CreateBound(c, corners[(i + 1) % 4])).ToList());
+        }
+
+        /// <summary>What the host does when the user sketches a steel element: its element, then the callback with its contour and parent.</summary>
+        private ElementId Sketch(GeomObjectType type, CurveLoop contour, Element parent = null)
+        {
+            using (var transaction = new Transaction(_doc, "Sketch"))
+            {
+                transaction.Start();
+                ElementId id = type == GeomObjectType.GEOM_NOTCH ? ElementId.InvalidElementId : SteelProxyElement.Create(_doc, type).Id;
+                var parents = parent == null ? new List<Reference>() : new List<Reference> { new Reference(parent) };
+                Assert.True(Callback.CreateExternalElement(_doc, id, type, new List<CurveLoop> { contour }, parents, XYZ.BasisZ, out int key));
+                transaction.Commit();
+                return id;
+            }
+        }
+
+        private T Steel<T>(Document doc, ElementId id) where T : class =>
+            Assert.IsAssignableFrom<T>(SteelModelManager.Instance.GetASObject(doc, SteelElementProperties.GetExternalId(doc, id)));
+
+        [Fact]
+        public void SketchedPlate_HasTheModelsDefaultThickness_AndItsWeightInSteel()
+        {
+            ElementId id = Sketch(GeomObjectType.GEOM_BODY, Rectangle(0, 0, 400, 300));
+
+            using (new FabricationReadOnlyTransaction(_doc))
+            {
+                Plate plate = Steel<Plate>(_doc, id);
+                Assert.Equal(20, plate.Thickness);
+                Assert.Equal(18.84, plate.GetStandardWeight(), 9);
+            }
+            Element element = _doc.GetElement(id);
+            Assert.Equal(400 * 300 * 20 / Math.Pow(MMPerFoot, 3), Assert.IsType<Solid>(Assert.Single(element.get_Geometry(new Options()))).Volume, 9);
+        }
+
+        [Fact]
+        public void BeamMadeWithASectionName_HasThatSection_ItsVolumeAndWeight()
+        {
+            using (var transaction = new FabricationTransaction(_doc, false, "Beam", true))
+            {
+                var beam = new StraightBeam("HEA 200", new Point3d(0, 0, 0), new Point3d(4000, 0, 0), Vector3d.kZAxis);
+                beam.WriteToDb();
+                Assert.Equal(190, beam.GetProfType().GetGeometricalData(Autodesk.AdvanceSteel.Profiles.ProfileType.eCommonData.kHeight));
+                Assert.Equal(5383 * 4000.0, beam.Volume, 6);
+                Assert.Equal(5383 * 4000.0 * 7.85e-6, beam.GetStandardWeight(), 9);
+                transaction.Commit();
+            }
+        }
+
+        [Fact]
+        public void PatternsSketchedOnAPlate_KeepTheirBoltsAndHolesAcrossSaveAndReopen()
+        {
+            ElementId plateId = Sketch(GeomObjectType.GEOM_BODY, Rectangle(0, 0, 400, 300));
+            ElementId boltsId = Sketch(GeomObjectType.GEOM_PARAMETRIC, Rectangle(50, 50, 200, 100), _doc.GetElement(plateId));
+            Sketch(GeomObjectType.GEOM_NOTCH, Rectangle(100, 100, 200, 100), _doc.GetElement(plateId));
+
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rvt");
+            try
+            {
+                foreach (bool reopened in new[] { false, true })
+                {
+                    Document doc = _doc;
+                    if (reopened)
+                    {
+                        _host.SaveActiveDocument(path);
+                        _host.CloseDocument();
+                        doc = _host.OpenDocument(path).Document;
+                    }
+                    using (new FabricationReadOnlyTransaction(doc))
+                    {
+                        ScrewBoltPattern bolts = Steel<ScrewBoltPattern>(doc, boltsId);
+                        Assert.Equal(4, bolts.NumberOfScrews);
+                        Assert.Equal(ScrewBoltPattern.eScrewBoltType.kRectangularNoAngle, bolts.ScrewBoltType);
+                        Plate plate = Steel<Plate>(doc, plateId);
+                        var holes = Assert.IsAssignableFrom<ConnectionHoleFeature>(Autodesk.AdvanceSteel.CADAccess.DatabaseManager.Open(Assert.Single(plate.GetFeatures())));
+                        Assert.Equal(4, holes.Arranger.NumberOfElements);
+                        Assert.Equal(24, holes.Hole.Diameter);
+                        Assert.Equal(20, plate.Thickness);
+                    }
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        /// <summary>A steel beam of the document, made in a host transaction of its own.</summary>
+        private StraightBeam NewBeam()
+        {
+            using (var hostTransaction = new Transaction(_doc, "Beam"))
+            {
+                hostTransaction.Start();
+                StraightBeam beam;
+                using (var transaction = new FabricationTransaction(_doc, false, "Beam", true))
+                {
+                    beam = new StraightBeam("HEA 200", new Point3d(0, 0, 0), new Point3d(4000, 0, 0), Vector3d.kZAxis);
+                    beam.WriteToDb();
+                    transaction.Commit();
+                }
+                hostTransaction.Commit();
+                return beam;
+            }
+        }
+
+        [Fact]
+        public void UndoneStep_TakesTheValuesAndFeaturesItAdded_AndAnAbortedTransactionTheValuesItChanged()
+        {
+            StraightBeam beam = NewBeam();
+            using (var hostTransaction = new Transaction(_doc, "Coating"))
+            {
+                hostTransaction.Start();
+                using (var transaction = new FabricationTransaction(_doc, false, "Coating", true))
+                {
+                    beam.Coating = "Zinc";
+                    beam.AddFeature(new BeamShortening(Beam.eEnd.kEnd, 150));
+                    transaction.Commit();
+                }
+                hostTransaction.Commit();
+            }
+            Assert.Equal(3850, beam.GetLength(Autodesk.AdvanceSteel.Modeler.BodyContext.eBodyContext.kDetailed), 9);
+
+            using (var transaction = new FabricationTransaction(_doc, false, "Cancelled", true))
+            {
+                beam.Coating = "Paint";
+                beam.SetSysEnd(new Point3d(5000, 0, 0));
+            }
+            Assert.Equal("Zinc", beam.Coating);
+            Assert.Equal(3850, beam.GetLength(Autodesk.AdvanceSteel.Modeler.BodyContext.eBodyContext.kDetailed), 9);
+
+            Assert.True(_host.Undo());
+            Assert.Equal(string.Empty, beam.Coating);
+            Assert.Empty(beam.GetFeatures());
+            Assert.Equal(4000, beam.GetLength(Autodesk.AdvanceSteel.Modeler.BodyContext.eBodyContext.kDetailed), 9);
+        }
+
+        [Fact]
+        public void ConnectionBetweenMembers_IsOfferedTheTypesThatJoinTwoMembers()
+        {
+            var members = new List<ElementId>();
+            using (var transaction = new Transaction(_doc, "Members"))
+            {
+                transaction.Start();
+                foreach (var ends in new[] { new[] { new XYZ(0, 0, 0), new XYZ(0, 0, 3000) }, new[] { new XYZ(0, 0, 3000), new XYZ(5000, 0, 3000) } })
+                {
+                    Guid uid;
+                    using (var steel = new FabricationTransaction(_doc, false, "Beam", true))
+                    {
+                        var beam = new StraightBeam("HEA 200", new Point3d(ends[0].X, ends[0].Y, ends[0].Z), new Point3d(ends[1].X, ends[1].Y, ends[1].Z), Vector3d.kXAxis);
+                        beam.WriteToDb();
+                        uid = beam.GetUniqueId();
+                        steel.Commit();
+                    }
+                    FamilyInstance member = _doc.Create.NewFamilyInstance(Line.CreateBound(ends[0] / MMPerFoot, ends[1] / MMPerFoot), new FamilySymbol { FamilyName = "HEA", Name = "HEA200" }, null, StructuralType.Beam);
+                    SteelElementProperties.AddToElement(member, uid, false);
+                    members.Add(member.Id);
+                }
+                var type = StructuralConnectionHandlerType.Create(_doc, "endplate", Guid.NewGuid(), "endplate", new ElementId(BuiltInCategory.OST_StructConnections));
+                members.Add(StructuralConnectionHandler.Create(_doc, members.ToList(), type.Id).Id);
+                transaction.Commit();
+            }
+
+            Assert.Equal(new[] { "End plate" }, _host.GetConnectionTypes(members.Last()).Select(t => t.Name));
+        }
+    }
+}
