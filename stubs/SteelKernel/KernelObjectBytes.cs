@@ -198,21 +198,29 @@ internal static unsafe class KernelObjectBytes
         }
     }
 
+    // The objects of no database being written whole, so that one that holds its holder is written once.
+    [ThreadStatic]
+    private static HashSet<KernelObject> writing;
+
     /// <summary>An object of a database as a link; an object of none, and cells, whole.</summary>
     private static void WritePointer(BinaryWriter w, IntPtr p)
     {
         object cell = NativeHeap.Cell((void*)p);
         KernelObject o = cell as KernelObject;
+        if (writing == null)
+            writing = new HashSet<KernelObject>();
         if (o != null && o.Handle != 0)
         {
             w.Write((byte)Tag.Link);
             w.Write(o.Handle);
             w.Write(o.UniqueId.ToByteArray());
         }
-        else if (o != null || cell is ArrangerCell || cell is PolylineCell || cell is CurveCell)
+        else if ((o != null && writing.Add(o)) || cell is ArrangerCell || cell is PolylineCell || cell is CurveCell)
         {
             w.Write((byte)Tag.PointerTo);
             WriteValue(w, cell);
+            if (o != null)
+                writing.Remove(o);
         }
         else
         {
