@@ -86,31 +86,39 @@ namespace Tests.SteelKernel
             Assert.IsAssignableFrom<T>(SteelModelManager.Instance.GetASObject(doc, SteelElementProperties.GetExternalId(doc, id)));
 
         [Fact]
-        public void SketchedPlate_HasTheModelsDefaultThickness_AndItsWeightInSteel()
+        public void SketchedPlate_HasTheModelsDefaultThickness_AndWeighsAsTheSteelOfItsMaterial()
         {
+            using (var transaction = new Transaction(_doc, "Material"))
+            {
+                transaction.Start();
+                var asset = _doc.AddElement(new PropertySetElement());
+                asset.GetStructuralAsset().Density = UnitUtils.ConvertToInternalUnits(7850, DisplayUnitType.DUT_KILOGRAMS_PER_CUBIC_METER);
+                _doc.AddElement(new Material { Name = "Steel S235", StructuralAssetId = asset.Id });
+                transaction.Commit();
+            }
             ElementId id = Sketch(GeomObjectType.GEOM_BODY, Rectangle(0, 0, 400, 300));
 
             using (new FabricationReadOnlyTransaction(_doc))
-            {
-                Plate plate = Steel<Plate>(_doc, id);
-                Assert.Equal(20, plate.Thickness);
-                Assert.Equal(18.84, plate.GetStandardWeight(), 9);
-            }
+                Assert.Equal(20, Steel<Plate>(_doc, id).Thickness);
             Element element = _doc.GetElement(id);
             Assert.Equal(400 * 300 * 20 / Math.Pow(MMPerFoot, 3), Assert.IsType<Solid>(Assert.Single(element.get_Geometry(new Options()))).Volume, 9);
+            Assert.Equal(18.84, UnitUtils.ConvertFromInternalUnits(element.get_Parameter(BuiltInParameter.STEEL_ELEM_PLATE_WEIGHT).AsDouble(), DisplayUnitType.DUT_KILOGRAMS_MASS), 9);
         }
 
         [Fact]
-        public void BeamMadeWithASectionName_HasThatSection_ItsVolumeAndWeight()
+        public void BeamMadeWithASectionName_HasThatSection_ItsVolumeAndWeight_AndHolesThroughIt()
         {
-            using (var transaction = new FabricationTransaction(_doc, false, "Beam", true))
+            StraightBeam beam = NewBeam();
+            Element element = _doc.GetElement(SteelElementProperties.GetRevitId(_doc, beam.GetUniqueId()));
+            Sketch(GeomObjectType.GEOM_NOTCH, Rectangle(1000, -50, 200, 100), element);
+
+            ISteelElement proxy = SteelModelManager.Instance.ExtModelCallback.GetObject(_doc, beam.GetUniqueId());
+            Assert.Equal(5383 * 4000 / Math.Pow(MMPerFoot, 3), Assert.IsType<DoubleParameterValue>(proxy.GetParameterValue(new ElementId(BuiltInParameter.STEEL_ELEM_BEAM_VOLUME))).Value, 9);
+            using (new FabricationReadOnlyTransaction(_doc))
             {
-                var beam = new StraightBeam("HEA 200", new Point3d(0, 0, 0), new Point3d(4000, 0, 0), Vector3d.kZAxis);
-                beam.WriteToDb();
-                Assert.Equal(190, beam.GetProfType().GetGeometricalData(Autodesk.AdvanceSteel.Profiles.ProfileType.eCommonData.kHeight));
-                Assert.Equal(5383 * 4000.0, beam.Volume, 6);
-                Assert.Equal(5383 * 4000.0 * 7.85e-6, beam.GetStandardWeight(), 9);
-                transaction.Commit();
+                Assert.Equal(5383 * 4000 * 7.85e-6, beam.GetStandardWeight(), 9);
+                var holes = Assert.IsAssignableFrom<ConnectionHoleFeature>(Autodesk.AdvanceSteel.CADAccess.DatabaseManager.Open(Assert.Single(beam.GetFeatures())));
+                Assert.Equal(190, holes.Depth);
             }
         }
 
