@@ -128,6 +128,7 @@ namespace Tests.SteelKernel
             ElementId plateId = Sketch(GeomObjectType.GEOM_BODY, Rectangle(0, 0, 400, 300));
             ElementId boltsId = Sketch(GeomObjectType.GEOM_PARAMETRIC, Rectangle(50, 50, 200, 100), _doc.GetElement(plateId));
             Sketch(GeomObjectType.GEOM_NOTCH, Rectangle(100, 100, 200, 100), _doc.GetElement(plateId));
+            ElementId anchorsId = Sketch(GeomObjectType.GEOM_ANCHORPATTERN, Rectangle(20, 20, 360, 260), _doc.GetElement(plateId));
 
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rvt");
             try
@@ -146,6 +147,9 @@ namespace Tests.SteelKernel
                         ScrewBoltPattern bolts = Steel<ScrewBoltPattern>(doc, boltsId);
                         Assert.Equal(4, bolts.NumberOfScrews);
                         Assert.Equal(ScrewBoltPattern.eScrewBoltType.kRectangularNoAngle, bolts.ScrewBoltType);
+                        AnchorPattern anchors = Steel<AnchorPattern>(doc, anchorsId);
+                        Assert.Equal(ScrewBoltPattern.eScrewBoltType.kAnchor, anchors.ScrewBoltType);
+                        Assert.Equal(4, anchors.NumberOfScrews);
                         Plate plate = Steel<Plate>(doc, plateId);
                         var holes = Assert.IsAssignableFrom<ConnectionHoleFeature>(Autodesk.AdvanceSteel.CADAccess.DatabaseManager.Open(Assert.Single(plate.GetFeatures())));
                         Assert.Equal(4, holes.Arranger.NumberOfElements);
