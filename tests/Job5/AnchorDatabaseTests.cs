@@ -49,21 +49,30 @@ namespace Tests.Job5
             new AnchorDefinition { ID = id, AnchorID = anchorId, Length = 260, PartName = articleNumber };
 
         [Fact]
-        public async Task UpdateAnchorDatabase_WritesTheDownloadedAnchors_AndTheCatalogReadsThem()
+        public async Task UpdateAnchorDatabase_AddsTheDownloadedAnchors_KeepsTheShippedOnes_AndTheCatalogReadsThem()
         {
             var updater = Updater(new AuthenticationService { Data = await ServerJobsTests.SignIn() });
             updater.SetDBPath("2022", "en-GB", true);
+            Func<string, int> count = table => updater.ReadAstorAnchor(table, "OwnerText", new List<string> { "Steel", AnchorUpdater.Owner }).Rows.Count;
 
             Assert.True(await updater.UpdateAstorBase(string.Empty, 2));
 
+            // The database's own anchor and its definition stay, beside the 6 downloaded.
+            var shipped = updater.ReadAstorAnchor("AnchorsName", "ID", "1").Rows[0];
+            Assert.Equal(("HAS", "Steel"), ((string)shipped["Standard"], (string)shipped["OwnerText"]));
+            Assert.Equal(1, updater.ReadAstorAnchor("AnchorsDefinition", "PartName", "HAS M20x300").Rows.Count);
+            Assert.Equal((7, 7), (count("AnchorsName"), count("AnchorsDefinition")));
+            // A second update writes over its own rows.
+            Assert.True(await updater.UpdateAstorBase(string.Empty, 2));
+            Assert.Equal((7, 7), (count("AnchorsName"), count("AnchorsDefinition")));
+
             var catalog = new AnchorManager("2022", "en-GB");
             var anchor = catalog.FindAnchorRow(new List<string> { "100104" }, 4);
-            Assert.Equal(4, anchor["FastenerId"]);
-            var fastener = catalog.FindAnchorRowById(4);
+            var fastener = catalog.FindAnchorRowById((int)anchor["FastenerId"]);
             Assert.Equal(("Threaded anchor rod", "Steel 5.8, galvanised", "DIN 934 M20"), ((string)fastener["Standard"], (string)fastener["Grade"], (string)fastener["DIN1"]));
             Assert.True(catalog.CheckStandard("Wedge anchor"));
             // Family 2 is not sold in the United Kingdom.
-            Assert.Null(catalog.FindAnchorRowById(5));
+            Assert.Null(catalog.FindAnchorRow(new List<string> { "100202" }, 5));
             Assert.EndsWith(Path.Combine("TechnicalDatabse 2022", "English"), updater.DBPath);
         }
 
@@ -88,7 +97,6 @@ namespace Tests.Job5
             var standards = updater.ReadAstorAnchor("AnchorsStandard", "Key", "O'Brien");
             Assert.Equal("second", standards.Rows.Cast<System.Data.DataRow>().Single()["RunName"]);
             Assert.Equal(DBNull.Value, updater.ReadAstorAnchor("AnchorsDefinition", "ID", "900").Rows[0]["TopDistance"]);
-            Assert.Equal(90, updater.ReadIdMappings().AnchorNameMapping[900]);
         }
 
         [Fact]

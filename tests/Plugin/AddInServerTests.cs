@@ -1,10 +1,16 @@
 using System;
+using System.Collections.Concurrent;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
+using System.Text;
 using System.Threading.Tasks;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.UI;
+using Newtonsoft.Json;
+using Plugins.Common.Enums;
 using Plugins.Common.Interfaces.Services;
+using Plugins.Common.Models;
 using Revit.Plugin;
 using PelnoDor.Controller;
 using Plugins.Common;
@@ -59,6 +65,65 @@ namespace Tests.Plugin
             var model = await controller.FillPelnoDor(1);
             Assert.Null(model.Country);
             Assert.Empty(model.Fasteners);
+        }
+
+        /// <summary>What the login screen does: the token, then the ribbon's user.</summary>
+        private static async Task Login()
+        {
+            var authentication = IoC.Get<IAuthenticationService>();
+            authentication.Data = await ServerJobsTests.SignIn();
+            PluginBootstrap.StateController.SetActiveUser(authentication.Data.Username);
+        }
+
+        [Fact]
+        public async Task SecondLogin_ThePaneHearsNewDesignsAgain()
+        {
+            var host = new UIApplication(new ControlledApplication("2022", LanguageType.English_USA));
+            new Startup().OnStartup(new UIControlledApplication(host));
+            ApplicationSettings.PluginAssemblyLocation = fixture.Settings;
+            var notifications = IoC.Get<INotificationService>();
+            var heard = new ConcurrentQueue<DocumentModel>();
+            // The pane's screen (WPF, not made here) listens from its first showing on.
+            notifications.NewProfisEngineerFileEvent += (o, e) => heard.Enqueue(e.Document);
+            var pane = host.GetDockablePane(new DockablePaneId(Guid.Parse(PluginLanguageConstants.DockablePaneGUIDConstant)));
+            try
+            {
+                await Login();
+                host.PressButton("Available designs", out _);
+                await Until(() => notifications.State == NotificationConnectionState.Connected);
+                pane.Hide();
+                Assert.Equal(Result.Succeeded, host.PressButton("Logout", out _));
+                await Until(() => notifications.State == NotificationConnectionState.Closed);
+
+                await Login();
+                Assert.Equal(Result.Succeeded, host.PressButton("Available designs", out _));
+
+                // The subscription follows the connection: a design is added until one is heard.
+                var data = IoC.Get<IAuthenticationService>().Data;
+                await Until(() => notifications.State == NotificationConnectionState.Connected);
+                using (var client = new HttpClient())
+                {
+                    client.DefaultRequestHeaders.Add("Authorization", "Bearer " + data.AccessToken);
+                    var design = JsonConvert.SerializeObject(new DocumentModel { DocumentName = "After the second login", IntegrationType = DocumentIntegrationType.ProfisEngineer, Content = Convert.ToBase64String(new byte[1]) });
+                    await Until(() => !heard.IsEmpty, async () => await client.PostAsync($"{ApplicationSettings.IntegrationServiceServerUrl}api/document/Revit/addDocument", new StringContent(design, Encoding.UTF8, "application/json")));
+                }
+                Assert.Equal("After the second login", heard.First().DocumentName);
+            }
+            finally
+            {
+                pane.Hide();
+                await notifications.CloseConnection();
+            }
+        }
+
+        private static async Task Until(Func<bool> done, Func<Task> step = null)
+        {
+            for (var i = 0; i < 50 && !done(); i++)
+            {
+                if (step != null) await step();
+                await Task.Delay(200);
+            }
+            Assert.True(done());
         }
 
         [Fact]

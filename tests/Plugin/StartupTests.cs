@@ -52,17 +52,20 @@ namespace Tests.Plugin
             Assert.Equal(new[] { true, true, true }, buttons.Select(b => b.Enabled));
             Assert.Equal("Username anna", Items(host, 1)[0].ItemText);
 
-            PluginStateController.AvailableDesignsWindowOpen = true;
+            // The designs pane, shown by its button, keeps logout and the list disabled until the
+            // user closes it (its content is WPF: the host shows it empty here).
+            Assert.Equal(Result.Succeeded, host.PressButton("Available designs", out _));
+            var pane = host.GetDockablePane(new DockablePaneId(Guid.Parse(PluginLanguageConstants.DockablePaneGUIDConstant)));
             try
             {
-                PluginBootstrap.StateController.Update();
+                Assert.True(pane.IsShown());
                 Assert.Equal(new[] { false, false, true }, buttons.Select(b => b.Enabled));
             }
             finally
             {
-                PluginStateController.AvailableDesignsWindowOpen = false;
+                pane.Hide();
             }
-            PluginBootstrap.StateController.Update();
+            Assert.Equal(new[] { true, true, true }, buttons.Select(b => b.Enabled));
 
             // The same button now logs out.
             Assert.Equal(Result.Succeeded, host.PressButton("Logout", out _));

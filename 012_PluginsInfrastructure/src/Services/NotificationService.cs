@@ -25,9 +25,9 @@ namespace Plugins.Infrastructure.Services
         {
             get
             {
-                // No connection yet reports as Closed, which is what the designs screen waits for
-                // before it connects. Any other state than Connected, including connecting and
-                // reconnecting, reports as Disconnected.
+                // No connection (none yet, or the last one closed) reports as Closed, which is what
+                // the designs screen and pane wait for before they connect. Any other state than
+                // Connected, including connecting and reconnecting, reports as Disconnected.
                 if (Connection is null)
                 {
                     return NotificationConnectionState.Closed;
@@ -96,7 +96,10 @@ namespace Plugins.Infrastructure.Services
                 return;
             }
 
-            await Connection.StopAsync();
+            // Dropped as it stops: Closed again, so that the pane connects anew after the next login.
+            var connection = Connection;
+            Connection = null;
+            await connection.StopAsync();
         }
 
         private void BuildConnection()

@@ -132,6 +132,12 @@ namespace Autodesk.Revit.UI
             remove { Application.ViewActivated -= value; }
         }
 
+        public event EventHandler<DockableFrameVisibilityChangedEventArgs> DockableFrameVisibilityChanged
+        {
+            add { DockablePane.VisibilityChanged += value; }
+            remove { DockablePane.VisibilityChanged -= value; }
+        }
+
         public void CreateRibbonTab(string tabName)
         {
             if (string.IsNullOrEmpty(tabName)) throw new ArgumentNullException(nameof(tabName));

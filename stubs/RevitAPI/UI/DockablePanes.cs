@@ -1,6 +1,8 @@
-// Stand-in for the host's dockable panes: registered once by id; the provider's setup runs when the host first shows the pane.
+// Stand-in for the host's dockable panes: registered once by id; the provider's setup runs when the host first shows the pane;
+// showing and hiding a pane are reported to the add-ins.
 using System;
 using System.Collections.Generic;
+using Autodesk.Revit.UI.Events;
 
 namespace Autodesk.Revit.UI
 {
@@ -61,6 +63,9 @@ namespace Autodesk.Revit.UI
         private readonly string _title;
         public DockablePaneId Id { get; }
 
+        /// <summary>A pane shown or hidden, for every add-in (the panes are the host's, as their registry is).</summary>
+        internal static event EventHandler<DockableFrameVisibilityChangedEventArgs> VisibilityChanged;
+
         public static bool PaneIsRegistered(DockablePaneId id) { lock (Panes) { return Panes.ContainsKey(id); } }
         public static bool PaneExists(DockablePaneId id) => PaneIsRegistered(id);
 
@@ -94,22 +99,42 @@ namespace Autodesk.Revit.UI
                 try
                 {
                     _provider.SetupDockablePane(data);
+                    _data = data;
                 }
                 catch (Exception e)
                 {
-                    Console.WriteLine($"[host] dockable pane '{_title}' can't be shown: {e.GetType().Name}: {e.Message}");
-                    return;
+                    // The frame shows empty (as where the WPF types are missing); the next showing tries again.
+                    Console.WriteLine($"[host] dockable pane '{_title}' has no content: {e.GetType().Name}: {e.Message}");
                 }
-                _data = data;
             }
+            if (_shown) return;
             _shown = true;
             Console.WriteLine($"[host] dockable pane shown: {_title}");
+            VisibilityChanged?.Invoke(this, new DockableFrameVisibilityChangedEventArgs(Id, true));
         }
 
+        /// <summary>Hides the pane, as the host does when an add-in asks or the user closes it.</summary>
         public void Hide()
         {
-            if (_shown) Console.WriteLine($"[host] dockable pane hidden: {_title}");
+            if (!_shown) return;
             _shown = false;
+            Console.WriteLine($"[host] dockable pane hidden: {_title}");
+            VisibilityChanged?.Invoke(this, new DockableFrameVisibilityChangedEventArgs(Id, false));
         }
+    }
+}
+
+namespace Autodesk.Revit.UI.Events
+{
+    public partial class DockableFrameVisibilityChangedEventArgs : EventArgs
+    {
+        internal DockableFrameVisibilityChangedEventArgs(DockablePaneId paneId, bool shown)
+        {
+            PaneId = paneId;
+            DockableFrameShown = shown;
+        }
+
+        public DockablePaneId PaneId { get; }
+        public bool DockableFrameShown { get; }
     }
 }

@@ -18,7 +18,8 @@ namespace PelnoDor.Controller
     /// <summary>
     /// Base of the technical-data download: the signed-in user and the HTTP client that sends
     /// their token. It writes the downloaded anchors into the steel database's anchor tables
-    /// (AnchorsStandard, AnchorsName, AnchorsDefinition, Authors) and reads them back.
+    /// (AnchorsStandard, AnchorsName, AnchorsDefinition, Authors), under IDs of the database's
+    /// own that AnchorsMapping keeps, and reads them back.
     /// </summary>
     public abstract class AnchorUpdater : IAnchorUpdater
     {
@@ -73,6 +74,11 @@ namespace PelnoDor.Controller
             {
                 _connection = _dbFile != null ? _database.CreateConnection(_dbFile) : _database.CreateConnection(eDatabase.A360);
                 _connection.Open();
+                // Which row each of the server's anchors and definitions was written to (see LocalId).
+                using (DbCommand command = _database.CreateCommand("CREATE TABLE IF NOT EXISTS [AnchorsMapping] ([TableName] TEXT, [ServerID] INT, [ID] INT, PRIMARY KEY ([TableName], [ServerID]))", _connection))
+                {
+                    command.ExecuteNonQuery();
+                }
             }
 
             return _connection;
@@ -97,8 +103,18 @@ namespace PelnoDor.Controller
 
                 model.AnchorAuthors.ForEach(a => UpsertAnchors(a, "Authors"));
                 model.AnchorStandard.ForEach(a => UpsertAnchors(a, "AnchorsStandard"));
-                model.AnchorsName.ForEach(a => UpsertAnchors(a, "AnchorsName"));
-                model.AnchorDefinitions.ForEach(a => UpsertAnchors(a, "AnchorsDefinition"));
+                // Written under the database's own ids, so that the rows it ships stay.
+                model.AnchorsName.ForEach(a =>
+                {
+                    a.ID = LocalId("AnchorsName", a.ID);
+                    UpsertAnchors(a, "AnchorsName");
+                });
+                model.AnchorDefinitions.ForEach(a =>
+                {
+                    a.ID = LocalId("AnchorsDefinition", a.ID);
+                    a.AnchorID = LocalId("AnchorsName", a.AnchorID);
+                    UpsertAnchors(a, "AnchorsDefinition");
+                });
                 return true;
             }
             catch (Exception)
@@ -165,21 +181,51 @@ namespace PelnoDor.Controller
         }
 
         /// <summary>
-        /// Which anchor (AnchorsName's ID) each anchor definition belongs to.
+        /// Which row of AnchorsName (its ID) each downloaded anchor (the server's ID) was written to.
         /// </summary>
         public AstorMapper ReadIdMappings()
         {
             var mapper = new AstorMapper();
-            using (DbCommand command = _database.CreateCommand("SELECT [ID], [AnchorID] FROM [AnchorsDefinition]", Connection()))
-            using (DbDataReader reader = command.ExecuteReader())
+            using (DbCommand command = _database.CreateCommand("SELECT [ServerID], [ID] FROM [AnchorsMapping] WHERE [TableName] = @table", Connection()))
             {
-                while (reader.Read())
+                AddParameter(command, "@table", "AnchorsName");
+                using (DbDataReader reader = command.ExecuteReader())
                 {
-                    mapper.AnchorNameMapping[Convert.ToInt32(reader[0])] = Convert.ToInt32(reader[1]);
+                    while (reader.Read())
+                    {
+                        mapper.AnchorNameMapping[Convert.ToInt32(reader[0])] = Convert.ToInt32(reader[1]);
+                    }
                 }
             }
 
             return mapper;
+        }
+
+        /// <summary>
+        /// The table's ID of the server's row: the one it was first written to, else the next ID
+        /// that no row and no mapping holds, which is then mapped to it.
+        /// </summary>
+        private int LocalId(string tableName, int serverId)
+        {
+            object id = Scalar("SELECT [ID] FROM [AnchorsMapping] WHERE [TableName] = @table AND [ServerID] = @server", tableName, serverId, null);
+            if (id == null)
+            {
+                id = Scalar($"SELECT COALESCE(MAX([ID]), 0) + 1 FROM (SELECT [ID] FROM [{tableName}] UNION ALL SELECT [ID] FROM [AnchorsMapping] WHERE [TableName] = @table)", tableName, serverId, null);
+                Scalar("INSERT INTO [AnchorsMapping] ([TableName], [ServerID], [ID]) VALUES (@table, @server, @id)", tableName, serverId, id);
+            }
+
+            return Convert.ToInt32(id);
+        }
+
+        private object Scalar(string sql, string tableName, int serverId, object id)
+        {
+            using (DbCommand command = _database.CreateCommand(sql, Connection()))
+            {
+                AddParameter(command, "@table", tableName);
+                AddParameter(command, "@server", serverId);
+                AddParameter(command, "@id", id);
+                return command.ExecuteScalar();
+            }
         }
 
         private static void AddParameter(DbCommand command, string name, object value)

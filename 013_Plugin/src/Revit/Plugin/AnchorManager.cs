@@ -113,6 +113,13 @@ namespace Revit.Plugin
         /// </summary>
         public DataRow FindAnchorRow(List<string> boltIds, int? fastenerId)
         {
+            // The design names the server's fastener, which the update wrote under an ID of the
+            // database's; an anchor the update did not write keeps its own.
+            if (fastenerId.HasValue && _anchorUpdater.ReadIdMappings().AnchorNameMapping.TryGetValue(fastenerId.Value, out int anchorId))
+            {
+                fastenerId = anchorId;
+            }
+
             DataTable definitions = _anchorUpdater.ReadAstorAnchor("AnchorsDefinition", "PartName", boltIds);
             definitions.Columns.Add("FastenerId", typeof(int), "AnchorID");
             return definitions.Rows.Cast<DataRow>().FirstOrDefault(row => row.Field<int>("FastenerId") == fastenerId);

@@ -90,6 +90,7 @@ namespace Revit.Plugin
 
             // Every view switch hides the designs pane.
             application.ViewActivated += OnViewTypeActivated;
+            application.DockableFrameVisibilityChanged += DockableRegister.OnPaneVisibilityChanged;
             // VersionNumber is a year string such as "2022", parsed to 2022; a non-numeric value
             // would throw here.
             RevitVersionState.RevitVersion = int.Parse(ControlledApp.ControlledApplication.VersionNumber);

@@ -61,7 +61,7 @@ namespace Revit.Plugin.Commands
             var updated = await controller.UpdateAstorBase(string.Empty, countryId.Value);
             var anchors = controller.ReadIdMappings().AnchorNameMapping.Count;
             controller.CloseConnection();
-            return updated ? $"{region}: the anchor database is updated ({anchors} anchor definitions)." : $"{region}: the anchor database could not be updated.";
+            return updated ? $"{region}: the anchor database is updated ({anchors} anchors)." : $"{region}: the anchor database could not be updated.";
         }
     }
 }

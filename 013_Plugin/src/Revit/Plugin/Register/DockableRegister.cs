@@ -1,4 +1,7 @@
 using Autodesk.Revit.UI;
+using Autodesk.Revit.UI.Events;
+using Plugins.Common.Enums;
+using Plugins.Common.Interfaces.Services;
 using Plugins.Common.Log;
 using Revit.Plugin.DockablePanel;
 using System;
@@ -55,6 +58,26 @@ namespace Revit.Plugin.Register
                 StackFrame stackFrame = new StackTrace(ex).GetFrame(0);
                 FileLogger.Log(string.Format(PluginLanguageConstants.UnableToRegisterPanelErrorConstant, ex.Message, stackFrame.GetMethod().Name, stackFrame.GetFileLineNumber()),
                     LogState.Error);
+            }
+        }
+
+        /// <summary>
+        /// The host shows or hides the designs pane: the ribbon follows. Its screen connects to the
+        /// notifications only when it is made, once, so a pane shown again after a logout reconnects.
+        /// </summary>
+        internal static void OnPaneVisibilityChanged(object sender, DockableFrameVisibilityChangedEventArgs e)
+        {
+            if (!_dockablePaneId.Equals(e.PaneId))
+            {
+                return;
+            }
+
+            PluginStateController.AvailableDesignsWindowOpen = e.DockableFrameShown;
+            PluginBootstrap.StateController.Update();
+            var notificationService = IoC.Get<INotificationService>();
+            if (e.DockableFrameShown && notificationService.State == NotificationConnectionState.Closed)
+            {
+                notificationService.InitializeConnection();
             }
         }
 
