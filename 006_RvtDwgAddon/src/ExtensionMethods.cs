@@ -10,6 +10,7 @@ using RvtASGeomConversions;
 using RvtDwgAddon.FamilyProfile;
 using Polyline3d = Autodesk.AdvanceSteel.Geometry.Polyline3d;
 using ASPoint3d = Autodesk.AdvanceSteel.Geometry.Point3d;
+using ASVertexInfo = Autodesk.AdvanceSteel.Geometry.VertexInfo;
 
 namespace RvtDwgAddon
 {
@@ -74,16 +75,36 @@ namespace RvtDwgAddon
 
         /// <summary>
         /// The curves as a polyline in millimetres (each curve's start point, then the last end
-        /// point when the curves do not close).
+        /// point when the curves do not close); an arc's start vertex holds its radius, centre and
+        /// normal. Arcs of one circle that close on themselves give the circle: its centre as the
+        /// one vertex.
         /// </summary>
         internal static Polyline3d ToPolyline(this CurveArray curves, bool bCloseContour = true)
         {
             Polyline3d polyline = new Polyline3d();
             List<Curve> list = curves.ToList();
-            foreach (Curve curve in list)
-                polyline.Append(curve.GetEndPoint(0).ToPoint().ScaleToMM());
-            if (list.Count > 0 && !list[list.Count - 1].GetEndPoint(1).IsAlmostEqualTo(list[0].GetEndPoint(0)) && !bCloseContour)
-                polyline.Append(list[list.Count - 1].GetEndPoint(1).ToPoint().ScaleToMM());
+            Arc first = list.OfType<Arc>().FirstOrDefault();
+            if (first != null && list.Count > 0 && list.All(c => c is Arc arc && arc.Center.IsAlmostEqualTo(first.Center) && arc.Normal.IsAlmostEqualTo(first.Normal)
+                && Math.Abs(arc.Radius - first.Radius) < 1e-9) && list[list.Count - 1].GetEndPoint(1).IsAlmostEqualTo(list[0].GetEndPoint(0)))
+            {
+                ASPoint3d center = first.Center.ToPoint().ScaleToMM();
+                polyline.Append(center);
+                polyline.SetVertexInfoAt(0, new ASVertexInfo(ASVertexInfo.VertexInfoType.AsVertCircCenter, first.Radius.ScaleToMM(), center, first.Normal.ToVector()));
+            }
+            else
+            {
+                foreach (Curve curve in list)
+                {
+                    polyline.Append(curve.GetEndPoint(0).ToPoint().ScaleToMM());
+                    if (curve is Arc arc)
+                        polyline.SetVertexInfoAt(polyline.VertexCount - 1, new ASVertexInfo(ASVertexInfo.VertexInfoType.AsVertArc, arc.Radius.ScaleToMM(), arc.Center.ToPoint().ScaleToMM(), arc.Normal.ToVector()));
+                }
+                if (list.Count > 0 && !list[list.Count - 1].GetEndPoint(1).IsAlmostEqualTo(list[0].GetEndPoint(0)) && !bCloseContour)
+                    polyline.Append(list[list.Count - 1].GetEndPoint(1).ToPoint().ScaleToMM());
+            }
+            // Fewer than three vertices give no normal of their own: the arc's turns the same way.
+            if (first != null && polyline.VertexCount < 3)
+                polyline.Normal = first.Normal.ToVector();
             return polyline;
         }
 

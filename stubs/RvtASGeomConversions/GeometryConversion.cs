@@ -7,6 +7,7 @@ using ASPoint3d = Autodesk.AdvanceSteel.Geometry.Point3d;
 using ASVector3d = Autodesk.AdvanceSteel.Geometry.Vector3d;
 using ASMatrix3d = Autodesk.AdvanceSteel.Geometry.Matrix3d;
 using ASPolyline3d = Autodesk.AdvanceSteel.Geometry.Polyline3d;
+using ASVertexInfo = Autodesk.AdvanceSteel.Geometry.VertexInfo;
 
 namespace RvtASGeomConversions
 {
@@ -58,16 +59,26 @@ namespace RvtASGeomConversions
         }
 
         /// <summary>
-        /// The polyline with its vertices scaled from millimetres to feet.
+        /// A copy of the polyline scaled from millimetres to feet: its vertices, and its arcs'
+        /// radii and centres.
         /// </summary>
         public static ASPolyline3d ScaleToFeet(this ASPolyline3d mm)
         {
             if (mm == null)
                 return null;
+            ASPolyline3d feet = new ASPolyline3d(mm);
             ASPoint3d[] vertices = mm.Vertices;
+            ASVertexInfo[] infos = mm.VertexInformation;
             for (int i = 0; i < vertices.Length; ++i)
-                mm.SetVertexAt(i, vertices[i].ScaleToFeet());
-            return mm;
+            {
+                feet.SetVertexAt(i, vertices[i].ScaleToFeet());
+                if (infos[i].Type == ASVertexInfo.VertexInfoType.AsVertStraight)
+                    continue;
+                infos[i].Radius = infos[i].Radius.ScaleToFeet();
+                infos[i].Center = infos[i].Center.ScaleToFeet();
+                feet.SetVertexInfoAt(i, infos[i]);
+            }
+            return feet;
         }
 
         public static double ToDegrees(this double radians)

@@ -225,6 +225,9 @@ namespace Autodesk.Revit.DB
 
         public double Radius => Center.DistanceTo(_start);
 
+        /// <summary>The normal of the arc's plane; the arc turns counterclockwise about it.</summary>
+        public XYZ Normal => (_onCurve - _start).CrossProduct(_end - _onCurve).Normalize();
+
         public override Curve CreateTransformed(Transform transform) => new Arc(transform.OfPoint(_start), transform.OfPoint(_end), transform.OfPoint(_onCurve));
     }
 
