@@ -1,4 +1,8 @@
 -- The steel database's profile tables, created into Profiles.sqlite at first use (lengths in mm).
+-- The profile database's information table (AstorProfiles.InfoTable).
+CREATE TABLE IF NOT EXISTS [INFO] ([Key] TEXT PRIMARY KEY, [Value] TEXT);
+INSERT INTO [INFO] VALUES ('Version', '1');
+
 CREATE TABLE IF NOT EXISTS [ProfileSubtypes] ([SubtypeName] TEXT PRIMARY KEY, [Description] TEXT);
 INSERT INTO [ProfileSubtypes] VALUES ('I', 'I sections');
 

@@ -1,4 +1,8 @@
 -- The steel database's settings defaults, created into astordb.sqlite at first use.
+-- The named sets of defaults (AstorSettings' defaults profiles); one is the current one.
+CREATE TABLE IF NOT EXISTS [Default_Profile] ([NameProfile] TEXT PRIMARY KEY, [DefaultProfile] INT);
+INSERT INTO [Default_Profile] VALUES ('Standard', 1);
+
 CREATE TABLE IF NOT EXISTS [Default_INT] ([Key] TEXT PRIMARY KEY, [Value] INT);
 INSERT INTO [Default_INT] VALUES ('ODBC_NewKeyValueStart', 1000), ('C40_SuppressZeroFeet', 0), ('C40_SuppressZeroInch', 1),
   ('C40_ShowMinusBetweenFeetAndInch', 1);

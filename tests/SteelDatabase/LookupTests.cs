@@ -1,5 +1,6 @@
 using System.Data;
 using Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess;
+using Autodesk.AdvanceSteel.DotNetRoots.Units;
 using Xunit;
 
 namespace Tests.SteelDatabase
@@ -103,6 +104,53 @@ namespace Tests.SteelDatabase
             double diameter, length;
             settings.GetAnchorDefaults(1, out type, out assembly, out grade, out diameter, out length);
             Assert.Equal(("HAS", "Nut-Washer", 20.0, 300.0), (type, assembly, diameter, length));
+        }
+
+        [Fact]
+        public void LookupsOfTheShippedAddInGratingAndJointTables()
+        {
+            Assert.NotEmpty(AstorCurrentAddIn.Instance.getTemplateMappingTable().Rows);
+            Assert.Equal(1, AstorCurrentAddIn.Instance.GetDefaultReprModeProfileKey());
+
+            // A bar grating is chosen step by step: series, bearing bar spacing, cross bar spacing, thickness, width, cross bar.
+            AstorGratings gratings = AstorGratings.Instance;
+            Assert.Equal("W-19-4 welded", gratings.getSeries()["W-19-4"]);
+            Assert.Equal(new[] { "19" }, gratings.getBearingBarSpacingList("W-19-4").Keys);
+            Assert.Equal(new[] { "4" }, gratings.getCrossBarSpacingList("W-19-4", 19).Keys);
+            Assert.Equal("1/4\" twisted", gratings.getCrossBarList("W-19-4", 19, 4, "1x3/16", "24")["1/4 twisted"]);
+            Assert.Empty(gratings.getBearingBarSpacingList("No series"));
+
+            // The minimum bolt edge distance: from the table of either unit system, and 1.25 d past the tables' range.
+            AstorJointsCalculation joints = AstorJointsCalculation.Instance;
+            double edge;
+            Assert.True(joints.GetMinimumBoltEdgeDistance(20, DesignSystemUnits.Metric, out edge));
+            Assert.Equal(26.0, edge);
+            Assert.True(joints.GetMinimumBoltEdgeDistance(19.05, DesignSystemUnits.Metric, out edge));
+            Assert.Equal(25.4, edge);
+            Assert.True(joints.GetMinimumBoltEdgeDistance(40, DesignSystemUnits.Metric, out edge));
+            Assert.Equal(50.0, edge);
+            Assert.False(joints.GetMinimumBoltEdgeDistance(21, DesignSystemUnits.Metric, out edge));
+
+            string table = joints.readRelatedTable_EccLoadedBolts(1, 0, 0);
+            Assert.Equal(2.23, joints.readEccentricLoadCoeff(table, 3, 3, 2));
+            Assert.Equal(245.0, joints.getBoltTensileStressArea("ISO 4014", 20, false));
+            Assert.Equal(1.25, joints.getPartialSafetyFactors("GammaM2"));
+
+            string bitmap, description;
+            Assert.True(AstorRules.Instance.ReadJointDisplayedData("baseplate", out bitmap, out description));
+            Assert.Equal("Base plate", description);
+        }
+
+        [Fact]
+        public void SquareInchesShowTheSquareOnce()
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+            var set = new Autodesk.AdvanceSteel.DotNetRoots.Units.UnitsSet();
+            set.SetUnit(Unit.eUnitType.kArea, (int)Unit.eSystemUnits.kSquareInch, (int)Unit.eSystemRepresentation.kSquareDecimalInch, (int)Unit.eUnitsPrecision.kDecimalSquare100);
+            Unit squareInch = set.GetUnit(Unit.eUnitType.kArea);
+            string shown = squareInch.GetDisplayString(645.16, false, true);
+            Assert.Equal("1.00 ² in", shown);
+            Assert.True(squareInch.IsValid(shown));
         }
 
         static double[] Column(DataTable table, string column)
