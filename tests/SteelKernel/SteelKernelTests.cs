@@ -68,6 +68,13 @@ namespace Tests.SteelKernel
             return CurveLoop.Create(corners.Select((c, i) => (Curve)Line.CreateBound(c, corners[(i + 1) % 4])).ToList());
         }
 
+        /// <summary>A circle of the radius given around the point (millimetres), in the XY plane.</summary>
+        private static CurveLoop Circle(double x, double y, double radius)
+        {
+            XYZ c = new XYZ(x, y, 0) / MMPerFoot, r = new XYZ(radius, 0, 0) / MMPerFoot, up = new XYZ(0, radius, 0) / MMPerFoot;
+            return CurveLoop.Create(new List<Curve> { Arc.Create(c + r, c - r, c + up), Arc.Create(c - r, c + r, c - up) });
+        }
+
         /// <summary>What the host does when the user sketches a steel element: its element, then the callback with its contour and parent.</summary>
         private ElementId Sketch(GeomObjectType type, CurveLoop contour, Element parent = null)
         {
@@ -129,6 +136,7 @@ namespace Tests.SteelKernel
             ElementId boltsId = Sketch(GeomObjectType.GEOM_PARAMETRIC, Rectangle(50, 50, 200, 100), _doc.GetElement(plateId));
             Sketch(GeomObjectType.GEOM_NOTCH, Rectangle(100, 100, 200, 100), _doc.GetElement(plateId));
             ElementId anchorsId = Sketch(GeomObjectType.GEOM_ANCHORPATTERN, Rectangle(20, 20, 360, 260), _doc.GetElement(plateId));
+            ElementId circleId = Sketch(GeomObjectType.GEOM_PARAMETRIC, Circle(300, 200, 50), _doc.GetElement(plateId));
 
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rvt");
             try
@@ -150,6 +158,9 @@ namespace Tests.SteelKernel
                         AnchorPattern anchors = Steel<AnchorPattern>(doc, anchorsId);
                         Assert.Equal(ScrewBoltPattern.eScrewBoltType.kAnchor, anchors.ScrewBoltType);
                         Assert.Equal(4, anchors.NumberOfScrews);
+                        ScrewBoltPattern circle = Steel<ScrewBoltPattern>(doc, circleId);
+                        Assert.Equal(ScrewBoltPattern.eScrewBoltType.kCircularPattern, circle.ScrewBoltType);
+                        Assert.Equal(3, circle.NumberOfScrews);
                         Plate plate = Steel<Plate>(doc, plateId);
                         var holes = Assert.IsAssignableFrom<ConnectionHoleFeature>(Autodesk.AdvanceSteel.CADAccess.DatabaseManager.Open(Assert.Single(plate.GetFeatures())));
                         Assert.Equal(4, holes.Arranger.NumberOfElements);
@@ -164,8 +175,8 @@ namespace Tests.SteelKernel
             }
         }
 
-        /// <summary>A steel beam of the document, made in a host transaction of its own.</summary>
-        private StraightBeam NewBeam()
+        /// <summary>A steel beam of the document (the add-in gives it its host element), made in a host transaction of its own.</summary>
+        private StraightBeam NewBeam(double x0 = 0, double z0 = 0, double x1 = 4000, double z1 = 0)
         {
             using (var hostTransaction = new Transaction(_doc, "Beam"))
             {
@@ -173,7 +184,7 @@ namespace Tests.SteelKernel
                 StraightBeam beam;
                 using (var transaction = new FabricationTransaction(_doc, false, "Beam", true))
                 {
-                    beam = new StraightBeam("HEA 200", new Point3d(0, 0, 0), new Point3d(4000, 0, 0), Vector3d.kZAxis);
+                    beam = new StraightBeam("HEA 200", new Point3d(x0, 0, z0), new Point3d(x1, 0, z1), Vector3d.kZAxis);
                     beam.WriteToDb();
                     transaction.Commit();
                 }
@@ -214,32 +225,37 @@ namespace Tests.SteelKernel
         }
 
         [Fact]
-        public void ConnectionBetweenMembers_IsOfferedTheTypesThatJoinTwoMembers()
+        public void ConnectionBetweenMembers_IsOfferedTheTypesThatJoinTwoMembers_AndItsJointIsCheckedIn()
         {
-            var members = new List<ElementId>();
-            using (var transaction = new Transaction(_doc, "Members"))
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rvt");
+            try
             {
-                transaction.Start();
-                foreach (var ends in new[] { new[] { new XYZ(0, 0, 0), new XYZ(0, 0, 3000) }, new[] { new XYZ(0, 0, 3000), new XYZ(5000, 0, 3000) } })
+                _doc.EnableWorksharing("Shared Levels and Grids", "Workset1");
+                _host.SaveActiveDocument(path);
+                var members = new[] { NewBeam(0, 0, 0, 3000), NewBeam(0, 3000, 5000, 3000) }.Select(b => SteelElementProperties.GetRevitId(_doc, b.GetUniqueId())).ToList();
+                StructuralConnectionHandler connection;
+                using (var transaction = new Transaction(_doc, "Connection"))
                 {
-                    Guid uid;
-                    using (var steel = new FabricationTransaction(_doc, false, "Beam", true))
-                    {
-                        var beam = new StraightBeam("HEA 200", new Point3d(ends[0].X, ends[0].Y, ends[0].Z), new Point3d(ends[1].X, ends[1].Y, ends[1].Z), Vector3d.kXAxis);
-                        beam.WriteToDb();
-                        uid = beam.GetUniqueId();
-                        steel.Commit();
-                    }
-                    FamilyInstance member = _doc.Create.NewFamilyInstance(Line.CreateBound(ends[0] / MMPerFoot, ends[1] / MMPerFoot), new FamilySymbol { FamilyName = "HEA", Name = "HEA200" }, null, StructuralType.Beam);
-                    SteelElementProperties.AddToElement(member, uid, false);
-                    members.Add(member.Id);
+                    transaction.Start();
+                    var type = StructuralConnectionHandlerType.Create(_doc, "endplate", Guid.NewGuid(), "endplate", new ElementId(BuiltInCategory.OST_StructConnections));
+                    connection = StructuralConnectionHandler.Create(_doc, members, type.Id);
+                    transaction.Commit();
                 }
-                var type = StructuralConnectionHandlerType.Create(_doc, "endplate", Guid.NewGuid(), "endplate", new ElementId(BuiltInCategory.OST_StructConnections));
-                members.Add(StructuralConnectionHandler.Create(_doc, members.ToList(), type.Id).Id);
-                transaction.Commit();
-            }
+                Assert.Equal(new[] { "End plate" }, _host.GetConnectionTypes(connection.Id).Select(t => t.Name));
 
-            Assert.Equal(new[] { "End plate" }, _host.GetConnectionTypes(members.Last()).Select(t => t.Name));
+                using (var transaction = new Transaction(_doc, "Joint"))
+                {
+                    transaction.Start();
+                    Assert.True(Callback.CreateExternalElement(_doc, connection.Id, GeomObjectType.GEOM_JOINT, new List<XYZ>(), new List<Guid>()));
+                    transaction.Commit();
+                }
+                _host.SynchronizeWithCentral();
+                Assert.Equal(1, SteelModelInfo.Instance(_doc).GetExtModelChangesIncrementsCount());
+            }
+            finally
+            {
+                File.Delete(path);
+            }
         }
     }
 }

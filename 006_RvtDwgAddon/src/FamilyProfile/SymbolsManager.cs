@@ -7,8 +7,9 @@ using Autodesk.Revit.DB;
 namespace RvtDwgAddon.FamilyProfile
 {
     /// <summary>
-    /// The Revit family types of steel sections: a beam's Revit element gets the type named after
-    /// its section, made (in the open transaction) when the document has none.
+    /// The Revit family types of steel sections: a beam's Revit element gets the type of its
+    /// section's class (the family) and size (the type), as the beam's profile data reads them back,
+    /// made (in the open transaction) when the document has none.
     /// </summary>
     internal static class SymbolsManager
     {
@@ -17,11 +18,11 @@ namespace RvtDwgAddon.FamilyProfile
             ProfileType profile = beam?.GetProfType();
             if (profile == null)
                 return null;
-            string name = profile.InternalName;
+            profile.GetSectionClass(out string sectionClass, out string sectionSize);
             FamilySymbol symbol = new FilteredElementCollector(doc).OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>()
-                .FirstOrDefault(s => s.Name == name);
+                .FirstOrDefault(s => s.FamilyName == sectionClass && s.Name == sectionSize);
             if (symbol == null && doc.IsModifiable)
-                symbol = doc.AddElement(new FamilySymbol { Name = name });
+                symbol = doc.AddElement(new FamilySymbol { FamilyName = sectionClass, Name = sectionSize });
             return symbol;
         }
 
