@@ -139,16 +139,41 @@ namespace Host
                         Console.WriteLine($"  {type.ConnectionTypeGuid} '{type.Name}' ({type.ConnectionGroup}) {type.Description}; code checking: {type.CodeChecking}");
                     }
                     break;
+                case "delete":
+                    Console.WriteLine($"[host] deleted {string.Join(" ", application.DeleteElements(Ids(rest)))}");
+                    break;
+                case "workshare":
+                    application.MakeCentral();
+                    Console.WriteLine("[host] the document is workshared; save it as the central model");
+                    break;
+                case "openlocal":
+                    var paths = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    document = application.OpenLocal(paths[0], paths[1]);
+                    Console.WriteLine($"[host] opened the local copy {document.Document.PathName}: {document.Document.Elements.Count()} elements");
+                    break;
+                case "journal":
+                    var journal = application.ControlledApplication.JournalLines;
+                    foreach (var comment in journal.Skip(_journalRead))
+                    {
+                        Console.WriteLine("  " + comment);
+                    }
+                    _journalRead = journal.Count;
+                    break;
                 case "click":
                     var result = application.PressButton(rest, out var message);
                     Console.WriteLine($"[host] {rest}: {result}" + (string.IsNullOrEmpty(message) ? string.Empty : " - " + message));
                     PrintRibbon(application);
                     break;
                 default:
-                    Console.WriteLine("[host] commands: new, open FILE, save FILE, close, sync, undo, list, select ID..., connections [ID], click BUTTON, quit");
+                    Console.WriteLine("[host] commands: new, open FILE, save FILE, close, sync, undo, list, select ID..., connections [ID], click BUTTON, delete ID..., workshare, openlocal CENTRAL LOCAL, journal, quit");
                     break;
             }
         }
+
+        /// <summary>How many of the journal's lines `journal` has shown.</summary>
+        private static int _journalRead;
+
+        private static List<ElementId> Ids(string rest) => rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(s => new ElementId(int.Parse(s))).ToList();
 
         /// <summary>
         /// The add-ins without a user interface the manifests name (assembly beside the host, class):

@@ -152,7 +152,7 @@ internal static unsafe partial class ObjectsApiEntry
         if (t == null) return;
         KernelDatabase db = Db((ASObjectsAPI.Document*)t.Document);
         Autodesk.AdvanceSteel.CADAccess.TransactionManager.TransactionAboutToCancel(OpenDb(db));
-        foreach (IntPtr p in t.Written) FilerObjectDelFromDb((ASObjectsAPI.FilerObject*)p);
+        foreach (IntPtr p in t.Written) Erase((ASObjectsAPI.FilerObject*)p);
         db.OpenTransactions--;
         NativeHeap.Delete(trans);
         Autodesk.AdvanceSteel.CADAccess.TransactionManager.TransactionCanceled(OpenDb(db));
@@ -218,13 +218,29 @@ internal static unsafe partial class ObjectsApiEntry
         return list;
     }
 
+    /// <summary>The object leaves its database, and with it the objects it drives or owns (the patterns that connect it, the joints it is an input of, its features).</summary>
     public static void FilerObjectDelFromDb(ASObjectsAPI.FilerObject* p)
     {
+        KernelDatabase db = NativeHeap.Cell<KernelObject>(p)?.Database;
+        long handle = Erase(p);
+        if (db == null || handle == 0) return;
+        foreach (IntPtrBox box in new List<IntPtrBox>(db.Objects.Values))
+        {
+            KernelObject other = NativeHeap.Cell<KernelObject>((void*)box.Pointer);
+            if (other != null && (other.Drivers.Contains(handle) || other.Owner == (IntPtr)p))
+                FilerObjectDelFromDb((ASObjectsAPI.FilerObject*)box.Pointer);
+        }
+    }
+
+    /// <summary>The object alone leaves its database; its handle, or 0 when it was in none.</summary>
+    private static long Erase(ASObjectsAPI.FilerObject* p)
+    {
         KernelObject o = NativeHeap.Cell<KernelObject>(p);
-        if (o == null || o.Database == null) return;
+        if (o == null || o.Database == null) return 0;
         Notify(DatabasePointer(o.Database), p, (w, d, fo) => w.objectErased(d, fo));
         o.Database.Objects.Remove(o.Handle);
         o.Database = null;
+        return o.Handle;
     }
 
     /// <summary>The handles of the object's drivers, or of the objects of its database it drives.</summary>

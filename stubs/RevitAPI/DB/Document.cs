@@ -53,13 +53,15 @@ namespace Autodesk.Revit.DB
         public static Document Load(string path)
         {
             var document = new Document(Path.GetFullPath(path));
-            document.Read(JObject.Parse(File.ReadAllText(path)));
+            var root = JObject.Parse(File.ReadAllText(path));
+            document.Read(root);
+            document.ReadWorksharing(root);
             return document;
         }
 
         public void SaveAs(string path)
         {
-            File.WriteAllText(path, Write().ToString(Formatting.Indented));
+            File.WriteAllText(path, WriteWorksharing(Write(), path).ToString(Formatting.Indented));
             PathName = Path.GetFullPath(path);
         }
 

@@ -9,7 +9,7 @@ namespace Autodesk.Revit.DB.Structure
 {
     public partial class StructuralConnectionHandler
     {
-        private const string InputsParameter = "ConnectionInputs";
+        internal const string InputsParameter = "ConnectionInputs";
 
         /// <summary>Connects the elements with a connection of the type.</summary>
         public static StructuralConnectionHandler Create(Document doc, IList<ElementId> elementIds, ElementId typeId)

@@ -108,6 +108,9 @@ namespace Autodesk.Revit.ApplicationServices
         /// <summary>The host's journal: the comments written into it, in order.</summary>
         internal readonly System.Collections.Generic.List<string> Journal = new System.Collections.Generic.List<string>();
 
+        /// <summary>The journal's lines, as the user reads them.</summary>
+        public System.Collections.Generic.IReadOnlyList<string> JournalLines => Journal.AsReadOnly();
+
         public AddInId ActiveAddInId { get; internal set; }
 
         public void WriteJournalComment(string comment, bool timeStamp)

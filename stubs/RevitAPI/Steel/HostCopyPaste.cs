@@ -1,4 +1,4 @@
-// Stand-in for the host's copy and paste of elements within a document: the copies are made in the open transaction, and the steel add-in copies and pastes the steel objects the elements stand for.
+// Stand-in for the host's copy and paste of elements within a document: the copies are made in the open transaction, and the steel add-in copies and pastes the steel objects the elements stand for; a connection copied with its members connects the copies, and the add-in is told of each pasted connection's new parents.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,6 +18,17 @@ namespace Autodesk.Revit.DB
             callback?.InitializeTargetDoc(document, cutId);
             Dictionary<ElementId, ElementId> idsMap = document.Paste(elementsToCopy, translation);
             callback?.OnPasteElements(document, cutId, idsMap);
+            foreach (KeyValuePair<ElementId, ElementId> pair in idsMap)
+            {
+                // A pasted connection's steel parents: each original input's uid, and the uid of the input the copy has.
+                Structure.StructuralConnectionHandler original = document.GetElement(pair.Key) as Structure.StructuralConnectionHandler;
+                IList<ElementId> inputs = (document.GetElement(pair.Value) as Structure.StructuralConnectionHandler)?.GetConnectedElementIds();
+                if (original == null || inputs == null || Steel.SteelElementProperties.GetExternalId(document, pair.Value) == Guid.Empty)
+                    continue;
+                Dictionary<Guid, Guid> parents = original.GetConnectedElementIds().Zip(inputs, (from, to) => new { from, to })
+                    .ToDictionary(p => Steel.SteelElementProperties.GetExternalId(document, p.from), p => Steel.SteelElementProperties.GetExternalId(document, p.to));
+                callback?.OnReplaceDummyParents(document, pair.Value, true, parents);
+            }
             callback?.AfterReplaceDummyParents(document);
             callback?.OnCutWillBeDestroyed(cutId);
             return idsMap.Values.ToList();
@@ -45,6 +56,13 @@ namespace Autodesk.Revit.DB
                 }
                 elements.Add(copy);
                 map[new ElementId((int)item["id"])] = new ElementId(next++);
+            }
+            // A copied connection connects the copies of its inputs that were copied with it.
+            foreach (JObject copy in elements.Cast<JObject>().Where(e => (int)e["id"] >= _nextId))
+            {
+                if (copy["parameters"]?[Structure.StructuralConnectionHandler.InputsParameter] is JValue inputs)
+                    copy["parameters"][Structure.StructuralConnectionHandler.InputsParameter] = string.Join(",", ((string)inputs).Split(',')
+                        .Select(id => map.TryGetValue(new ElementId(int.Parse(id)), out ElementId to) ? to.IntegerValue.ToString() : id));
             }
             Read(root);
             return map;

@@ -116,17 +116,22 @@ namespace Autodesk.Revit.UI
         }
 
         /// <summary>
-        /// Synchronizes the active document with its central model: the steel model's changes are
-        /// checked in and the central file is written (DocumentSynchronizingWithCentral,
+        /// Synchronizes the active document with its central model: a local copy takes the
+        /// central model's elements in with its own changes, the steel model's changes are checked
+        /// in and the central file is written (DocumentSynchronizingWithCentral,
         /// DocumentSynchronizedWithCentral).
         /// </summary>
         public void SynchronizeWithCentral()
         {
             Document document = ActiveUIDocument?.Document ?? throw new InvalidOperationException("No document is open.");
             ControlledApplication.RaiseDocumentSynchronizingWithCentral(document);
-            CheckInSteelModel(document);
+            Document central = document.CentralPath != null ? Document.Load(document.CentralPath) : null;
+            if (central != null)
+                document.ReloadLatest(central);
+            CheckInSteelModel(document, central);
             string local = document.PathName;
-            if (document.CentralPath != null)
+            document.KeepCentralBase();
+            if (central != null)
                 document.SaveAs(document.CentralPath);
             if (!string.IsNullOrEmpty(local))
                 document.SaveAs(local);

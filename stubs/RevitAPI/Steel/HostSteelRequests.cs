@@ -1,4 +1,4 @@
-// Stand-in for what the host asks of the steel add-in beyond documents: it tells of deleted steel elements, and asks the registered connections provider for connection types, their descriptions and code-check status.
+// Stand-in for what the host asks of the steel add-in beyond documents: it tells of deleted steel elements (the user's deletion), and asks the registered connections provider for connection types, their descriptions and code-check status.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -62,6 +62,25 @@ namespace Autodesk.Revit.UI
             Document document = ActiveUIDocument?.Document ?? throw new InvalidOperationException("No document is open.");
             IList<Guid> types = StructuralConnectionsProviderRegistry.GetAvailableConnectionTypes(document, connectionId) ?? new List<Guid>();
             return types.Select(t => StructuralConnectionsProviderRegistry.GetTypeInfo(document, t)).Where(info => info != null).ToList();
+        }
+
+        /// <summary>
+        /// The user deletes elements of the active document, in one transaction: the steel add-in
+        /// is told of the steel elements among them, and what goes with them in the steel model
+        /// (a plate's bolts, a member's connections) is deleted by its updater and its steel
+        /// synchronization. The ids of all the elements deleted.
+        /// </summary>
+        public IList<ElementId> DeleteElements(ICollection<ElementId> ids)
+        {
+            Document document = ActiveUIDocument?.Document ?? throw new InvalidOperationException("No document is open.");
+            List<ElementId> before = document.Elements.Select(e => e.Id).ToList();
+            using (Transaction transaction = new Transaction(document, "Delete"))
+            {
+                transaction.Start();
+                document.Delete(ids);
+                transaction.Commit();
+            }
+            return before.Where(id => document.GetElement(id) == null).ToList();
         }
     }
 }

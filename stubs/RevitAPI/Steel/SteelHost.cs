@@ -133,7 +133,7 @@ namespace Autodesk.Revit.DB.Steel
     /// </summary>
     public partial class SteelModelInfo
     {
-        private const string StorageName = "SteelModelInfo";
+        internal const string StorageName = "SteelModelInfo";
         private DataStorage _storage;
 
         public static SteelModelInfo Instance(Document doc)
