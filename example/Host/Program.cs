@@ -5,6 +5,8 @@ using System.Globalization;
 using System.Linq;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Steel;
+using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 
 namespace Host
@@ -121,7 +123,8 @@ namespace Host
                 case "list":
                     foreach (var element in ActiveDocument(document).Elements)
                     {
-                        var location = element.Location is LocationPoint point ? $" at {point.Point} rotated {point.Rotation.ToString(CultureInfo.InvariantCulture)}" : string.Empty;
+                        var location = element.Location is LocationPoint point ? $" at {point.Point} rotated {point.Rotation.ToString(CultureInfo.InvariantCulture)}"
+                            : element.Location is LocationCurve curve ? $" from {curve.Curve.GetEndPoint(0)} to {curve.Curve.GetEndPoint(1)}" : string.Empty;
                         var parameters = string.Join(", ", element.Parameters.Select(p => $"{p.Definition.Name}={p.AsValueString()}"));
                         Console.WriteLine($"  {element.Id} {element.GetType().Name} {element.Category?.Name} '{element.Name}'{location} {parameters}");
                     }
@@ -139,15 +142,96 @@ namespace Host
                         Console.WriteLine($"  {type.ConnectionTypeGuid} '{type.Name}' ({type.ConnectionGroup}) {type.Description}; code checking: {type.CodeChecking}");
                     }
                     break;
+                case "fabricate":
+                    ActiveDocument(document);
+                    Console.WriteLine($"[host] with steel: {string.Join(" ", application.Fabricate(Ids(rest)))}");
+                    break;
+                case "sketch":
+                    Sketch(application, rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+                    break;
+                case "connect":
+                    var connectWords = rest.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+                    var connection = application.Connect(ConnectionType(application, connectWords[0]), Ids(connectWords[1]));
+                    Console.WriteLine($"[host] connection {connection.Id}, steel {SteelElementProperties.GetExternalId(connection.Document, connection.Id)}");
+                    break;
+                case "retype":
+                    var retypeWords = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    var newType = retypeWords[1] == "none" ? (Guid?)null : ConnectionType(application, retypeWords[1]);
+                    Console.WriteLine($"[host] retyped: {application.ChangeConnectionType(new ElementId(int.Parse(retypeWords[0])), newType)}");
+                    break;
+                case "override":
+                    var overrideWords = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    Console.WriteLine($"[host] override: {application.OverrideConnectionTypeParameters(new ElementId(int.Parse(overrideWords[0])), overrideWords[1] == "on")}");
+                    break;
+                case "set":
+                    var setWords = rest.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+                    var parameter = (BuiltInParameter)Enum.Parse(typeof(BuiltInParameter), setWords[1]);
+                    Console.WriteLine($"[host] set: {application.SetSteelParameter(new ElementId(int.Parse(setWords[0])), parameter, setWords[2])}");
+                    break;
+                case "show":
+                    Show(application, ActiveDocument(document).GetElement(new ElementId(int.Parse(rest))) ?? throw new ArgumentException($"No element {rest}."));
+                    break;
                 case "click":
                     var result = application.PressButton(rest, out var message);
                     Console.WriteLine($"[host] {rest}: {result}" + (string.IsNullOrEmpty(message) ? string.Empty : " - " + message));
                     PrintRibbon(application);
                     break;
                 default:
-                    Console.WriteLine("[host] commands: new, open FILE, save FILE, close, sync, undo, list, select ID..., connections [ID], click BUTTON, quit");
+                    Console.WriteLine("[host] commands: new, open FILE, save FILE, close, sync, undo, redo, copy ID..., list, select ID..., connections [ID], click BUTTON, "
+                        + "fabricate ID..., sketch KIND new|ID PARENTS|- x,y,z ..., connect TYPE ID..., retype ID TYPE|none, override ID on|off, set ID PARAMETER VALUE, show ID, quit");
                     break;
             }
+        }
+
+        private static List<ElementId> Ids(string text) =>
+            text.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries).Select(s => new ElementId(int.Parse(s))).ToList();
+
+        /// <summary>The kinds of steel element a user sketches, by the word the sketch command takes.</summary>
+        private static readonly Dictionary<string, GeomObjectType> SketchKinds = new Dictionary<string, GeomObjectType>
+        {
+            ["plate"] = GeomObjectType.GEOM_BODY, ["hole"] = GeomObjectType.GEOM_NOTCH, ["contour"] = GeomObjectType.GEOM_PROFILE,
+            ["notch"] = GeomObjectType.GEOM_MULTI_NOTCH, ["bolt"] = GeomObjectType.GEOM_PARAMETRIC, ["anchor"] = GeomObjectType.GEOM_ANCHORPATTERN,
+            ["stud"] = GeomObjectType.GEOM_SHEARSTUD,
+        };
+
+        /// <summary>sketch KIND new|ID PARENTS|- x,y,z ...: the outline's points in feet, the parents' ids separated by commas.</summary>
+        private static void Sketch(UIApplication application, string[] words)
+        {
+            var element = words[1] == "new" ? null : new ElementId(int.Parse(words[1]));
+            var parents = words[2] == "-" ? new List<ElementId>() : Ids(words[2]);
+            var points = words.Skip(3).Select(w => w.Split(',').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray()).Select(v => new XYZ(v[0], v[1], v[2])).ToList();
+            var sketched = application.Sketch(SketchKinds[words[0]], element, parents, points, out int key);
+            if (sketched == null)
+                Console.WriteLine($"[host] the {words[0]} was not made");
+            else if (sketched == ElementId.InvalidElementId)
+                Console.WriteLine($"[host] {words[0]} made on {words[2]}, subelement {key}");
+            else
+                Console.WriteLine($"[host] {words[0]} {sketched}, steel {SteelElementProperties.GetExternalId(application.ActiveUIDocument.Document, sketched)}");
+        }
+
+        /// <summary>A connection type of the provider's list by its id, or by its name written without spaces.</summary>
+        private static Guid ConnectionType(UIApplication application, string text)
+        {
+            if (Guid.TryParse(text, out var guid))
+                return guid;
+            var type = application.GetConnectionTypes(ElementId.InvalidElementId).FirstOrDefault(t => string.Equals(t.Name?.Replace(" ", string.Empty), text, StringComparison.OrdinalIgnoreCase));
+            return type?.ConnectionTypeGuid ?? throw new ArgumentException($"No connection type {text}.");
+        }
+
+        /// <summary>The element's graphics at each detail level, its steel parameters, and a connection's code-check status.</summary>
+        private static void Show(UIApplication application, Element element)
+        {
+            Console.WriteLine($"  {element.Id} {element.GetType().Name} {element.Category?.Name} '{element.Name}', steel {SteelElementProperties.GetExternalId(element.Document, element.Id)}");
+            foreach (var level in new[] { ViewDetailLevel.Coarse, ViewDetailLevel.Medium, ViewDetailLevel.Fine })
+            {
+                var shapes = element.get_Geometry(new Options { DetailLevel = level })
+                    .Select(g => g is Solid solid ? $"Solid {solid.Volume.ToString("0.######", CultureInfo.InvariantCulture)} ft3" : g.GetType().Name);
+                Console.WriteLine($"  {level}: {string.Join(", ", shapes)}");
+            }
+            foreach (var parameter in application.GetSteelParameters(element.Id))
+                Console.WriteLine($"  {parameter.Definition.Name} = {parameter.AsValueString()}");
+            if (element is StructuralConnectionHandler)
+                Console.WriteLine($"  code checking: {application.GetCodeCheckingStatus(element.Id)?.ToString() ?? "unknown type"}");
         }
 
         /// <summary>

@@ -49,7 +49,12 @@ namespace Autodesk.Revit.DB
             }
         }
 
-        /// <summary>Reads a document from its JSON file: {"elements": [{"id", "class", "category", "name", "typeId", "location": [x, y, z, rotation], "parameters": {...}, "entities": {"guid": {...}}}]}.</summary>
+        /// <summary>
+        /// Reads a document from its JSON file: {"elements": [{"id", "class", "category", "name",
+        /// "typeId", "familyName", "location": [x, y, z, rotation] or "curve": [[x, y, z], [x, y, z]],
+        /// "parameters": {...}, "entities": {"guid": {...}}}]}. A family instance of the structural
+        /// columns' or framing category is a column or a beam.
+        /// </summary>
         public static Document Load(string path)
         {
             var document = new Document(Path.GetFullPath(path));
@@ -83,6 +88,15 @@ namespace Autodesk.Revit.DB
                     var v = location.Select(t => (double)t).ToArray();
                     element.Location = new LocationPoint(new XYZ(v[0], v[1], v[2]), v.Length > 3 ? v[3] : 0.0);
                 }
+                if (item["curve"] is JArray curve)
+                {
+                    var ends = curve.Select(p => new XYZ((double)p[0], (double)p[1], (double)p[2])).ToArray();
+                    element.Location = new LocationCurve(Line.CreateBound(ends[0], ends[1]));
+                }
+                if (element is FamilySymbol symbol)
+                    symbol.FamilyName = (string)item["familyName"] ?? string.Empty;
+                if (element is FamilyInstance instance)
+                    instance.StructuralType = FamilyInstance.StructuralTypeOf(element.Category);
                 foreach (var parameter in (item["parameters"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>())
                 {
                     element.SetParameterValue(parameter.Name, FromJson(parameter.Value));
@@ -111,6 +125,9 @@ namespace Autodesk.Revit.DB
                 if (element.Category != null) item["category"] = ((BuiltInCategory)element.Category.Id.IntegerValue).ToString();
                 if (element.TypeId != ElementId.InvalidElementId) item["typeId"] = element.TypeId.IntegerValue;
                 if (element.Location is LocationPoint point) item["location"] = new JArray(point.Point.X, point.Point.Y, point.Point.Z, point.Rotation);
+                if (element.Location is LocationCurve curve)
+                    item["curve"] = new JArray(new[] { 0, 1 }.Select(i => curve.Curve.GetEndPoint(i)).Select(p => new JArray(p.X, p.Y, p.Z)));
+                if (element is FamilySymbol symbol) item["familyName"] = symbol.FamilyName;
                 if (element.Parameters.Count > 0) item["parameters"] = new JObject(element.Parameters.Select(p => new JProperty(p.Definition.Name, ToJson(p.Value))));
                 if (element.Entities.Count > 0)
                 {
@@ -131,6 +148,8 @@ namespace Autodesk.Revit.DB
                 case nameof(DataStorage): return new DataStorage();
                 case nameof(Steel.SteelProxyElement): return new Steel.SteelProxyElement();
                 case nameof(ElementType): return new ElementType();
+                case nameof(FamilySymbol): return new FamilySymbol();
+                case nameof(FamilyInstance): return new FamilyInstance();
                 default: return new Element();
             }
         }

@@ -9,7 +9,6 @@ namespace Autodesk.Revit.DB
 {
     public partial class Element
     {
-        public virtual GeometryElement get_Geometry(Options options) => new GeometryElement();
         public Parameter get_Parameter(BuiltInParameter parameter) => LookupParameter(parameter.ToString()) ?? SteelParameter(parameter);
         public bool IsValidObject => Document == null || Document.GetElement(Id) == this;
         public string UniqueId => Document != null ? Document.DocumentId.ToString("x8") + "-" + Id.IntegerValue.ToString("x8") : string.Empty;
@@ -51,7 +50,24 @@ namespace Autodesk.Revit.DB
 
     public partial class FamilyInstance : Element
     {
-        public FamilySymbol Symbol { get; set; }
+        private FamilySymbol _symbol;
+
+        /// <summary>The instance's type: the document's element of its type id (the type it was given when that is no element).</summary>
+        public FamilySymbol Symbol
+        {
+            get => Document?.GetElement(TypeId) as FamilySymbol ?? _symbol;
+            set { _symbol = value; TypeId = value?.Id ?? ElementId.InvalidElementId; }
+        }
+
+        /// <summary>A structural column or beam by its category.</summary>
+        internal static StructuralType StructuralTypeOf(Category category) =>
+            category?.Id.IntegerValue == (int)BuiltInCategory.OST_StructuralColumns ? StructuralType.Column
+            : category?.Id.IntegerValue == (int)BuiltInCategory.OST_StructuralFraming ? StructuralType.Beam : StructuralType.NonStructural;
+
+        /// <summary>The category of a structural column or beam (framing and braces); that of the type otherwise.</summary>
+        internal static Category CategoryOf(StructuralType type, FamilySymbol symbol) =>
+            type == StructuralType.Column ? new Category(BuiltInCategory.OST_StructuralColumns)
+            : type == StructuralType.Beam || type == StructuralType.Brace ? new Category(BuiltInCategory.OST_StructuralFraming) : symbol?.Category;
         public StructuralType StructuralType { get; set; }
         public StructuralMaterialType StructuralMaterialType { get; set; }
         public bool Mirrored { get; set; }

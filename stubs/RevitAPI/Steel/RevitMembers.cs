@@ -500,10 +500,10 @@ namespace Autodesk.Revit.Creation
         internal Document(Autodesk.Revit.DB.Document document) { _document = document; }
 
         public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Level level, StructuralType type) =>
-            _document.AddElement(new FamilyInstance { Symbol = symbol, StructuralType = type, Location = new LocationPoint(location, 0), Category = symbol?.Category });
+            _document.AddElement(new FamilyInstance { Symbol = symbol, StructuralType = type, Location = new LocationPoint(location, 0), Category = FamilyInstance.CategoryOf(type, symbol) });
 
         public FamilyInstance NewFamilyInstance(Curve curve, FamilySymbol symbol, Level level, StructuralType type) =>
-            _document.AddElement(new FamilyInstance { Symbol = symbol, StructuralType = type, Location = new LocationCurve(curve), Category = symbol?.Category });
+            _document.AddElement(new FamilyInstance { Symbol = symbol, StructuralType = type, Location = new LocationCurve(curve), Category = FamilyInstance.CategoryOf(type, symbol) });
     }
 }
 

@@ -1,4 +1,4 @@
-// Stand-in for the host's steel proxy elements: their graphics (made when the host regenerates them: at open, when the add-in asks, or when first shown) and their steel parameters come from the steel add-in's proxy of the element's steel object (the callback's GetObject).
+// Stand-in for the host's elements the steel add-in draws (steel proxy elements and structural connections): their graphics (made when the host regenerates them: at open, when the add-in asks, or when first shown) and the steel parameters of any element with steel come from the steel add-in's proxy of the element's steel object (the callback's GetObject).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,12 +6,6 @@ using Autodesk.Revit.DB.Steel;
 
 namespace Autodesk.Revit.DB
 {
-    public partial class Element
-    {
-        /// <summary>A parameter the element has through the steel add-in (none for a host element).</summary>
-        internal virtual Parameter SteelParameter(BuiltInParameter parameter) => null;
-    }
-
     public partial class Parameter
     {
         /// <summary>The steel add-in's proxy that holds this parameter's value; null for a host parameter.</summary>
@@ -30,11 +24,8 @@ namespace Autodesk.Revit.DB
             return true;
         }
     }
-}
 
-namespace Autodesk.Revit.DB.Steel
-{
-    public partial class SteelProxyElement
+    public partial class Element
     {
         /// <summary>The steel add-in's proxy of the element's steel object; null when the add-in gives none.</summary>
         private ISteelElement SteelElement
@@ -45,6 +36,9 @@ namespace Autodesk.Revit.DB.Steel
                 return uid == Guid.Empty ? null : SteelModelManager.GetInstance().Callback?.GetObject(Document, uid);
             }
         }
+
+        /// <summary>Whether the steel add-in draws the element: a steel proxy element or a structural connection.</summary>
+        internal bool DrawnBySteel => this is SteelProxyElement || this is Structure.StructuralConnectionHandler;
 
         /// <summary>The graphics the host made when it last regenerated the element; null before.</summary>
         private SteelElementGeometryData _graphics;
@@ -59,23 +53,26 @@ namespace Autodesk.Revit.DB.Steel
         }
 
         /// <summary>
-        /// The graphics of the element's last regeneration (made now when it has had none): the
-        /// fine view shows the nailing representation, the coarse view all of it, and the main one
-        /// stands in for either when missing.
+        /// The graphics of the element's last regeneration when the steel add-in draws it (made now
+        /// when it has had none; a host element has none): the fine view shows the nailing
+        /// representation, the coarse view all of it, and the main one stands in for either when
+        /// missing.
         /// </summary>
-        public override GeometryElement get_Geometry(Options options)
+        public virtual GeometryElement get_Geometry(Options options)
         {
+            GeometryElement geometry = new GeometryElement();
+            if (!DrawnBySteel)
+                return geometry;
             if (_graphics == null)
                 Regenerate();
             IList<GeometryObject> shown = options?.DetailLevel == ViewDetailLevel.Fine ? _graphics.m_proxy.Nailing
                 : options?.DetailLevel == ViewDetailLevel.Coarse ? _graphics.m_proxy.All : null;
-            GeometryElement geometry = new GeometryElement();
             geometry.Objects.AddRange(shown ?? _graphics.MainRepresentation ?? new List<GeometryObject>());
             return geometry;
         }
 
-        /// <summary>A steel parameter the add-in's proxy takes for the element and gives a value of.</summary>
-        internal override Parameter SteelParameter(BuiltInParameter parameter)
+        /// <summary>A steel parameter the add-in's proxy takes for the element and gives a value of (none without steel).</summary>
+        internal Parameter SteelParameter(BuiltInParameter parameter)
         {
             ISteelElement steel = SteelElement;
             ElementId id = new ElementId(parameter);
@@ -89,13 +86,16 @@ namespace Autodesk.Revit.DB.Steel
             return new Parameter(this, parameter.ToString(), stored) { SteelElement = steel };
         }
     }
+}
 
+namespace Autodesk.Revit.DB.Steel
+{
     public partial class SteelModelManager
     {
-        /// <summary>The host regenerates the steel proxy elements among the ids.</summary>
+        /// <summary>The host regenerates the elements the steel add-in draws among the ids.</summary>
         internal void RegenerateSteelElements(Document doc, IEnumerable<ElementId> ids)
         {
-            foreach (SteelProxyElement element in ids.Select(doc.GetElement).OfType<SteelProxyElement>().ToList())
+            foreach (Element element in ids.Select(doc.GetElement).Where(e => e != null && e.DrawnBySteel).ToList())
                 element.Regenerate();
         }
 

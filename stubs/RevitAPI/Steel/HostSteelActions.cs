@@ -1,0 +1,197 @@
+// Stand-in for the user's steel actions in the host (each in a transaction of the active document) and the host's calls into the steel add-in that follow them: giving members steel, sketching steel elements, connecting members, changing a connection's type or the override of its type's parameters, reading a connection's code-check status, and the steel parameters of an element as the host's property palette shows and sets them.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Steel;
+using Autodesk.Revit.DB.Structure;
+
+namespace Autodesk.Revit.UI
+{
+    public partial class UIApplication
+    {
+        private Document SteelDocument => ActiveUIDocument?.Document ?? throw new InvalidOperationException("No document is open.");
+
+        private static ISteelModelCallback SteelCallback => Autodesk.Revit.DB.Steel.SteelModelManager.GetInstance().Callback;
+
+        /// <summary>Runs the user's action in a transaction of the active document: committed when it succeeds, rolled back otherwise.</summary>
+        private bool InTransaction(string name, Func<Document, bool> action)
+        {
+            Document document = SteelDocument;
+            using (Transaction transaction = new Transaction(document, name))
+            {
+                transaction.Start();
+                bool done = action(document);
+                if (done)
+                    transaction.Commit();
+                else
+                    transaction.RollBack();
+                return done;
+            }
+        }
+
+        /// <summary>The user gives members steel (fabrication information); the members that have it after.</summary>
+        public IList<ElementId> Fabricate(IList<ElementId> memberIds)
+        {
+            InTransaction("Fabrication information", document =>
+            {
+                SteelElementProperties.AddFabricationInformationForRevitElements(document, memberIds);
+                return true;
+            });
+            return memberIds.Where(id => SteelElementProperties.GetExternalId(SteelDocument, id) != Guid.Empty).ToList();
+        }
+
+        /// <summary>
+        /// The user sketches a steel element of the creation type (a plate: GEOM_BODY; a hole:
+        /// GEOM_NOTCH; a plate's contour: GEOM_PROFILE; a beam's notch: GEOM_MULTI_NOTCH; a bolt
+        /// pattern: GEOM_PARAMETRIC; GEOM_ANCHORPATTERN; GEOM_SHEARSTUD) as a closed outline through
+        /// the points (feet), on the parents. A new element (elementId null) is made for the
+        /// kinds that have one (holes, contours and notches are their parent's), then the steel
+        /// add-in makes its steel object; editing an element's sketch gives the add-in the new
+        /// outline. The sketched element's id (invalid for a parent's feature), or null when the
+        /// add-in makes nothing.
+        /// </summary>
+        public ElementId Sketch(GeomObjectType type, ElementId elementId, IList<ElementId> parentIds, IList<XYZ> points, out int subelementKey)
+        {
+            CurveLoop outline = new CurveLoop();
+            for (int i = 0; i < points.Count && points.Count > 1; ++i)
+                outline.Append(Line.CreateBound(points[i], points[(i + 1) % points.Count]));
+            XYZ normal = points.Count > 2 ? (points[1] - points[0]).CrossProduct(points[2] - points[0]).Normalize() : XYZ.BasisZ;
+            List<Reference> parents = parentIds.Select(id => new Reference(SteelDocument.GetElement(id) ?? throw new ArgumentException($"No element {id}."))).ToList();
+            bool feature = type == GeomObjectType.GEOM_NOTCH || type == GeomObjectType.GEOM_PROFILE || type == GeomObjectType.GEOM_MULTI_NOTCH;
+            ElementId sketched = null;
+            int key = -1;
+            bool made = InTransaction("Sketch", document =>
+            {
+                sketched = feature ? ElementId.InvalidElementId : elementId ?? SteelProxyElement.Create(document, SketchedElementType(type)).Id;
+                Guid uid = elementId == null ? Guid.Empty : SteelElementProperties.GetExternalId(document, elementId);
+                if (uid != Guid.Empty && type != GeomObjectType.GEOM_BODY)
+                    return SteelCallback.ModifyExternalObject(document, uid, parents, type, new List<CurveLoop> { outline }, normal);
+                return SteelCallback.CreateExternalElement(document, sketched, type, new List<CurveLoop> { outline }, parents, normal, out key);
+            });
+            subelementKey = key;
+            return made ? sketched : null;
+        }
+
+        /// <summary>The kind of steel element the host makes for a sketch of the creation type.</summary>
+        private static GeomObjectType SketchedElementType(GeomObjectType type)
+        {
+            switch (type)
+            {
+                case GeomObjectType.GEOM_PARAMETRIC: return GeomObjectType.BoltPattern;
+                case GeomObjectType.GEOM_ANCHORPATTERN: return GeomObjectType.AnchorPattern;
+                case GeomObjectType.GEOM_SHEARSTUD: return GeomObjectType.ShearStudPattern;
+                default: return type;
+            }
+        }
+
+        /// <summary>The document's connection type for one the connections provider lists (made from the provider's description when the document has none).</summary>
+        private static StructuralConnectionHandlerType ConnectionType(Document document, Guid connectionTypeGuid)
+        {
+            StructuralConnectionHandlerType type = document.Elements.OfType<StructuralConnectionHandlerType>().FirstOrDefault(t => t.ConnectionGuid == connectionTypeGuid);
+            if (type != null)
+                return type;
+            StructuralConnectionTypeInfoData info = StructuralConnectionsProviderRegistry.GetTypeInfo(document, connectionTypeGuid)
+                ?? throw new ArgumentException($"The connections provider lists no type {connectionTypeGuid}.");
+            return StructuralConnectionHandlerType.Create(document, info.Name, connectionTypeGuid, info.Name, info.CategoryId);
+        }
+
+        /// <summary>
+        /// The user connects members with a connection type of the provider's list: the connection
+        /// element, then the steel add-in makes its joint (the connection has no steel when the
+        /// add-in makes none).
+        /// </summary>
+        public StructuralConnectionHandler Connect(Guid connectionTypeGuid, IList<ElementId> memberIds)
+        {
+            StructuralConnectionHandler connection = null;
+            InTransaction("Structural connection", document =>
+            {
+                connection = StructuralConnectionHandler.Create(document, memberIds, ConnectionType(document, connectionTypeGuid).Id);
+                SteelCallback?.CreateExternalElement(document, connection.Id, GeomObjectType.GEOM_JOINT, new List<XYZ>(), new List<Guid>());
+                return true;
+            });
+            return connection;
+        }
+
+        /// <summary>The user gives a connection another type of the provider's list, or none (the generic type); the steel add-in follows.</summary>
+        public bool ChangeConnectionType(ElementId connectionId, Guid? connectionTypeGuid)
+        {
+            return InTransaction("Connection type", document =>
+            {
+                StructuralConnectionHandler connection = (StructuralConnectionHandler)document.GetElement(connectionId);
+                connection.ChangeTypeId(connectionTypeGuid == null ? StructuralConnectionHandlerType.CreateDefaultStructuralConnectionHandlerType(document)
+                    : ConnectionType(document, connectionTypeGuid.Value).Id);
+                return SteelCallback.ConnectionTypeOrInputChanged(document, connectionId, true);
+            });
+        }
+
+        /// <summary>The user turns a connection's override of its type's parameters on or off; the steel add-in follows.</summary>
+        public bool OverrideConnectionTypeParameters(ElementId connectionId, bool overriding)
+        {
+            return InTransaction("Override type parameters", document =>
+            {
+                ((StructuralConnectionHandler)document.GetElement(connectionId)).OverrideTypeParams = overriding;
+                return SteelCallback.ConnectionOverrideParametersChanged(document, connectionId);
+            });
+        }
+
+        /// <summary>Whether the connection's type can be code-checked, as the connections provider answers; null when it does not know the type.</summary>
+        public bool? GetCodeCheckingStatus(ElementId connectionId)
+        {
+            Document document = SteelDocument;
+            StructuralConnectionHandler connection = (StructuralConnectionHandler)document.GetElement(connectionId);
+            return StructuralConnectionsProviderRegistry.GetTypeCodeCheckingStatus(document, connection.GetConnectionHandlerTypeGuid(document));
+        }
+
+        /// <summary>
+        /// The element's steel parameters, as the property palette shows them: those the steel
+        /// add-in's proxy lists (shown, then computed) and the host's own steel parameters of the
+        /// element's kind, with the values the proxy gives.
+        /// </summary>
+        public IList<Parameter> GetSteelParameters(ElementId elementId)
+        {
+            Element element = SteelDocument.GetElement(elementId);
+            Guid uid = SteelElementProperties.GetExternalId(SteelDocument, elementId);
+            ISteelElement steel = uid == Guid.Empty ? null : SteelCallback?.GetObject(SteelDocument, uid);
+            if (steel == null)
+                return new List<Parameter>();
+            steel.ListParams(out IList<ElementId> shown);
+            steel.ListAllParams(out IList<ElementId> computed);
+            KindParameters.TryGetValue(steel.GetObjectType(), out string prefix);
+            IEnumerable<BuiltInParameter> kind = Enum.GetValues(typeof(BuiltInParameter)).Cast<BuiltInParameter>()
+                .Where(p => prefix != null && p.ToString().StartsWith(prefix)).OrderBy(p => p.ToString());
+            return shown.Concat(computed).Select(id => (BuiltInParameter)id.IntegerValue).Concat(kind).Distinct()
+                .Select(p => element.SteelParameter(p)).Where(p => p != null).ToList();
+        }
+
+        /// <summary>The host's steel parameters of each kind of steel element, by their names' start.</summary>
+        private static readonly Dictionary<GeomObjectType, string> KindParameters = new Dictionary<GeomObjectType, string>
+        {
+            [GeomObjectType.Beam] = "STEEL_ELEM_BEAM_", [GeomObjectType.Plate] = "STEEL_ELEM_PLATE_", [GeomObjectType.BoltPattern] = "STEEL_ELEM_BOLT_",
+            [GeomObjectType.AnchorPattern] = "STEEL_ELEM_ANCHOR_", [GeomObjectType.ShearStudPattern] = "STEEL_ELEM_SHEARSTUD_", [GeomObjectType.HoleFeature] = "STEEL_ELEM_HOLE_",
+        };
+
+        /// <summary>
+        /// The user types a steel parameter's new value in the property palette (a number in the
+        /// host's internal units, an integer, a text or an element id, as the parameter holds); it
+        /// goes to the steel add-in's proxy. False when the element has no such parameter or the
+        /// proxy refuses the value.
+        /// </summary>
+        public bool SetSteelParameter(ElementId elementId, BuiltInParameter parameter, string value)
+        {
+            return InTransaction("Steel parameter", document =>
+            {
+                Parameter steel = document.GetElement(elementId)?.SteelParameter(parameter);
+                switch (steel?.StorageType)
+                {
+                    case StorageType.Double: return steel.Set(double.Parse(value, CultureInfo.InvariantCulture));
+                    case StorageType.Integer: return steel.Set(int.Parse(value, CultureInfo.InvariantCulture));
+                    case StorageType.String: return steel.Set(value);
+                    case StorageType.ElementId: return steel.Set(new ElementId(int.Parse(value, CultureInfo.InvariantCulture)));
+                    default: return false;
+                }
+            });
+        }
+    }
+}
