@@ -37,7 +37,7 @@ namespace Autodesk.Revit.DB
 
     public partial class Document
     {
-        /// <summary>Each element again under a new id, its location moved by the translation: the ids of the copies by the originals'.</summary>
+        /// <summary>Each element again under a new id, its location (point or curve) moved by the translation: the ids of the copies by the originals'.</summary>
         internal Dictionary<ElementId, ElementId> Paste(ICollection<ElementId> ids, XYZ translation)
         {
             JObject root = Write();
@@ -48,7 +48,7 @@ namespace Autodesk.Revit.DB
             {
                 JObject copy = (JObject)item.DeepClone();
                 copy["id"] = next;
-                if (copy["location"] is JArray location)
+                foreach (JArray location in new[] { copy["location"] }.Concat(copy["curve"]?.Children() ?? Enumerable.Empty<JToken>()).OfType<JArray>())
                 {
                     location[0] = (double)location[0] + translation.X;
                     location[1] = (double)location[1] + translation.Y;
