@@ -56,8 +56,7 @@ namespace Tests.SteelFabrication
         /// <summary>The add-in's failed assertions, as written to the host's journal.</summary>
         private IEnumerable<string> Assertions() => Journal().Where(line => line.Contains("Assertion failed"));
 
-        private List<string> Journal() =>
-            (List<string>)typeof(ControlledApplication).GetField("Journal", HostInternal).GetValue(_host.ControlledApplication);
+        private IReadOnlyList<string> Journal() => _host.ControlledApplication.JournalLines;
 
         private static Plate NewPlate()
         {
@@ -274,6 +273,24 @@ namespace Tests.SteelFabrication
 
             Assert.False(AuditHelper.CheckCurrentModel(_doc));
             Assert.Single(Assertions(), line => line.Contains("doesn't have a RVT subelement counterpart"));
+        }
+
+        /// <summary>A square from the point, of the side (feet), in the XY plane.</summary>
+        private static List<XYZ> Square(XYZ from, double side) =>
+            new List<XYZ> { from, from + new XYZ(side, 0, 0), from + new XYZ(side, side, 0), from + new XYZ(0, side, 0) };
+
+        [Fact]
+        public void DeletingAPlate_TakesItsBoltsWithIt()
+        {
+            ElementId plate = _host.Sketch(GeomObjectType.GEOM_BODY, null, new List<ElementId>(), Square(XYZ.Zero, 1), out int key);
+            ElementId bolts = _host.Sketch(GeomObjectType.GEOM_PARAMETRIC, null, new List<ElementId> { plate }, Square(new XYZ(0.25, 0.25, 0), 0.5), out key);
+            Guid boltsUid = SteelElementProperties.GetExternalId(_doc, bolts);
+            Assert.True(SteelModelManager.Instance.ObjectExists(_doc, boltsUid));
+
+            Assert.Equal(new[] { plate, bolts }, _host.DeleteElements(new List<ElementId> { plate }));
+            Assert.False(SteelModelManager.Instance.ObjectExists(_doc, boltsUid));
+
+            Assert.Empty(Assertions());
         }
 
         [Fact]
