@@ -125,7 +125,7 @@ namespace Host
                     {
                         var location = element.Location is LocationPoint point ? $" at {point.Point} rotated {point.Rotation.ToString(CultureInfo.InvariantCulture)}"
                             : element.Location is LocationCurve curve ? $" from {curve.Curve.GetEndPoint(0)} to {curve.Curve.GetEndPoint(1)}" : string.Empty;
-                        var parameters = string.Join(", ", element.Parameters.Select(p => $"{p.Definition.Name}={p.AsValueString()}"));
+                        var parameters = string.Join(", ", element.Parameters.Select(p => $"{p.Definition.Name}={Shortened(p.AsValueString())}"));
                         Console.WriteLine($"  {element.Id} {element.GetType().Name} {element.Category?.Name} '{element.Name}'{location} {parameters}");
                     }
                     break;
@@ -182,6 +182,9 @@ namespace Host
                     break;
             }
         }
+
+        /// <summary>A long value (stored model data) as its start and its length.</summary>
+        private static string Shortened(string value) => value.Length <= 60 ? value : $"{value.Substring(0, 20)}... ({value.Length} characters)";
 
         private static List<ElementId> Ids(string text) =>
             text.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries).Select(s => new ElementId(int.Parse(s))).ToList();

@@ -146,8 +146,8 @@ namespace Autodesk.Revit.UI
 
         /// <summary>
         /// The element's steel parameters, as the property palette shows them: those the steel
-        /// add-in's proxy lists (shown, then computed) and the host's own steel parameters of the
-        /// element's kind, with the values the proxy gives.
+        /// add-in's proxy lists (shown, then computed) and the host's steel parameters of the
+        /// element's kind, with the values the proxy gives; then those the host keeps on the element.
         /// </summary>
         public IList<Parameter> GetSteelParameters(ElementId elementId)
         {
@@ -162,7 +162,8 @@ namespace Autodesk.Revit.UI
             IEnumerable<BuiltInParameter> kind = Enum.GetValues(typeof(BuiltInParameter)).Cast<BuiltInParameter>()
                 .Where(p => prefix != null && p.ToString().StartsWith(prefix)).OrderBy(p => p.ToString());
             return shown.Concat(computed).Select(id => (BuiltInParameter)id.IntegerValue).Concat(kind).Distinct()
-                .Select(p => element.SteelParameter(p)).Where(p => p != null).ToList();
+                .Select(p => element.SteelParameter(p)).Where(p => p != null)
+                .Concat(element.Parameters.Where(p => p.Definition.Name.StartsWith("STEEL_"))).ToList();
         }
 
         /// <summary>The host's steel parameters of each kind of steel element, by their names' start.</summary>
@@ -173,24 +174,34 @@ namespace Autodesk.Revit.UI
         };
 
         /// <summary>
-        /// The user types a steel parameter's new value in the property palette (a number in the
-        /// host's internal units, an integer, a text or an element id, as the parameter holds); it
-        /// goes to the steel add-in's proxy. False when the element has no such parameter or the
-        /// proxy refuses the value.
+        /// The user types a steel parameter's new value in the property palette; false when the
+        /// element has no steel or the steel add-in refuses the value. A parameter the add-in's
+        /// proxy gives a value of goes to the proxy as that value's kind (a number in the host's
+        /// internal units, an integer, a text or an element id). Any other steel parameter the
+        /// host keeps on the element itself, and tells the proxy of: an integer, else a number,
+        /// else (or when quoted) a text.
         /// </summary>
         public bool SetSteelParameter(ElementId elementId, BuiltInParameter parameter, string value)
         {
             return InTransaction("Steel parameter", document =>
             {
-                Parameter steel = document.GetElement(elementId)?.SteelParameter(parameter);
+                Element element = document.GetElement(elementId);
+                Parameter steel = element?.SteelParameter(parameter);
                 switch (steel?.StorageType)
                 {
                     case StorageType.Double: return steel.Set(double.Parse(value, CultureInfo.InvariantCulture));
                     case StorageType.Integer: return steel.Set(int.Parse(value, CultureInfo.InvariantCulture));
                     case StorageType.String: return steel.Set(value);
                     case StorageType.ElementId: return steel.Set(new ElementId(int.Parse(value, CultureInfo.InvariantCulture)));
-                    default: return false;
                 }
+                ISteelElement proxy = element?.SteelElement;
+                if (proxy == null)
+                    return false;
+                object kept = value.Length > 1 && value.StartsWith("\"") && value.EndsWith("\"") ? value.Substring(1, value.Length - 2)
+                    : int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i
+                    : double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? (object)d : value;
+                element.SetParameterValue(parameter.ToString(), kept);
+                return proxy.SetParameterValue(new ElementId(parameter), Parameter.SteelValue(kept));
             });
         }
     }

@@ -31,10 +31,12 @@ namespace Autodesk.Revit.DB.Steel
         /// <summary>Whether the host has graphics for the element (it made them when asked to regenerate).</summary>
         public bool HasGraphics => true;
 
-        internal readonly HashSet<Autodesk.Revit.DB.Structure.SteelElementRegenChangeType> Changes =
-            new HashSet<Autodesk.Revit.DB.Structure.SteelElementRegenChangeType>();
-
-        public void SetChanged(Autodesk.Revit.DB.Structure.SteelElementRegenChangeType change) => Changes.Add(change);
+        /// <summary>The element's steel changed: the host regenerates its graphics when next idle.</summary>
+        public void SetChanged(Autodesk.Revit.DB.Structure.SteelElementRegenChangeType change)
+        {
+            if (_element.Document != null)
+                SteelModelManager.GetInstance().RequestGraphicalUpdateForSteelElements(_element.Document, new HashSet<ElementId> { _element.Id }, new HashSet<ElementId>());
+        }
 
         public static SteelElementProperties GetSteelElementProperties(Element element)
         {

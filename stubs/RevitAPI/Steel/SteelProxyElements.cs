@@ -11,14 +11,17 @@ namespace Autodesk.Revit.DB
         /// <summary>The steel add-in's proxy that holds this parameter's value; null for a host parameter.</summary>
         internal ISteelElement SteelElement { get; set; }
 
+        /// <summary>A value as the host hands it to the steel add-in.</summary>
+        internal static ParameterValue SteelValue(object value) =>
+            value is double d ? new DoubleParameterValue(d) : value is int i ? new IntegerParameterValue(i)
+                : value is string s ? new StringParameterValue(s) : (ParameterValue)new ElementIdParameterValue((ElementId)value);
+
         /// <summary>A new value goes to the steel add-in, when its proxy lets the parameter change.</summary>
         private bool SetSteelValue(object value)
         {
             Element.Document?.AssertModifiable();
             ElementId id = new ElementId((BuiltInParameter)Enum.Parse(typeof(BuiltInParameter), Definition.Name));
-            ParameterValue steelValue = value is double d ? new DoubleParameterValue(d) : value is int i ? new IntegerParameterValue(i)
-                : value is string s ? new StringParameterValue(s) : (ParameterValue)new ElementIdParameterValue((ElementId)value);
-            if (!SteelElement.IsParameterModifiable(id) || !SteelElement.SetParameterValue(id, steelValue))
+            if (!SteelElement.IsParameterModifiable(id) || !SteelElement.SetParameterValue(id, SteelValue(value)))
                 return false;
             Value = value;
             return true;
@@ -28,7 +31,7 @@ namespace Autodesk.Revit.DB
     public partial class Element
     {
         /// <summary>The steel add-in's proxy of the element's steel object; null when the add-in gives none.</summary>
-        private ISteelElement SteelElement
+        internal ISteelElement SteelElement
         {
             get
             {
