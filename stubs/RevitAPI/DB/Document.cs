@@ -51,7 +51,7 @@ namespace Autodesk.Revit.DB
 
         /// <summary>
         /// Reads a document from its JSON file: {"elements": [{"id", "class", "category", "name",
-        /// "typeId", "familyName", "location": [x, y, z, rotation] or "curve": [[x, y, z], [x, y, z]],
+        /// "typeId", "familyName", "elevation", "location": [x, y, z, rotation] or "curve": [[x, y, z], [x, y, z]],
         /// "parameters": {...}, "entities": {"guid": {...}}}]}. A family instance of the structural
         /// columns' or framing category is a column or a beam.
         /// </summary>
@@ -95,6 +95,8 @@ namespace Autodesk.Revit.DB
                 }
                 if (element is FamilySymbol symbol)
                     symbol.FamilyName = (string)item["familyName"] ?? string.Empty;
+                if (element is Level level)
+                    level.Elevation = (double?)item["elevation"] ?? 0.0;
                 if (element is FamilyInstance instance)
                     instance.StructuralType = FamilyInstance.StructuralTypeOf(element.Category);
                 foreach (var parameter in (item["parameters"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>())
@@ -128,6 +130,7 @@ namespace Autodesk.Revit.DB
                 if (element.Location is LocationCurve curve)
                     item["curve"] = new JArray(new[] { 0, 1 }.Select(i => curve.Curve.GetEndPoint(i)).Select(p => new JArray(p.X, p.Y, p.Z)));
                 if (element is FamilySymbol symbol) item["familyName"] = symbol.FamilyName;
+                if (element is Level level) item["elevation"] = level.Elevation;
                 if (element.Parameters.Count > 0) item["parameters"] = new JObject(element.Parameters.Select(p => new JProperty(p.Definition.Name, ToJson(p.Value))));
                 if (element.Entities.Count > 0)
                 {
@@ -150,6 +153,7 @@ namespace Autodesk.Revit.DB
                 case nameof(ElementType): return new ElementType();
                 case nameof(FamilySymbol): return new FamilySymbol();
                 case nameof(FamilyInstance): return new FamilyInstance();
+                case nameof(Level): return new Level();
                 default: return new Element();
             }
         }

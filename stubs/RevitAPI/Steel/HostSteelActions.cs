@@ -46,7 +46,7 @@ namespace Autodesk.Revit.UI
         /// The user sketches a steel element of the creation type (a plate: GEOM_BODY; a hole:
         /// GEOM_NOTCH; a plate's contour: GEOM_PROFILE; a beam's notch: GEOM_MULTI_NOTCH; a bolt
         /// pattern: GEOM_PARAMETRIC; GEOM_ANCHORPATTERN; GEOM_SHEARSTUD) as a closed outline through
-        /// the points (feet), on the parents. A new element (elementId null) is made for the
+        /// the points (feet; none for fewer than two), on the parents. A new element (elementId null) is made for the
         /// kinds that have one (holes, contours and notches are their parent's), then the steel
         /// add-in makes its steel object; editing an element's sketch gives the add-in the new
         /// outline. The sketched element's id (invalid for a parent's feature), or null when the
@@ -57,6 +57,7 @@ namespace Autodesk.Revit.UI
             CurveLoop outline = new CurveLoop();
             for (int i = 0; i < points.Count && points.Count > 1; ++i)
                 outline.Append(Line.CreateBound(points[i], points[(i + 1) % points.Count]));
+            List<CurveLoop> outlines = points.Count > 1 ? new List<CurveLoop> { outline } : new List<CurveLoop>();
             XYZ normal = points.Count > 2 ? (points[1] - points[0]).CrossProduct(points[2] - points[0]).Normalize() : XYZ.BasisZ;
             List<Reference> parents = parentIds.Select(id => new Reference(SteelDocument.GetElement(id) ?? throw new ArgumentException($"No element {id}."))).ToList();
             bool feature = type == GeomObjectType.GEOM_NOTCH || type == GeomObjectType.GEOM_PROFILE || type == GeomObjectType.GEOM_MULTI_NOTCH;
@@ -67,8 +68,8 @@ namespace Autodesk.Revit.UI
                 sketched = feature ? ElementId.InvalidElementId : elementId ?? SteelProxyElement.Create(document, SketchedElementType(type)).Id;
                 Guid uid = elementId == null ? Guid.Empty : SteelElementProperties.GetExternalId(document, elementId);
                 if (uid != Guid.Empty && type != GeomObjectType.GEOM_BODY)
-                    return SteelCallback.ModifyExternalObject(document, uid, parents, type, new List<CurveLoop> { outline }, normal);
-                return SteelCallback.CreateExternalElement(document, sketched, type, new List<CurveLoop> { outline }, parents, normal, out key);
+                    return SteelCallback.ModifyExternalObject(document, uid, parents, type, outlines, normal);
+                return SteelCallback.CreateExternalElement(document, sketched, type, outlines, parents, normal, out key);
             });
             subelementKey = key;
             return made ? sketched : null;
