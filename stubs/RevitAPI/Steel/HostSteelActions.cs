@@ -46,7 +46,7 @@ namespace Autodesk.Revit.UI
         /// The user sketches a steel element of the creation type (a plate: GEOM_BODY; a hole:
         /// GEOM_NOTCH; a plate's contour: GEOM_PROFILE; a beam's notch: GEOM_MULTI_NOTCH; a bolt
         /// pattern: GEOM_PARAMETRIC; GEOM_ANCHORPATTERN; GEOM_SHEARSTUD) as a closed outline through
-        /// the points (feet), on the parents. A new element (elementId null) is made for the
+        /// the points (feet; none for fewer than two), on the parents. A new element (elementId null) is made for the
         /// kinds that have one (holes, contours and notches are their parent's), then the steel
         /// add-in makes its steel object; editing an element's sketch gives the add-in the new
         /// outline. The sketched element's id (invalid for a parent's feature), or null when the
@@ -57,6 +57,7 @@ namespace Autodesk.Revit.UI
             CurveLoop outline = new CurveLoop();
             for (int i = 0; i < points.Count && points.Count > 1; ++i)
                 outline.Append(Line.CreateBound(points[i], points[(i + 1) % points.Count]));
+            List<CurveLoop> outlines = points.Count > 1 ? new List<CurveLoop> { outline } : new List<CurveLoop>();
             XYZ normal = points.Count > 2 ? (points[1] - points[0]).CrossProduct(points[2] - points[0]).Normalize() : XYZ.BasisZ;
             List<Reference> parents = parentIds.Select(id => new Reference(SteelDocument.GetElement(id) ?? throw new ArgumentException($"No element {id}."))).ToList();
             bool feature = type == GeomObjectType.GEOM_NOTCH || type == GeomObjectType.GEOM_PROFILE || type == GeomObjectType.GEOM_MULTI_NOTCH;
@@ -67,8 +68,8 @@ namespace Autodesk.Revit.UI
                 sketched = feature ? ElementId.InvalidElementId : elementId ?? SteelProxyElement.Create(document, SketchedElementType(type)).Id;
                 Guid uid = elementId == null ? Guid.Empty : SteelElementProperties.GetExternalId(document, elementId);
                 if (uid != Guid.Empty && type != GeomObjectType.GEOM_BODY)
-                    return SteelCallback.ModifyExternalObject(document, uid, parents, type, new List<CurveLoop> { outline }, normal);
-                return SteelCallback.CreateExternalElement(document, sketched, type, new List<CurveLoop> { outline }, parents, normal, out key);
+                    return SteelCallback.ModifyExternalObject(document, uid, parents, type, outlines, normal);
+                return SteelCallback.CreateExternalElement(document, sketched, type, outlines, parents, normal, out key);
             });
             subelementKey = key;
             return made ? sketched : null;
@@ -146,8 +147,8 @@ namespace Autodesk.Revit.UI
 
         /// <summary>
         /// The element's steel parameters, as the property palette shows them: those the steel
-        /// add-in's proxy lists (shown, then computed) and the host's own steel parameters of the
-        /// element's kind, with the values the proxy gives.
+        /// add-in's proxy lists (shown, then computed) and the host's steel parameters of the
+        /// element's kind, with the values the proxy gives; then those the host keeps on the element.
         /// </summary>
         public IList<Parameter> GetSteelParameters(ElementId elementId)
         {
@@ -162,7 +163,8 @@ namespace Autodesk.Revit.UI
             IEnumerable<BuiltInParameter> kind = Enum.GetValues(typeof(BuiltInParameter)).Cast<BuiltInParameter>()
                 .Where(p => prefix != null && p.ToString().StartsWith(prefix)).OrderBy(p => p.ToString());
             return shown.Concat(computed).Select(id => (BuiltInParameter)id.IntegerValue).Concat(kind).Distinct()
-                .Select(p => element.SteelParameter(p)).Where(p => p != null).ToList();
+                .Select(p => element.SteelParameter(p)).Where(p => p != null)
+                .Concat(element.Parameters.Where(p => p.Definition.Name.StartsWith("STEEL_"))).ToList();
         }
 
         /// <summary>The host's steel parameters of each kind of steel element, by their names' start.</summary>
@@ -173,24 +175,34 @@ namespace Autodesk.Revit.UI
         };
 
         /// <summary>
-        /// The user types a steel parameter's new value in the property palette (a number in the
-        /// host's internal units, an integer, a text or an element id, as the parameter holds); it
-        /// goes to the steel add-in's proxy. False when the element has no such parameter or the
-        /// proxy refuses the value.
+        /// The user types a steel parameter's new value in the property palette; false when the
+        /// element has no steel or the steel add-in refuses the value. A parameter the add-in's
+        /// proxy gives a value of goes to the proxy as that value's kind (a number in the host's
+        /// internal units, an integer, a text or an element id). Any other steel parameter the
+        /// host keeps on the element itself, and tells the proxy of: an integer, else a number,
+        /// else (or when quoted) a text.
         /// </summary>
         public bool SetSteelParameter(ElementId elementId, BuiltInParameter parameter, string value)
         {
             return InTransaction("Steel parameter", document =>
             {
-                Parameter steel = document.GetElement(elementId)?.SteelParameter(parameter);
+                Element element = document.GetElement(elementId);
+                Parameter steel = element?.SteelParameter(parameter);
                 switch (steel?.StorageType)
                 {
                     case StorageType.Double: return steel.Set(double.Parse(value, CultureInfo.InvariantCulture));
                     case StorageType.Integer: return steel.Set(int.Parse(value, CultureInfo.InvariantCulture));
                     case StorageType.String: return steel.Set(value);
                     case StorageType.ElementId: return steel.Set(new ElementId(int.Parse(value, CultureInfo.InvariantCulture)));
-                    default: return false;
                 }
+                ISteelElement proxy = element?.SteelElement;
+                if (proxy == null)
+                    return false;
+                object kept = value.Length > 1 && value.StartsWith("\"") && value.EndsWith("\"") ? value.Substring(1, value.Length - 2)
+                    : int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i
+                    : double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? (object)d : value;
+                element.SetParameterValue(parameter.ToString(), kept);
+                return proxy.SetParameterValue(new ElementId(parameter), Parameter.SteelValue(kept));
             });
         }
     }

@@ -15,21 +15,29 @@ namespace Autodesk.Revit.DB
         /// <summary>The elements (a hash of each as written, by id) this local copy last had in common with its central model.</summary>
         internal Dictionary<int, string> CentralBase { get; set; }
 
-        /// <summary>A workshared document's file says so; a local copy's also names its central model and what it has in common with it.</summary>
+        /// <summary>The central model this document is or belongs to (made anew each time a document becomes a central model).</summary>
+        internal string CentralId { get; set; }
+
+        /// <summary>A workshared document's file says so and names its central model; a local copy's also names the central file and what it has in common with it.</summary>
         private JObject WriteWorksharing(JObject root, string path)
         {
             bool local = CentralPath != null && !string.Equals(Path.GetFullPath(path), CentralPath, StringComparison.OrdinalIgnoreCase);
             if (IsWorkshared)
-                root["worksharing"] = local ? new JObject { ["central"] = CentralPath, ["common"] = JObject.FromObject(CentralBase ?? new Dictionary<int, string>()) } : new JObject();
+                root["worksharing"] = local ? new JObject { ["centralId"] = CentralId, ["central"] = CentralPath, ["common"] = JObject.FromObject(CentralBase ?? new Dictionary<int, string>()) }
+                    : new JObject { ["centralId"] = CentralId };
             return root;
         }
 
         private void ReadWorksharing(JObject root)
         {
             IsWorkshared = root["worksharing"] is JObject;
+            CentralId = (string)root["worksharing"]?["centralId"];
             CentralPath = (string)root["worksharing"]?["central"];
             CentralBase = (root["worksharing"]?["common"] as JObject)?.ToObject<Dictionary<int, string>>();
         }
+
+        /// <summary>The central model a document's file is or belongs to; null for a file that is not workshared.</summary>
+        internal static string CentralIdOf(string path) => (string)JObject.Parse(File.ReadAllText(path))["worksharing"]?["centralId"];
 
         private static string Hash(JObject element)
         {
@@ -140,16 +148,17 @@ namespace Autodesk.Revit.UI
         {
             Document document = ActiveUIDocument?.Document ?? throw new InvalidOperationException("No document is open.");
             document.EnableWorksharing("Shared Levels and Grids", "Workset1");
+            document.CentralId = Guid.NewGuid().ToString();
             ISteelModelCallback callback = SteelModelManager.GetInstance().Callback;
             if (callback != null && callback.ProjectBecomesCentral(document))
                 SteelModelInfo.Instance(document).CheckInLocalIncrement();
         }
 
-        /// <summary>The user's local copy of the central model, opened; made from the central model first when there is none.</summary>
+        /// <summary>The user's local copy of the central model, opened; made from the central model first when there is none of that central model.</summary>
         public UIDocument OpenLocal(string centralPath, string localPath)
         {
-            if (!File.Exists(localPath))
-                File.Copy(centralPath, localPath);
+            if (!File.Exists(localPath) || Document.CentralIdOf(localPath) != Document.CentralIdOf(centralPath))
+                File.Copy(centralPath, localPath, true);
             UIDocument local = OpenDocument(localPath);
             if (local.Document.CentralBase == null)
                 local.Document.KeepCentralBase(Document.Load(localPath));
