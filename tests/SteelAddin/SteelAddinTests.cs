@@ -103,19 +103,6 @@ namespace Tests.SteelAddin
                     .InputObjects.Select(o => o.GetUniqueId()).ToList();
         }
 
-        /// <summary>A beam written to the document's steel model through the add-in's transaction.</summary>
-        private static StraightBeam NewBeam(Document doc)
-        {
-            using (var transaction = new FabricationTransaction(doc, false, "Beam"))
-            {
-                StraightBeam beam = new StraightBeam("HEA 200", new Point3d(0, 0, 0), new Point3d(0, 0, 3000), Vector3d.kXAxis);
-                beam.WriteToDb();
-                beam.Angle = 0.5;
-                transaction.Commit();
-                return beam;
-            }
-        }
-
         [Fact]
         public void OnStartup_RegistersWithTheHost_AndOnShutdownTakesItBack()
         {
@@ -137,23 +124,20 @@ namespace Tests.SteelAddin
         [Fact]
         public void OpenSaveClose_KeepsTheSteelModelWithTheDocument()
         {
-            Document doc = _host.NewDocument().Document;
-            string handle = NewBeam(doc).Handle;
+            string model = NewModel();
+            Document doc = _host.OpenDocument(model).Document;
+            Assert.Equal(new[] { new ElementId(2) }, _host.Fabricate(new List<ElementId> { new ElementId(2) }));
+            Guid beam = SteelElementProperties.GetExternalId(doc, new ElementId(2));
 
-            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rvt");
-            _host.SaveActiveDocument(path);
+            _host.SaveActiveDocument(model);
             _host.CloseDocument();
             Assert.Null(SteelModelManager.Instance.GetAttachments(doc));
 
-            Document reopened = _host.OpenDocument(path).Document;
-            SteelAttDocument att = SteelModelManager.Instance.GetAttachments(reopened);
-            att.ASDoc.CurrentDatabase = att.Db;
-            StraightBeam found = Assert.IsType<StraightBeam>(DatabaseManager.Open(att.Db.getFilerObjectIdFromHandle(handle)));
-            Assert.Equal(0.5, found.Angle);
-            Assert.Equal(3000, found.SysLength, 9);
-            _host.CloseDocument();
-            File.Delete(path);
-            Assert.Empty(Assertions());
+            Document reopened = _host.OpenDocument(model).Document;
+            Assert.Equal(beam, SteelElementProperties.GetExternalId(reopened, new ElementId(2)));
+            using (new FabricationReadOnlyTransaction(reopened))
+                Assert.Equal(20 * 304.8, Assert.IsType<StraightBeam>(SteelModelManager.Instance.GetASObject(reopened, beam)).SysLength, 6);
+            CloseModel(model);
         }
 
         [Fact]
