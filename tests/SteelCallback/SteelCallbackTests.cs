@@ -40,56 +40,16 @@ namespace Tests.SteelCallback
             _session.CurrentCADDatabase = _sessionDb;
         }
 
-        /// <summary>The callback the add-in registered with the host.</summary>
-        private ISteelModelCallback Callback
-        {
-            get
-            {
-                var steelHost = Autodesk.Revit.DB.Steel.SteelModelManager.GetInstance();
-                return (ISteelModelCallback)steelHost.GetType().GetProperty("Callback", HostInternal).GetValue(steelHost);
-            }
-        }
-
         /// <summary>The add-in's failed assertions, as written to the host's journal.</summary>
         private IEnumerable<string> Assertions() =>
             ((List<string>)typeof(ControlledApplication).GetField("Journal", HostInternal).GetValue(_host.ControlledApplication)).Where(line => line.Contains("Assertion failed"));
 
-        /// <summary>A square of the given side (feet) from the origin, in the XY plane.</summary>
-        private static CurveLoop Square(double size)
-        {
-            var corners = new[] { XYZ.Zero, new XYZ(size, 0, 0), new XYZ(size, size, 0), new XYZ(0, size, 0) };
-            return CurveLoop.Create(corners.Select((c, i) => (Curve)Line.CreateBound(c, corners[(i + 1) % 4])).ToList());
-        }
+        /// <summary>The corners of a square of the given side (feet) from the origin, in the XY plane.</summary>
+        private static List<XYZ> Square(double size) => new List<XYZ> { XYZ.Zero, new XYZ(size, 0, 0), new XYZ(size, size, 0), new XYZ(0, size, 0) };
 
-        /// <summary>A host beam standing for a steel beam from start to end (millimetres).</summary>
-        private static FamilyInstance NewBeam(Document doc, Autodesk.AdvanceSteel.Geometry.Point3d start, Autodesk.AdvanceSteel.Geometry.Point3d end)
-        {
-            Guid uid;
-            using (var transaction = new FabricationTransaction(doc, false, "Beam", true))
-            {
-                var beam = new Autodesk.AdvanceSteel.Modelling.StraightBeam("HEA 200", start, end, Autodesk.AdvanceSteel.Geometry.Vector3d.kXAxis);
-                beam.WriteToDb();
-                uid = beam.GetUniqueId();
-                transaction.Commit();
-            }
-            FamilyInstance element = doc.Create.NewFamilyInstance(Line.CreateBound(new XYZ(start.x, start.y, start.z) / 304.8, new XYZ(end.x, end.y, end.z) / 304.8), new FamilySymbol(), null, StructuralType.Beam);
-            SteelElementProperties.AddToElement(element, uid, false);
-            return element;
-        }
-
-        /// <summary>What the host does when the user sketches a plate: a steel proxy element, then the callback with its contour.</summary>
-        private bool SketchPlate(Document doc, ref ElementId id, CurveLoop contour)
-        {
-            using (var transaction = new Transaction(doc, "Plate"))
-            {
-                transaction.Start();
-                if (id == null)
-                    id = SteelProxyElement.Create(doc, GeomObjectType.GEOM_BODY).Id;
-                bool created = Callback.CreateExternalElement(doc, id, GeomObjectType.GEOM_BODY, new List<CurveLoop> { contour }, new List<Reference>(), XYZ.BasisZ, out int key);
-                transaction.Commit();
-                return created;
-            }
-        }
+        /// <summary>The user sketches a plate, new (id null) or editing its outline; the plate's element.</summary>
+        private ElementId SketchPlate(ElementId id, List<XYZ> outline) =>
+            _host.Sketch(GeomObjectType.GEOM_BODY, id, new List<ElementId>(), outline, out int key);
 
         /// <summary>The plate's outer contour's vertices (millimetres), read from the steel model.</summary>
         private static List<Autodesk.AdvanceSteel.Geometry.Point3d> Contour(Document doc, ElementId id)
@@ -105,13 +65,13 @@ namespace Tests.SteelCallback
         public void SketchedPlate_IsMadeInTheSteelModel_AndASecondSketchChangesItsContour()
         {
             Document doc = _host.NewDocument().Document;
-            ElementId id = null;
-            Assert.True(SketchPlate(doc, ref id, Square(1)));
+            ElementId id = SketchPlate(null, Square(1));
+            Assert.NotNull(id);
             Guid uid = SteelElementProperties.GetExternalId(doc, id);
             Assert.NotEqual(Guid.Empty, uid);
             Assert.Equal(304.8, Contour(doc, id).Max(p => p.x), 6);
 
-            Assert.True(SketchPlate(doc, ref id, Square(2)));
+            Assert.Equal(id, SketchPlate(id, Square(2)));
             Assert.Equal(uid, SteelElementProperties.GetExternalId(doc, id));
             Assert.Equal(609.6, Contour(doc, id).Max(p => p.y), 6);
             Assert.Empty(Assertions());
@@ -121,8 +81,8 @@ namespace Tests.SteelCallback
         public void SavedDocument_KeepsTheSketchedPlateInItsSteelModel()
         {
             Document doc = _host.NewDocument().Document;
-            ElementId id = null;
-            Assert.True(SketchPlate(doc, ref id, Square(1)));
+            ElementId id = SketchPlate(null, Square(1));
+            Assert.NotNull(id);
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rvt");
             try
             {
@@ -141,20 +101,38 @@ namespace Tests.SteelCallback
             Assert.Empty(Assertions());
         }
 
-        /// <summary>What the host does when the user connects members with a connection type: the handler, then the callback.</summary>
-        private StructuralConnectionHandler Connect(Document doc, string rule, out bool created)
+        private static readonly Guid BasePlate = new Guid("1f2e992b-d6e4-4be7-b370-41763f47dfff"), EndPlate = new Guid("b1e94e56-9690-49a4-a986-9af42681fd06");
+
+        /// <summary>
+        /// A user's model: columns 1 and 2 between levels 7 and 8, beam 3 (family types 5 and 6,
+        /// sections by width and height), a generic box 4.
+        /// </summary>
+        internal static Document OpenModel(UIApplication host)
         {
-            using (var transaction = new Transaction(doc, "Connection"))
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+            const string column = @"{{ ""id"": {0}, ""class"": ""FamilyInstance"", ""category"": ""OST_StructuralColumns"", ""typeId"": 5, ""location"": [{1}, 0, 0, 0],
+                ""parameters"": {{ ""FAMILY_BASE_LEVEL_PARAM"": {{ ""elementId"": 7 }}, ""FAMILY_TOP_LEVEL_PARAM"": {{ ""elementId"": 8 }} }} }}";
+            File.WriteAllText(path, @"{ ""elements"": [ " + string.Format(column, 1, 0) + ", " + string.Format(column, 2, 20) + @",
+                { ""id"": 3, ""class"": ""FamilyInstance"", ""category"": ""OST_StructuralFraming"", ""typeId"": 6, ""curve"": [[0, 0, 13], [20, 0, 13]] },
+                { ""id"": 4, ""class"": ""Element"", ""category"": ""OST_GenericModel"", ""location"": [5, 5, 0, 0] },
+                { ""id"": 5, ""class"": ""FamilySymbol"", ""category"": ""OST_StructuralColumns"", ""name"": ""HEA 200"", ""familyName"": ""HEA"", ""parameters"": { ""b"": 0.66, ""h"": 0.62 } },
+                { ""id"": 6, ""class"": ""FamilySymbol"", ""category"": ""OST_StructuralFraming"", ""name"": ""IPE 300"", ""familyName"": ""IPE"", ""parameters"": { ""b"": 0.49, ""h"": 0.98 } },
+                { ""id"": 7, ""class"": ""Level"", ""elevation"": 0 }, { ""id"": 8, ""class"": ""Level"", ""elevation"": 13 } ] }");
+            try
             {
-                transaction.Start();
-                var column = NewBeam(doc, new Autodesk.AdvanceSteel.Geometry.Point3d(0, 0, 0), new Autodesk.AdvanceSteel.Geometry.Point3d(0, 0, 3000));
-                var beam = NewBeam(doc, new Autodesk.AdvanceSteel.Geometry.Point3d(0, 0, 3000), new Autodesk.AdvanceSteel.Geometry.Point3d(5000, 0, 3000));
-                var type = StructuralConnectionHandlerType.Create(doc, rule, Guid.NewGuid(), rule, new ElementId(BuiltInCategory.OST_StructConnections));
-                var connection = StructuralConnectionHandler.Create(doc, new List<ElementId> { column.Id, beam.Id }, type.Id);
-                created = Callback.CreateExternalElement(doc, connection.Id, GeomObjectType.GEOM_JOINT, new List<XYZ>(), new List<Guid>());
-                transaction.Commit();
-                return connection;
+                return host.OpenDocument(path).Document;
             }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        /// <summary>In the user's model, the user connects column 2 and the beam with an end plate.</summary>
+        private StructuralConnectionHandler Connect(out Document doc)
+        {
+            doc = OpenModel(_host);
+            return _host.Connect(EndPlate, new List<ElementId> { new ElementId(2), new ElementId(3) });
         }
 
         /// <summary>The connection's joint in the steel model.</summary>
@@ -167,13 +145,11 @@ namespace Tests.SteelCallback
         [Fact]
         public void ConnectedMembers_GetAJointOfTheConnectionsRule_OverTheirSteelBeams()
         {
-            Document doc = _host.NewDocument().Document;
-            StructuralConnectionHandler connection = Connect(doc, "Shear plate", out bool created);
-            Assert.True(created);
+            StructuralConnectionHandler connection = Connect(out Document doc);
             var joint = Joint(doc, connection.Id);
             using (new FabricationReadOnlyTransaction(doc))
             {
-                Assert.Equal("Shear plate", joint.NewRuleTypeRunName);
+                Assert.Equal("End plate", joint.NewRuleTypeRunName);
                 Assert.Equal(connection.GetConnectedElementIds().Select(id => SteelElementProperties.GetExternalId(doc, id)), joint.InputObjects.Select(o => o.GetUniqueId()));
             }
             Assert.Empty(Assertions());
@@ -182,23 +158,48 @@ namespace Tests.SteelCallback
         [Fact]
         public void ConnectionTypeChanged_RebuildsTheJointWithTheNewRule_UnderItsUid()
         {
-            Document doc = _host.NewDocument().Document;
-            StructuralConnectionHandler connection = Connect(doc, "Shear plate", out bool created);
+            StructuralConnectionHandler connection = Connect(out Document doc);
             Guid uid = SteelElementProperties.GetExternalId(doc, connection.Id);
-            using (var transaction = new Transaction(doc, "Type"))
-            {
-                transaction.Start();
-                var type = StructuralConnectionHandlerType.Create(doc, "Clip angle", Guid.NewGuid(), "Clip angle", new ElementId(BuiltInCategory.OST_StructConnections));
-                connection.ChangeTypeId(type.Id);
-                Assert.True(Callback.ConnectionTypeOrInputChanged(doc, connection.Id, true));
-                transaction.Commit();
-            }
+            Assert.True(_host.ChangeConnectionType(connection.Id, BasePlate));
             Assert.Equal(uid, SteelElementProperties.GetExternalId(doc, connection.Id));
             var joint = Joint(doc, connection.Id);
             using (new FabricationReadOnlyTransaction(doc))
             {
-                Assert.Equal("Clip angle", joint.NewRuleTypeRunName);
+                Assert.Equal("Base plate", joint.NewRuleTypeRunName);
                 Assert.Equal(2, joint.InputObjects.Count());
+            }
+            Assert.Empty(Assertions());
+        }
+
+        [Fact]
+        public void Fabricate_GivesTheUsersColumnsAndBeamSteelBeams_AlongTheirAxes()
+        {
+            Document doc = OpenModel(_host);
+            var members = new List<ElementId> { new ElementId(1), new ElementId(2), new ElementId(3) };
+            Assert.Equal(members, _host.Fabricate(members));
+            using (new FabricationReadOnlyTransaction(doc))
+            {
+                var column = Assert.IsAssignableFrom<Autodesk.AdvanceSteel.Modelling.Beam>(SteelModelManager.Instance.GetASObject(doc, SteelElementProperties.GetExternalId(doc, members[1])));
+                Assert.Equal(13 * 304.8, column.GetPointAtEnd().z - column.GetPointAtStart().z, 6);
+                var beam = Assert.IsAssignableFrom<Autodesk.AdvanceSteel.Modelling.Beam>(SteelModelManager.Instance.GetASObject(doc, SteelElementProperties.GetExternalId(doc, members[2])));
+                Assert.Equal(20 * 304.8, beam.GetPointAtEnd().x - beam.GetPointAtStart().x, 6);
+            }
+            Assert.Empty(Assertions());
+        }
+
+        [Fact]
+        public void BoltPatternSketchedOnAPlate_IsARectangularPatternAlongItsLongerSide()
+        {
+            Document doc = _host.NewDocument().Document;
+            ElementId plate = SketchPlate(null, Square(2));
+            var corners = new List<XYZ> { new XYZ(0.5, 0.5, 0), new XYZ(1.5, 0.5, 0), new XYZ(1.5, 1, 0), new XYZ(0.5, 1, 0) };
+            ElementId bolts = _host.Sketch(GeomObjectType.GEOM_PARAMETRIC, null, new List<ElementId> { plate }, corners, out int key);
+            Assert.IsType<SteelProxyElement>(doc.GetElement(bolts));
+            using (new FabricationReadOnlyTransaction(doc))
+            {
+                var pattern = Assert.IsType<Autodesk.AdvanceSteel.Modelling.FinitRectScrewBoltPattern>(SteelModelManager.Instance.GetASObject(doc, SteelElementProperties.GetExternalId(doc, bolts)));
+                Assert.Equal(304.8, pattern.Dx, 6);
+                Assert.Equal(152.4, pattern.Dy, 6);
             }
             Assert.Empty(Assertions());
         }
@@ -207,8 +208,8 @@ namespace Tests.SteelCallback
         public void UndoAndRedo_TakeTheSketchedPlateOutOfTheSteelModel_AndBringItBack()
         {
             Document doc = _host.NewDocument().Document;
-            ElementId id = null;
-            Assert.True(SketchPlate(doc, ref id, Square(1)));
+            ElementId id = SketchPlate(null, Square(1));
+            Assert.NotNull(id);
             Guid uid = SteelElementProperties.GetExternalId(doc, id);
 
             Assert.True(_host.Undo());
@@ -225,8 +226,8 @@ namespace Tests.SteelCallback
         public void CopiedPlate_GetsASteelPlateOfItsOwn()
         {
             Document doc = _host.NewDocument().Document;
-            ElementId id = null;
-            Assert.True(SketchPlate(doc, ref id, Square(1)));
+            ElementId id = SketchPlate(null, Square(1));
+            Assert.NotNull(id);
             ElementId copy;
             using (var transaction = new Transaction(doc, "Copy"))
             {
@@ -251,8 +252,8 @@ namespace Tests.SteelCallback
             {
                 doc.EnableWorksharing("Shared Levels and Grids", "Workset1");
                 _host.SaveActiveDocument(path);
-                ElementId id = null;
-                Assert.True(SketchPlate(doc, ref id, Square(1)));
+                ElementId id = SketchPlate(null, Square(1));
+                Assert.NotNull(id);
                 _host.SynchronizeWithCentral();
 
                 SteelModelInfo info = SteelModelInfo.Instance(doc);
@@ -281,51 +282,29 @@ namespace Tests.SteelCallback
         }
 
         [Fact]
-        public void Plate_NeedsAContourAndAnElement()
+        public void Plate_NeedsAContour()
         {
             Document doc = _host.NewDocument().Document;
-            using (var transaction = new Transaction(doc, "Plate"))
-            {
-                transaction.Start();
-                ElementId id = SteelProxyElement.Create(doc, GeomObjectType.GEOM_BODY).Id;
-                Assert.False(Callback.CreateExternalElement(doc, id, GeomObjectType.GEOM_BODY, new List<CurveLoop>(), new List<Reference>(), XYZ.BasisZ, out int key));
-                Assert.Equal(-1, key);
-                Assert.False(Callback.CreateExternalElement(doc, ElementId.InvalidElementId, GeomObjectType.GEOM_BODY, new List<CurveLoop> { Square(1) }, new List<Reference>(), XYZ.BasisZ, out key));
-                Assert.Equal(Guid.Empty, SteelElementProperties.GetExternalId(doc, id));
-                transaction.Commit();
-            }
+            Assert.Null(_host.Sketch(GeomObjectType.GEOM_BODY, null, new List<ElementId>(), new List<XYZ> { XYZ.Zero }, out int key));
+            Assert.Equal(-1, key);
+            Assert.Empty(doc.Elements.OfType<SteelProxyElement>());
         }
 
         [Fact]
-        public void Connection_OfAMemberWithoutSteel_GetsNoJoint()
+        public void Connection_OfAnElementThatCannotCarrySteel_GetsNoJoint()
         {
-            Document doc = _host.NewDocument().Document;
-            using (var transaction = new Transaction(doc, "Connection"))
-            {
-                transaction.Start();
-                var beam = NewBeam(doc, new Autodesk.AdvanceSteel.Geometry.Point3d(0, 0, 0), new Autodesk.AdvanceSteel.Geometry.Point3d(5000, 0, 0));
-                var plain = doc.Create.NewFamilyInstance(XYZ.Zero, new FamilySymbol(), null, StructuralType.Column);
-                var type = StructuralConnectionHandlerType.Create(doc, "Shear plate", Guid.NewGuid(), "Shear plate", new ElementId(BuiltInCategory.OST_StructConnections));
-                var connection = StructuralConnectionHandler.Create(doc, new List<ElementId> { beam.Id, plain.Id }, type.Id);
-                Assert.False(Callback.CreateExternalElement(doc, connection.Id, GeomObjectType.GEOM_JOINT, new List<XYZ>(), new List<Guid>()));
-                Assert.Equal(Guid.Empty, SteelElementProperties.GetExternalId(doc, connection.Id));
-                transaction.Commit();
-            }
+            Document doc = OpenModel(_host);
+            StructuralConnectionHandler connection = _host.Connect(EndPlate, new List<ElementId> { new ElementId(3), new ElementId(4) });
+            Assert.NotNull(doc.GetElement(connection.Id));
+            Assert.Equal(Guid.Empty, SteelElementProperties.GetExternalId(doc, connection.Id));
         }
 
         [Fact]
         public void ConnectionTypeWithoutSteelRule_TakesTheJointAway()
         {
-            Document doc = _host.NewDocument().Document;
-            StructuralConnectionHandler connection = Connect(doc, "Shear plate", out bool created);
+            StructuralConnectionHandler connection = Connect(out Document doc);
             Guid uid = SteelElementProperties.GetExternalId(doc, connection.Id);
-            using (var transaction = new Transaction(doc, "Type"))
-            {
-                transaction.Start();
-                connection.ChangeTypeId(StructuralConnectionHandlerType.CreateDefaultStructuralConnectionHandlerType(doc));
-                Assert.True(Callback.ConnectionTypeOrInputChanged(doc, connection.Id, true));
-                transaction.Commit();
-            }
+            Assert.True(_host.ChangeConnectionType(connection.Id, null));
             Assert.Equal(Guid.Empty, SteelElementProperties.GetExternalId(doc, connection.Id));
             Assert.False(SteelModelManager.Instance.ObjectExists(doc, uid));
             Assert.Empty(Assertions());
@@ -346,8 +325,8 @@ namespace Tests.SteelCallback
 
                 // Another user's local copy: a plate, checked in.
                 doc = _host.OpenLocal(central, theirs).Document;
-                ElementId id = null;
-                Assert.True(SketchPlate(doc, ref id, Square(1)));
+                ElementId id = SketchPlate(null, Square(1));
+                Assert.NotNull(id);
                 Guid uid = SteelElementProperties.GetExternalId(doc, id);
                 _host.SynchronizeWithCentral();
                 _host.CloseDocument();
@@ -373,17 +352,10 @@ namespace Tests.SteelCallback
         [Fact]
         public void OverridingTheTypesParameters_GivesTheTypeTheJointsParameters()
         {
-            Document doc = _host.NewDocument().Document;
-            StructuralConnectionHandler connection = Connect(doc, "Shear plate", out bool created);
+            StructuralConnectionHandler connection = Connect(out Document doc);
             var type = (StructuralConnectionHandlerType)doc.GetElement(connection.GetTypeId());
             Assert.Equal(0, type.GetDetailedParametersBufferSize());
-            using (var transaction = new Transaction(doc, "Override"))
-            {
-                transaction.Start();
-                connection.OverrideTypeParams = true;
-                Assert.True(Callback.ConnectionOverrideParametersChanged(doc, connection.Id));
-                transaction.Commit();
-            }
+            Assert.True(_host.OverrideConnectionTypeParameters(connection.Id, true));
             Assert.True(((StructuralConnectionHandlerType)doc.GetElement(connection.GetTypeId())).GetDetailedParametersBufferSize() > 0);
             Assert.Empty(Assertions());
         }

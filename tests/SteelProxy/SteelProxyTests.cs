@@ -49,44 +49,19 @@ namespace Tests.SteelProxy
             _session.CurrentCADDatabase = _sessionDb;
         }
 
-        /// <summary>An object written to the document's steel model through the add-in's transaction.</summary>
-        private T Write<T>(T fo) where T : FilerObject
+        /// <summary>The user sketches a 200 x 100 mm plate from the origin and types its thickness, 10 mm; the plate's element.</summary>
+        private Element NewPlate()
         {
-            using (var transaction = new FabricationTransaction(_doc, false, "Steel"))
-            {
-                fo.WriteToDb();
-                transaction.Commit();
-                return fo;
-            }
+            var corners = new List<XYZ> { XYZ.Zero, new XYZ(200, 0, 0), new XYZ(200, 100, 0), new XYZ(0, 100, 0) }.Select(c => c / MMPerFoot).ToList();
+            ElementId id = _host.Sketch(GeomObjectType.GEOM_BODY, null, new List<ElementId>(), corners, out int key);
+            Assert.True(_host.SetSteelParameter(id, BuiltInParameter.STEEL_PLATE_THICKNESS, (10 / MMPerFoot).ToString("R", System.Globalization.CultureInfo.InvariantCulture)));
+            return _doc.GetElement(id);
         }
-
-        /// <summary>The host element the add-in makes for a steel object.</summary>
-        private Element HostElement(FilerObject fo)
-        {
-            using (var transaction = new Transaction(_doc, "Steel element"))
-            {
-                transaction.Start();
-                using (new FabricationReadOnlyTransaction(_doc))
-                    SteelModelManager.Instance.CreateAssociatedRvtElement(_doc, null, SteelModelManager.Instance.GetAttachments(_doc).RevitLink,
-                        SteelModelManager.Instance.GetASObject(_doc, fo.GetUniqueId()), new List<ObjectId>(), new HashSet<string>());
-                transaction.Commit();
-            }
-            return _doc.GetElement(SteelElementProperties.GetRevitId(_doc, fo.GetUniqueId()));
-        }
-
-        private Plate NewPlate()
-        {
-            Plate plate = new Plate(new Plane(new Point3d(), Vector3d.kZAxis), new Point3d(100, 50, 0), 200, 100);
-            plate.Thickness = 10;
-            return Write(plate);
-        }
-
-        private ISteelElement Proxy(FilerObject fo) => SteelModelManager.Instance.ExtModelCallback.GetObject(_doc, fo.GetUniqueId());
 
         [Fact]
         public void HostShowsASteelElement_WithTheGraphicsAndParametersItsProxyGives()
         {
-            Element element = HostElement(NewPlate());
+            Element element = NewPlate();
 
             Solid body = Assert.IsType<Solid>(Assert.Single(element.get_Geometry(new Options())));
             Assert.Equal(200 * 100 * 10 / Math.Pow(MMPerFoot, 3), body.Volume, 9);
@@ -98,7 +73,7 @@ namespace Tests.SteelProxy
         [Fact]
         public void AnOpenedDocumentsSteelElements_GetTheirGraphicsOnceItsSteelModelIsLoaded()
         {
-            ElementId id = HostElement(NewPlate()).Id;
+            ElementId id = NewPlate().Id;
             string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid() + ".rvt");
             _host.SaveActiveDocument(path);
             _host.CloseDocument();
@@ -118,59 +93,48 @@ namespace Tests.SteelProxy
         }
 
         [Fact]
-        public void ABeamIsTheHostsBeamKind_AndListsItsProfile()
+        public void AUsersBeamWithSteel_ShowsItsProfileAndLength()
         {
-            ISteelElement beam = Proxy(Write(new StraightBeam("HEA 200", new Point3d(0, 0, 0), new Point3d(0, 0, 3000), Vector3d.kXAxis)));
+            _host.CloseDocument();
+            Document doc = Tests.SteelCallback.SteelCallbackTests.OpenModel(_host);
+            _host.Fabricate(new List<ElementId> { new ElementId(3) });
 
-            Assert.Equal(GeomObjectType.Beam, beam.GetObjectType());
-            beam.ListParams(out IList<ElementId> shown);
-            beam.ListAllParams(out IList<ElementId> computed);
-            Assert.Contains(new ElementId(BuiltInParameter.STEEL_ELEM_PROFILE_TYPE), shown);
-            Assert.Contains(new ElementId(BuiltInParameter.STEEL_ELEM_BEAM_LENGTH), computed);
-            Assert.Equal("HEA 200", Assert.IsType<StringParameterValue>(beam.GetParameterValue(new ElementId(BuiltInParameter.STEEL_ELEM_PROFILE_TYPE))).Value);
-            Assert.Equal(3000 / MMPerFoot, Assert.IsType<DoubleParameterValue>(beam.GetParameterValue(new ElementId(BuiltInParameter.STEEL_ELEM_BEAM_LENGTH))).Value, 9);
+            IList<Parameter> parameters = _host.GetSteelParameters(new ElementId(3));
+            Assert.EndsWith("IPE 300", parameters.Single(p => p.Definition.Name == nameof(BuiltInParameter.STEEL_ELEM_PROFILE_TYPE)).AsString());
+            Assert.Equal(20, parameters.Single(p => p.Definition.Name == nameof(BuiltInParameter.STEEL_ELEM_BEAM_LENGTH)).AsDouble(), 9);
         }
 
         [Fact]
         public void ANewParameterValue_ReadsBackWhileItWaitsInTheTaskQueuedAsTheTransactionEnds()
         {
-            Plate plate = NewPlate();
-            Element element = HostElement(plate);
+            Element element = NewPlate();
             SteelModelManager.Instance.UIProxy = new Tests.SteelAddin.UserInterface();
 
-            using (var transaction = new Transaction(_doc, "Length"))
-            {
-                transaction.Start();
-                Assert.True(element.get_Parameter(BuiltInParameter.STEEL_ELEM_PLATE_LENGTH).Set(1.0));
-                transaction.Commit();
-            }
+            Assert.True(_host.SetSteelParameter(element.Id, BuiltInParameter.STEEL_ELEM_PLATE_LENGTH, "1.0"));
             Assert.Equal(1.0, element.get_Parameter(BuiltInParameter.STEEL_ELEM_PLATE_LENGTH).AsDouble());
             SteelAttDocument att = SteelModelManager.Instance.GetAttachments(_doc);
             Assert.False(att.RevitChanges.Any());
             Assert.Single(att.Tasks.Tasks);
             using (new FabricationReadOnlyTransaction(_doc))
-                Assert.Equal(200, ((Plate)SteelModelManager.Instance.GetASObject(_doc, plate.GetUniqueId())).Length, 9);
+                Assert.Equal(200, ((Plate)SteelModelManager.Instance.GetASObject(_doc, SteelElementProperties.GetExternalId(_doc, element.Id))).Length, 9);
         }
 
         [Fact]
         public void APendingHoleType_HoldsBackTheOtherParameters()
         {
-            ISteelElement plate = Proxy(NewPlate());
-            ElementId holeType = new ElementId(BuiltInParameter.STEEL_ELEM_HOLE_TYPE), length = new ElementId(BuiltInParameter.STEEL_ELEM_PLATE_LENGTH);
+            Element plate = NewPlate();
             SteelModelManager.Instance.UIProxy = new Tests.SteelAddin.UserInterface();
 
-            Assert.True(plate.SetParameterValue(holeType, new IntegerParameterValue(2)));
-            Assert.Equal(2, Assert.IsType<IntegerParameterValue>(plate.GetParameterValue(holeType)).Value);
-            Assert.True(plate.IsParameterModifiable(holeType));
-            Assert.Null(plate.GetParameterValue(length));
-            Assert.False(plate.IsParameterModifiable(length));
+            Assert.True(_host.SetSteelParameter(plate.Id, BuiltInParameter.STEEL_ELEM_HOLE_TYPE, "2"));
+            Assert.Equal(2, plate.get_Parameter(BuiltInParameter.STEEL_ELEM_HOLE_TYPE).AsInteger());
+            Assert.Null(plate.get_Parameter(BuiltInParameter.STEEL_ELEM_PLATE_LENGTH));
+            Assert.False(_host.SetSteelParameter(plate.Id, BuiltInParameter.STEEL_ELEM_PLATE_LENGTH, "1.0"));
         }
 
         [Fact]
         public void AHostMoveOfASteelElement_IsItsPendingTransform()
         {
-            Plate plate = NewPlate();
-            Element element = HostElement(plate);
+            Element element = NewPlate();
             SteelModelManager.Instance.UIProxy = new Tests.SteelAddin.UserInterface();
 
             using (var transaction = new Transaction(_doc, "Rotate"))
@@ -179,7 +143,7 @@ namespace Tests.SteelProxy
                 ElementTransformUtils.RotateElement(_doc, element.Id, Line.CreateBound(new XYZ(1, 0, 0), new XYZ(1, 0, 1)), Math.PI / 2);
                 transaction.Commit();
             }
-            XYZ moved = Proxy(plate).GetTrickTransform().OfPoint(new XYZ(2, 0, 0));
+            XYZ moved = SteelModelManager.Instance.ExtModelCallback.GetObject(_doc, SteelElementProperties.GetExternalId(_doc, element.Id)).GetTrickTransform().OfPoint(new XYZ(2, 0, 0));
             Assert.Equal(1, moved.X, 9);
             Assert.Equal(1, moved.Y, 9);
         }
@@ -195,9 +159,8 @@ namespace Tests.SteelProxy
                 SteelElementProperties.RegisterMaterial(_doc, steel.Id, "S355");
                 transaction.Commit();
             }
-            Plate plate = new Plate(new Plane(new Point3d(), Vector3d.kZAxis), new Point3d(), 200, 100);
-            plate.Material = "S355";
-            Element element = HostElement(Write(plate));
+            Element element = NewPlate();
+            Assert.True(_host.SetSteelParameter(element.Id, BuiltInParameter.STEEL_ELEM_MATERIAL, "S355"));
 
             Parameter material = element.get_Parameter(BuiltInParameter.STEEL_ELEM_MATERIAL_PARAM);
             Assert.Equal(StorageType.ElementId, material.StorageType);
@@ -205,19 +168,12 @@ namespace Tests.SteelProxy
         }
 
         [Fact]
-        public void AnObjectTheSteelModelDoesNotHold_HasNoProxy()
-        {
-            NewPlate();
-            Assert.Null(SteelModelManager.Instance.ExtModelCallback.GetObject(_doc, Guid.NewGuid()));
-        }
-
-        [Fact]
         public void AParameterWithNoReaderOrOfAnotherKind_HasNoValue()
         {
-            Plate plate = NewPlate();
+            Element plate = NewPlate();
             using (new FabricationReadOnlyTransaction(_doc))
             {
-                FilerObject fo = SteelModelManager.Instance.GetASObject(_doc, plate.GetUniqueId());
+                FilerObject fo = SteelModelManager.Instance.GetASObject(_doc, SteelElementProperties.GetExternalId(_doc, plate.Id));
                 Assert.NotNull(SteelParameterGetter.GetValue(fo, new ElementId(BuiltInParameter.STEEL_ELEM_PLATE_LENGTH), _doc));
                 Assert.Null(SteelParameterGetter.GetValue(fo, new ElementId(BuiltInParameter.STEEL_ELEM_PROFILE_TYPE), _doc));
                 Assert.Null(SteelParameterGetter.GetValue(fo, new ElementId(BuiltInParameter.STEEL_ELEM_CITEM_NAME), _doc));

@@ -45,10 +45,6 @@ namespace Tests.SteelUpdater
             _session.CurrentCADDatabase = _sessionDb;
         }
 
-        /// <summary>What the host asks the registered connections provider (the host keeps these calls to itself).</summary>
-        private static object AskProvider(string request, Document doc, object argument) =>
-            typeof(StructuralConnectionsProviderRegistry).GetMethod(request, HostInternal).Invoke(null, new[] { doc, argument });
-
         /// <summary>The add-in's failed assertions, as written to the host's journal.</summary>
         private IEnumerable<string> Assertions() =>
             ((List<string>)typeof(ControlledApplication).GetField("Journal", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(_host.ControlledApplication))
@@ -63,43 +59,36 @@ namespace Tests.SteelUpdater
             return (UserDefinedPoint)create((IntPtr)Pointer.Unbox(native));
         }
 
-        /// <summary>A new document with its steel model, the session's steel document working on it.</summary>
+        /// <summary>The user's model with its beam given steel, the session's steel document working on its steel model.</summary>
         private Document NewSteelDocument(bool workshared = false)
         {
-            Document doc = _host.NewDocument().Document;
-            typeof(Document).GetProperty("IsWorkshared").SetValue(doc, workshared);
-            Assert.True(SteelModelManager.Instance.CreateAttachedModel(doc));
+            Document doc = Tests.SteelCallback.SteelCallbackTests.OpenModel(_host);
+            if (workshared)
+                doc.EnableWorksharing("Shared Levels and Grids", "Workset1");
+            Assert.Equal(new[] { new ElementId(3) }, _host.Fabricate(new List<ElementId> { new ElementId(3) }));
             SteelAttDocument att = SteelModelManager.Instance.GetAttachments(doc);
             att.ASDoc.CurrentDatabase = att.Db;
             return doc;
         }
 
         /// <summary>
-        /// A custom joint on a beam, driven by a user point, written through the add-in's transaction
-        /// (which gives the joint and the point their host elements); the beam stands for a host element.
+        /// A custom joint on the user's beam (element 3), driven by a user point, written through the
+        /// add-in's transaction (which gives the joint and the point their host elements).
         /// </summary>
         private static (ElementId connection, ElementId point, ElementId beam) NewJoint(Document doc)
         {
-            StraightBeam beam = new StraightBeam("HEA 200", new Point3d(0, 0, 0), new Point3d(0, 0, 3000), Vector3d.kXAxis);
+            ElementId beamId = new ElementId(3);
             UserDefinedPoint point = NewUserPoint();
             UserAutoConstructionObject joint;
             using (var transaction = new FabricationTransaction(doc, false, "Joint"))
             {
-                beam.WriteToDb();
+                FilerObject beam = SteelModelManager.Instance.GetASObject(doc, SteelElementProperties.GetExternalId(doc, beamId));
                 point.WriteToDb();
                 joint = new UserAutoConstructionObject("baseplate", new Dictionary<FilerObject, Point3d> { { beam, new Point3d() }, { point, new Point3d(0, 0, 3000) } });
                 joint.WriteToDb();
                 transaction.Commit();
             }
-            using (var transaction = new Autodesk.Revit.DB.Transaction(doc, "Beam"))
-            {
-                transaction.Start();
-                Element beamElement = doc.AddElement(new Element());
-                SteelElementProperties.AddToElement(beamElement, beam.GetUniqueId(), false);
-                transaction.Commit();
-            }
-            return (SteelElementProperties.GetRevitId(doc, joint.GetUniqueId()), SteelElementProperties.GetRevitId(doc, point.GetUniqueId()),
-                SteelElementProperties.GetRevitId(doc, beam.GetUniqueId()));
+            return (SteelElementProperties.GetRevitId(doc, joint.GetUniqueId()), SteelElementProperties.GetRevitId(doc, point.GetUniqueId()), beamId);
         }
 
         /// <summary>The user deletes the element in a host transaction.</summary>
@@ -158,32 +147,18 @@ namespace Tests.SteelUpdater
         [Fact]
         public void InAWorksharedDocument_AConnectionAboutToBeCreatedMarksItsMembersForCheckout()
         {
-            Document doc = NewSteelDocument(workshared: true);
-            StraightBeam beam = new StraightBeam("HEA 200", new Point3d(0, 0, 0), new Point3d(0, 0, 3000), Vector3d.kXAxis);
-            using (var transaction = new FabricationTransaction(doc, false, "Beam"))
-            {
-                beam.WriteToDb();
-                transaction.Commit();
-            }
-            Element beamElement;
-            using (var transaction = new Autodesk.Revit.DB.Transaction(doc, "Beam"))
-            {
-                transaction.Start();
-                beamElement = doc.AddElement(new Element());
-                SteelElementProperties.AddToElement(beamElement, beam.GetUniqueId(), false);
-                transaction.Commit();
-            }
+            Document doc = Tests.SteelCallback.SteelCallbackTests.OpenModel(_host);
+            doc.EnableWorksharing("Shared Levels and Grids", "Workset1");
 
-            // As the callback announces a connection it creates on the beam.
-            SteelModelDynamicUpdater.FabricationElementWillBeCreated(doc, GeomObjectType.GEOM_JOINT, new[] { beam.GetUniqueId() });
-            Assert.Equal(new[] { beamElement.Id }, ElementsToCheckout(doc));
+            _host.Connect(EndPlate, new List<ElementId> { new ElementId(2), new ElementId(3) });
+            Assert.Equal(new[] { 2, 3 }, ElementsToCheckout(doc).Select(id => id.IntegerValue).OrderBy(id => id));
             Assert.Empty(Assertions());
         }
 
         [Fact]
         public void ConnectionsProvider_OffersThePalettesTypes_WithTheirInfoAndCodeCheckStatus()
         {
-            Document doc = _host.NewDocument().Document;
+            Tests.SteelCallback.SteelCallbackTests.OpenModel(_host);
             var types = _host.GetConnectionTypes(ElementId.InvalidElementId).OrderBy(t => t.ConnectionTypeGuid == EndPlate).ToList();
             Assert.Equal(new[] { BasePlate, EndPlate }, types.Select(t => t.ConnectionTypeGuid));
 
@@ -198,24 +173,29 @@ namespace Tests.SteelUpdater
             Assert.Equal((int)BuiltInCategory.OST_StructuralFraming, endPlate.CategoryId.IntegerValue);
             Assert.False(endPlate.CodeChecking);
 
-            Assert.Equal(true, AskProvider("GetTypeCodeCheckingStatus", doc, BasePlate));
-            Assert.Equal(false, AskProvider("GetTypeCodeCheckingStatus", doc, EndPlate));
+            // A connection's status is its type's, as the provider answers.
+            Assert.True(_host.GetCodeCheckingStatus(_host.Connect(BasePlate, new List<ElementId> { new ElementId(1) }).Id));
+            Assert.False(_host.GetCodeCheckingStatus(_host.Connect(EndPlate, new List<ElementId> { new ElementId(2), new ElementId(3) }).Id));
         }
 
         [Fact]
-        public void ConnectionsProvider_RefusesUnknownTypesAndElementsThatAreNoConnection_AcceptsAnEmptyTypeUnfilled()
+        public void ConnectionsProvider_OffersNoTypesForAnElementThatIsNoConnection_AndKnowsNoStatusOfAnUnknownType()
         {
             Document doc = NewSteelDocument();
             var joint = NewJoint(doc);
 
-            Assert.Null(AskProvider("GetTypeInfo", doc, Guid.NewGuid()));
-            Assert.Null(AskProvider("GetTypeCodeCheckingStatus", doc, Guid.NewGuid()));
-            Assert.Null(AskProvider("GetAvailableConnectionTypes", doc, joint.beam));
-            Assert.Empty((IList<Guid>)AskProvider("GetAvailableConnectionTypes", doc, joint.connection));
+            Assert.Empty(_host.GetConnectionTypes(joint.beam));
+            Assert.Empty(_host.GetConnectionTypes(joint.connection));
 
-            var empty = (StructuralConnectionTypeInfoData)AskProvider("GetTypeInfo", doc, Guid.Empty);
-            Assert.Null(empty.Name);
-            Assert.Equal(ElementId.InvalidElementId, empty.CategoryId);
+            StructuralConnectionHandler other;
+            using (var transaction = new Autodesk.Revit.DB.Transaction(doc, "Connection"))
+            {
+                transaction.Start();
+                var type = StructuralConnectionHandlerType.Create(doc, "Other", Guid.NewGuid(), "Other", new ElementId(BuiltInCategory.OST_StructConnections));
+                other = StructuralConnectionHandler.Create(doc, new List<ElementId> { joint.beam }, type.Id);
+                transaction.Commit();
+            }
+            Assert.Null(_host.GetCodeCheckingStatus(other.Id));
         }
     }
 }

@@ -177,33 +177,44 @@ namespace Autodesk.Revit.UI
         /// <summary>
         /// The user types a steel parameter's new value in the property palette; false when the
         /// element has no steel or the steel add-in refuses the value. A parameter the add-in's
-        /// proxy gives a value of goes to the proxy as that value's kind (a number in the host's
-        /// internal units, an integer, a text or an element id). Any other steel parameter the
-        /// host keeps on the element itself, and tells the proxy of: an integer, else a number,
-        /// else (or when quoted) a text.
+        /// proxy takes goes to the proxy, when it lets the parameter change, as the kind of value
+        /// it gives (a number in the host's internal units, an integer, a text or an element id).
+        /// Any other steel parameter the host keeps on the element itself, and tells the proxy of.
+        /// A value of no known kind is an integer, else a number, else (or when quoted) a text.
         /// </summary>
         public bool SetSteelParameter(ElementId elementId, BuiltInParameter parameter, string value)
         {
             return InTransaction("Steel parameter", document =>
             {
                 Element element = document.GetElement(elementId);
-                Parameter steel = element?.SteelParameter(parameter);
-                switch (steel?.StorageType)
-                {
-                    case StorageType.Double: return steel.Set(double.Parse(value, CultureInfo.InvariantCulture));
-                    case StorageType.Integer: return steel.Set(int.Parse(value, CultureInfo.InvariantCulture));
-                    case StorageType.String: return steel.Set(value);
-                    case StorageType.ElementId: return steel.Set(new ElementId(int.Parse(value, CultureInfo.InvariantCulture)));
-                }
                 ISteelElement proxy = element?.SteelElement;
+                ElementId id = new ElementId(parameter);
                 if (proxy == null)
                     return false;
-                object kept = value.Length > 1 && value.StartsWith("\"") && value.EndsWith("\"") ? value.Substring(1, value.Length - 2)
-                    : int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i
-                    : double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? (object)d : value;
-                element.SetParameterValue(parameter.ToString(), kept);
-                return proxy.SetParameterValue(new ElementId(parameter), Parameter.SteelValue(kept));
+                if (!proxy.IsParameterValid(id))
+                {
+                    object kept = Typed(value, StorageType.None);
+                    element.SetParameterValue(parameter.ToString(), kept);
+                    return proxy.SetParameterValue(id, Parameter.SteelValue(kept));
+                }
+                object typed = Typed(value, element.SteelParameter(parameter)?.StorageType ?? StorageType.None);
+                return proxy.IsParameterModifiable(id) && proxy.SetParameterValue(id, Parameter.SteelValue(typed));
             });
+        }
+
+        /// <summary>A typed value as a parameter of the kind holds it (a kind not known: see SetSteelParameter).</summary>
+        private static object Typed(string value, StorageType kind)
+        {
+            switch (kind)
+            {
+                case StorageType.Double: return double.Parse(value, CultureInfo.InvariantCulture);
+                case StorageType.Integer: return int.Parse(value, CultureInfo.InvariantCulture);
+                case StorageType.String: return value;
+                case StorageType.ElementId: return new ElementId(int.Parse(value, CultureInfo.InvariantCulture));
+            }
+            return value.Length > 1 && value.StartsWith("\"") && value.EndsWith("\"") ? value.Substring(1, value.Length - 2)
+                : int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i
+                : double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? (object)d : value;
         }
     }
 }
