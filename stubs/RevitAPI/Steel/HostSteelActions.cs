@@ -46,11 +46,11 @@ namespace Autodesk.Revit.UI
         /// The user sketches a steel element of the creation type (a plate: GEOM_BODY; a hole:
         /// GEOM_NOTCH; a plate's contour: GEOM_PROFILE; a beam's notch: GEOM_MULTI_NOTCH; a bolt
         /// pattern: GEOM_PARAMETRIC; GEOM_ANCHORPATTERN; GEOM_SHEARSTUD) as a closed outline through
-        /// the points (feet; none for fewer than two), on the parents. A new element (elementId null) is made for the
-        /// kinds that have one (holes, contours and notches are their parent's), then the steel
-        /// add-in makes its steel object; editing an element's sketch gives the add-in the new
-        /// outline. The sketched element's id (invalid for a parent's feature), or null when the
-        /// add-in makes nothing.
+        /// the points (feet; none for fewer than two), on the parents. A new element (elementId
+        /// null) is made for the kinds that have one (holes, contours and notches are their
+        /// parent's), then the steel add-in makes its steel object; editing an element's sketch
+        /// gives the add-in the new outline. The sketched element's id (invalid for a parent's
+        /// feature), or null when the add-in makes nothing.
         /// </summary>
         public ElementId Sketch(GeomObjectType type, ElementId elementId, IList<ElementId> parentIds, IList<XYZ> points, out int subelementKey)
         {
