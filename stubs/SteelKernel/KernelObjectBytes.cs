@@ -371,7 +371,7 @@ internal sealed class KernelState : Dictionary<long, KeyValuePair<IntPtr, byte[]
             return;
         foreach (KeyValuePair<long, IntPtrBox> o in new List<KeyValuePair<long, IntPtrBox>>(db.Objects))
             if (!ContainsKey(o.Key))
-                ObjectsApiEntry.FilerObjectDelFromDb((ASObjectsAPI.FilerObject*)o.Value.Pointer);
+                ObjectsApiEntry.Erase((ASObjectsAPI.FilerObject*)o.Value.Pointer);
         KernelLinks links = new KernelLinks();
         foreach (KeyValuePair<long, KeyValuePair<IntPtr, byte[]>> o in this)
         {

@@ -118,8 +118,9 @@ namespace Autodesk.AdvanceSteel.Profiles
 
     /// <summary>
     /// The profiles known to the kernel, by name: those registered, and the steel sections of the
-    /// profile tables the steel database ships, by internal name ("HEA#@§@#HEA200") or by standard
-    /// name ("HEA 200"). An unknown name has none.
+    /// profile tables the steel database ships, by internal name ("HEA#@§@#HEA200", the section also
+    /// by its standard name, "HEA#@§@#HEA 200") or by standard name alone ("HEA 200"). An unknown
+    /// name has none.
     /// </summary>
     public static class ProfilesManager
     {
@@ -145,8 +146,8 @@ namespace Autodesk.AdvanceSteel.Profiles
                 string classKey = sectionClass["TypeNameText"].ToString(), table = sectionClass["TableName"].ToString();
                 if (parts.Length == 2 && classKey != parts[0])
                     continue;
-                DataRow row = parts.Length == 2 ? tables.getSectionRowByKey(table, parts[1])
-                    : tables.getSectionsTable(table)?.Select("StandardName = '" + name.Replace("'", "''") + "'").FirstOrDefault();
+                string section = (parts.Length == 2 ? parts[1] : name).Replace("'", "''");
+                DataRow row = tables.getSectionsTable(table)?.Select("SectionName = '" + section + "' OR StandardName = '" + section + "'").FirstOrDefault();
                 if (row != null)
                     return new ProfileType(classKey + "#@§@#" + row["SectionName"], ProfileType.eProfType.ASStandardProf, Convert.ToDouble(row["h = Height"]), Convert.ToDouble(row["b = Width"]))
                     {

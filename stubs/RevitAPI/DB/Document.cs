@@ -49,17 +49,24 @@ namespace Autodesk.Revit.DB
             }
         }
 
-        /// <summary>Reads a document from its JSON file: {"elements": [{"id", "class", "category", "name", "typeId", "location": [x, y, z, rotation], "parameters": {...}, "entities": {"guid": {...}}}]}.</summary>
+        /// <summary>
+        /// Reads a document from its JSON file: {"elements": [{"id", "class", "category", "name",
+        /// "typeId", "familyName", "elevation", "location": [x, y, z, rotation] or "curve": [[x, y, z], [x, y, z]],
+        /// "parameters": {...}, "entities": {"guid": {...}}}]}. A family instance of the structural
+        /// columns' or framing category is a column or a beam.
+        /// </summary>
         public static Document Load(string path)
         {
             var document = new Document(Path.GetFullPath(path));
-            document.Read(JObject.Parse(File.ReadAllText(path)));
+            var root = JObject.Parse(File.ReadAllText(path));
+            document.Read(root);
+            document.ReadWorksharing(root);
             return document;
         }
 
         public void SaveAs(string path)
         {
-            File.WriteAllText(path, Write().ToString(Formatting.Indented));
+            File.WriteAllText(path, WriteWorksharing(Write(), path).ToString(Formatting.Indented));
             PathName = Path.GetFullPath(path);
         }
 
@@ -83,6 +90,17 @@ namespace Autodesk.Revit.DB
                     var v = location.Select(t => (double)t).ToArray();
                     element.Location = new LocationPoint(new XYZ(v[0], v[1], v[2]), v.Length > 3 ? v[3] : 0.0);
                 }
+                if (item["curve"] is JArray curve)
+                {
+                    var ends = curve.Select(p => new XYZ((double)p[0], (double)p[1], (double)p[2])).ToArray();
+                    element.Location = new LocationCurve(Line.CreateBound(ends[0], ends[1]));
+                }
+                if (element is FamilySymbol symbol)
+                    symbol.FamilyName = (string)item["familyName"] ?? string.Empty;
+                if (element is Level level)
+                    level.Elevation = (double?)item["elevation"] ?? 0.0;
+                if (element is FamilyInstance instance)
+                    instance.StructuralType = FamilyInstance.StructuralTypeOf(element.Category);
                 foreach (var parameter in (item["parameters"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>())
                 {
                     element.SetParameterValue(parameter.Name, FromJson(parameter.Value));
@@ -111,6 +129,10 @@ namespace Autodesk.Revit.DB
                 if (element.Category != null) item["category"] = ((BuiltInCategory)element.Category.Id.IntegerValue).ToString();
                 if (element.TypeId != ElementId.InvalidElementId) item["typeId"] = element.TypeId.IntegerValue;
                 if (element.Location is LocationPoint point) item["location"] = new JArray(point.Point.X, point.Point.Y, point.Point.Z, point.Rotation);
+                if (element.Location is LocationCurve curve)
+                    item["curve"] = new JArray(new[] { 0, 1 }.Select(i => curve.Curve.GetEndPoint(i)).Select(p => new JArray(p.X, p.Y, p.Z)));
+                if (element is FamilySymbol symbol) item["familyName"] = symbol.FamilyName;
+                if (element is Level level) item["elevation"] = level.Elevation;
                 if (element.Parameters.Count > 0) item["parameters"] = new JObject(element.Parameters.Select(p => new JProperty(p.Definition.Name, ToJson(p.Value))));
                 if (element.Entities.Count > 0)
                 {
@@ -131,6 +153,9 @@ namespace Autodesk.Revit.DB
                 case nameof(DataStorage): return new DataStorage();
                 case nameof(Steel.SteelProxyElement): return new Steel.SteelProxyElement();
                 case nameof(ElementType): return new ElementType();
+                case nameof(FamilySymbol): return new FamilySymbol();
+                case nameof(FamilyInstance): return new FamilyInstance();
+                case nameof(Level): return new Level();
                 default: return new Element();
             }
         }
