@@ -10,15 +10,15 @@ using Autodesk.AdvanceSteel.Geometry;
 /// <summary>
 /// Links between objects read from bytes. Once all the objects are read, each link goes to the
 /// object of the database with the unique id it names (a copy's new id where the ids were given new
-/// ones), else, when no ids were given, to the object with its handle.
+/// ones; none when the database has no such object).
 /// </summary>
 internal sealed class KernelLinks
 {
-    private readonly List<Tuple<long, Guid, Action<IntPtr>>> pending = new List<Tuple<long, Guid, Action<IntPtr>>>();
+    private readonly List<KeyValuePair<Guid, Action<IntPtr>>> pending = new List<KeyValuePair<Guid, Action<IntPtr>>>();
 
-    public void Add(long handle, Guid uid, Action<IntPtr> link)
+    public void Add(Guid uid, Action<IntPtr> link)
     {
-        pending.Add(Tuple.Create(handle, uid, link));
+        pending.Add(new KeyValuePair<Guid, Action<IntPtr>>(uid, link));
     }
 
     public unsafe void Resolve(KernelDatabase db, Dictionary<Guid, Guid> newUids = null)
@@ -31,16 +31,14 @@ internal sealed class KernelLinks
                 if (o != null)
                     byUid[o.UniqueId] = box.Pointer;
             }
-        foreach (Tuple<long, Guid, Action<IntPtr>> link in pending)
+        foreach (KeyValuePair<Guid, Action<IntPtr>> link in pending)
         {
             Guid uid;
-            if (newUids == null || !newUids.TryGetValue(link.Item2, out uid))
-                uid = link.Item2;
+            if (newUids == null || !newUids.TryGetValue(link.Key, out uid))
+                uid = link.Key;
             IntPtr p;
-            IntPtrBox box;
-            if (!byUid.TryGetValue(uid, out p))
-                p = newUids == null && db != null && db.Objects.TryGetValue(link.Item1, out box) ? box.Pointer : IntPtr.Zero;
-            link.Item3(p);
+            byUid.TryGetValue(uid, out p);
+            link.Value(p);
         }
         pending.Clear();
     }
@@ -49,7 +47,7 @@ internal sealed class KernelLinks
 /// <summary>
 /// An object as bytes: its unique id (16 bytes), kind, class, drivers, every value stored on it, the
 /// objects it holds (features, folds), its owner, its arranger and its outline. A link to an object
-/// of a database is written as its handle and unique id; an object of no database, an arranger, a
+/// of a database is written as its unique id (a driver with its handle); an object of no database, an arranger, a
 /// curve or a polyline behind a pointer is written whole; pointers to other kernel state stay
 /// pointers (valid in this process only). Values of other classes than those written here read back
 /// as null.
@@ -104,7 +102,7 @@ internal static unsafe class KernelObjectBytes
             long handle = r.ReadInt64();
             int index = o.Drivers.Count;
             o.Drivers.Add(handle);
-            links.Add(handle, new Guid(r.ReadBytes(16)), p =>
+            links.Add(new Guid(r.ReadBytes(16)), p =>
             {
                 KernelObject driver = NativeHeap.Cell<KernelObject>((void*)p);
                 if (driver != null && driver.Handle != 0)
@@ -136,7 +134,7 @@ internal static unsafe class KernelObjectBytes
         o.Arranger = (IntPtr)ReadValue(r, links, v => o.Arranger = (IntPtr)v);
         o.Contour = (PolylineCell)ReadValue(r, links, null);
         // Objects that are gone leave the object's list of what it holds.
-        links.Add(0, Guid.Empty, p => o.Items.RemoveAll(item => item is IntPtr && (IntPtr)item == IntPtr.Zero));
+        links.Add(Guid.Empty, p => o.Items.RemoveAll(item => item is IntPtr && (IntPtr)item == IntPtr.Zero));
     }
 
     private static void WriteValue(BinaryWriter w, object v)
@@ -212,7 +210,6 @@ internal static unsafe class KernelObjectBytes
         if (o != null && o.Handle != 0)
         {
             w.Write((byte)Tag.Link);
-            w.Write(o.Handle);
             w.Write(o.UniqueId.ToByteArray());
         }
         else if ((o != null && writing.Add(o)) || cell is ArrangerCell || cell is PolylineCell || cell is CurveCell)
@@ -246,8 +243,7 @@ internal static unsafe class KernelObjectBytes
             case Tag.RawPointer: return (IntPtr)r.ReadInt64();
             case Tag.Link:
                 {
-                    long handle = r.ReadInt64();
-                    links.Add(handle, new Guid(r.ReadBytes(16)), p => link?.Invoke(p));
+                    links.Add(new Guid(r.ReadBytes(16)), p => link?.Invoke(p));
                     return IntPtr.Zero;
                 }
             case Tag.PointerTo: return (IntPtr)NativeHeap.New(ReadValue(r, links, null));
