@@ -220,13 +220,24 @@ namespace Host
             ["stud"] = GeomObjectType.GEOM_SHEARSTUD,
         };
 
-        /// <summary>sketch KIND new|ID PARENTS|- x,y,z ...: the outline's points in feet, the parents' ids separated by commas.</summary>
+        /// <summary>
+        /// sketch KIND new|ID PARENTS|- x,y,z ...: the outline's points in feet, the parents' ids separated by commas;
+        /// a point written ~x,y,z is the middle of an arc from the point before it to the one after it.
+        /// </summary>
         private static void Sketch(UIApplication application, string[] words)
         {
             var element = words[1] == "new" ? null : new ElementId(int.Parse(words[1]));
             var parents = words[2] == "-" ? new List<ElementId>() : Ids(words[2]);
-            var points = words.Skip(3).Select(w => w.Split(',').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray()).Select(v => new XYZ(v[0], v[1], v[2])).ToList();
-            var sketched = application.Sketch(SketchKinds[words[0]], element, parents, points, out int key);
+            var marks = words.Skip(3).ToList();
+            var points = marks.Select(w => w.TrimStart('~').Split(',').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray()).Select(v => new XYZ(v[0], v[1], v[2])).ToList();
+            var outline = new List<Curve>();
+            for (int i = 0; i < points.Count && points.Count > 1; i++)
+            {
+                int next = (i + 1) % points.Count;
+                if (!marks[i].StartsWith("~"))
+                    outline.Add(marks[next].StartsWith("~") ? (Curve)Arc.Create(points[i], points[(i + 2) % points.Count], points[next]) : Line.CreateBound(points[i], points[next]));
+            }
+            var sketched = application.Sketch(SketchKinds[words[0]], element, parents, outline, out int key);
             if (sketched == null)
                 Console.WriteLine($"[host] the {words[0]} was not made");
             else if (sketched == ElementId.InvalidElementId)

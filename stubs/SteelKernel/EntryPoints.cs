@@ -680,10 +680,11 @@ internal static unsafe partial class Module1
         Kernel.Set(a0, "IgnoreMaxGap", Kernel.V(a1));
     }
 
+    /// <summary>The grip: as set, else the thickness of the plates the pattern joins.</summary>
     public static double emt(ASObjectsAPI.ScrewBoltPattern* a0)
     {
         object[] found = Kernel.Get(a0, "BindingLength");
-        return Kernel.At(found, 0, default(double));
+        return found == null ? ObjectsApiEntry.JoinedThickness(a0) : Kernel.At(found, 0, default(double));
     }
 
     public static void ems(ASObjectsAPI.ScrewBoltPattern* a0, double a1)

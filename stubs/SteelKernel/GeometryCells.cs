@@ -147,25 +147,73 @@ internal sealed class PolylineCell : ICloneable
 
     public int Segments => Points.Count < 2 ? 0 : (Closed ? Points.Count : Points.Count - 1);
 
+    /// <summary>
+    /// The arc that runs from vertex i to the next (VertexInfo kind 1: its centre, and its normal,
+    /// about which it turns counterclockwise): its unit normal, the vector from its centre to its
+    /// start and its sweep (radians, up to a full turn); false for a straight edge.
+    /// </summary>
+    public bool Arc(int i, out double[] normal, out double[] start, out double sweep)
+    {
+        double[] info;
+        normal = start = null;
+        sweep = 0;
+        if (Points.Count < 2 || !Infos.TryGetValue(i, out info) || (int)info[0] != 1) return false;
+        double[] center = { info[2], info[3], info[4] };
+        normal = V.Unit(new[] { info[5], info[6], info[7] });
+        start = V.Sub(Points[i], center);
+        double[] end = V.Sub(Points[(i + 1) % Points.Count], center);
+        sweep = Math.Atan2(V.Dot(V.Cross(start, end), normal), V.Dot(start, end));
+        if (sweep <= 1e-12) sweep += 2 * Math.PI;
+        return true;
+    }
+
+    /// <summary>The vertices with points along each arc (perArc to an arc), in order round the closed outline.</summary>
+    public List<double[]> Outline(int perArc)
+    {
+        List<double[]> points = new List<double[]>();
+        for (int i = 0; i < Points.Count; i++)
+        {
+            double[] n, a;
+            double sweep;
+            points.Add(Points[i]);
+            if (Arc(i, out n, out a, out sweep))
+                for (int k = 1; k < perArc; k++)
+                {
+                    double t = sweep * k / perArc;
+                    points.Add(V.Add(V.Sub(Points[i], a), V.Add(V.Mul(a, Math.Cos(t)), V.Mul(V.Cross(n, a), Math.Sin(t)))));
+                }
+        }
+        return points;
+    }
+
     public double Length
     {
         get
         {
-            double r;
+            double r, sweep;
+            double[] n, a;
             if (IsCircle(out r)) return 2 * Math.PI * r;
             double sum = 0;
-            for (int i = 0; i < Segments; i++) sum += V.Len(V.Sub(Points[(i + 1) % Points.Count], Points[i]));
+            for (int i = 0; i < Segments; i++)
+                sum += Arc(i, out n, out a, out sweep) ? V.Len(a) * sweep : V.Len(V.Sub(Points[(i + 1) % Points.Count], Points[i]));
             return sum;
         }
     }
 
+    /// <summary>The enclosed area: the polygon of the vertices, and the segment between each arc and its chord, on the side it bulges to.</summary>
     public double Area
     {
         get
         {
-            double r;
+            double r, sweep;
+            double[] n, a;
             if (IsCircle(out r)) return Math.PI * r * r;
-            return V.Len(NewellNormal()) / 2;
+            double[] newell = NewellNormal(), u = V.Len(newell) > 1e-12 ? V.Unit(newell) : Normal;
+            double area = V.Len(newell) / 2;
+            for (int i = 0; i < Points.Count; i++)
+                if (Arc(i, out n, out a, out sweep))
+                    area += V.Dot(a, a) / 2 * (sweep - Math.Sin(sweep)) * V.Dot(n, u);
+            return Math.Abs(area);
         }
     }
 
@@ -184,13 +232,15 @@ internal sealed class PolylineCell : ICloneable
         else Validity |= 0x8;
     }
 
+    /// <summary>Whether every corner turns the same way (along arcs too, by points along them).</summary>
     public bool IsConvex()
     {
         int sign = 0;
-        int n = Points.Count;
+        List<double[]> points = Outline(16);
+        int n = points.Count;
         for (int i = 0; i < n; i++)
         {
-            double[] a = Points[i], b = Points[(i + 1) % n], c = Points[(i + 2) % n];
+            double[] a = points[i], b = points[(i + 1) % n], c = points[(i + 2) % n];
             double t = V.Dot(V.Cross(V.Sub(b, a), V.Sub(c, b)), Normal);
             if (Math.Abs(t) < 1e-12) continue;
             int s = Math.Sign(t);

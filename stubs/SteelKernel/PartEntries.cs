@@ -40,6 +40,18 @@ internal static unsafe partial class ObjectsApiEntry
         if (o != null && o.Handle != 0 && !p.Drivers.Contains(o.Handle)) p.Drivers.Add(o.Handle);
     }
 
+    /// <summary>The thickness of the plates the pattern joins (those of its drivers that have one).</summary>
+    public static double JoinedThickness(void* pattern)
+    {
+        KernelObject p = Kernel.Obj(pattern);
+        IntPtrBox box;
+        double sum = 0;
+        foreach (long handle in p.Drivers)
+            if (p.Database != null && p.Database.Objects.TryGetValue(handle, out box))
+                sum += Kernel.R(Kernel.Get((void*)box.Pointer, "Thickness"), 0.0);
+        return sum;
+    }
+
     /// <summary>The means (bolt and weld patterns) of a connection.</summary>
     public static List<IntPtr> Means(void* connection)
     {
@@ -75,7 +87,7 @@ internal static unsafe partial class ObjectsApiEntry
         return o.Contour ?? (o.Contour = new PolylineCell());
     }
 
-    /// <summary>The plate's outline in its own axes: x along its first edge, y across it.</summary>
+    /// <summary>The plate's outline (with its arcs) in its own axes: x along its first edge, y across it.</summary>
     private static void Extents(void* plate, out double length, out double width)
     {
         PolylineCell c = Contour(plate);
@@ -85,7 +97,7 @@ internal static unsafe partial class ObjectsApiEntry
         if (c.Points.Count < 2) return;
         double[] x = V.Unit(V.Sub(c.Points[1], c.Points[0])), y = V.Unit(V.Cross(c.Normal, x));
         double minX = double.MaxValue, maxX = double.MinValue, minY = double.MaxValue, maxY = double.MinValue;
-        foreach (double[] p in c.Points)
+        foreach (double[] p in c.Outline(16))
         {
             double[] d = V.Sub(p, c.Points[0]);
             minX = Math.Min(minX, V.Dot(d, x)); maxX = Math.Max(maxX, V.Dot(d, x));

@@ -59,17 +59,7 @@ internal static unsafe class mg
 
     public static void astgeomPolyline3d_transformBy(AstGeomPolyline3d* p, AstGeomMatrix3d* m)
     {
-        double* d = (double*)m;
-        PolylineCell c = L(p);
-        for (int i = 0; i < c.Points.Count; i++)
-        {
-            double[] q = c.Points[i], r = new double[3];
-            for (int k = 0; k < 3; k++) r[k] = d[k * 4] * q[0] + d[k * 4 + 1] * q[1] + d[k * 4 + 2] * q[2] + d[k * 4 + 3];
-            c.Points[i] = r;
-        }
-        double[] n = new double[3];
-        for (int k = 0; k < 3; k++) n[k] = d[k * 4] * c.Normal[0] + d[k * 4 + 1] * c.Normal[1] + d[k * 4 + 2] * c.Normal[2];
-        c.Normal = V.Unit(n);
+        ObjectsApiEntry.TransformPolyline(L(p), (double*)m);
     }
 
     /// <summary>Moves each vertex along the direction onto the plane.</summary>

@@ -13,18 +13,7 @@ internal static unsafe partial class ObjectsApiEntry
         double* m = (double*)matrix;
         KernelObject o = Kernel.Obj(p);
         if (o.Contour != null)
-        {
-            PolylineCell c = o.Contour;
-            for (int i = 0; i < c.Points.Count; i++) c.Points[i] = Apply(m, c.Points[i], 1);
-            c.Normal = V.Unit(Apply(m, c.Normal, 0));
-            foreach (double[] info in c.Infos.Values)
-                if (info.Length >= 8)
-                {
-                    double[] center = Apply(m, new[] { info[2], info[3], info[4] }, 1), normal = V.Unit(Apply(m, new[] { info[5], info[6], info[7] }, 0));
-                    Array.Copy(center, 0, info, 2, 3);
-                    Array.Copy(normal, 0, info, 5, 3);
-                }
-        }
+            TransformPolyline(o.Contour, m);
         foreach (KeyValuePair<string, double> key in new Dictionary<string, double> { { "Origin", 1 }, { "XAxis", 0 }, { "YAxis", 0 }, { "SysStart", 1 }, { "SysEnd", 1 } })
         {
             object[] found = o.Lookup(key.Key, new object[0]);
@@ -39,6 +28,20 @@ internal static unsafe partial class ObjectsApiEntry
             found[0] = moved;
             o.Store(key.Key, found);
         }
+    }
+
+    /// <summary>Moves the polyline's vertices, normal, and its arcs' centres and normals by the matrix (4 by 4, by rows).</summary>
+    public static void TransformPolyline(PolylineCell c, double* m)
+    {
+        for (int i = 0; i < c.Points.Count; i++) c.Points[i] = Apply(m, c.Points[i], 1);
+        c.Normal = V.Unit(Apply(m, c.Normal, 0));
+        foreach (double[] info in c.Infos.Values)
+            if (info.Length >= 8)
+            {
+                double[] center = Apply(m, new[] { info[2], info[3], info[4] }, 1), normal = V.Unit(Apply(m, new[] { info[5], info[6], info[7] }, 0));
+                Array.Copy(center, 0, info, 2, 3);
+                Array.Copy(normal, 0, info, 5, 3);
+            }
     }
 
     /// <summary>The point (w 1) or direction (w 0) through the matrix.</summary>

@@ -111,8 +111,8 @@ public static unsafe class ElementMembers
 
         /// <summary>
         /// The part's body, built by the modeler of the current type: a box of a plate's length,
-        /// width and thickness, or along a beam's system line around its section; none for other
-        /// parts or without a modeler.
+        /// width and thickness, or along a beam's system line around its section; a body to each
+        /// bolt, anchor or stud of a pattern; none for other parts or without a modeler.
         /// </summary>
         public bool GetModelerBodyList(BodyContext.eBodyContext context, ref ModelerBody[] bodies)
         {
@@ -130,6 +130,8 @@ public static unsafe class ElementMembers
                 modeler.CreateBox(new Point3d(0, min.y, min.z), new Point3d(beam.SysLength, max.y, max.z), beam.PhysCSStart);
                 bodies = new[] { new ModelerBody(modeler) };
             }
+            else if (modeler != null && (e is ScrewBoltPattern || e is Connector))
+                bodies = FastenerBodies(e);
             return true;
         }
 
@@ -236,13 +238,16 @@ public static unsafe class ElementMembers
             return poly;
         }
 
-        /// <summary>Sets the outline; the features that fall outside it (none are tracked here) are handed back.</summary>
+        /// <summary>Sets the outline (closed, as a plate's is); the features that fall outside it (none are tracked here) are handed back.</summary>
         public void SetOuterContour(Polyline3d poly, out ObjectId[] removedEdgeFeatures, out ObjectId[] removedVertexFeatures)
         {
             KernelObject o = Kernel.Obj(P(p));
             PolylineCell cell = NativeHeap.Cell<PolylineCell>(poly.Native);
             if (cell != null)
+            {
                 o.Contour = (PolylineCell)cell.Clone();
+                o.Contour.Closed = true;
+            }
             removedEdgeFeatures = new ObjectId[0];
             removedVertexFeatures = new ObjectId[0];
         }
@@ -300,6 +305,30 @@ public static unsafe class ElementMembers
         {
             points = ElementOrigins(sbp, sbp.CS);
         }
+    }
+
+    /// <summary>
+    /// A box to each bolt or anchor (from its centre against the pattern's normal, as long as its
+    /// screw, else its grip) or stud (along the normal, as long as the stud), its diameter across.
+    /// </summary>
+    private static ModelerBody[] FastenerBodies(AtomicElement e)
+    {
+        ScrewBoltPattern bolts = e as ScrewBoltPattern;
+        Connector studs = e as Connector;
+        Point3d[] centres = new Point3d[0];
+        if (bolts != null)
+            bolts.GetMidpoints(ref centres);
+        else
+            centres = studs.GetElementOrigins();
+        double diameter = bolts?.ScrewDiameter ?? studs.Diameter;
+        double length = bolts == null ? studs.Length : bolts.ScrewLength > 0 ? bolts.ScrewLength : bolts.BindingLength + bolts.BindingLengthAddition;
+        Vector3d axis = bolts == null ? studs.Normal : bolts.Normal * -1.0;
+        return centres.Select(centre =>
+        {
+            IModeler modeler = Utilities.CreateModeler();
+            modeler.CreateBox(new Point3d(0, -diameter / 2, -diameter / 2), new Point3d(length, diameter / 2, diameter / 2), Cs(centre, axis));
+            return new ModelerBody(modeler);
+        }).ToArray();
     }
 
     private static Point3d[] ElementOrigins(FilerObject fo, Matrix3d cs)

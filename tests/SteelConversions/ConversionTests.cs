@@ -43,6 +43,7 @@ namespace Tests.SteelConversions
             Assert.Equal(304.8, infos[1].Radius, 6);
             Assert.Equal(1.0, infos[1].Normal.z, 6);
             Assert.Equal(1.0, halfDisc.Normal.z, 6);
+            Assert.Equal(Math.PI / 2 * 304.8 * 304.8, halfDisc.Area, 3);
         }
 
         [Fact]

@@ -56,6 +56,26 @@ namespace Tests.SteelKernel
         private ElementId Sketch(GeomObjectType type, IList<XYZ> points, params ElementId[] parents) =>
             Assert.IsType<ElementId>(_host.Sketch(type, null, parents, points, out int key));
 
+        /// <summary>A circle (given in millimetres) about the centre, in the XY plane, as the user sketches it: two half arcs, in feet.</summary>
+        private static IList<Curve> Circle(double x, double y, double radius)
+        {
+            XYZ c = new XYZ(x, y, 0) / MMPerFoot, r = new XYZ(radius, 0, 0) / MMPerFoot, s = new XYZ(0, radius, 0) / MMPerFoot;
+            return new List<Curve> { Arc.Create(c + r, c - r, c + s), Arc.Create(c - r, c + r, c - s) };
+        }
+
+        /// <summary>The user sketches a steel element of lines and arcs on the parents.</summary>
+        private ElementId Sketch(GeomObjectType type, IList<Curve> outline, params ElementId[] parents) =>
+            Assert.IsType<ElementId>(_host.Sketch(type, null, parents, outline, out int key));
+
+        /// <summary>The element's solids, each of a d by d by length box (millimetres); and its lines.</summary>
+        private static void AssertBodies(Document doc, ElementId id, int count, double d, double length, int lines)
+        {
+            IList<GeometryObject> shapes = doc.GetElement(id).get_Geometry(new Options()).ToList();
+            Assert.Equal(count, shapes.OfType<Solid>().Count());
+            Assert.All(shapes.OfType<Solid>(), s => Assert.Equal(d * d * length / Math.Pow(MMPerFoot, 3), s.Volume, 12));
+            Assert.Equal(lines, shapes.OfType<Line>().Count());
+        }
+
         private static T Steel<T>(Document doc, ElementId id) where T : class =>
             Assert.IsAssignableFrom<T>(SteelModelManager.Instance.GetASObject(doc, SteelElementProperties.GetExternalId(doc, id)));
 
@@ -148,6 +168,49 @@ namespace Tests.SteelKernel
             {
                 File.Delete(path);
             }
+        }
+
+        [Fact]
+        public void PatternsSketchedOnAPlate_HaveABodyToEachBoltAnchorAndStud_AndACircleGivesCircularPatterns()
+        {
+            Document doc = _host.NewDocument().Document;
+            ElementId plateId = Sketch(GeomObjectType.GEOM_BODY, Rectangle(0, 0, 400, 300));
+            ElementId boltsId = Sketch(GeomObjectType.GEOM_PARAMETRIC, Rectangle(50, 50, 200, 100), plateId);
+            ElementId circleId = Sketch(GeomObjectType.GEOM_PARAMETRIC, Circle(200, 150, 80), plateId);
+            ElementId anchorsId = Sketch(GeomObjectType.GEOM_ANCHORPATTERN, Circle(200, 150, 120), plateId);
+            ElementId studsId = Sketch(GeomObjectType.GEOM_SHEARSTUD, Rectangle(20, 20, 360, 260), plateId);
+            Assert.Equal(ElementId.InvalidElementId, Sketch(GeomObjectType.GEOM_NOTCH, Circle(200, 150, 40), plateId));
+
+            // Bolts as long as their grip (the plate's 20 mm), anchors and studs as long as the add-in makes them; the patterns the add-in draws axes of, an axis to each.
+            AssertBodies(doc, boltsId, 4, 16, 20, 4);
+            AssertBodies(doc, circleId, 3, 16, 20, 3);
+            AssertBodies(doc, anchorsId, 3, 19.05, 203.2, 3);
+            AssertBodies(doc, studsId, 4, 19.05, 101.6, 0);
+            using (new FabricationReadOnlyTransaction(doc))
+            {
+                CircleScrewBoltPattern circle = Steel<CircleScrewBoltPattern>(doc, circleId);
+                Assert.Equal(ScrewBoltPattern.eScrewBoltType.kCircularPattern, circle.ScrewBoltType);
+                Assert.Equal(80, circle.Radius, 9);
+                AnchorPattern anchors = Steel<AnchorPattern>(doc, anchorsId);
+                Assert.Equal(Autodesk.AdvanceSteel.Arrangement.Arranger.eArrangerType.kCircle, anchors.ArrangerType);
+                Assert.Equal(120, anchors.Radius, 9);
+                var holes = Assert.IsAssignableFrom<ConnectionHoleFeature>(Autodesk.AdvanceSteel.CADAccess.DatabaseManager.Open(Assert.Single(Steel<Plate>(doc, plateId).GetFeatures())));
+                Assert.Equal(Autodesk.AdvanceSteel.Arrangement.Arranger.eArrangerType.kCircle, holes.Arranger.Type);
+                Assert.Equal(3, holes.Arranger.NumberOfElements);
+            }
+        }
+
+        [Fact]
+        public void PlateSketchedWithAnArc_HasTheAreaWidthAndEdgesOfItsArc()
+        {
+            Document doc = _host.NewDocument().Document;
+            // A half disc of radius 1 ft: its diameter, then the arc back.
+            ElementId id = Sketch(GeomObjectType.GEOM_BODY, new List<Curve> { Line.CreateBound(new XYZ(-1, 0, 0), new XYZ(1, 0, 0)), Arc.Create(new XYZ(1, 0, 0), new XYZ(-1, 0, 0), new XYZ(0, 1, 0)) });
+
+            Assert.Equal(Math.PI / 2, SteelParameter(id, BuiltInParameter.STEEL_ELEM_PLATE_AREA), 9);
+            Assert.Equal(1, SteelParameter(id, BuiltInParameter.STEEL_ELEM_PLATE_WIDTH), 9);
+            // Both faces, and the edges all round: the diameter and the arc, as thick as the plate.
+            Assert.Equal(Math.PI + (2 + Math.PI) * 20 / MMPerFoot, SteelParameter(id, BuiltInParameter.STEEL_ELEM_PLATE_PAINT_AREA), 9);
         }
 
         [Fact]

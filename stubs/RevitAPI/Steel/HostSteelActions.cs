@@ -42,22 +42,29 @@ namespace Autodesk.Revit.UI
             return memberIds.Where(id => SteelElementProperties.GetExternalId(SteelDocument, id) != Guid.Empty).ToList();
         }
 
+        /// <summary>The user sketches a steel element as a closed outline of straight lines through the points (feet; none for fewer than two): see the sketch of curves.</summary>
+        public ElementId Sketch(GeomObjectType type, ElementId elementId, IList<ElementId> parentIds, IList<XYZ> points, out int subelementKey)
+        {
+            List<Curve> outline = new List<Curve>();
+            for (int i = 0; i < points.Count && points.Count > 1; ++i)
+                outline.Add(Line.CreateBound(points[i], points[(i + 1) % points.Count]));
+            return Sketch(type, elementId, parentIds, outline, out subelementKey);
+        }
+
         /// <summary>
         /// The user sketches a steel element of the creation type (a plate: GEOM_BODY; a hole:
         /// GEOM_NOTCH; a plate's contour: GEOM_PROFILE; a beam's notch: GEOM_MULTI_NOTCH; a bolt
-        /// pattern: GEOM_PARAMETRIC; GEOM_ANCHORPATTERN; GEOM_SHEARSTUD) as a closed outline through
-        /// the points (feet; none for fewer than two), on the parents. A new element (elementId
-        /// null) is made for the kinds that have one (holes, contours and notches are their
-        /// parent's), then the steel add-in makes its steel object; editing an element's sketch
-        /// gives the add-in the new outline. The sketched element's id (invalid for a parent's
-        /// feature), or null when the add-in makes nothing.
+        /// pattern: GEOM_PARAMETRIC; GEOM_ANCHORPATTERN; GEOM_SHEARSTUD) as a closed outline of
+        /// lines and arcs, each starting where the one before ends (feet; a circle is two half
+        /// arcs), on the parents. A new element (elementId null) is made for the kinds that have one
+        /// (holes, contours and notches are their parent's), then the steel add-in makes its steel
+        /// object; editing an element's sketch gives the add-in the new outline. The sketched
+        /// element's id (invalid for a parent's feature), or null when the add-in makes nothing.
         /// </summary>
-        public ElementId Sketch(GeomObjectType type, ElementId elementId, IList<ElementId> parentIds, IList<XYZ> points, out int subelementKey)
+        public ElementId Sketch(GeomObjectType type, ElementId elementId, IList<ElementId> parentIds, IList<Curve> outline, out int subelementKey)
         {
-            CurveLoop outline = new CurveLoop();
-            for (int i = 0; i < points.Count && points.Count > 1; ++i)
-                outline.Append(Line.CreateBound(points[i], points[(i + 1) % points.Count]));
-            List<CurveLoop> outlines = points.Count > 1 ? new List<CurveLoop> { outline } : new List<CurveLoop>();
+            List<CurveLoop> outlines = outline.Count > 0 ? new List<CurveLoop> { CurveLoop.Create(outline) } : new List<CurveLoop>();
+            List<XYZ> points = outline.SelectMany(c => c is Arc ? new[] { c.GetEndPoint(0), c.Evaluate(0.5, true) } : new[] { c.GetEndPoint(0) }).ToList();
             XYZ normal = points.Count > 2 ? (points[1] - points[0]).CrossProduct(points[2] - points[0]).Normalize() : XYZ.BasisZ;
             List<Reference> parents = parentIds.Select(id => new Reference(SteelDocument.GetElement(id) ?? throw new ArgumentException($"No element {id}."))).ToList();
             bool feature = type == GeomObjectType.GEOM_NOTCH || type == GeomObjectType.GEOM_PROFILE || type == GeomObjectType.GEOM_MULTI_NOTCH;

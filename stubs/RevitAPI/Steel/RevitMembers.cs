@@ -228,6 +228,27 @@ namespace Autodesk.Revit.DB
         /// <summary>The normal of the arc's plane; the arc turns counterclockwise about it.</summary>
         public XYZ Normal => (_onCurve - _start).CrossProduct(_end - _onCurve).Normalize();
 
+        /// <summary>The angle the arc turns through from its start to its end (radians, up to a full turn).</summary>
+        private double Sweep
+        {
+            get
+            {
+                XYZ a = _start - Center, b = _end - Center;
+                double sweep = Math.Atan2(a.CrossProduct(b).DotProduct(Normal), a.DotProduct(b));
+                return sweep <= 1e-12 ? sweep + 2 * Math.PI : sweep;
+            }
+        }
+
+        public override double Length => Radius * Sweep;
+
+        /// <summary>The point along the arc at a parameter; normalized runs 0 (start) to 1 (end).</summary>
+        public override XYZ Evaluate(double parameter, bool normalized)
+        {
+            XYZ a = _start - Center;
+            double angle = (normalized ? parameter : (Length > 0 ? parameter / Length : 0)) * Sweep;
+            return Center + a * Math.Cos(angle) + Normal.CrossProduct(a) * Math.Sin(angle);
+        }
+
         public override Curve CreateTransformed(Transform transform) => new Arc(transform.OfPoint(_start), transform.OfPoint(_end), transform.OfPoint(_onCurve));
     }
 
