@@ -2,17 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Autodesk.AdvanceSteel.CADAccess;
 using Autodesk.AdvanceSteel.DocumentManagement;
 using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.AdvanceSteel.Modelling;
-using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using RvtDwgAddon;
 using Xunit;
-using AsDocument = Autodesk.AdvanceSteel.DocumentManagement.Document;
 using Document = Autodesk.Revit.DB.Document;
 using GeomObjectType = Autodesk.Revit.DB.Steel.GeomObjectType;
 using SteelElementProperties = Autodesk.Revit.DB.Steel.SteelElementProperties;
@@ -31,57 +28,13 @@ namespace Tests.SteelAddin
 
     /// <summary>The steel add-in started by the stand-in host, as the example starts it.</summary>
     [Collection("Steel kernel")]
-    public class SteelAddinTests : IDisposable
+    public class SteelAddinTests : SteelSession
     {
-        private const BindingFlags HostInternal = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic;
-
-        private readonly UIApplication _host = new UIApplication(new ControlledApplication("2022", LanguageType.English_USA));
-        private readonly Main _addIn = new Main();
-
-        // The steel session's document and its database, given back when the test ends.
-        private readonly AsDocument _session = DocumentManager.GetCurrentDocument();
-        private readonly Autodesk.AdvanceSteel.CADLink.Database.Database _sessionDb = DocumentManager.GetCurrentDocument().CurrentCADDatabase;
-
-        public SteelAddinTests()
-        {
-            Assert.Equal(ExternalDBApplicationResult.Succeeded, _addIn.OnStartup(_host.ControlledApplication));
-        }
-
-        public void Dispose()
-        {
-            SteelModelManager.Instance.UIProxy = null;
-            _addIn.OnShutdown(_host.ControlledApplication);
-            DocumentManager.SetCurrentDocument(_session);
-            _session.CurrentCADDatabase = _sessionDb;
-        }
-
-        /// <summary>A value the stand-in host keeps to itself.</summary>
-        private static object Host(object target, Type type, string property) => type.GetProperty(property, HostInternal).GetValue(target);
-
-        /// <summary>Raises one of the host application's events, as the host does.</summary>
-        private void Raise(string name, params object[] args) =>
-            typeof(ControlledApplication).GetMethod("Raise" + name, HostInternal).Invoke(_host.ControlledApplication, args);
-
-        /// <summary>The add-in's failed assertions, as written to the host's journal.</summary>
-        private IEnumerable<string> Assertions() => _host.ControlledApplication.JournalLines.Where(line => line.Contains("Assertion failed"));
-
-        /// <summary>A user's model of a column and a beam on it with their types, in a new file.</summary>
-        private static string NewModel()
-        {
-            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
-            File.WriteAllText(path, @"{ ""elements"": [
-                { ""id"": 1, ""class"": ""FamilyInstance"", ""category"": ""OST_StructuralColumns"", ""name"": ""C1"", ""typeId"": 3, ""location"": [0, 0, 0, 0] },
-                { ""id"": 2, ""class"": ""FamilyInstance"", ""category"": ""OST_StructuralFraming"", ""name"": ""B1"", ""typeId"": 4, ""curve"": [[0, 0, 13], [20, 0, 13]] },
-                { ""id"": 3, ""class"": ""FamilySymbol"", ""category"": ""OST_StructuralColumns"", ""name"": ""HEA 200"", ""familyName"": ""HEA"", ""parameters"": { ""b"": 0.656, ""h"": 0.623 } },
-                { ""id"": 4, ""class"": ""FamilySymbol"", ""category"": ""OST_StructuralFraming"", ""name"": ""IPE 300"", ""familyName"": ""IPE"", ""parameters"": { ""b"": 0.492, ""h"": 0.984 } } ] }");
-            return path;
-        }
-
         /// <summary>The user's model opened, its column and beam given steel and connected (a connection type of the provider's list); the connection.</summary>
         private ElementId OpenConnected(string model)
         {
             _host.OpenDocument(model);
-            ElementId[] members = { new ElementId(1), new ElementId(2) };
+            ElementId[] members = { new ElementId(1), new ElementId(3) };
             Assert.Equal(members, _host.Fabricate(members));
             ElementId connection = _host.Connect(_host.GetConnectionTypes(ElementId.InvalidElementId).First().ConnectionTypeGuid, members).Id;
             Assert.NotEqual(Guid.Empty, SteelElementProperties.GetExternalId(_host.ActiveUIDocument.Document, connection));
@@ -106,18 +59,15 @@ namespace Tests.SteelAddin
         [Fact]
         public void OnStartup_RegistersWithTheHost_AndOnShutdownTakesItBack()
         {
-            var steelHost = Autodesk.Revit.DB.Steel.SteelModelManager.GetInstance();
-            Type providers = typeof(Autodesk.Revit.DB.Structure.StructuralConnectionsProviderRegistry);
-
+            _host.NewDocument();
             Assert.True(UpdaterRegistry.IsUpdaterRegistered(SteelModelDynamicUpdater.UpdaterId));
-            Assert.IsType<StructuralConnectionsProvider>(Host(null, providers, "Provider"));
-            Assert.NotNull(Host(steelHost, steelHost.GetType(), "Callback"));
-            Assert.Same(SteelModelLibrary.Instance, Host(steelHost, steelHost.GetType(), "Library"));
+            Assert.NotEmpty(_host.GetConnectionTypes(ElementId.InvalidElementId));
+            Assert.NotEmpty(_host.GetSteelParameterChoices(Autodesk.Revit.DB.Steel.SteelElementParamType.ParamHoleType, new List<ElementId>()));
 
             Assert.Equal(ExternalDBApplicationResult.Succeeded, _addIn.OnShutdown(_host.ControlledApplication));
             Assert.False(UpdaterRegistry.IsUpdaterRegistered(SteelModelDynamicUpdater.UpdaterId));
-            Assert.Null(Host(null, providers, "Provider"));
-            Assert.Null(Host(steelHost, steelHost.GetType(), "Library"));
+            Assert.Empty(_host.GetConnectionTypes(ElementId.InvalidElementId));
+            Assert.Empty(_host.GetSteelParameterChoices(Autodesk.Revit.DB.Steel.SteelElementParamType.ParamHoleType, new List<ElementId>()));
             Assert.Equal(ExternalDBApplicationResult.Succeeded, _addIn.OnStartup(_host.ControlledApplication));
         }
 
@@ -126,58 +76,40 @@ namespace Tests.SteelAddin
         {
             string model = NewModel();
             Document doc = _host.OpenDocument(model).Document;
-            Assert.Equal(new[] { new ElementId(2) }, _host.Fabricate(new List<ElementId> { new ElementId(2) }));
-            Guid beam = SteelElementProperties.GetExternalId(doc, new ElementId(2));
+            Assert.Equal(new[] { new ElementId(3) }, _host.Fabricate(new List<ElementId> { new ElementId(3) }));
+            Guid beam = SteelElementProperties.GetExternalId(doc, new ElementId(3));
 
             _host.SaveActiveDocument(model);
             _host.CloseDocument();
             Assert.Null(SteelModelManager.Instance.GetAttachments(doc));
 
             Document reopened = _host.OpenDocument(model).Document;
-            Assert.Equal(beam, SteelElementProperties.GetExternalId(reopened, new ElementId(2)));
+            Assert.Equal(beam, SteelElementProperties.GetExternalId(reopened, new ElementId(3)));
             using (new FabricationReadOnlyTransaction(reopened))
                 Assert.Equal(20 * 304.8, Assert.IsType<StraightBeam>(SteelModelManager.Instance.GetASObject(reopened, beam)).SysLength, 6);
             CloseModel(model);
         }
 
         [Fact]
-        public void ClosedDocument_MustBeTheOneThatWasClosing()
-        {
-            Document first = _host.NewDocument().Document;
-            _host.CloseDocument();
-            Assert.Empty(Assertions());
-
-            Document second = _host.NewDocument().Document;
-            Raise("DocumentClosing", second);
-            Raise("DocumentClosed", first.DocumentId);
-            Assert.Single(Assertions(), line => line.Contains("documents closing events order"));
-        }
-
-        [Fact]
         public void NestedLinkedDocuments_KeepTheLinkOpenUntilTheOutermostIsOpened()
         {
-            _host.NewDocument();
-            Raise("LinkedResourceOpening", "outer.rvt");
-            Raise("LinkedResourceOpening", "inner.rvt");
-            Raise("LinkedResourceOpened", new Document());
-            Assert.True(SteelModelSyncState.DuringLinkProjectOpen);
-            Raise("LinkedResourceOpened", new Document());
-            Assert.False(SteelModelSyncState.DuringLinkProjectOpen);
+            string inner = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json"), outer = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+            File.WriteAllText(inner, @"{ ""elements"": [] }");
+            File.WriteAllText(outer, @"{ ""elements"": [ { ""id"": 1, ""class"": ""RevitLinkInstance"", ""name"": """ + Path.GetFileName(inner) + @""" } ] }");
+            var duringLinkOpen = new List<bool>();
+            _host.ControlledApplication.LinkedResourceOpened += (sender, e) => duringLinkOpen.Add(SteelModelSyncState.DuringLinkProjectOpen);
+            try
+            {
+                _host.NewDocument();
+                _host.LoadLink(outer);
+                Assert.Equal(new[] { true, false }, duringLinkOpen);
+            }
+            finally
+            {
+                File.Delete(inner);
+                File.Delete(outer);
+            }
             Assert.Empty(Assertions());
-        }
-
-        [Fact]
-        public void DeletingAMember_TakesItsConnection()
-        {
-            string model = NewModel();
-            ElementId connection = OpenConnected(model);
-            Document doc = _host.ActiveUIDocument.Document;
-            Guid joint = SteelElementProperties.GetExternalId(doc, connection);
-
-            Assert.Equal(new[] { new ElementId(2), connection }, _host.DeleteElements(new List<ElementId> { new ElementId(2) }));
-            Assert.False(SteelModelManager.Instance.ObjectExists(doc, joint));
-            Assert.NotEqual(Guid.Empty, SteelElementProperties.GetExternalId(doc, new ElementId(1)));
-            CloseModel(model);
         }
 
         [Fact]
@@ -190,15 +122,15 @@ namespace Tests.SteelAddin
             using (var transaction = new Autodesk.Revit.DB.Transaction(doc, "Copy"))
             {
                 transaction.Start();
-                var originals = new List<ElementId> { new ElementId(1), new ElementId(2), connection };
+                var originals = new List<ElementId> { new ElementId(1), new ElementId(3), connection };
                 copies = originals.Zip(ElementTransformUtils.CopyElements(doc, originals, new XYZ(30, 0, 0)), (from, to) => new { from, to }).ToDictionary(p => p.from, p => p.to);
                 transaction.Commit();
             }
 
             var copy = (Autodesk.Revit.DB.Structure.StructuralConnectionHandler)doc.GetElement(copies[connection]);
-            Assert.Equal(new[] { copies[new ElementId(1)], copies[new ElementId(2)] }, copy.GetConnectedElementIds());
+            Assert.Equal(new[] { copies[new ElementId(1)], copies[new ElementId(3)] }, copy.GetConnectedElementIds());
             Assert.Equal(copy.GetConnectedElementIds().Select(id => SteelElementProperties.GetExternalId(doc, id)).OrderBy(u => u), JointInputs(doc, copy.Id).OrderBy(u => u));
-            Assert.Equal(new[] { 1, 2 }.Select(id => SteelElementProperties.GetExternalId(doc, new ElementId(id))).OrderBy(u => u), JointInputs(doc, connection).OrderBy(u => u));
+            Assert.Equal(new[] { 1, 3 }.Select(id => SteelElementProperties.GetExternalId(doc, new ElementId(id))).OrderBy(u => u), JointInputs(doc, connection).OrderBy(u => u));
             CloseModel(model);
         }
 

@@ -2,16 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using Autodesk.AdvanceSteel.DocumentManagement;
-using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Steel;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 using RvtDwgAddon;
 using Xunit;
-using AsDocument = Autodesk.AdvanceSteel.DocumentManagement.Document;
 using Document = Autodesk.Revit.DB.Document;
 using SteelModelManager = RvtDwgAddon.SteelModelManager;
 
@@ -19,31 +15,8 @@ namespace Tests.SteelCallback
 {
     /// <summary>The host's calls to the steel add-in's callback (job 10), with both started as the example starts them.</summary>
     [Collection("Steel kernel")]
-    public class SteelCallbackTests : IDisposable
+    public class SteelCallbackTests : Tests.SteelAddin.SteelSession
     {
-        private const BindingFlags HostInternal = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic;
-
-        private readonly UIApplication _host = new UIApplication(new ControlledApplication("2022", LanguageType.English_USA));
-        private readonly Main _addIn = new Main();
-        private readonly AsDocument _session = DocumentManager.GetCurrentDocument();
-        private readonly Autodesk.AdvanceSteel.CADLink.Database.Database _sessionDb = DocumentManager.GetCurrentDocument().CurrentCADDatabase;
-
-        public SteelCallbackTests()
-        {
-            Assert.Equal(ExternalDBApplicationResult.Succeeded, _addIn.OnStartup(_host.ControlledApplication));
-        }
-
-        public void Dispose()
-        {
-            _addIn.OnShutdown(_host.ControlledApplication);
-            DocumentManager.SetCurrentDocument(_session);
-            _session.CurrentCADDatabase = _sessionDb;
-        }
-
-        /// <summary>The add-in's failed assertions, as written to the host's journal.</summary>
-        private IEnumerable<string> Assertions() =>
-            ((List<string>)typeof(ControlledApplication).GetField("Journal", HostInternal).GetValue(_host.ControlledApplication)).Where(line => line.Contains("Assertion failed"));
-
         /// <summary>The corners of a square of the given side (feet) from the origin, in the XY plane.</summary>
         private static List<XYZ> Square(double size) => new List<XYZ> { XYZ.Zero, new XYZ(size, 0, 0), new XYZ(size, size, 0), new XYZ(0, size, 0) };
 
@@ -103,35 +76,10 @@ namespace Tests.SteelCallback
 
         private static readonly Guid BasePlate = new Guid("1f2e992b-d6e4-4be7-b370-41763f47dfff"), EndPlate = new Guid("b1e94e56-9690-49a4-a986-9af42681fd06");
 
-        /// <summary>
-        /// A user's model: columns 1 and 2 between levels 7 and 8, beam 3 (family types 5 and 6,
-        /// sections by width and height), a generic box 4.
-        /// </summary>
-        internal static Document OpenModel(UIApplication host)
-        {
-            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
-            const string column = @"{{ ""id"": {0}, ""class"": ""FamilyInstance"", ""category"": ""OST_StructuralColumns"", ""typeId"": 5, ""location"": [{1}, 0, 0, 0],
-                ""parameters"": {{ ""FAMILY_BASE_LEVEL_PARAM"": {{ ""elementId"": 7 }}, ""FAMILY_TOP_LEVEL_PARAM"": {{ ""elementId"": 8 }} }} }}";
-            File.WriteAllText(path, @"{ ""elements"": [ " + string.Format(column, 1, 0) + ", " + string.Format(column, 2, 20) + @",
-                { ""id"": 3, ""class"": ""FamilyInstance"", ""category"": ""OST_StructuralFraming"", ""typeId"": 6, ""curve"": [[0, 0, 13], [20, 0, 13]] },
-                { ""id"": 4, ""class"": ""Element"", ""category"": ""OST_GenericModel"", ""location"": [5, 5, 0, 0] },
-                { ""id"": 5, ""class"": ""FamilySymbol"", ""category"": ""OST_StructuralColumns"", ""name"": ""HEA 200"", ""familyName"": ""HEA"", ""parameters"": { ""b"": 0.66, ""h"": 0.62 } },
-                { ""id"": 6, ""class"": ""FamilySymbol"", ""category"": ""OST_StructuralFraming"", ""name"": ""IPE 300"", ""familyName"": ""IPE"", ""parameters"": { ""b"": 0.49, ""h"": 0.98 } },
-                { ""id"": 7, ""class"": ""Level"", ""elevation"": 0 }, { ""id"": 8, ""class"": ""Level"", ""elevation"": 13 } ] }");
-            try
-            {
-                return host.OpenDocument(path).Document;
-            }
-            finally
-            {
-                File.Delete(path);
-            }
-        }
-
         /// <summary>In the user's model, the user connects column 2 and the beam with an end plate.</summary>
         private StructuralConnectionHandler Connect(out Document doc)
         {
-            doc = OpenModel(_host);
+            doc = OpenModel();
             return _host.Connect(EndPlate, new List<ElementId> { new ElementId(2), new ElementId(3) });
         }
 
@@ -174,7 +122,7 @@ namespace Tests.SteelCallback
         [Fact]
         public void Fabricate_GivesTheUsersColumnsAndBeamSteelBeams_AlongTheirAxes()
         {
-            Document doc = OpenModel(_host);
+            Document doc = OpenModel();
             var members = new List<ElementId> { new ElementId(1), new ElementId(2), new ElementId(3) };
             Assert.Equal(members, _host.Fabricate(members));
             using (new FabricationReadOnlyTransaction(doc))
@@ -293,7 +241,7 @@ namespace Tests.SteelCallback
         [Fact]
         public void Connection_OfAnElementThatCannotCarrySteel_GetsNoJoint()
         {
-            Document doc = OpenModel(_host);
+            Document doc = OpenModel();
             StructuralConnectionHandler connection = _host.Connect(EndPlate, new List<ElementId> { new ElementId(3), new ElementId(4) });
             Assert.NotNull(doc.GetElement(connection.Id));
             Assert.Equal(Guid.Empty, SteelElementProperties.GetExternalId(doc, connection.Id));

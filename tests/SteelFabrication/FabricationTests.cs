@@ -1,20 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Autodesk.AdvanceSteel.CADAccess;
 using Autodesk.AdvanceSteel.ConstructionTypes;
 using Autodesk.AdvanceSteel.DocumentManagement;
 using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.AdvanceSteel.Modelling;
-using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Steel;
 using Autodesk.Revit.UI;
 using RvtDwgAddon;
 using RvtDwgAddon.Audit;
 using Xunit;
-using AsDocument = Autodesk.AdvanceSteel.DocumentManagement.Document;
 using Document = Autodesk.Revit.DB.Document;
 using SteelModelManager = RvtDwgAddon.SteelModelManager;
 using Transaction = Autodesk.Revit.DB.Transaction;
@@ -23,38 +20,23 @@ namespace Tests.SteelFabrication
 {
     /// <summary>Fabrication transactions, the audit and the assert path of the steel add-in, started by the stand-in host.</summary>
     [Collection("Steel kernel")]
-    public class FabricationTests : IDisposable
+    public class FabricationTests : Tests.SteelAddin.SteelSession
     {
-        private const BindingFlags HostInternal = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic;
-
-        private readonly UIApplication _host = new UIApplication(new ControlledApplication("2022", LanguageType.English_USA));
-        private readonly Main _addIn = new Main();
         private readonly Document _doc;
-
-        // The steel session's document and its database, given back when the test ends.
-        private readonly AsDocument _session = DocumentManager.GetCurrentDocument();
-        private readonly Autodesk.AdvanceSteel.CADLink.Database.Database _sessionDb = DocumentManager.GetCurrentDocument().CurrentCADDatabase;
 
         public FabricationTests()
         {
-            Assert.Equal(ExternalDBApplicationResult.Succeeded, _addIn.OnStartup(_host.ControlledApplication));
             _doc = _host.NewDocument().Document;
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             SteelDwgSettingsManager.Instance.EnableAudit = false;
             SteelDwgSettingsManager.Instance.EnableErrorMessages = false;
-            _host.CloseDocument();
-            _addIn.OnShutdown(_host.ControlledApplication);
-            DocumentManager.SetCurrentDocument(_session);
-            _session.CurrentCADDatabase = _sessionDb;
+            base.Dispose();
         }
 
         private SteelAttDocument Steel => SteelModelManager.Instance.GetAttachments(_doc);
-
-        /// <summary>The add-in's failed assertions, as written to the host's journal.</summary>
-        private IEnumerable<string> Assertions() => Journal().Where(line => line.Contains("Assertion failed"));
 
         private IReadOnlyList<string> Journal() => _host.ControlledApplication.JournalLines;
 
@@ -194,9 +176,8 @@ namespace Tests.SteelFabrication
 
             // The host's temporary container, where it takes a task's graphics from.
             var container = Autodesk.Revit.DB.Steel.SteelModelManager.GetInstance().GetSteelElementTempGeometryContainer(_doc);
-            object cached = container.GetType().GetField("m_proxy", HostInternal).GetValue(container);
-            foreach (string kind in new[] { "Geometry", "History" })
-                Assert.Equal(new object[] { uid }, ((System.Collections.IDictionary)cached.GetType().GetField(kind, HostInternal).GetValue(cached)).Keys.Cast<object>());
+            Assert.Equal(new[] { uid }, container.GetGeometryDataIds());
+            Assert.Equal(new[] { uid }, container.GetGeometryHistoryDataIds());
             Assert.Empty(Assertions());
         }
 

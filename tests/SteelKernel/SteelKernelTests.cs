@@ -5,14 +5,12 @@ using System.Linq;
 using Autodesk.AdvanceSteel.Connection;
 using Autodesk.AdvanceSteel.DocumentManagement;
 using Autodesk.AdvanceSteel.Modelling;
-using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Steel;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 using RvtDwgAddon;
 using Xunit;
-using AsDocument = Autodesk.AdvanceSteel.DocumentManagement.Document;
 using Document = Autodesk.Revit.DB.Document;
 using SteelModelManager = RvtDwgAddon.SteelModelManager;
 
@@ -24,29 +22,10 @@ namespace Tests.SteelKernel
     /// across save and reopen, undo and an aborted transaction.
     /// </summary>
     [Collection("Steel kernel")]
-    public class SteelKernelTests : IDisposable
+    public class SteelKernelTests : Tests.SteelAddin.SteelSession
     {
         private const double MMPerFoot = 304.8;
         private static readonly Guid EndPlate = new Guid("b1e94e56-9690-49a4-a986-9af42681fd06");
-
-        private readonly UIApplication _host = new UIApplication(new ControlledApplication("2022", LanguageType.English_USA));
-        private readonly Main _addIn = new Main();
-        private readonly AsDocument _session = DocumentManager.GetCurrentDocument();
-        private readonly Autodesk.AdvanceSteel.CADLink.Database.Database _sessionDb = DocumentManager.GetCurrentDocument().CurrentCADDatabase;
-
-        public SteelKernelTests()
-        {
-            Assert.Equal(ExternalDBApplicationResult.Succeeded, _addIn.OnStartup(_host.ControlledApplication));
-        }
-
-        public void Dispose()
-        {
-            if (_host.ActiveUIDocument != null)
-                _host.CloseDocument();
-            _addIn.OnShutdown(_host.ControlledApplication);
-            DocumentManager.SetCurrentDocument(_session);
-            _session.CurrentCADDatabase = _sessionDb;
-        }
 
         /// <summary>A length by width rectangle's corners (given in millimetres) from the corner given, in the XY plane, in feet.</summary>
         private static IList<XYZ> Rectangle(double x, double y, double length, double width) =>
@@ -91,7 +70,7 @@ namespace Tests.SteelKernel
         [Fact]
         public void UsersColumn_TakesItsSectionFromTheProfileTables_WithItsVolumeWeightAndTheDepthOfHolesThroughIt()
         {
-            Document doc = Tests.SteelCallback.SteelCallbackTests.OpenModel(_host);
+            Document doc = OpenModel();
             ElementId column = Assert.Single(_host.Fabricate(new List<ElementId> { new ElementId(1) }));
             Sketch(GeomObjectType.GEOM_NOTCH, Rectangle(-50, -50, 100, 100), column);
 
@@ -153,7 +132,7 @@ namespace Tests.SteelKernel
         [Fact]
         public void UndoneStep_TakesTheValuesAndFeaturesItAdded_AndAnAbortedTransactionTheValuesItChanged()
         {
-            Document doc = Tests.SteelCallback.SteelCallbackTests.OpenModel(_host);
+            Document doc = OpenModel();
             ElementId member = Assert.Single(_host.Fabricate(new List<ElementId> { new ElementId(3) }));
             Beam beam;
             using (new FabricationReadOnlyTransaction(doc))
@@ -189,7 +168,7 @@ namespace Tests.SteelKernel
         [Fact]
         public void ConnectionBetweenMembers_IsOfferedTheTypesThatJoinTwoMembers_AndItsJointIsCheckedIn()
         {
-            Document doc = Tests.SteelCallback.SteelCallbackTests.OpenModel(_host);
+            Document doc = OpenModel();
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rvt");
             try
             {

@@ -2,16 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.AdvanceSteel.CADAccess;
-using Autodesk.AdvanceSteel.DocumentManagement;
 using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.AdvanceSteel.Modelling;
-using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Steel;
 using Autodesk.Revit.UI;
 using RvtDwgAddon;
 using Xunit;
-using AsDocument = Autodesk.AdvanceSteel.DocumentManagement.Document;
 using Document = Autodesk.Revit.DB.Document;
 using ObjectId = Autodesk.AdvanceSteel.CADLink.Database.ObjectId;
 using Plane = Autodesk.AdvanceSteel.Geometry.Plane;
@@ -22,31 +19,15 @@ namespace Tests.SteelProxy
 {
     /// <summary>The host asks the steel add-in's proxies of steel elements for their graphics and parameters.</summary>
     [Collection("Steel kernel")]
-    public partial class SteelProxyTests : IDisposable
+    public partial class SteelProxyTests : Tests.SteelAddin.SteelSession
     {
         private const double MMPerFoot = 304.8;
 
-        private readonly UIApplication _host = new UIApplication(new ControlledApplication("2022", LanguageType.English_USA));
-        private readonly Main _addIn = new Main();
         private readonly Document _doc;
-
-        // The steel session's document and its database, given back when the test ends.
-        private readonly AsDocument _session = DocumentManager.GetCurrentDocument();
-        private readonly Autodesk.AdvanceSteel.CADLink.Database.Database _sessionDb = DocumentManager.GetCurrentDocument().CurrentCADDatabase;
 
         public SteelProxyTests()
         {
-            Assert.Equal(ExternalDBApplicationResult.Succeeded, _addIn.OnStartup(_host.ControlledApplication));
             _doc = _host.NewDocument().Document;
-        }
-
-        public void Dispose()
-        {
-            SteelModelManager.Instance.UIProxy = null;
-            _host.CloseDocument();
-            _addIn.OnShutdown(_host.ControlledApplication);
-            DocumentManager.SetCurrentDocument(_session);
-            _session.CurrentCADDatabase = _sessionDb;
         }
 
         /// <summary>The user sketches a 200 x 100 mm plate from the origin and types its thickness, 10 mm; the plate's element.</summary>
@@ -96,7 +77,7 @@ namespace Tests.SteelProxy
         public void AUsersBeamWithSteel_ShowsItsProfileAndLength()
         {
             _host.CloseDocument();
-            Document doc = Tests.SteelCallback.SteelCallbackTests.OpenModel(_host);
+            OpenModel();
             _host.Fabricate(new List<ElementId> { new ElementId(3) });
 
             IList<Parameter> parameters = _host.GetSteelParameters(new ElementId(3));
@@ -136,6 +117,7 @@ namespace Tests.SteelProxy
         {
             Element element = NewPlate();
             SteelModelManager.Instance.UIProxy = new Tests.SteelAddin.UserInterface();
+            Transform placed = element.GetGraphicsTransform();
 
             using (var transaction = new Transaction(_doc, "Rotate"))
             {
@@ -143,7 +125,7 @@ namespace Tests.SteelProxy
                 ElementTransformUtils.RotateElement(_doc, element.Id, Line.CreateBound(new XYZ(1, 0, 0), new XYZ(1, 0, 1)), Math.PI / 2);
                 transaction.Commit();
             }
-            XYZ moved = SteelModelManager.Instance.ExtModelCallback.GetObject(_doc, SteelElementProperties.GetExternalId(_doc, element.Id)).GetTrickTransform().OfPoint(new XYZ(2, 0, 0));
+            XYZ moved = element.GetGraphicsTransform().Multiply(placed.Inverse).OfPoint(new XYZ(2, 0, 0));
             Assert.Equal(1, moved.X, 9);
             Assert.Equal(1, moved.Y, 9);
         }

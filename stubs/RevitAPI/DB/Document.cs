@@ -156,6 +156,7 @@ namespace Autodesk.Revit.DB
                 case nameof(FamilySymbol): return new FamilySymbol();
                 case nameof(FamilyInstance): return new FamilyInstance();
                 case nameof(Level): return new Level();
+                case nameof(RevitLinkInstance): return new RevitLinkInstance();
                 default: return new Element();
             }
         }
@@ -214,7 +215,10 @@ namespace Autodesk.Revit.DB
                 throw new Exceptions.InvalidOperationException("The transaction is not started.");
             }
             if (status == TransactionStatus.Committed)
+            {
                 _document.RunUpdaters(_before);
+                _document.CheckOutSteelChanges();
+            }
             _document.ActiveTransaction = null;
             if (status == TransactionStatus.RolledBack)
             {

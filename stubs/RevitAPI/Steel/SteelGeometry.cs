@@ -91,6 +91,12 @@ namespace Autodesk.Revit.DB.Steel
             return data;
         }
 
+        /// <summary>The steel elements the container holds the graphics of.</summary>
+        public ICollection<Guid> GetGeometryDataIds() => m_proxy.Geometry.Keys;
+
+        /// <summary>The steel elements the container holds the graphics generation history of.</summary>
+        public ICollection<Guid> GetGeometryHistoryDataIds() => m_proxy.History.Keys;
+
         internal IList<SteelElementGeometryHistoryData> HistoryData => m_proxy.History.Values.ToList();
     }
 }

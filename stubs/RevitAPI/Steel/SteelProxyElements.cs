@@ -74,6 +74,22 @@ namespace Autodesk.Revit.DB
             return geometry;
         }
 
+        /// <summary>
+        /// Where the host shows the graphics of an element the steel add-in draws: their placement
+        /// as the add-in gave it, moved by the move the user made that the add-in has yet to apply
+        /// (its proxy's trick transform); identity for a host element.
+        /// </summary>
+        public Transform GetGraphicsTransform()
+        {
+            if (!DrawnBySteel)
+                return Transform.Identity;
+            if (_graphics == null)
+                Regenerate();
+            Transform placement = _graphics.m_proxy.Transform ?? Transform.Identity;
+            Transform pending = SteelElement?.GetTrickTransform();
+            return pending == null ? placement : pending.Multiply(placement);
+        }
+
         /// <summary>A steel parameter the add-in's proxy takes for the element and gives a value of (none without steel).</summary>
         internal Parameter SteelParameter(BuiltInParameter parameter)
         {
