@@ -19,6 +19,9 @@ namespace Tests.SteelAddin
     /// </summary>
     public abstract class SteelSession : IDisposable
     {
+        /// <summary>Connection types of the palette the add-in ships.</summary>
+        protected static readonly Guid BasePlate = new Guid("1f2e992b-d6e4-4be7-b370-41763f47dfff"), EndPlate = new Guid("b1e94e56-9690-49a4-a986-9af42681fd06");
+
         protected readonly UIApplication _host = new UIApplication(new ControlledApplication("2022", LanguageType.English_USA));
         protected readonly Main _addIn = new Main();
         private readonly AsDocument _session = DocumentManager.GetCurrentDocument();
@@ -72,6 +75,13 @@ namespace Tests.SteelAddin
             {
                 File.Delete(path);
             }
+        }
+
+        /// <summary>In the user's model, the user connects column 2 and the beam with an end plate.</summary>
+        protected Autodesk.Revit.DB.Structure.StructuralConnectionHandler Connect(out Document doc)
+        {
+            doc = OpenModel();
+            return _host.Connect(EndPlate, new List<ElementId> { new ElementId(2), new ElementId(3) });
         }
     }
 }

@@ -74,15 +74,6 @@ namespace Tests.SteelCallback
             Assert.Empty(Assertions());
         }
 
-        private static readonly Guid BasePlate = new Guid("1f2e992b-d6e4-4be7-b370-41763f47dfff"), EndPlate = new Guid("b1e94e56-9690-49a4-a986-9af42681fd06");
-
-        /// <summary>In the user's model, the user connects column 2 and the beam with an end plate.</summary>
-        private StructuralConnectionHandler Connect(out Document doc)
-        {
-            doc = OpenModel();
-            return _host.Connect(EndPlate, new List<ElementId> { new ElementId(2), new ElementId(3) });
-        }
-
         /// <summary>The connection's joint in the steel model.</summary>
         private static Autodesk.AdvanceSteel.ConstructionTypes.UserAutoConstructionObject Joint(Document doc, ElementId id)
         {

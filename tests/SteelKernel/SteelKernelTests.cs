@@ -25,7 +25,6 @@ namespace Tests.SteelKernel
     public class SteelKernelTests : Tests.SteelAddin.SteelSession
     {
         private const double MMPerFoot = 304.8;
-        private static readonly Guid EndPlate = new Guid("b1e94e56-9690-49a4-a986-9af42681fd06");
 
         /// <summary>A length by width rectangle's corners (given in millimetres) from the corner given, in the XY plane, in feet.</summary>
         private static IList<XYZ> Rectangle(double x, double y, double length, double width) =>

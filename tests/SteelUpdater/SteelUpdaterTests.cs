@@ -13,20 +13,10 @@ namespace Tests.SteelUpdater
     [Collection("Steel kernel")]
     public class SteelUpdaterTests : Tests.SteelAddin.SteelSession
     {
-        private static readonly Guid BasePlate = new Guid("1f2e992b-d6e4-4be7-b370-41763f47dfff");
-        private static readonly Guid EndPlate = new Guid("b1e94e56-9690-49a4-a986-9af42681fd06");
-
-        /// <summary>In the user's model, column 2 and the beam connected with an end plate; the connection.</summary>
-        private ElementId Connected(out Document doc)
-        {
-            doc = OpenModel();
-            return _host.Connect(EndPlate, new List<ElementId> { new ElementId(2), new ElementId(3) }).Id;
-        }
-
         [Fact]
-        public void DeletingAMember_TheUpdaterDeletesItsConnection_AndNothingIsCheckedOutInADocumentNotWorkshared()
+        public void DeletingAMember_TakesItsConnection_AndChecksOutNothingInADocumentNotWorkshared()
         {
-            ElementId connection = Connected(out Document doc);
+            ElementId connection = Connect(out Document doc).Id;
             Guid joint = Autodesk.Revit.DB.Steel.SteelElementProperties.GetExternalId(doc, connection);
 
             Assert.Equal(new[] { new ElementId(3), connection }, _host.DeleteElements(new List<ElementId> { new ElementId(3) }));
@@ -39,7 +29,7 @@ namespace Tests.SteelUpdater
         [Fact]
         public void InAWorksharedDocument_DeletingAConnection_ChecksOutTheMembersItJoined()
         {
-            ElementId connection = Connected(out Document doc);
+            ElementId connection = Connect(out Document doc).Id;
             doc.EnableWorksharing("Shared Levels and Grids", "Workset1");
 
             _host.DeleteElements(new List<ElementId> { connection });
@@ -83,7 +73,7 @@ namespace Tests.SteelUpdater
         [Fact]
         public void ConnectionsProvider_OffersNoTypesForAnElementThatIsNoConnection_AndKnowsNoStatusOfAnotherType()
         {
-            Connected(out Document doc);
+            Connect(out Document doc);
             Assert.Empty(_host.GetConnectionTypes(new ElementId(3)));
 
             StructuralConnectionHandler other;
