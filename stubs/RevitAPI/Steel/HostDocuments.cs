@@ -1,4 +1,4 @@
-// Stand-in for the host's document life cycle: new, open, save, close and synchronize raise the application's document events; a transaction runs the updaters as it commits, has the steel add-in make its undo item as it ends, and then raises DocumentChanged; undo rolls the last one back; idle runs the steel add-in's queued tasks.
+// Stand-in for the host's document life cycle: new, open, save, close and synchronize raise the application's document events; a transaction runs the updaters as it commits, has the steel add-in make its undo item as it ends, and then raises DocumentChanged; undo rolls the last one back (back to the last synchronization at most); idle runs the steel add-in's queued tasks.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,6 +44,13 @@ namespace Autodesk.Revit.DB
             _undoStack.Push(new KeyValuePair<string, JObject>(name, before));
             _redoStack.Clear();
             Application?.RaiseDocumentChanged(this, UndoOperation.TransactionCommitted, name);
+        }
+
+        /// <summary>The undo and redo history is dropped (a synchronization ends it: no undo goes back across one).</summary>
+        internal void ClearUndoHistory()
+        {
+            _undoStack.Clear();
+            _redoStack.Clear();
         }
 
         /// <summary>Undoes the last committed transaction; false when there is none.</summary>
@@ -119,7 +126,8 @@ namespace Autodesk.Revit.UI
         /// Synchronizes the active document with its central model: a local copy takes the
         /// central model's elements in with its own changes, the steel model's changes are checked
         /// in and the central file is written (DocumentSynchronizingWithCentral,
-        /// DocumentSynchronizedWithCentral).
+        /// DocumentSynchronizedWithCentral). The undo history ends there, the steel add-in's undo
+        /// items with it.
         /// </summary>
         public void SynchronizeWithCentral()
         {
@@ -136,6 +144,8 @@ namespace Autodesk.Revit.UI
             if (!string.IsNullOrEmpty(local))
                 document.SaveAs(local);
             SteelModelManager.GetInstance().Callback?.CheckinEnded(document);
+            document.ClearUndoHistory();
+            SteelModelManager.GetInstance().ClearUndoItems(document);
             ControlledApplication.RaiseDocumentSynchronizedWithCentral(document);
         }
 

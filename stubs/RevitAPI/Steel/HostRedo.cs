@@ -1,4 +1,4 @@
-// Stand-in for the host's redo: the last undone transaction is done again, and the steel model redoes its undo item.
+// Stand-in for the host's redo: the last undone transaction is done again, and the steel model redoes its undo item; undo items the host drops are told to the steel add-in.
 using System;
 using System.Collections.Generic;
 using Autodesk.Revit.DB.Events;
@@ -36,6 +36,18 @@ namespace Autodesk.Revit.DB.Steel
             if (!_redoItems.TryGetValue(doc, out var items))
                 _redoItems[doc] = items = new List<Guid>();
             return items;
+        }
+
+        /// <summary>The host drops its undo and redo items of the document: the add-in is told of each.</summary>
+        internal void ClearUndoItems(Document doc)
+        {
+            List<Guid> items = RedoItems(doc);
+            if (UndoItems.TryGetValue(doc, out var undoItems))
+                items.AddRange(undoItems);
+            foreach (Guid uid in items)
+                Callback?.ClearUndoItemInfo(doc, uid);
+            items.Clear();
+            UndoItems.Remove(doc);
         }
 
         /// <summary>The host's redo of its last undone undo item: the add-in is told which one.</summary>

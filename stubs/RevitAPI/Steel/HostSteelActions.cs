@@ -147,8 +147,9 @@ namespace Autodesk.Revit.UI
 
         /// <summary>
         /// The element's steel parameters, as the property palette shows them: those the steel
-        /// add-in's proxy lists (shown, then computed) and the host's steel parameters of the
-        /// element's kind, with the values the proxy gives; then those the host keeps on the element.
+        /// add-in's proxy lists (shown, then computed) and a plate's sizes (which the proxy lists
+        /// for a plate shown as a sub-element), with the values the proxy gives; then those the
+        /// host keeps on the element, which it reads itself.
         /// </summary>
         public IList<Parameter> GetSteelParameters(ElementId elementId)
         {
@@ -159,19 +160,22 @@ namespace Autodesk.Revit.UI
                 return new List<Parameter>();
             steel.ListParams(out IList<ElementId> shown);
             steel.ListAllParams(out IList<ElementId> computed);
-            KindParameters.TryGetValue(steel.GetObjectType(), out string prefix);
-            IEnumerable<BuiltInParameter> kind = Enum.GetValues(typeof(BuiltInParameter)).Cast<BuiltInParameter>()
-                .Where(p => prefix != null && p.ToString().StartsWith(prefix)).OrderBy(p => p.ToString());
-            return shown.Concat(computed).Select(id => (BuiltInParameter)id.IntegerValue).Concat(kind).Distinct()
+            IEnumerable<BuiltInParameter> sizes = steel.GetObjectType() != GeomObjectType.Plate ? Enumerable.Empty<BuiltInParameter>()
+                : Enum.GetValues(typeof(BuiltInParameter)).Cast<BuiltInParameter>().Where(p => p.ToString().StartsWith("STEEL_ELEM_PLATE_")).OrderBy(p => p.ToString());
+            return shown.Concat(computed).Select(id => (BuiltInParameter)id.IntegerValue).Concat(sizes).Distinct().Except(HostKeptSteelParameters)
                 .Select(p => element.SteelParameter(p)).Where(p => p != null)
                 .Concat(element.Parameters.Where(p => p.Definition.Name.StartsWith("STEEL_"))).ToList();
         }
 
-        /// <summary>The host's steel parameters of each kind of steel element, by their names' start.</summary>
-        private static readonly Dictionary<GeomObjectType, string> KindParameters = new Dictionary<GeomObjectType, string>
+        /// <summary>
+        /// Steel parameters the steel add-in lists that the host keeps on the element and reads
+        /// itself (the add-in gives no value of them): type name and comments, body colour,
+        /// construction item name, a fastener's hole tolerance and preloading.
+        /// </summary>
+        private static readonly BuiltInParameter[] HostKeptSteelParameters =
         {
-            [GeomObjectType.Beam] = "STEEL_ELEM_BEAM_", [GeomObjectType.Plate] = "STEEL_ELEM_PLATE_", [GeomObjectType.BoltPattern] = "STEEL_ELEM_BOLT_",
-            [GeomObjectType.AnchorPattern] = "STEEL_ELEM_ANCHOR_", [GeomObjectType.ShearStudPattern] = "STEEL_ELEM_SHEARSTUD_", [GeomObjectType.HoleFeature] = "STEEL_ELEM_HOLE_",
+            BuiltInParameter.STEEL_ELEM_TYPE_NAME, BuiltInParameter.STEEL_ELEM_TYPECOMMENTS_PARAM, BuiltInParameter.STEEL_ELEM_BODY_COLOR,
+            BuiltInParameter.STEEL_ELEM_CITEM_NAME, BuiltInParameter.STEEL_ELEM_BOLT_HOLE_TOLERANCE, BuiltInParameter.STEEL_ELEM_FASTENER_PRELOADED,
         };
 
         /// <summary>
@@ -179,7 +183,8 @@ namespace Autodesk.Revit.UI
         /// element has no steel or the steel add-in refuses the value. A parameter the add-in's
         /// proxy takes goes to the proxy, when it lets the parameter change, as the kind of value
         /// it gives (a number in the host's internal units, an integer, a text or an element id).
-        /// Any other steel parameter the host keeps on the element itself, and tells the proxy of.
+        /// Any other steel parameter, and one the host keeps itself (HostKeptSteelParameters), the
+        /// host keeps on the element, and tells the proxy of.
         /// A value of no known kind is an integer, else a number, else (or when quoted) a text.
         /// </summary>
         public bool SetSteelParameter(ElementId elementId, BuiltInParameter parameter, string value)
@@ -191,7 +196,7 @@ namespace Autodesk.Revit.UI
                 ElementId id = new ElementId(parameter);
                 if (proxy == null)
                     return false;
-                if (!proxy.IsParameterValid(id))
+                if (!proxy.IsParameterValid(id) || HostKeptSteelParameters.Contains(parameter))
                 {
                     object kept = Typed(value, StorageType.None);
                     element.SetParameterValue(parameter.ToString(), kept);

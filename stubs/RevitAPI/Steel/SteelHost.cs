@@ -158,11 +158,11 @@ namespace Autodesk.Revit.DB.Steel
             set => Write("ExtModelId", value);
         }
 
-        /// <summary>The model data of each flavour saved; the latest saved is also the drawing (DWGSCI3D) and the latest model.</summary>
+        /// <summary>The model data of each flavour saved; the latest saved is also the latest model.</summary>
         public void SetExtModelData(SteelModelFlavour flavour, IntPtr data, int size, Guid hash)
         {
             string bytes = Convert.ToBase64String(ToBytes(data, size));
-            foreach (SteelModelFlavour f in new[] { flavour, SteelModelFlavour.Latest, SteelModelFlavour.DWGSCI3D })
+            foreach (SteelModelFlavour f in new[] { flavour, SteelModelFlavour.Latest }.Distinct())
             {
                 Write("Data." + f, bytes);
                 Write("Hash." + f, hash.ToString());

@@ -19,9 +19,10 @@ namespace Autodesk.Revit.DB.Steel
           /// by older steel toolkits.
         /// </summary>
         LastSTC = 2,
-        DWGSCI3D = 3,
+        // The full model the steel add-in saves with the document and loads at open: the latest.
+        DWGSCI3D = Latest,
         UpToDateLocalModelData = 4,
-        UpToDateSharableModelData = 5,
+        UpToDateSharableModelData = Latest,
         Work = 6
     };
 
