@@ -81,18 +81,26 @@ namespace Tests.SteelWorksharing
             _host.GetSteelParameters(plate).Single(p => p.Definition.Name == nameof(BuiltInParameter.STEEL_ELEM_PLATE_AREA)).AsDouble();
 
         [Fact]
-        public void SteelSavedUnsynchronized_ReachesTheOtherUser_WhenTheReopenedCopySynchronizes()
+        public void LocalSteel_IsKept_SavedUnsynchronized_OrSynchronizedAmongOthersChanges()
         {
+            // Their plate, saved unsynchronized, reaches the central model when the copy reopened
+            // synchronizes.
             ShareTheModel();
             _host.OpenLocal(_central, _theirs);
-            ElementId plate = SketchPlate(0, 2);
+            ElementId theirPlate = SketchPlate(0, 2);
             _host.SaveActiveDocument(null);
             _host.CloseDocument();
             Synchronize(_theirs);
             _host.CloseDocument();
 
-            Synchronize(_mine);
-            Assert.Equal(4, PlateArea(plate), 9);
+            // This user's plate (under the id their plate took, so it comes back under another)
+            // is checked in with theirs taken in, and both are in this copy when it is reopened.
+            _host.OpenLocal(_central, _mine);
+            Assert.Equal(theirPlate, SketchPlate(5, 1));
+            _host.SynchronizeWithCentral();
+            _host.CloseDocument();
+            _host.OpenLocal(_central, _mine);
+            Assert.Equal(new[] { 4.0, 1.0 }, new[] { theirPlate, new ElementId(theirPlate.IntegerValue + 1) }.Select(id => Math.Round(PlateArea(id), 9)));
             Assert.Empty(Assertions());
         }
 
@@ -100,18 +108,17 @@ namespace Tests.SteelWorksharing
         public void ASynchronization_EndsTheUndoHistory_KeepingWhatCameIn()
         {
             ShareTheModel();
-            _host.OpenLocal(_central, _theirs);
+            Synchronize(_theirs);
             ElementId theirPlate = SketchPlate(0, 2);
             _host.SynchronizeWithCentral();
             _host.CloseDocument();
 
-            // This user's plate took the same id: it comes back under another.
             _host.OpenLocal(_central, _mine);
-            Assert.Equal(theirPlate, SketchPlate(5, 1));
+            SketchPlate(5, 1);
             _host.SynchronizeWithCentral();
             Assert.False(_host.Undo());
             Assert.False(_host.Redo());
-            Assert.Equal(new[] { 4.0, 1.0 }, new[] { theirPlate, new ElementId(theirPlate.IntegerValue + 1) }.Select(id => Math.Round(PlateArea(id), 9)));
+            Assert.Equal(4, PlateArea(theirPlate), 9);
             Assert.Empty(Assertions());
         }
 

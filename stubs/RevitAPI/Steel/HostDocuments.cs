@@ -125,7 +125,8 @@ namespace Autodesk.Revit.UI
         /// <summary>
         /// Synchronizes the active document with its central model: a local copy takes the
         /// central model's elements in with its own changes, the steel model's changes are checked
-        /// in and the central file is written (DocumentSynchronizingWithCentral,
+        /// in, the steel add-in keeps its model as checked in, and the central and local files are
+        /// written with it (DocumentSynchronizingWithCentral,
         /// DocumentSynchronizedWithCentral). The undo history ends there, the steel add-in's undo
         /// items with it.
         /// </summary>
@@ -137,13 +138,13 @@ namespace Autodesk.Revit.UI
             if (central != null)
                 document.ReloadLatest(central);
             CheckInSteelModel(document, central);
+            SteelModelManager.GetInstance().Callback?.CheckinEnded(document);
             string local = document.PathName;
             document.KeepCentralBase();
             if (central != null)
                 document.SaveAs(document.CentralPath);
             if (!string.IsNullOrEmpty(local))
                 document.SaveAs(local);
-            SteelModelManager.GetInstance().Callback?.CheckinEnded(document);
             document.ClearUndoHistory();
             SteelModelManager.GetInstance().ClearUndoItems(document);
             ControlledApplication.RaiseDocumentSynchronizedWithCentral(document);
