@@ -90,15 +90,8 @@ namespace Tests.Job5
             Assert.Equal(Result.Succeeded, new Startup().OnStartup(new UIControlledApplication(host)));
             var document = host.OpenDocument(DataPath("columns.json"));
             Document model = document.Document;
-            // Column C2 (at 6 m, turned 0.5 rad) already has its steel column, 3 m high.
-            Element column = model.GetElement(new ElementId(2));
-            using (var transaction = new RvtDwgAddon.FabricationTransaction(model, false, "Column"))
-            {
-                var beam = new StraightBeam("HEA 200", new Point3d(6000, 0, 3000), new Point3d(6000, 0, 0), Vector3d.kXAxis);
-                beam.WriteToDb();
-                Autodesk.Revit.DB.Steel.SteelElementProperties.AddToElement(column, beam.GetUniqueId(), true);
-                transaction.Commit();
-            }
+            // Column C2 (at 6 m, turned 0.5 rad, 3 m high, of type HEA 200) is given its steel column.
+            Element column = model.GetElement(Assert.Single(host.Fabricate(new[] { new ElementId(2) })));
             document.Selection.SetElementIds(new[] { column.Id });
 
             Import(File.ReadAllText(DataPath("column-foot.xml")));

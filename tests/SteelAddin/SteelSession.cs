@@ -47,7 +47,8 @@ namespace Tests.SteelAddin
 
         /// <summary>
         /// A user's model in a new file: columns 1 and 2 between levels 7 and 8, beam 3 (family
-        /// types 5 and 6, sections by width and height), a generic box 4.
+        /// types 5 and 6, sections by width and height), a generic box 4, the steel material 9
+        /// (its structural asset 10: 7850 kg/m3).
         /// </summary>
         protected static string NewModel()
         {
@@ -59,7 +60,9 @@ namespace Tests.SteelAddin
                 { ""id"": 4, ""class"": ""Element"", ""category"": ""OST_GenericModel"", ""location"": [5, 5, 0, 0] },
                 { ""id"": 5, ""class"": ""FamilySymbol"", ""category"": ""OST_StructuralColumns"", ""name"": ""HEA 200"", ""familyName"": ""HEA"", ""parameters"": { ""b"": 0.66, ""h"": 0.62 } },
                 { ""id"": 6, ""class"": ""FamilySymbol"", ""category"": ""OST_StructuralFraming"", ""name"": ""IPE 300"", ""familyName"": ""IPE"", ""parameters"": { ""b"": 0.49, ""h"": 0.98 } },
-                { ""id"": 7, ""class"": ""Level"", ""elevation"": 0 }, { ""id"": 8, ""class"": ""Level"", ""elevation"": 13 } ] }");
+                { ""id"": 7, ""class"": ""Level"", ""elevation"": 0 }, { ""id"": 8, ""class"": ""Level"", ""elevation"": 13 },
+                { ""id"": 9, ""class"": ""Material"", ""name"": ""Steel S235"", ""structuralAssetId"": 10 },
+                { ""id"": 10, ""class"": ""PropertySetElement"", ""density"": 222.2872457472 } ] }");
             return path;
         }
 

@@ -60,24 +60,10 @@ namespace Tests.SteelKernel
         private double SteelParameter(ElementId id, BuiltInParameter parameter) =>
             _host.GetSteelParameters(id).Single(p => p.Definition.Name == parameter.ToString()).AsDouble();
 
-        /// <summary>The user's steel material: 7850 kg/m3.</summary>
-        private static void AddSteelMaterial(Document doc)
-        {
-            using (var transaction = new Transaction(doc, "Material"))
-            {
-                transaction.Start();
-                var asset = doc.AddElement(new PropertySetElement());
-                asset.GetStructuralAsset().Density = UnitUtils.ConvertToInternalUnits(7850, DisplayUnitType.DUT_KILOGRAMS_PER_CUBIC_METER);
-                doc.AddElement(new Material { Name = "Steel S235", StructuralAssetId = asset.Id });
-                transaction.Commit();
-            }
-        }
-
         [Fact]
         public void SketchedPlate_HasTheModelsDefaultThickness_AndWeighsAsTheSteelOfItsMaterial()
         {
-            Document doc = _host.NewDocument().Document;
-            AddSteelMaterial(doc);
+            Document doc = OpenModel();
             ElementId id = Sketch(GeomObjectType.GEOM_BODY, Rectangle(0, 0, 400, 300));
 
             using (new FabricationReadOnlyTransaction(doc))

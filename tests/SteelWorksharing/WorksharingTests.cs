@@ -2,15 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Autodesk.AdvanceSteel.DocumentManagement;
-using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Steel;
-using Autodesk.Revit.UI;
-using RvtDwgAddon;
 using Xunit;
-using AsDocument = Autodesk.AdvanceSteel.DocumentManagement.Document;
-using Document = Autodesk.Revit.DB.Document;
 
 namespace Tests.SteelWorksharing
 {
@@ -19,42 +13,22 @@ namespace Tests.SteelWorksharing
     /// synchronization carries and ends, and the steel kinds a workshared document's changes name.
     /// </summary>
     [Collection("Steel kernel")]
-    public class WorksharingTests : IDisposable
+    public class WorksharingTests : Tests.SteelAddin.SteelSession
     {
-        private readonly UIApplication _host = new UIApplication(new ControlledApplication("2022", LanguageType.English_USA));
-        private readonly Main _addIn = new Main();
-        private readonly AsDocument _session = DocumentManager.GetCurrentDocument();
-        private readonly Autodesk.AdvanceSteel.CADLink.Database.Database _sessionDb = DocumentManager.GetCurrentDocument().CurrentCADDatabase;
-        private readonly string _central = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+        private readonly string _central = NewModel();
         private readonly string _mine = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
         private readonly string _theirs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
 
-        public WorksharingTests()
+        public override void Dispose()
         {
-            Assert.Equal(ExternalDBApplicationResult.Succeeded, _addIn.OnStartup(_host.ControlledApplication));
-        }
-
-        public void Dispose()
-        {
-            if (_host.ActiveUIDocument != null)
-                _host.CloseDocument();
-            _addIn.OnShutdown(_host.ControlledApplication);
-            DocumentManager.SetCurrentDocument(_session);
-            _session.CurrentCADDatabase = _sessionDb;
+            base.Dispose();
             foreach (string path in new[] { _central, _mine, _theirs })
                 File.Delete(path);
         }
 
-        /// <summary>The add-in's failed assertions, as the journal shows them.</summary>
-        private IEnumerable<string> Assertions() => _host.ControlledApplication.JournalLines.Where(line => line.Contains("Assertion failed"));
-
-        /// <summary>The user's model (a beam of its type) becomes the central model; both users take a local copy of it.</summary>
+        /// <summary>The user's model becomes the central model; both users take a local copy of it.</summary>
         private void ShareTheModel()
         {
-            File.WriteAllText(_central, @"{ ""elements"": [
-                { ""id"": 1, ""class"": ""FamilyInstance"", ""category"": ""OST_StructuralFraming"", ""typeId"": 2, ""curve"": [[0, 0, 13], [20, 0, 13]] },
-                { ""id"": 2, ""class"": ""FamilySymbol"", ""category"": ""OST_StructuralFraming"", ""name"": ""IPE 300"", ""familyName"": ""IPE"",
-                  ""parameters"": { ""b"": 0.49, ""h"": 0.98 } } ] }");
             _host.OpenDocument(_central);
             _host.MakeCentral();
             _host.SaveActiveDocument(_central);
@@ -133,20 +107,11 @@ namespace Tests.SteelWorksharing
                 new List<XYZ> { new XYZ(0.25, 0.25, 0), new XYZ(0.75, 0.25, 0), new XYZ(0.75, 0.75, 0), new XYZ(0.25, 0.75, 0) }, out int key));
             Assert.Empty(Assertions());
 
-            // A beam's default material is the structural beam's: it weighs as the steel of it.
-            Document doc = _host.ActiveUIDocument.Document;
-            using (var transaction = new Transaction(doc, "Material"))
-            {
-                transaction.Start();
-                var asset = doc.AddElement(new PropertySetElement());
-                asset.GetStructuralAsset().Density = 490;
-                doc.AddElement(new Material { Name = "Steel S235", StructuralAssetId = asset.Id });
-                transaction.Commit();
-            }
+            // A beam's default material is the structural beam's, the model's steel: it weighs as 7850 kg/m3 steel.
             ElementId beam = Assert.Single(_host.Fabricate(new List<ElementId> { new ElementId(1) }));
             IList<Parameter> parameters = _host.GetSteelParameters(beam);
             double volume = parameters.Single(p => p.Definition.Name == nameof(BuiltInParameter.STEEL_ELEM_BEAM_VOLUME)).AsDouble();
-            Assert.Equal(490 * volume, parameters.Single(p => p.Definition.Name == nameof(BuiltInParameter.STEEL_ELEM_BEAM_WEIGHT)).AsDouble(), 6);
+            Assert.Equal(UnitUtils.ConvertToInternalUnits(7850, DisplayUnitType.DUT_KILOGRAMS_PER_CUBIC_METER) * volume, parameters.Single(p => p.Definition.Name == nameof(BuiltInParameter.STEEL_ELEM_BEAM_WEIGHT)).AsDouble(), 6);
         }
     }
 }

@@ -52,8 +52,9 @@ namespace Autodesk.Revit.DB
         /// <summary>
         /// Reads a document from its JSON file: {"elements": [{"id", "class", "category", "name",
         /// "typeId", "familyName", "elevation", "location": [x, y, z, rotation] or "curve": [[x, y, z], [x, y, z]],
-        /// "parameters": {...}, "entities": {"guid": {...}}}]}. A family instance of the structural
-        /// columns' or framing category is a column or a beam.
+        /// "structuralAssetId", "density", "parameters": {...}, "entities": {"guid": {...}}}]}. A family
+        /// instance of the structural columns' or framing category is a column or a beam. A material names
+        /// its structural asset, a property set element with the density (kilograms per cubic foot).
         /// </summary>
         public static Document Load(string path)
         {
@@ -99,6 +100,10 @@ namespace Autodesk.Revit.DB
                     symbol.FamilyName = (string)item["familyName"] ?? string.Empty;
                 if (element is Level level)
                     level.Elevation = (double?)item["elevation"] ?? 0.0;
+                if (element is Material material)
+                    material.StructuralAssetId = new ElementId((int?)item["structuralAssetId"] ?? -1);
+                if (element is PropertySetElement asset)
+                    asset.Asset.Density = (double?)item["density"] ?? 0.0;
                 if (element is FamilyInstance instance)
                     instance.StructuralType = FamilyInstance.StructuralTypeOf(element.Category);
                 foreach (var parameter in (item["parameters"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>())
@@ -133,6 +138,8 @@ namespace Autodesk.Revit.DB
                     item["curve"] = new JArray(new[] { 0, 1 }.Select(i => curve.Curve.GetEndPoint(i)).Select(p => new JArray(p.X, p.Y, p.Z)));
                 if (element is FamilySymbol symbol) item["familyName"] = symbol.FamilyName;
                 if (element is Level level) item["elevation"] = level.Elevation;
+                if (element is Material material) item["structuralAssetId"] = material.StructuralAssetId.IntegerValue;
+                if (element is PropertySetElement asset) item["density"] = asset.Asset.Density;
                 if (element.Parameters.Count > 0) item["parameters"] = new JObject(element.Parameters.Select(p => new JProperty(p.Definition.Name, ToJson(p.Value))));
                 if (element.Entities.Count > 0)
                 {
@@ -156,6 +163,8 @@ namespace Autodesk.Revit.DB
                 case nameof(FamilySymbol): return new FamilySymbol();
                 case nameof(FamilyInstance): return new FamilyInstance();
                 case nameof(Level): return new Level();
+                case nameof(Material): return new Material();
+                case nameof(PropertySetElement): return new PropertySetElement();
                 case nameof(RevitLinkInstance): return new RevitLinkInstance();
                 default: return new Element();
             }

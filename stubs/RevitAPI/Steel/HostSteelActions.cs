@@ -72,7 +72,7 @@ namespace Autodesk.Revit.UI
             int key = -1;
             bool made = InTransaction("Sketch", document =>
             {
-                sketched = feature ? ElementId.InvalidElementId : elementId ?? SteelProxyElement.Create(document, SketchedElementType(type)).Id;
+                sketched = feature ? ElementId.InvalidElementId : elementId ?? SteelProxyElement.Create(document, type).Id;
                 Guid uid = elementId == null ? Guid.Empty : SteelElementProperties.GetExternalId(document, elementId);
                 if (uid != Guid.Empty && type != GeomObjectType.GEOM_BODY)
                     return SteelCallback.ModifyExternalObject(document, uid, parents, type, outlines, normal);
@@ -80,18 +80,6 @@ namespace Autodesk.Revit.UI
             });
             subelementKey = key;
             return made ? sketched : null;
-        }
-
-        /// <summary>The kind of steel element the host makes for a sketch of the creation type.</summary>
-        private static GeomObjectType SketchedElementType(GeomObjectType type)
-        {
-            switch (type)
-            {
-                case GeomObjectType.GEOM_PARAMETRIC: return GeomObjectType.BoltPattern;
-                case GeomObjectType.GEOM_ANCHORPATTERN: return GeomObjectType.AnchorPattern;
-                case GeomObjectType.GEOM_SHEARSTUD: return GeomObjectType.ShearStudPattern;
-                default: return type;
-            }
         }
 
         /// <summary>The document's connection type for one the connections provider lists (made from the provider's description when the document has none).</summary>
