@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.ExceptionServices;
+using Autodesk.AdvanceSteel.DotNetRoots.Units;
 using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.AdvanceSteel.CADAccess;
 

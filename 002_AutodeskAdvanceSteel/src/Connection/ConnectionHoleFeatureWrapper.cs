@@ -8,6 +8,7 @@ using Autodesk.AdvanceSteel.CADAccess;
 
 namespace Autodesk.AdvanceSteel.Connection
 {
+    using Autodesk.AdvanceSteel.DotNetRoots.Units;
 
     public partial class ConnectionHoleFeature : ConnectionFeature
     {

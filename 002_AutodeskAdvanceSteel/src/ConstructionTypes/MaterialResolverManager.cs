@@ -1,4 +1,6 @@
 using Autodesk.AdvanceSteel.Geometry;
+using Autodesk.AdvanceSteel.DotNetRoots.Units;
+using Autodesk.AdvanceSteel.Profiles;
 using Autodesk.AdvanceSteel.Utils;
 using Autodesk.AdvanceSteel.CADAccess;
 using Autodesk.AdvanceSteel.CADLink.Database;

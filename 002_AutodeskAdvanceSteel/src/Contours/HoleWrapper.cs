@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.ExceptionServices;
 using Autodesk.AdvanceSteel.Geometry;
+using Autodesk.AdvanceSteel.DotNetRoots.Units;
 
 using Autodesk.AdvanceSteel.Arrangement;
 

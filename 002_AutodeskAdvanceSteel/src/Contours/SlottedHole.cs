@@ -3,6 +3,7 @@ namespace Autodesk.AdvanceSteel.Contours
 {
     using System.Runtime.ExceptionServices;
     using Autodesk.AdvanceSteel.Geometry;
+    using Autodesk.AdvanceSteel.DotNetRoots.Units;
 
     
 

@@ -3,6 +3,7 @@ namespace Autodesk.AdvanceSteel.Modelling
 {
     using System;
     using System.Runtime.ExceptionServices;
+    using Autodesk.AdvanceSteel.DotNetRoots.Units;
     using Autodesk.AdvanceSteel.Geometry;
     using Autodesk.AdvanceSteel.CADAccess;
     using Autodesk.AdvanceSteel.Modeler;

@@ -3,6 +3,7 @@ using System.Runtime.ExceptionServices;
 using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.AdvanceSteel.Modeler;
 using Autodesk.AdvanceSteel.CADAccess;
+using Autodesk.AdvanceSteel.DotNetRoots.Units;
 
 namespace Autodesk.AdvanceSteel.Modelling
 {

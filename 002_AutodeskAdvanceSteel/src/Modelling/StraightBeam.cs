@@ -2,6 +2,7 @@ using System;
 using System.Runtime.ExceptionServices;
 using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.AdvanceSteel.Modelling;
+using Autodesk.AdvanceSteel.DotNetRoots.Units;
 using Autodesk.AdvanceSteel.CADAccess;
 
 namespace Autodesk.AdvanceSteel.Modelling

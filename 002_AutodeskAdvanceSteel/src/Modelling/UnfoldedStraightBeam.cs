@@ -5,6 +5,7 @@ namespace Autodesk.AdvanceSteel.Modelling
     using System.Runtime.ExceptionServices;
     using Autodesk.AdvanceSteel.Geometry;
     using Autodesk.AdvanceSteel.CADAccess;
+    using Autodesk.AdvanceSteel.DotNetRoots.Units;
 
     /// <summary>
     /// Straight beam built from a cross-section polyline with per-vertex radii, thickness and

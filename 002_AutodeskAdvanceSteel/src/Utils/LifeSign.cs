@@ -1,5 +1,7 @@
 using System;
 using Autodesk.AdvanceSteel.Geometry;
+using Autodesk.AdvanceSteel.DotNetRoots.Units;
+using Autodesk.AdvanceSteel.Profiles;
 
 namespace Autodesk.AdvanceSteel.Utils
 {

@@ -1,6 +1,13 @@
 using System;
 using System.Windows.Forms;
 
+using Autodesk.AdvanceSteel.CADAccess;
+using Autodesk.AdvanceSteel.Geometry;
+using Autodesk.AdvanceSteel.CADLink.Database;
+using Autodesk.AdvanceSteel.Modelling;
+using Autodesk.AdvanceSteel.DocumentManagement;
+using Autodesk.AdvanceSteel.Connection;
+using Autodesk.AdvanceSteel.ConstructionTypes;
 
 namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 {
