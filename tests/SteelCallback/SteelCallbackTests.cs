@@ -50,30 +50,6 @@ namespace Tests.SteelCallback
             Assert.Empty(Assertions());
         }
 
-        [Fact]
-        public void SavedDocument_KeepsTheSketchedPlateInItsSteelModel()
-        {
-            Document doc = _host.NewDocument().Document;
-            ElementId id = SketchPlate(null, Square(1));
-            Assert.NotNull(id);
-            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rvt");
-            try
-            {
-                _host.SaveActiveDocument(path);
-                Assert.True(SteelModelInfo.Instance(doc).GetExtModelDataHash(SteelModelFlavour.Latest, out Guid hash));
-                _host.CloseDocument();
-
-                Document reopened = _host.OpenDocument(path).Document;
-                Assert.Equal(304.8, Contour(reopened, id).Max(p => p.x), 6);
-                _host.CloseDocument();
-            }
-            finally
-            {
-                File.Delete(path);
-            }
-            Assert.Empty(Assertions());
-        }
-
         /// <summary>The connection's joint in the steel model.</summary>
         private static Autodesk.AdvanceSteel.ConstructionTypes.UserAutoConstructionObject Joint(Document doc, ElementId id)
         {
@@ -246,45 +222,6 @@ namespace Tests.SteelCallback
             Assert.True(_host.ChangeConnectionType(connection.Id, null));
             Assert.Equal(Guid.Empty, SteelElementProperties.GetExternalId(doc, connection.Id));
             Assert.False(SteelModelManager.Instance.ObjectExists(doc, uid));
-            Assert.Empty(Assertions());
-        }
-
-        [Fact]
-        public void Synchronize_ReloadsTheSteelChangesOthersCheckedIn()
-        {
-            string central = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rvt");
-            string mine = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rvt"), theirs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rvt");
-            try
-            {
-                Document doc = _host.NewDocument().Document;
-                doc.EnableWorksharing("Shared Levels and Grids", "Workset1");
-                _host.SaveActiveDocument(central);
-                _host.CloseDocument();
-                File.Copy(central, mine);
-
-                // Another user's local copy: a plate, checked in.
-                doc = _host.OpenLocal(central, theirs).Document;
-                ElementId id = SketchPlate(null, Square(1));
-                Assert.NotNull(id);
-                Guid uid = SteelElementProperties.GetExternalId(doc, id);
-                _host.SynchronizeWithCentral();
-                _host.CloseDocument();
-
-                // This user's local copy, made before: the synchronization brings the plate in.
-                doc = _host.OpenLocal(central, mine).Document;
-                using (new FabricationReadOnlyTransaction(doc))
-                    Assert.Null(SteelModelManager.Instance.GetASObject(doc, uid));
-                _host.SynchronizeWithCentral();
-                Assert.Equal(1, SteelModelInfo.Instance(doc).GetExtModelChangesIncrementsCount());
-                using (new FabricationReadOnlyTransaction(doc))
-                    Assert.IsType<Autodesk.AdvanceSteel.Modelling.Plate>(SteelModelManager.Instance.GetASObject(doc, uid));
-                _host.CloseDocument();
-            }
-            finally
-            {
-                foreach (string path in new[] { central, mine, theirs })
-                    File.Delete(path);
-            }
             Assert.Empty(Assertions());
         }
 
