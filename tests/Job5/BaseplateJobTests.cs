@@ -4,7 +4,6 @@ using System.Linq;
 using AstorBase.Model;
 using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.AdvanceSteel.Modelling;
-using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using PelnoDor.Controller;
@@ -21,16 +20,11 @@ namespace Tests.Job5
     /// database of its own.
     /// </summary>
     [Collection("Steel kernel")]
-    public class BaseplateJobTests : IDisposable
+    public class BaseplateJobTests : Tests.SteelAddin.SteelSession
     {
         private readonly string dataFolder = ASRepository.DatabaseFactory.DataFolder;
         private readonly TextWriter console = Console.Out;
         private readonly StringWriter output = new StringWriter();
-        private RvtDwgAddon.Main steelAddIn;
-        private ControlledApplication steelHost;
-        // The steel session's document and its database, given back when the test ends.
-        private readonly Autodesk.AdvanceSteel.DocumentManagement.Document steelDocument = Autodesk.AdvanceSteel.DocumentManagement.DocumentManager.GetCurrentDocument();
-        private readonly Autodesk.AdvanceSteel.CADLink.Database.Database steelDatabase = Autodesk.AdvanceSteel.DocumentManagement.DocumentManager.GetCurrentDocument().CurrentCADDatabase;
 
         public BaseplateJobTests()
         {
@@ -38,14 +32,12 @@ namespace Tests.Job5
             Console.SetOut(output);
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             Console.SetOut(console);
             ASRepository.DatabaseFactory.DataFolder = dataFolder;
             SelectedDocument.SelectedDocumentModel = null;
-            steelAddIn?.OnShutdown(steelHost);
-            Autodesk.AdvanceSteel.DocumentManagement.DocumentManager.SetCurrentDocument(steelDocument);
-            steelDocument.CurrentCADDatabase = steelDatabase;
+            base.Dispose();
         }
 
         private static string DataPath(string name) => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", name);
@@ -64,12 +56,11 @@ namespace Tests.Job5
             updater.CloseConnection();
         }
 
-        private static UIApplication StartWithColumnSelected()
+        private UIApplication StartWithColumnSelected()
         {
-            var host = new UIApplication(new ControlledApplication("2022", LanguageType.English_GB));
-            Assert.Equal(Result.Succeeded, new Startup().OnStartup(new UIControlledApplication(host)));
-            host.OpenDocument(DataPath("columns.json")).Selection.SetElementIds(new[] { new ElementId(2) });
-            return host;
+            Assert.Equal(Result.Succeeded, new Startup().OnStartup(new UIControlledApplication(_host)));
+            _host.OpenDocument(DataPath("columns.json")).Selection.SetElementIds(new[] { new ElementId(2) });
+            return _host;
         }
 
         /// <summary>What the designs pane does on import: the design's text, then its Notify.</summary>
@@ -83,12 +74,8 @@ namespace Tests.Job5
         public void ImportedDesign_PlacesABaseplateAndAnchors_AtTheFootOfTheSelectedColumn()
         {
             AddAnchor("Threaded anchor rod");
-            var host = new UIApplication(new ControlledApplication("2022", LanguageType.English_GB));
-            steelAddIn = new RvtDwgAddon.Main();
-            Assert.Equal(ExternalDBApplicationResult.Succeeded, steelAddIn.OnStartup(host.ControlledApplication));
-            steelHost = host.ControlledApplication;
-            Assert.Equal(Result.Succeeded, new Startup().OnStartup(new UIControlledApplication(host)));
-            var document = host.OpenDocument(DataPath("columns.json"));
+            var host = StartWithColumnSelected();
+            var document = host.ActiveUIDocument;
             Document model = document.Document;
             // Column C2 (at 6 m, turned 0.5 rad, 3 m high, of type HEA 200) is given its steel column.
             Element column = model.GetElement(Assert.Single(host.Fabricate(new[] { new ElementId(2) })));
