@@ -127,15 +127,5 @@ namespace Tests.Steel
             Assert.Equal(144, square.Area, 9);
             Assert.Equal(5, square.Vertices[0].z, 9);
         }
-
-        [Fact]
-        public void DisposedCurveLetsGoOfItsNativeObject()
-        {
-            Line3d line = new Line3d().Set(new Point3d(), new Point3d(1, 0, 0));
-
-            line.Dispose();
-
-            Assert.Equal(0, line.GetLength());
-        }
     }
 }

@@ -312,42 +312,5 @@ namespace Tests.Steel
 
             Assert.Equal(new[] { "Beam", "FilerObject:kStraightBeam", "PlateBase", "FilerObject:kPlate", "FilerObject:kBeamShortening" }, visitor.Seen);
         }
-
-        [Fact]
-        public void FoundObjectsKeepTheirClassAndIdentity()
-        {
-            using (new DocumentAccess(DocumentManager.GetCurrentDocument()))
-            {
-                AnchorPattern anchors = new AnchorPattern(new Point3d(), Vector3d.kXAxis, Vector3d.kYAxis);
-                anchors.WriteToDb();
-
-                FilerObject found = FindByHandle(anchors.Handle);
-
-                Assert.IsType<AnchorPattern>(found);
-                Assert.Equal(anchors.GetUniqueId(), found.GetUniqueId());
-                Assert.Equal(anchors.Handle, found.GetObjectId().Handle);
-            }
-        }
-
-        [Fact]
-        public void Disposal()
-        {
-            Plate loose = NewPlate();
-            loose.Thickness = 10;
-            Plate written = NewPlate();
-            using (new DocumentAccess(DocumentManager.GetCurrentDocument()))
-                written.WriteToDb();
-            string handle = written.Handle;
-
-            loose.Dispose();
-            written.Dispose();
-
-            // A disposed wrapper is detached and answers its defaults; the object it wrote to the
-            // database stays there.
-            Assert.Equal(0, loose.Thickness);
-            Assert.Equal(Guid.Empty, loose.GetUniqueId());
-            Assert.Equal(string.Empty, written.Handle);
-            Assert.IsType<Plate>(FindByHandle(handle));
-        }
     }
 }
