@@ -133,12 +133,6 @@ namespace Autodesk.Revit.DB
         {
             return schema != null && Entities.TryGetValue(schema.GUID, out var entity) ? entity : new ExtensibleStorage.Entity();
         }
-
-        public void SetEntity(ExtensibleStorage.Entity entity)
-        {
-            Document?.AssertModifiable();
-            Entities[entity.Schema.GUID] = entity;
-        }
     }
 
     public partial class ElementType : Element

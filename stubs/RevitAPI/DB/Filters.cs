@@ -46,9 +46,7 @@ namespace Autodesk.Revit.DB
 
         public FilteredElementCollector WherePasses(ElementFilter filter) { _filters.Add(filter); return this; }
         public FilteredElementCollector OfClass(Type type) => WherePasses(new ElementClassFilter(type));
-        public FilteredElementCollector OfCategory(BuiltInCategory category) => WherePasses(new ElementCategoryFilter(category));
 
-        public IList<Element> ToElements() => this.ToList();
         public ICollection<ElementId> ToElementIds() => this.Select(e => e.Id).ToList();
 
         public IEnumerator<Element> GetEnumerator() => _document.Elements.Where(e => _filters.All(f => f.PassesFilter(e))).ToList().GetEnumerator();

@@ -16,8 +16,6 @@ namespace Autodesk.Revit.DB
         public static ChangeType GetChangeTypeAny() => ChangeType.Any;
         public static ChangeType GetChangeTypeElementAddition() => ChangeType.ElementAddition;
         public static ChangeType GetChangeTypeElementDeletion() => ChangeType.ElementDeletion;
-        public static ChangeType GetChangeTypeGeometry() => ChangeType.Geometry;
-        public static ChangeType GetChangeTypeParameter(ElementId parameterId) => ChangeType.Parameter;
     }
 
     public partial class Options
@@ -37,8 +35,6 @@ namespace Autodesk.Revit.DB
 
     public partial class Material : Element
     {
-        public string MaterialClass { get; set; } = string.Empty;
-        public string MaterialCategory { get; set; } = string.Empty;
     }
 
     public partial class FamilySymbol : ElementType
@@ -79,7 +75,6 @@ namespace Autodesk.Revit.DB
         public Transform GetTransform() => Transform;
         public GeometryElement GetOriginalGeometry(Options options) => get_Geometry(options);
         public ICollection<ElementId> GetCopingIds() => new List<ElementId>();
-        public ICollection<ElementId> GetSubComponentIds() => new List<ElementId>();
     }
 
     public partial class HostObject : Element
@@ -89,7 +84,6 @@ namespace Autodesk.Revit.DB
     public partial class Wall : HostObject
     {
         public double Width { get; set; }
-        public bool Flipped { get; set; }
         public XYZ Orientation { get; set; } = XYZ.BasisY;
     }
 
@@ -138,8 +132,6 @@ namespace Autodesk.Revit.DB
     {
         public XYZ Origin { get; internal set; } = XYZ.Zero;
         public XYZ FaceNormal { get; internal set; } = XYZ.BasisZ;
-        public XYZ XVector { get; internal set; } = XYZ.BasisX;
-        public XYZ YVector { get; internal set; } = XYZ.BasisY;
         public override XYZ ComputeNormal(UV point) => FaceNormal;
     }
 
@@ -273,17 +265,8 @@ namespace Autodesk.Revit.DB
     public partial class UpdaterData
     {
         private readonly Document _document;
-        internal UpdaterData(Document document, ICollection<ElementId> added, ICollection<ElementId> modified, ICollection<ElementId> deleted)
-        {
-            _document = document; Added = added; Modified = modified; Deleted = deleted;
-        }
-        private ICollection<ElementId> Added { get; }
-        private ICollection<ElementId> Modified { get; }
-        private ICollection<ElementId> Deleted { get; }
+        internal UpdaterData(Document document) { _document = document; }
         public Document GetDocument() => _document;
-        public ICollection<ElementId> GetAddedElementIds() => Added;
-        public ICollection<ElementId> GetModifiedElementIds() => Modified;
-        public ICollection<ElementId> GetDeletedElementIds() => Deleted;
     }
 
     public interface IUpdater
@@ -331,7 +314,7 @@ namespace Autodesk.Revit.DB
                     added.Concat(modified).Any(id => t.Key.PassesFilter(document.GetElement(id)))
                     || ((t.Value.Kinds & (ChangeType.Kind.ElementDeletion | ChangeType.Kind.Any)) != 0 && deleted.Count > 0));
                 if (triggered)
-                    registration.Updater.Execute(new UpdaterData(document, added, modified, deleted));
+                    registration.Updater.Execute(new UpdaterData(document));
             }
         }
     }

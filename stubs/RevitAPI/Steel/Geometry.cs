@@ -51,22 +51,13 @@ namespace Autodesk.Revit.DB
         public XYZ Subtract(XYZ other) => this - other;
         public XYZ Negate() => -this;
         public XYZ Multiply(double f) => this * f;
-        public XYZ Divide(double f) => this / f;
         public double DotProduct(XYZ o) => X * o.X + Y * o.Y + Z * o.Z;
         public XYZ CrossProduct(XYZ o) => new XYZ(Y * o.Z - Z * o.Y, Z * o.X - X * o.Z, X * o.Y - Y * o.X);
         public double GetLength() => Math.Sqrt(DotProduct(this));
         public double DistanceTo(XYZ o) => (this - o).GetLength();
         public XYZ Normalize() { double l = GetLength(); return l < 1e-12 ? this : this / l; }
-        public bool IsZeroLength() => GetLength() < 1e-9;
-        public bool IsUnitLength() => Math.Abs(GetLength() - 1) < 1e-9;
         public bool IsAlmostEqualTo(XYZ o) => IsAlmostEqualTo(o, 1e-9);
         public bool IsAlmostEqualTo(XYZ o, double tolerance) => DistanceTo(o) <= tolerance;
-        public double AngleTo(XYZ o)
-        {
-            double d = GetLength() * o.GetLength();
-            return d < 1e-12 ? 0 : Math.Acos(Math.Max(-1, Math.Min(1, DotProduct(o) / d)));
-        }
-
         internal XYZProxy getProxy() => new XYZProxy(this);
     }
 
@@ -125,9 +116,7 @@ namespace Autodesk.Revit.DB
 
         public bool IsIdentity => IsAlmostEqualTo(Identity);
 
-        public bool IsTranslation => BasisX.IsAlmostEqualTo(XYZ.BasisX) && BasisY.IsAlmostEqualTo(XYZ.BasisY) && BasisZ.IsAlmostEqualTo(XYZ.BasisZ);
 
-        public bool HasReflection => Determinant < 0;
 
         public bool IsAlmostEqualTo(Transform o) =>
             Origin.IsAlmostEqualTo(o.Origin) && BasisX.IsAlmostEqualTo(o.BasisX) && BasisY.IsAlmostEqualTo(o.BasisY) && BasisZ.IsAlmostEqualTo(o.BasisZ);
@@ -177,7 +166,6 @@ namespace Autodesk.Revit.DB
             Normal = XVec.CrossProduct(YVec).Normalize();
         }
 
-        public static Plane CreateByOriginAndBasis(XYZ origin, XYZ basisX, XYZ basisY) => new Plane(origin, basisX, basisY);
 
         public static Plane CreateByNormalAndOrigin(XYZ normal, XYZ origin)
         {
@@ -237,11 +225,8 @@ namespace Autodesk.Revit.DB
 
         public void Append(Curve curve) => _curves.Add(curve);
 
-        public int NumberOfCurves() => _curves.Count;
 
-        public bool IsOpen() => _curves.Count == 0 || !_curves[_curves.Count - 1].GetEndPoint(1).IsAlmostEqualTo(_curves[0].GetEndPoint(0));
 
-        public double GetExactLength() => _curves.Sum(c => c.Length);
 
         public IEnumerator<Curve> GetEnumerator() => _curves.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
@@ -256,7 +241,6 @@ namespace Autodesk.Revit.DB
         public static Solid Create(double volume) => new Solid { Volume = volume };
 
         public double Volume { get; internal set; }
-        public double SurfaceArea { get; internal set; }
 
         internal override object CreateProxy() => new SolidProxy(this);
     }
@@ -333,7 +317,6 @@ namespace Autodesk.Revit.DB
 
         public FailureMessage SetFailingElement(ElementId id) { _failing.Add(id); return this; }
 
-        public ICollection<ElementId> GetFailingElements() => _failing;
 
         internal new FailureMessageProxy getProxy() => new FailureMessageProxy(this);
     }

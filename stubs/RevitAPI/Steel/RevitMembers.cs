@@ -37,7 +37,6 @@ namespace Autodesk.Revit.DB
 
         public static partial class StructuralCustomConnectionFailures
         {
-            public static FailureDefinitionId StructuralCustomConnectionComponentsNotSupported { get; } = new FailureDefinitionId(new Guid("5c8a5d3e-2b8f-4a53-9a43-6e8a4a6d0b02"));
             public static FailureDefinitionId StructuralCustomConnectionComponentsRelationship { get; } = new FailureDefinitionId(new Guid("5c8a5d3e-2b8f-4a53-9a43-6e8a4a6d0b03"));
         }
     }
@@ -482,7 +481,6 @@ namespace Autodesk.Revit.DB
     public static partial class HostObjectUtils
     {
         public static IList<Reference> GetBottomFaces(HostObject host) => new List<Reference>();
-        public static IList<Reference> GetTopFaces(HostObject host) => new List<Reference>();
         public static IList<Reference> GetSideFaces(HostObject host, ShellLayerType side) => new List<Reference>();
     }
 

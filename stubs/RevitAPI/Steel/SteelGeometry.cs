@@ -96,7 +96,5 @@ namespace Autodesk.Revit.DB.Steel
 
         /// <summary>The steel elements the container holds the graphics generation history of.</summary>
         public ICollection<Guid> GetGeometryHistoryDataIds() => m_proxy.History.Keys;
-
-        internal IList<SteelElementGeometryHistoryData> HistoryData => m_proxy.History.Values.ToList();
     }
 }

@@ -72,8 +72,6 @@ namespace Autodesk.Revit.UI
 
         public DockablePane GetDockablePane(DockablePaneId id) => DockablePane.Get(id);
 
-        public UIDocument OpenAndActivateDocument(string fileName) => Activate(Document.Load(fileName));
-
         public UIDocument Activate(Document document)
         {
             var previous = ActiveUIDocument?.ActiveView;

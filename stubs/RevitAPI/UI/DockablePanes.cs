@@ -22,7 +22,6 @@ namespace Autodesk.Revit.UI
     {
         public DockPosition DockPosition { get; set; } = DockPosition.Right;
         public int MinimumWidth { get; set; }
-        public int MinimumHeight { get; set; }
     }
 
     public partial class DockablePaneProviderData
@@ -37,8 +36,6 @@ namespace Autodesk.Revit.UI
         }
 
         public DockablePaneState InitialState { get; set; } = new DockablePaneState();
-
-        internal bool HasElement => _element != null;
     }
 
     public interface IDockablePaneProvider
@@ -88,7 +85,6 @@ namespace Autodesk.Revit.UI
             }
         }
 
-        public string GetTitle() => _title;
         public bool IsShown() => _shown;
 
         public void Show()

@@ -25,8 +25,6 @@ namespace Autodesk.Revit.UI
             return new ExternalEvent(handler ?? throw new ArgumentNullException(nameof(handler)));
         }
 
-        public bool IsPending { get { lock (Queue) { return Queue.Contains(this); } } }
-
         public ExternalEventRequest Raise()
         {
             lock (Queue)

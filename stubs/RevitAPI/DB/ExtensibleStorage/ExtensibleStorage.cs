@@ -30,7 +30,6 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         public string SchemaName { get; }
 
         public IList<Field> ListFields() => _fields.ToList();
-        public Field GetField(string name) => _fields.FirstOrDefault(f => f.FieldName == name);
 
         public static Schema Lookup(Guid guid) { lock (Registry) { return Registry.TryGetValue(guid, out var schema) ? schema : null; } }
         public static IList<Schema> ListSchemas() { lock (Registry) { return Registry.Values.ToList(); } }
