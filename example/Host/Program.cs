@@ -115,7 +115,7 @@ namespace Host
                     using (var transaction = new Transaction(ActiveDocument(document), "Copy"))
                     {
                         transaction.Start();
-                        var copies = ElementTransformUtils.CopyElements(document.Document, rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(s => new ElementId(int.Parse(s))).ToList(), XYZ.Zero);
+                        var copies = ElementTransformUtils.CopyElements(document.Document, Ids(rest), XYZ.Zero);
                         transaction.Commit();
                         Console.WriteLine($"[host] copied as {string.Join(" ", copies)}");
                     }
@@ -130,7 +130,7 @@ namespace Host
                     }
                     break;
                 case "select":
-                    var ids = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(s => new ElementId(int.Parse(s))).ToList();
+                    var ids = Ids(rest);
                     ActiveDocument(document);
                     document.Selection.SetElementIds(ids);
                     Console.WriteLine($"[host] selected {ids.Count} elements");
