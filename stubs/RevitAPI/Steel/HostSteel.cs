@@ -23,10 +23,6 @@ namespace Autodesk.Revit.DB
 
 namespace Autodesk.Revit.DB.Steel
 {
-    public static partial class SteelConnectionUtil
-    {
-    }
-
     public static partial class SteelMarksUtils
     {
     }
