@@ -69,10 +69,18 @@ namespace Autodesk.Revit.DB
         public bool Mirrored { get; set; }
         public bool CanFlipFacing => false;
         public Element Host { get; set; }
-        public Transform Transform { get; set; } = Transform.Identity;
 
-        public Transform GetTotalTransform() => Transform;
-        public Transform GetTransform() => Transform;
+        public Transform GetTotalTransform() => GetTransform();
+
+        /// <summary>The instance's placement: at its point location, turned about the vertical by its rotation; the identity for other locations.</summary>
+        public Transform GetTransform()
+        {
+            if (!(Location is LocationPoint point))
+                return Transform.Identity;
+            Transform placement = Transform.CreateRotation(XYZ.BasisZ, point.Rotation);
+            placement.Origin = point.Point;
+            return placement;
+        }
         public GeometryElement GetOriginalGeometry(Options options) => get_Geometry(options);
         public ICollection<ElementId> GetCopingIds() => new List<ElementId>();
     }

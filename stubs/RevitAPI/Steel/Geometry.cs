@@ -295,10 +295,6 @@ namespace Autodesk.Revit.DB
         public ElementId Value { get; set; }
     }
 
-    public partial class NullParameterValue : ParameterValue
-    {
-    }
-
     public partial class FailureDefinitionId
     {
         public FailureDefinitionId(Guid guid) { Guid = guid; }
