@@ -5,6 +5,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Steel;
+using ObjectId = Autodesk.AutoCAD.DatabaseServices.ObjectId;
 using Database = Autodesk.AutoCAD.DatabaseServices.Database;
 using Document = Autodesk.Revit.DB.Document;
 using System;

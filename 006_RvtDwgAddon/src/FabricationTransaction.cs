@@ -17,10 +17,14 @@ using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.AdvanceSteel.ConstructionTypes;
 using Autodesk.AdvanceSteel.Modelling;
 
+using AcColor = Autodesk.AutoCAD.Colors.Color;
+using AcGeo3d = Autodesk.AutoCAD.Geometry;
+using AcGePlane = Autodesk.AutoCAD.Geometry.Plane;
 
 using Document = Autodesk.Revit.DB.Document;
 using Transaction = Autodesk.Revit.DB.Transaction;
 using RvtSteel = Autodesk.Revit.DB.Steel;
+using CADence = Autodesk.AutoCAD.DatabaseServices;
 using AdvSteel = Autodesk.AdvanceSteel;
 using ADS = Autodesk.AdvanceSteel.DotNetRoots;
 using ADS_3d = Autodesk.AdvanceSteel.Geometry;

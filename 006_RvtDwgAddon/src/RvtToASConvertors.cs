@@ -15,6 +15,8 @@ using Autodesk.Revit.DB.Events;
 using Autodesk.Revit.DB.Structure.StructuralSections;
 
 using StructConvert = Autodesk.Revit.DB.Structure;
+using ASCAD=Autodesk.AutoCAD.Geometry;
+using CAD =Autodesk.AutoCAD.DatabaseServices;
 
 using Win = System.Windows;
 

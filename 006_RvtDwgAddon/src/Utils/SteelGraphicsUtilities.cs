@@ -22,10 +22,12 @@ using Autodesk.AdvanceSteel.ConstructionTypes;
 using Autodesk.AdvanceSteel.Profiles;
 using Autodesk.AdvanceSteel.Modelling;
 using RvtASGeomConversions;
+using Vec = Autodesk.AutoCAD.Geometry.Vector3d;
 using Matrix = Autodesk.AdvanceSteel.Geometry.Matrix3d;
 using ApCon = Autodesk.AdvanceSteel.Connection;
 using Geom = Autodesk.AdvanceSteel.Geometry;
 using ACG = Autodesk.AdvanceSteel.Geometry;
+using AcDb = Autodesk.AutoCAD.DatabaseServices;
 
 namespace RvtDwgAddon.Utils
 {
