@@ -155,28 +155,27 @@ namespace Autodesk.Revit.DB
         public double V { get; }
     }
 
-    public partial class CurveArray : IEnumerable<Curve>
+    /// <summary>What the host API's arrays (of curves, of edges, and arrays of those) have in common: appended to, read by index, enumerated.</summary>
+    public abstract partial class ApiArray<T> : IEnumerable<T>
     {
-        private readonly List<Curve> _curves = new List<Curve>();
-        public void Append(Curve curve) => _curves.Add(curve);
-        public int Size => _curves.Count;
-        public bool IsEmpty => _curves.Count == 0;
-        [System.Runtime.CompilerServices.IndexerName("Curves")]
-        public Curve this[int index] => _curves[index];
-        public Curve get_Item(int index) => _curves[index];
-        public void Clear() => _curves.Clear();
-        public IEnumerator<Curve> GetEnumerator() => _curves.GetEnumerator();
+        protected readonly List<T> Items = new List<T>();
+        public void Append(T item) => Items.Add(item);
+        public int Size => Items.Count;
+        public T get_Item(int index) => Items[index];
+        public IEnumerator<T> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public partial class CurveArrArray : IEnumerable<CurveArray>
+    public partial class CurveArray : ApiArray<Curve>
     {
-        private readonly List<CurveArray> _arrays = new List<CurveArray>();
-        public void Append(CurveArray array) => _arrays.Add(array);
-        public int Size => _arrays.Count;
-        public CurveArray get_Item(int index) => _arrays[index];
-        public IEnumerator<CurveArray> GetEnumerator() => _arrays.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        public bool IsEmpty => Items.Count == 0;
+        [System.Runtime.CompilerServices.IndexerName("Curves")]
+        public Curve this[int index] => Items[index];
+        public void Clear() => Items.Clear();
+    }
+
+    public partial class CurveArrArray : ApiArray<CurveArray>
+    {
     }
 
     public partial class ElementMulticategoryFilter : ElementFilter

@@ -297,26 +297,14 @@ namespace Autodesk.Revit.DB
         public Curve AsCurve() => Curve;
     }
 
-    public partial class EdgeArray : IEnumerable<Edge>
+    public partial class EdgeArray : ApiArray<Edge>
     {
-        private readonly List<Edge> _edges = new List<Edge>();
-        public void Append(Edge edge) => _edges.Add(edge);
-        public int Size => _edges.Count;
-        public Edge get_Item(int index) => _edges[index];
-        public IEnumerator<Edge> GetEnumerator() => _edges.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public partial class EdgeArrayArray : IEnumerable<EdgeArray>
+    public partial class EdgeArrayArray : ApiArray<EdgeArray>
     {
-        private readonly List<EdgeArray> _loops = new List<EdgeArray>();
-        public void Append(EdgeArray loop) => _loops.Add(loop);
-        public int Size => _loops.Count;
         [System.Runtime.CompilerServices.IndexerName("Loops")]
-        public EdgeArray this[int index] => _loops[index];
-        public EdgeArray get_Item(int index) => _loops[index];
-        public IEnumerator<EdgeArray> GetEnumerator() => _loops.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        public EdgeArray this[int index] => Items[index];
     }
 
     public partial class FaceArray : List<Face>
