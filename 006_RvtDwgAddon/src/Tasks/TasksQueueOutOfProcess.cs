@@ -3,8 +3,8 @@ using Autodesk.Revit.DB;
 namespace RvtDwgAddon.Tasks
 {
     /// <summary>
-    /// Queue whose tasks the host hands to its worker: each task's data is built when it is queued,
-    /// so the worker can ask for it (GetTaskData) while the task waits here.
+    /// Queue whose tasks the host hands to its worker, which asks for a task's data (GetTaskData,
+    /// built then) while the task waits here; it queues as the in-process queue does.
     /// </summary>
     internal class TasksQueueOutOfProcess : TasksQueue
     {
