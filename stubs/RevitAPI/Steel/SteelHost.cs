@@ -46,7 +46,6 @@ namespace Autodesk.Revit.DB.Steel
         internal readonly Dictionary<Document, List<Guid>> QueuedTasks = new Dictionary<Document, List<Guid>>();
         /// <summary>Undo items the add-in has made, per document, in order.</summary>
         internal readonly Dictionary<Document, List<Guid>> UndoItems = new Dictionary<Document, List<Guid>>();
-        internal readonly Dictionary<Guid, Transform> CacheTransforms = new Dictionary<Guid, Transform>();
 
         public void RegisterExtModelCallback(ISteelModelCallback callback) { Callback = callback; }
         public void RegisterExtModelLibrary(ISteelModelLibrary library) { Library = library; }
@@ -63,13 +62,10 @@ namespace Autodesk.Revit.DB.Steel
             ids.UnionWith(linkInstanceIds);
         }
 
-        public void ClearSubElementsCacheForExternalEntities(Document doc, IList<Guid> uids)
-        {
-            foreach (Guid uid in uids.Count == 0 ? CacheTransforms.Keys.ToList() : uids)
-                CacheTransforms.Remove(uid);
-        }
+        /// <summary>This host draws no sub-elements, so it keeps no cache of their transforms.</summary>
+        public void ClearSubElementsCacheForExternalEntities(Document doc, IList<Guid> uids) { }
 
-        public void RequestCacheTransform(Document doc, Guid uid, Transform trf) { CacheTransforms[uid] = trf; }
+        public void RequestCacheTransform(Document doc, Guid uid, Transform trf) { }
 
         public void EnqueueTask(Document doc, Guid taskId, string description, string additionalInfo)
         {
