@@ -185,7 +185,6 @@ namespace Autodesk.Revit.DB.Steel
     {
         private readonly Dictionary<Document, SteelElementTempGeometryContainer> _containers = new Dictionary<Document, SteelElementTempGeometryContainer>();
         private byte[] _history = new byte[0];
-        private readonly List<KeyValuePair<GeometryObject, IList<int>>> _historyObjects = new List<KeyValuePair<GeometryObject, IList<int>>>();
 
         public SteelElementTempGeometryContainer GetSteelElementTempGeometryContainer(Document doc)
         {
@@ -194,8 +193,8 @@ namespace Autodesk.Revit.DB.Steel
             return container;
         }
 
-        /// <summary>The graphics history of the element whose graphics are being made.</summary>
-        public void StartSteelGeometryGenerationHistory() { _historyObjects.Clear(); }
+        /// <summary>The graphics history of the element whose graphics are being made (the host keeps only its bytes, SetHistory).</summary>
+        public void StartSteelGeometryGenerationHistory() { }
 
         public void EndSteelGeometryGenerationHistory() { }
 
@@ -216,10 +215,7 @@ namespace Autodesk.Revit.DB.Steel
             return n;
         }
 
-        public void ReferenceAndAddGeometryObjectToHistory(GeometryObject obj, IList<int> keys)
-        {
-            _historyObjects.Add(new KeyValuePair<GeometryObject, IList<int>>(obj, keys));
-        }
+        public void ReferenceAndAddGeometryObjectToHistory(GeometryObject obj, IList<int> keys) { }
 
         /// <summary>The elements whose steel objects changed get their graphics made again.</summary>
         public void RebuildSteelSubelementsGraphicsCache(Document doc, IDictionary<ElementId, Guid> elementsChanged)

@@ -378,10 +378,9 @@ namespace Autodesk.Revit.DB.Structure
         public ElementId CategoryId { get; set; } = ElementId.InvalidElementId;
         public ConnectedElementOrder Order { get; set; }
         public bool CodeChecking { get; set; }
-        internal object PreviewImage { get; private set; }
-        internal object DetailedPreviewImage { get; private set; }
-        public void SetPreviewImage(object image) => PreviewImage = image;
-        public void SetDetailedPreviewImage(object image) => DetailedPreviewImage = image;
+        /// <summary>The type's preview images; the stand-in host shows none.</summary>
+        public void SetPreviewImage(object image) { }
+        public void SetDetailedPreviewImage(object image) { }
     }
 
     public interface IStructuralConnectionsProvider

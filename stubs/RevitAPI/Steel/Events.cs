@@ -154,8 +154,7 @@ namespace Autodesk.Revit.DB
         public Guid Guid { get; }
         public Guid GetGUID() => Guid;
 
-        /// <summary>Usage data the add-in reports; the stand-in host keeps it.</summary>
-        public void SendAdpData(object data) { LastAdpData = data; }
-        internal object LastAdpData { get; private set; }
+        /// <summary>Usage data the add-in reports; the stand-in host sends it nowhere.</summary>
+        public void SendAdpData(object data) { }
     }
 }

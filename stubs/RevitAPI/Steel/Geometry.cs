@@ -305,13 +305,11 @@ namespace Autodesk.Revit.DB
 
     public partial class FailureMessage : APIObject
     {
-        private readonly List<ElementId> _failing = new List<ElementId>();
-
         public FailureMessage(FailureDefinitionId id) { FailureDefinitionId = id; }
 
         public FailureDefinitionId FailureDefinitionId { get; }
 
-        public FailureMessage SetFailingElement(ElementId id) { _failing.Add(id); return this; }
+        public FailureMessage SetFailingElement(ElementId id) => this;
 
 
         internal new FailureMessageProxy getProxy() => new FailureMessageProxy(this);

@@ -43,14 +43,8 @@ namespace Autodesk.Revit.DB
 
     public partial class Document
     {
-        /// <summary>Failures posted to the document, in order.</summary>
-        internal readonly List<FailureMessage> PostedFailures = new List<FailureMessage>();
-
-        public FailureMessageKey PostFailure(FailureMessage message)
-        {
-            PostedFailures.Add(message);
-            return new FailureMessageKey();
-        }
+        /// <summary>A failure posted to the document; the stand-in host shows none.</summary>
+        public FailureMessageKey PostFailure(FailureMessage message) => new FailureMessageKey();
 
         public bool IsReadOnly => false;
 
