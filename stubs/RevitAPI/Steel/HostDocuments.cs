@@ -102,7 +102,7 @@ namespace Autodesk.Revit.UI
         /// </summary>
         public void SaveActiveDocument(string fileName)
         {
-            Document document = ActiveUIDocument?.Document ?? throw new InvalidOperationException("No document is open.");
+            Document document = SteelDocument;
             if (string.IsNullOrEmpty(fileName) || string.Equals(System.IO.Path.GetFullPath(fileName), document.PathName, StringComparison.OrdinalIgnoreCase))
                 ControlledApplication.RaiseDocumentSaving(document);
             else
@@ -114,7 +114,7 @@ namespace Autodesk.Revit.UI
         /// <summary>Closes the active document (DocumentClosing, DocumentClosed).</summary>
         public void CloseDocument()
         {
-            Document document = ActiveUIDocument?.Document ?? throw new InvalidOperationException("No document is open.");
+            Document document = SteelDocument;
             ControlledApplication.RaiseDocumentClosing(document);
             int id = document.DocumentId;
             document.IsValidObject = false;
@@ -132,7 +132,7 @@ namespace Autodesk.Revit.UI
         /// </summary>
         public void SynchronizeWithCentral()
         {
-            Document document = ActiveUIDocument?.Document ?? throw new InvalidOperationException("No document is open.");
+            Document document = SteelDocument;
             ControlledApplication.RaiseDocumentSynchronizingWithCentral(document);
             Document central = document.CentralPath != null ? Document.Load(document.CentralPath) : null;
             if (central != null)
@@ -153,7 +153,7 @@ namespace Autodesk.Revit.UI
         /// <summary>Undoes the active document's last transaction; the steel model undoes its own item too.</summary>
         public bool Undo()
         {
-            Document document = ActiveUIDocument?.Document ?? throw new InvalidOperationException("No document is open.");
+            Document document = SteelDocument;
             SteelModelManager.GetInstance().Undo(document);
             return document.Undo();
         }

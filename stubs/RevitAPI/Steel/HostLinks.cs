@@ -11,7 +11,7 @@ namespace Autodesk.Revit.UI
         /// <summary>The user loads the model of that file into the active document as a link; the link's instance.</summary>
         public RevitLinkInstance LoadLink(string path)
         {
-            Document document = ActiveUIDocument?.Document ?? throw new InvalidOperationException("No document is open.");
+            Document document = SteelDocument;
             Document linked = OpenLink(path);
             using (Transaction transaction = new Transaction(document, "Load link"))
             {

@@ -74,7 +74,7 @@ namespace Autodesk.Revit.UI
         /// <summary>Redoes the active document's last undone transaction; the steel model redoes its own item too.</summary>
         public bool Redo()
         {
-            Autodesk.Revit.DB.Document document = ActiveUIDocument?.Document ?? throw new InvalidOperationException("No document is open.");
+            Autodesk.Revit.DB.Document document = SteelDocument;
             Autodesk.Revit.DB.Steel.SteelModelManager.GetInstance().Redo(document);
             return document.Redo();
         }

@@ -11,6 +11,7 @@ namespace Autodesk.Revit.UI
 {
     public partial class UIApplication
     {
+        /// <summary>The active document, which the user's actions act on.</summary>
         private Document SteelDocument => ActiveUIDocument?.Document ?? throw new InvalidOperationException("No document is open.");
 
         private static ISteelModelCallback SteelCallback => Autodesk.Revit.DB.Steel.SteelModelManager.GetInstance().Callback;

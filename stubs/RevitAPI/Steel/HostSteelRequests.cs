@@ -59,7 +59,7 @@ namespace Autodesk.Revit.UI
         /// </summary>
         public IList<StructuralConnectionTypeInfoData> GetConnectionTypes(ElementId connectionId)
         {
-            Document document = ActiveUIDocument?.Document ?? throw new InvalidOperationException("No document is open.");
+            Document document = SteelDocument;
             IList<Guid> types = StructuralConnectionsProviderRegistry.GetAvailableConnectionTypes(document, connectionId) ?? new List<Guid>();
             return types.Select(t => StructuralConnectionsProviderRegistry.GetTypeInfo(document, t)).Where(info => info != null).ToList();
         }
@@ -72,7 +72,7 @@ namespace Autodesk.Revit.UI
         /// </summary>
         public IList<ElementId> DeleteElements(ICollection<ElementId> ids)
         {
-            Document document = ActiveUIDocument?.Document ?? throw new InvalidOperationException("No document is open.");
+            Document document = SteelDocument;
             List<ElementId> before = document.Elements.Select(e => e.Id).ToList();
             using (Transaction transaction = new Transaction(document, "Delete"))
             {

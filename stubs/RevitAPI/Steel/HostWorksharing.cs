@@ -146,7 +146,7 @@ namespace Autodesk.Revit.UI
         /// </summary>
         public void MakeCentral()
         {
-            Document document = ActiveUIDocument?.Document ?? throw new InvalidOperationException("No document is open.");
+            Document document = SteelDocument;
             document.EnableWorksharing("Shared Levels and Grids", "Workset1");
             document.CentralId = Guid.NewGuid().ToString();
             ISteelModelCallback callback = SteelModelManager.GetInstance().Callback;
