@@ -35,11 +35,10 @@ namespace Autodesk.Revit.DB.Steel
     {
     }
 
-    /// <summary>The host's drawing runtime, which the steel add-in starts and stops.</summary>
+    /// <summary>The host's drawing runtime, which the steel add-in starts and stops; the stand-in host has none to run.</summary>
     public static partial class ExtRevitDwgHost
     {
-        internal static bool Started { get; private set; }
-        public static void StartExtRealDwg() { Started = true; }
-        public static void StopExtRealDWG() { Started = false; }
+        public static void StartExtRealDwg() { }
+        public static void StopExtRealDWG() { }
     }
 }
