@@ -16,8 +16,6 @@ namespace Autodesk.Revit.DB
         public static ChangeType GetChangeTypeAny() => ChangeType.Any;
         public static ChangeType GetChangeTypeElementAddition() => ChangeType.ElementAddition;
         public static ChangeType GetChangeTypeElementDeletion() => ChangeType.ElementDeletion;
-        public static ChangeType GetChangeTypeGeometry() => ChangeType.Geometry;
-        public static ChangeType GetChangeTypeParameter(ElementId parameterId) => ChangeType.Parameter;
     }
 
     public partial class Options
@@ -37,8 +35,6 @@ namespace Autodesk.Revit.DB
 
     public partial class Material : Element
     {
-        public string MaterialClass { get; set; } = string.Empty;
-        public string MaterialCategory { get; set; } = string.Empty;
     }
 
     public partial class FamilySymbol : ElementType
@@ -73,13 +69,20 @@ namespace Autodesk.Revit.DB
         public bool Mirrored { get; set; }
         public bool CanFlipFacing => false;
         public Element Host { get; set; }
-        public Transform Transform { get; set; } = Transform.Identity;
 
-        public Transform GetTotalTransform() => Transform;
-        public Transform GetTransform() => Transform;
+        public Transform GetTotalTransform() => GetTransform();
+
+        /// <summary>The instance's placement: at its point location, turned about the vertical by its rotation; the identity for other locations.</summary>
+        public Transform GetTransform()
+        {
+            if (!(Location is LocationPoint point))
+                return Transform.Identity;
+            Transform placement = Transform.CreateRotation(XYZ.BasisZ, point.Rotation);
+            placement.Origin = point.Point;
+            return placement;
+        }
         public GeometryElement GetOriginalGeometry(Options options) => get_Geometry(options);
         public ICollection<ElementId> GetCopingIds() => new List<ElementId>();
-        public ICollection<ElementId> GetSubComponentIds() => new List<ElementId>();
     }
 
     public partial class HostObject : Element
@@ -89,7 +92,6 @@ namespace Autodesk.Revit.DB
     public partial class Wall : HostObject
     {
         public double Width { get; set; }
-        public bool Flipped { get; set; }
         public XYZ Orientation { get; set; } = XYZ.BasisY;
     }
 
@@ -138,8 +140,6 @@ namespace Autodesk.Revit.DB
     {
         public XYZ Origin { get; internal set; } = XYZ.Zero;
         public XYZ FaceNormal { get; internal set; } = XYZ.BasisZ;
-        public XYZ XVector { get; internal set; } = XYZ.BasisX;
-        public XYZ YVector { get; internal set; } = XYZ.BasisY;
         public override XYZ ComputeNormal(UV point) => FaceNormal;
     }
 
@@ -155,28 +155,27 @@ namespace Autodesk.Revit.DB
         public double V { get; }
     }
 
-    public partial class CurveArray : IEnumerable<Curve>
+    /// <summary>What the host API's arrays (of curves, of edges, and arrays of those) have in common: appended to, read by index, enumerated.</summary>
+    public abstract partial class ApiArray<T> : IEnumerable<T>
     {
-        private readonly List<Curve> _curves = new List<Curve>();
-        public void Append(Curve curve) => _curves.Add(curve);
-        public int Size => _curves.Count;
-        public bool IsEmpty => _curves.Count == 0;
-        [System.Runtime.CompilerServices.IndexerName("Curves")]
-        public Curve this[int index] => _curves[index];
-        public Curve get_Item(int index) => _curves[index];
-        public void Clear() => _curves.Clear();
-        public IEnumerator<Curve> GetEnumerator() => _curves.GetEnumerator();
+        protected readonly List<T> Items = new List<T>();
+        public void Append(T item) => Items.Add(item);
+        public int Size => Items.Count;
+        public T get_Item(int index) => Items[index];
+        public IEnumerator<T> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public partial class CurveArrArray : IEnumerable<CurveArray>
+    public partial class CurveArray : ApiArray<Curve>
     {
-        private readonly List<CurveArray> _arrays = new List<CurveArray>();
-        public void Append(CurveArray array) => _arrays.Add(array);
-        public int Size => _arrays.Count;
-        public CurveArray get_Item(int index) => _arrays[index];
-        public IEnumerator<CurveArray> GetEnumerator() => _arrays.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        public bool IsEmpty => Items.Count == 0;
+        [System.Runtime.CompilerServices.IndexerName("Curves")]
+        public Curve this[int index] => Items[index];
+        public void Clear() => Items.Clear();
+    }
+
+    public partial class CurveArrArray : ApiArray<CurveArray>
+    {
     }
 
     public partial class ElementMulticategoryFilter : ElementFilter
@@ -273,17 +272,8 @@ namespace Autodesk.Revit.DB
     public partial class UpdaterData
     {
         private readonly Document _document;
-        internal UpdaterData(Document document, ICollection<ElementId> added, ICollection<ElementId> modified, ICollection<ElementId> deleted)
-        {
-            _document = document; Added = added; Modified = modified; Deleted = deleted;
-        }
-        private ICollection<ElementId> Added { get; }
-        private ICollection<ElementId> Modified { get; }
-        private ICollection<ElementId> Deleted { get; }
+        internal UpdaterData(Document document) { _document = document; }
         public Document GetDocument() => _document;
-        public ICollection<ElementId> GetAddedElementIds() => Added;
-        public ICollection<ElementId> GetModifiedElementIds() => Modified;
-        public ICollection<ElementId> GetDeletedElementIds() => Deleted;
     }
 
     public interface IUpdater
@@ -331,7 +321,7 @@ namespace Autodesk.Revit.DB
                     added.Concat(modified).Any(id => t.Key.PassesFilter(document.GetElement(id)))
                     || ((t.Value.Kinds & (ChangeType.Kind.ElementDeletion | ChangeType.Kind.Any)) != 0 && deleted.Count > 0));
                 if (triggered)
-                    registration.Updater.Execute(new UpdaterData(document, added, modified, deleted));
+                    registration.Updater.Execute(new UpdaterData(document));
             }
         }
     }
@@ -388,10 +378,9 @@ namespace Autodesk.Revit.DB.Structure
         public ElementId CategoryId { get; set; } = ElementId.InvalidElementId;
         public ConnectedElementOrder Order { get; set; }
         public bool CodeChecking { get; set; }
-        internal object PreviewImage { get; private set; }
-        internal object DetailedPreviewImage { get; private set; }
-        public void SetPreviewImage(object image) => PreviewImage = image;
-        public void SetDetailedPreviewImage(object image) => DetailedPreviewImage = image;
+        /// <summary>The type's preview images; the stand-in host shows none.</summary>
+        public void SetPreviewImage(object image) { }
+        public void SetDetailedPreviewImage(object image) { }
     }
 
     public interface IStructuralConnectionsProvider

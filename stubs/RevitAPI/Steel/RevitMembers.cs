@@ -37,21 +37,14 @@ namespace Autodesk.Revit.DB
 
         public static partial class StructuralCustomConnectionFailures
         {
-            public static FailureDefinitionId StructuralCustomConnectionComponentsNotSupported { get; } = new FailureDefinitionId(new Guid("5c8a5d3e-2b8f-4a53-9a43-6e8a4a6d0b02"));
             public static FailureDefinitionId StructuralCustomConnectionComponentsRelationship { get; } = new FailureDefinitionId(new Guid("5c8a5d3e-2b8f-4a53-9a43-6e8a4a6d0b03"));
         }
     }
 
     public partial class Document
     {
-        /// <summary>Failures posted to the document, in order.</summary>
-        internal readonly List<FailureMessage> PostedFailures = new List<FailureMessage>();
-
-        public FailureMessageKey PostFailure(FailureMessage message)
-        {
-            PostedFailures.Add(message);
-            return new FailureMessageKey();
-        }
+        /// <summary>A failure posted to the document; the stand-in host shows none.</summary>
+        public FailureMessageKey PostFailure(FailureMessage message) => new FailureMessageKey();
 
         public bool IsReadOnly => false;
 
@@ -298,26 +291,14 @@ namespace Autodesk.Revit.DB
         public Curve AsCurve() => Curve;
     }
 
-    public partial class EdgeArray : IEnumerable<Edge>
+    public partial class EdgeArray : ApiArray<Edge>
     {
-        private readonly List<Edge> _edges = new List<Edge>();
-        public void Append(Edge edge) => _edges.Add(edge);
-        public int Size => _edges.Count;
-        public Edge get_Item(int index) => _edges[index];
-        public IEnumerator<Edge> GetEnumerator() => _edges.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public partial class EdgeArrayArray : IEnumerable<EdgeArray>
+    public partial class EdgeArrayArray : ApiArray<EdgeArray>
     {
-        private readonly List<EdgeArray> _loops = new List<EdgeArray>();
-        public void Append(EdgeArray loop) => _loops.Add(loop);
-        public int Size => _loops.Count;
         [System.Runtime.CompilerServices.IndexerName("Loops")]
-        public EdgeArray this[int index] => _loops[index];
-        public EdgeArray get_Item(int index) => _loops[index];
-        public IEnumerator<EdgeArray> GetEnumerator() => _loops.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        public EdgeArray this[int index] => Items[index];
     }
 
     public partial class FaceArray : List<Face>
@@ -482,7 +463,6 @@ namespace Autodesk.Revit.DB
     public static partial class HostObjectUtils
     {
         public static IList<Reference> GetBottomFaces(HostObject host) => new List<Reference>();
-        public static IList<Reference> GetTopFaces(HostObject host) => new List<Reference>();
         public static IList<Reference> GetSideFaces(HostObject host, ShellLayerType side) => new List<Reference>();
     }
 
