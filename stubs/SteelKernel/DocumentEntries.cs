@@ -239,13 +239,25 @@ internal static unsafe partial class ObjectsApiEntry
         if (o == null) return handles;
         if (drivers)
             foreach (long h in o.Drivers) handles.Add(h.ToString("X"));
-        else if (o.Database != null)
-            foreach (KeyValuePair<long, IntPtrBox> kv in o.Database.Objects)
-            {
-                KernelObject other = NativeHeap.Cell<KernelObject>((void*)kv.Value.Pointer);
-                if (other != null && other.Drivers.Contains(o.Handle)) handles.Add(kv.Key.ToString("X"));
-            }
+        else
+            foreach (IntPtr driven in Driven(p, false)) handles.Add(NativeHeap.Cell<KernelObject>((void*)driven).Handle.ToString("X"));
         return handles;
+    }
+
+    /// <summary>The objects of its database the object drives (only the passive construction objects, such as joints, when asked).</summary>
+    internal static List<IntPtr> Driven(void* p, bool passiveOnly)
+    {
+        List<IntPtr> driven = new List<IntPtr>();
+        KernelObject o = NativeHeap.Cell<KernelObject>(p);
+        if (o == null || o.Database == null) return driven;
+        foreach (IntPtrBox box in o.Database.Objects.Values)
+        {
+            KernelObject other = NativeHeap.Cell<KernelObject>((void*)box.Pointer);
+            if (other != null && other.Drivers.Contains(o.Handle) && (!passiveOnly || other.ManagedType != null
+                && typeof(Autodesk.AdvanceSteel.ConstructionTypes.PassiveConstructionObject).IsAssignableFrom(other.ManagedType)))
+                driven.Add(box.Pointer);
+        }
+        return driven;
     }
 
     /// <summary>An object outside any database goes with its wrapper.</summary>

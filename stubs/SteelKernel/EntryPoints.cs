@@ -163,16 +163,16 @@ internal static unsafe partial class Module1
         return (ASObjectsAPI.FilerObject*)Kernel.Ptr(found, 0);
     }
 
+    /// <summary>The number of passive construction objects (joints) the element drives.</summary>
     public static int dpb(ASObjectsAPI.ActiveConstructionElement* a0)
     {
-        object[] found = Kernel.Get(a0, "NumberOfDrivenConObj");
-        return Kernel.At(found, 0, default(int));
+        return ObjectsApiEntry.Driven(a0, true).Count;
     }
 
     public static ASObjectsAPI.PassiveConstructionObject* dpa(ASObjectsAPI.ActiveConstructionElement* a0, int a1)
     {
-        object[] found = Kernel.Get(a0, "DrivenConObj", Kernel.V(a1));
-        return (ASObjectsAPI.PassiveConstructionObject*)Kernel.Ptr(found, 0);
+        List<IntPtr> driven = ObjectsApiEntry.Driven(a0, true);
+        return a1 >= 0 && a1 < driven.Count ? (ASObjectsAPI.PassiveConstructionObject*)driven[a1] : null;
     }
 
     public static int edi(ASObjectsAPI.FeatureObject* a0)
