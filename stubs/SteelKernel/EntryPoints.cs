@@ -2159,8 +2159,7 @@ internal static unsafe partial class ObjectsApiEntry
 
     public static bool ConstructionElementHasDrivingPassiveConstructionObject(ASObjectsAPI.ConstructionElement* a0)
     {
-        object[] found = Kernel.Get(a0, "HasDrivingPassiveConstructionObject");
-        return Kernel.At(found, 0, default(bool));
+        return ConstructionElementGetDrivingPassiveConstructionObject(a0) != null;
     }
 
     public static bool ConstructionElementIsGeometryNotEditable(ASObjectsAPI.ConstructionElement* a0)
