@@ -2785,10 +2785,11 @@ public unsafe partial struct BentBeamBase
 
 public unsafe partial struct Hole
 {
+    /// <summary>The hole's kind: round (kHole, 1), as every hole made here is, unless another was stored.</summary>
     internal static int GetHoleType(ASObjectsAPI.Hole* a0)
     {
         object[] found = Kernel.Get(a0, "Type");
-        return Kernel.At(found, 0, default(int));
+        return Kernel.At(found, 0, 1);
     }
 
     internal static double GetDiameter(ASObjectsAPI.Hole* a0)
