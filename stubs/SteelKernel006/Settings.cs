@@ -9,11 +9,9 @@ namespace Autodesk.AdvanceSteel.ASSettings
         public const string ASSettingsPath_MachineEnvironment = "MachineEnvironment";
     }
 
-    /// <summary>Settings by path and key; a setting not stored reads as its default.</summary>
+    /// <summary>Settings by path and key; a setting reads as its default.</summary>
     public class ASSettingsHandler
     {
-        private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
-
         public static ASSettingsHandler Instance { get; } = new ASSettingsHandler();
 
         private ASSettingsHandler() { }
@@ -21,12 +19,10 @@ namespace Autodesk.AdvanceSteel.ASSettings
         /// <summary>The machine's settings name the kernel's data folder: the steel databases' folder, wherever it is now.</summary>
         public object GetValue(string path, string key, object defaultValue)
         {
-            if (path == ASSettingsUtils.ASSettingsPath_MachineEnvironment && key == "DataPath" && !_values.ContainsKey(path + "/" + key))
+            if (path == ASSettingsUtils.ASSettingsPath_MachineEnvironment && key == "DataPath")
                 return ASRepository.DatabaseFactory.DataFolder;
-            return _values.TryGetValue(path + "/" + key, out object value) ? value : defaultValue;
+            return defaultValue;
         }
-
-        public void SetValue(string path, string key, object value) { _values[path + "/" + key] = value; }
     }
 }
 
