@@ -70,8 +70,6 @@ internal static unsafe class NativeHeap
     }
 
     // Value blocks: doubles at the start of the block.
-    public static double* D(void* p) { return (double*)p; }
-
     public static void* Doubles(int size, params double[] values)
     {
         double* d = (double*)AllocBlock(size);
