@@ -83,29 +83,20 @@ namespace Autodesk.AdvanceSteel.ASRealDWGLoader
         }
 
         /// <summary>Steps back over the last marked changes; false when there are not that many.</summary>
-        public bool Undo(Database db, int steps)
-        {
-            if (db == null || !_steps.TryGetValue(db.UnmanagedObject, out Steps s) || s.Undo.Count < steps)
-                return false;
-            for (int i = 0; i < steps; ++i)
-            {
-                KeyValuePair<KernelState, KernelState> step = s.Undo.Pop();
-                Restore(db, step.Key);
-                s.Redo.Push(step);
-            }
-            return true;
-        }
+        public bool Undo(Database db, int steps) { return Step(db, steps, true); }
 
         /// <summary>Steps forward over the last undone changes; false when there are not that many.</summary>
-        public bool Redo(Database db, int steps)
+        public bool Redo(Database db, int steps) { return Step(db, steps, false); }
+
+        private bool Step(Database db, int steps, bool back)
         {
-            if (db == null || !_steps.TryGetValue(db.UnmanagedObject, out Steps s) || s.Redo.Count < steps)
+            if (db == null || !_steps.TryGetValue(db.UnmanagedObject, out Steps s) || (back ? s.Undo : s.Redo).Count < steps)
                 return false;
             for (int i = 0; i < steps; ++i)
             {
-                KeyValuePair<KernelState, KernelState> step = s.Redo.Pop();
-                Restore(db, step.Value);
-                s.Undo.Push(step);
+                KeyValuePair<KernelState, KernelState> step = (back ? s.Undo : s.Redo).Pop();
+                Restore(db, back ? step.Key : step.Value);
+                (back ? s.Redo : s.Undo).Push(step);
             }
             return true;
         }
