@@ -135,7 +135,17 @@ public static unsafe class ElementMembers
             return true;
         }
 
-        public double GetWeight() { return Get(e, "Weight", 0.0); }
+        /// <summary>
+        /// The weight of a bolt, anchor or stud pattern: its fasteners' bodies in steel, in grams
+        /// (7.85e-3 g per cubic millimetre); that stored for other parts.
+        /// </summary>
+        public double GetWeight()
+        {
+            if (!(e is ScrewBoltPattern || e is Connector))
+                return Get(e, "Weight", 0.0);
+            Fasteners(e, out Point3d[] centres, out double diameter, out double length, out Vector3d axis);
+            return centres.Length * diameter * diameter * length * 7.85e-3;
+        }
     }
 
     extension(ActiveConstructionElement ace)
@@ -313,22 +323,28 @@ public static unsafe class ElementMembers
     /// </summary>
     private static ModelerBody[] FastenerBodies(AtomicElement e)
     {
-        ScrewBoltPattern bolts = e as ScrewBoltPattern;
-        Connector studs = e as Connector;
-        Point3d[] centres = new Point3d[0];
-        if (bolts != null)
-            bolts.GetMidpoints(ref centres);
-        else
-            centres = studs.GetElementOrigins();
-        double diameter = bolts?.ScrewDiameter ?? studs.Diameter;
-        double length = bolts == null ? studs.Length : bolts.ScrewLength > 0 ? bolts.ScrewLength : bolts.BindingLength + bolts.BindingLengthAddition;
-        Vector3d axis = bolts == null ? studs.Normal : bolts.Normal * -1.0;
+        Fasteners(e, out Point3d[] centres, out double diameter, out double length, out Vector3d axis);
         return centres.Select(centre =>
         {
             IModeler modeler = Utilities.CreateModeler();
             modeler.CreateBox(new Point3d(0, -diameter / 2, -diameter / 2), new Point3d(length, diameter / 2, diameter / 2), Cs(centre, axis));
             return new ModelerBody(modeler);
         }).ToArray();
+    }
+
+    /// <summary>A bolt, anchor or stud pattern's fasteners: their centres, diameter, length and axis.</summary>
+    private static void Fasteners(AtomicElement e, out Point3d[] centres, out double diameter, out double length, out Vector3d axis)
+    {
+        ScrewBoltPattern bolts = e as ScrewBoltPattern;
+        Connector studs = e as Connector;
+        centres = new Point3d[0];
+        if (bolts != null)
+            bolts.GetMidpoints(ref centres);
+        else
+            centres = studs.GetElementOrigins();
+        diameter = bolts?.ScrewDiameter ?? studs.Diameter;
+        length = bolts == null ? studs.Length : bolts.ScrewLength > 0 ? bolts.ScrewLength : bolts.BindingLength + bolts.BindingLengthAddition;
+        axis = bolts == null ? studs.Normal : bolts.Normal * -1.0;
     }
 
     private static Point3d[] ElementOrigins(FilerObject fo, Matrix3d cs)
