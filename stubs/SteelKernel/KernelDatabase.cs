@@ -16,6 +16,18 @@ internal sealed class KernelDatabase
     public int Locks;
 
     public int OpenTransactions;
+
+    /// <summary>The handle of the object with the unique id, or 0 when the database has none.</summary>
+    public unsafe long HandleOf(System.Guid uid)
+    {
+        foreach (KeyValuePair<long, IntPtrBox> o in Objects)
+        {
+            KernelObject ko = NativeHeap.Cell<KernelObject>((void*)o.Value.Pointer);
+            if (ko != null && ko.UniqueId == uid)
+                return o.Key;
+        }
+        return 0;
+    }
 }
 
 /// <summary>The pointer of an object in a database.</summary>

@@ -218,14 +218,8 @@ namespace Autodesk.AdvanceSteel.CADAccess
         {
             Autodesk.AdvanceSteel.DocumentManagement.OpenDatabase db = database as Autodesk.AdvanceSteel.DocumentManagement.OpenDatabase;
             KernelDatabase kdb = db == null ? null : NativeHeap.Cell<KernelDatabase>(db.Native);
-            if (kdb != null)
-                foreach (IntPtrBox box in kdb.Objects.Values)
-                {
-                    KernelObject o = NativeHeap.Cell<KernelObject>((void*)box.Pointer);
-                    if (o != null && o.UniqueId == uniqueId)
-                        return FilerObject.GetFilerObject((ASObjectsAPI.FilerObject*)box.Pointer);
-                }
-            return null;
+            long handle = kdb == null ? 0 : kdb.HandleOf(uniqueId);
+            return handle == 0 ? null : FilerObject.GetFilerObject((ASObjectsAPI.FilerObject*)kdb.Objects[handle].Pointer);
         }
     }
 }

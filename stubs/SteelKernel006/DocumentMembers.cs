@@ -293,14 +293,8 @@ public static unsafe class DocumentMembers
         public string GetHandle(Guid uid)
         {
             KernelDatabase kdb = dict.Db();
-            if (kdb != null)
-                foreach (KeyValuePair<long, IntPtrBox> o in kdb.Objects)
-                {
-                    KernelObject ko = NativeHeap.Cell<KernelObject>((void*)o.Value.Pointer);
-                    if (ko != null && ko.UniqueId == uid)
-                        return o.Key.ToString("X");
-                }
-            return string.Empty;
+            long handle = kdb == null ? 0 : kdb.HandleOf(uid);
+            return handle == 0 ? string.Empty : handle.ToString("X");
         }
 
         public Guid GetUid(string handle)

@@ -110,15 +110,11 @@ namespace Autodesk.AdvanceSteel.ExternalDb
                 return;
             KernelLinks links = new KernelLinks();
             foreach (FilerObjectSaveDescriptor d in descriptors)
-                foreach (IntPtrBox box in _db.Objects.Values)
-                {
-                    KernelObject o = NativeHeap.Cell<KernelObject>((void*)box.Pointer);
-                    if (o != null && o.UniqueId == d.Id)
-                    {
-                        d.ApplyTo(o, links);
-                        break;
-                    }
-                }
+            {
+                long handle = _db.HandleOf(d.Id);
+                if (handle != 0)
+                    d.ApplyTo(NativeHeap.Cell<KernelObject>((void*)_db.Objects[handle].Pointer), links);
+            }
             links.Resolve(_db);
         }
 
