@@ -330,10 +330,11 @@ internal static unsafe partial class Module1
         return Kernel.At(found, 0, default(double));
     }
 
+    /// <summary>The studs join the object, as a bolt pattern does: it drives them from now on (no weld point is made).</summary>
     public static ASObjectsAPI.FilerObject* cym(ASObjectsAPI.Connector* a0, ASObjectsAPI.FilerObject* a1, AstGeomMatrix3d* a2)
     {
-        object[] found = Kernel.Get(a0, "Connect", Kernel.P(a1), Kernel.Snap(a2, sizeof(AstGeomMatrix3d)));
-        return (ASObjectsAPI.FilerObject*)Kernel.Ptr(found, 0);
+        ObjectsApiEntry.Connect(a0, a1);
+        return null;
     }
 
     public static int Grid__getNumElements(ASObjectsAPI.Grid* a0)
