@@ -163,16 +163,16 @@ internal static unsafe partial class Module1
         return (ASObjectsAPI.FilerObject*)Kernel.Ptr(found, 0);
     }
 
+    /// <summary>The number of passive construction objects (joints) the element drives.</summary>
     public static int dpb(ASObjectsAPI.ActiveConstructionElement* a0)
     {
-        object[] found = Kernel.Get(a0, "NumberOfDrivenConObj");
-        return Kernel.At(found, 0, default(int));
+        return ObjectsApiEntry.Driven(a0, true).Count;
     }
 
     public static ASObjectsAPI.PassiveConstructionObject* dpa(ASObjectsAPI.ActiveConstructionElement* a0, int a1)
     {
-        object[] found = Kernel.Get(a0, "DrivenConObj", Kernel.V(a1));
-        return (ASObjectsAPI.PassiveConstructionObject*)Kernel.Ptr(found, 0);
+        List<IntPtr> driven = ObjectsApiEntry.Driven(a0, true);
+        return a1 >= 0 && a1 < driven.Count ? (ASObjectsAPI.PassiveConstructionObject*)driven[a1] : null;
     }
 
     public static int edi(ASObjectsAPI.FeatureObject* a0)
@@ -330,10 +330,11 @@ internal static unsafe partial class Module1
         return Kernel.At(found, 0, default(double));
     }
 
+    /// <summary>The studs join the object, as a bolt pattern does: it drives them from now on (no weld point is made).</summary>
     public static ASObjectsAPI.FilerObject* cym(ASObjectsAPI.Connector* a0, ASObjectsAPI.FilerObject* a1, AstGeomMatrix3d* a2)
     {
-        object[] found = Kernel.Get(a0, "Connect", Kernel.P(a1), Kernel.Snap(a2, sizeof(AstGeomMatrix3d)));
-        return (ASObjectsAPI.FilerObject*)Kernel.Ptr(found, 0);
+        ObjectsApiEntry.Connect(a0, a1);
+        return null;
     }
 
     public static int Grid__getNumElements(ASObjectsAPI.Grid* a0)
@@ -2159,8 +2160,7 @@ internal static unsafe partial class ObjectsApiEntry
 
     public static bool ConstructionElementHasDrivingPassiveConstructionObject(ASObjectsAPI.ConstructionElement* a0)
     {
-        object[] found = Kernel.Get(a0, "HasDrivingPassiveConstructionObject");
-        return Kernel.At(found, 0, default(bool));
+        return ConstructionElementGetDrivingPassiveConstructionObject(a0) != null;
     }
 
     public static bool ConstructionElementIsGeometryNotEditable(ASObjectsAPI.ConstructionElement* a0)
@@ -2786,10 +2786,11 @@ public unsafe partial struct BentBeamBase
 
 public unsafe partial struct Hole
 {
+    /// <summary>The hole's kind: round (kHole, 1), as every hole made here is, unless another was stored.</summary>
     internal static int GetHoleType(ASObjectsAPI.Hole* a0)
     {
         object[] found = Kernel.Get(a0, "Type");
-        return Kernel.At(found, 0, default(int));
+        return Kernel.At(found, 0, 1);
     }
 
     internal static double GetDiameter(ASObjectsAPI.Hole* a0)
