@@ -187,23 +187,40 @@ internal static unsafe partial class ObjectsApiEntry
 
     public static ASObjectsAPI.ClassTypeFilter* CreateClassTypeFilter() { return (ASObjectsAPI.ClassTypeFilter*)NativeHeap.New(new FilterCell()); }
 
-    /// <summary>The kernel's object classes of every beam and every plate, by the kind each one is.</summary>
-    private static readonly Dictionary<int, int> objectClasses = new Dictionary<int, int>
+    /// <summary>
+    /// The kernel's object classes by the kinds each one holds: beams, plates, and the other objects
+    /// that stand as host elements of their own (fastener patterns, connectors, welds and joints).
+    /// </summary>
+    private static readonly Dictionary<int, int[]> objectClasses = new Dictionary<int, int[]>
     {
-        { (int)ASObjectsAPI.FilerObject.eObjectType.kBeamObj, (int)ASObjectsAPI.FilerObject.eObjectType.kBeam },
-        { (int)ASObjectsAPI.FilerObject.eObjectType.kBeamObject, (int)ASObjectsAPI.FilerObject.eObjectType.kBeam },
-        { (int)ASObjectsAPI.FilerObject.eObjectType.kPlateObj, (int)ASObjectsAPI.FilerObject.eObjectType.kPlateBase },
-        { (int)ASObjectsAPI.FilerObject.eObjectType.kPlateObject, (int)ASObjectsAPI.FilerObject.eObjectType.kPlateBase },
+        { (int)ASObjectsAPI.FilerObject.eObjectType.kBeamObj, new[] { (int)ASObjectsAPI.FilerObject.eObjectType.kBeam } },
+        { (int)ASObjectsAPI.FilerObject.eObjectType.kBeamObject, new[] { (int)ASObjectsAPI.FilerObject.eObjectType.kBeam } },
+        { (int)ASObjectsAPI.FilerObject.eObjectType.kPlateObj, new[] { (int)ASObjectsAPI.FilerObject.eObjectType.kPlateBase } },
+        { (int)ASObjectsAPI.FilerObject.eObjectType.kPlateObject, new[] { (int)ASObjectsAPI.FilerObject.eObjectType.kPlateBase } },
+        { (int)ASObjectsAPI.FilerObject.eObjectType.kColumnObj, new[] { (int)ASObjectsAPI.FilerObject.eObjectType.kBoltPattern,
+            (int)ASObjectsAPI.FilerObject.eObjectType.kConnector, (int)ASObjectsAPI.FilerObject.eObjectType.kWeldPattern,
+            (int)ASObjectsAPI.FilerObject.eObjectType.kUserAutoConstructionObject } },
     };
+
+    /// <summary>The class of the objects of each kind made so far, which knows the kinds it is one of.</summary>
+    internal static readonly Dictionary<int, Type> KindClasses = new Dictionary<int, Type>();
 
     /// <summary>Rejections win over acceptances; with AcceptAllFirst what is not rejected passes.</summary>
     public static bool ClassTypeFilterAccepts(ASObjectsAPI.ClassTypeFilter* p, Func<int, bool> isKindOfType, int type)
     {
-        Func<int, bool> isKindOf = t => isKindOfType(objectClasses.TryGetValue(t, out int kind) ? kind : t);
+        Func<int, bool> isKindOf = t => objectClasses.TryGetValue(t, out int[] kinds) ? Array.Exists(kinds, k => isKindOfType(k)) : isKindOfType(t);
         FilterCell f = NativeHeap.Cell<FilterCell>(p);
         if (f == null) return true;
         if (f.Rejected.Contains(type) || f.RejectedBase.Exists(t => isKindOf(t))) return false;
         return f.AcceptAll || f.Accepted.Contains(type) || f.AcceptedBase.Exists(t => isKindOf(t));
+    }
+
+    /// <summary>Whether the filter accepts objects of the kind, by the kinds their class is one of.</summary>
+    public static bool ClassTypeFilterAccepts(ASObjectsAPI.ClassTypeFilter* p, int type)
+    {
+        Autodesk.AdvanceSteel.CADAccess.FilerObject sample = KindClasses.TryGetValue(type, out Type c)
+            ? (Autodesk.AdvanceSteel.CADAccess.FilerObject)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(c) : null;
+        return ClassTypeFilterAccepts(p, t => sample == null ? t == type : sample.IsKindOf((Autodesk.AdvanceSteel.CADAccess.FilerObject.eObjectType)t), type);
     }
 
     internal static void FilterAdd(void* p, int list, int type)

@@ -162,7 +162,7 @@ internal static unsafe partial class ObjectsApiEntry
     public static void FilerObjectBind(ASObjectsAPI.FilerObject* p, Type managedType, int kind)
     {
         KernelObject o = NativeHeap.Cell<KernelObject>(p);
-        if (o != null && o.ManagedType == null) { o.ManagedType = managedType; o.Kind = kind; }
+        if (o != null && o.ManagedType == null) { o.ManagedType = managedType; o.Kind = kind; KindClasses[kind] = managedType; }
     }
 
     public static Type FilerObjectManagedType(ASObjectsAPI.FilerObject* p)

@@ -2346,8 +2346,7 @@ internal static unsafe partial class StorageManager_Property
 {
     public static ASObjectsAPI.FilerObject.eObjectType ClassTypeFilter_Filter(ASObjectsAPI.ClassTypeFilter* a0, ASObjectsAPI.FilerObject.eObjectType a1)
     {
-        object[] found = Kernel.Get(a0, "Filter", Kernel.V(a1));
-        return Kernel.At(found, 0, default(ASObjectsAPI.FilerObject.eObjectType));
+        return ObjectsApiEntry.ClassTypeFilterAccepts(a0, (int)a1) ? a1 : (ASObjectsAPI.FilerObject.eObjectType)(-1);
     }
 
     public static ASObjectsAPI.FilerObject* DatabaseIterator_Next(ASObjectsAPI.DatabaseIterator* a0)

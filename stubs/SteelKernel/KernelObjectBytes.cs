@@ -96,6 +96,7 @@ internal static unsafe class KernelObjectBytes
         o.Kind = r.ReadInt32();
         string type = r.ReadString();
         o.ManagedType = type.Length == 0 ? null : Type.GetType(type);
+        if (o.ManagedType != null) ObjectsApiEntry.KindClasses[o.Kind] = o.ManagedType;
         o.Drivers.Clear();
         for (int n = r.ReadInt32(); n > 0; n--)
         {

@@ -107,13 +107,13 @@ public static unsafe class ConnectionMembers
 
     extension(CloneController)
     {
-        /// <summary>The objects that drive the given ones, or that they drive, besides them.</summary>
+        /// <summary>The objects that drive the given ones, besides them (a copy's parents).</summary>
         public static IEnumerable<FilerObject> GetRelatedObjects(List<FilerObject> objects)
         {
             HashSet<string> own = new HashSet<string>(objects.Select(o => o.Handle));
             List<FilerObject> related = new List<FilerObject>();
             foreach (FilerObject fo in objects)
-                foreach (string h in ObjectsApiEntry.FilerObjectLinks(fo.GetFilerObject(), true).Concat(ObjectsApiEntry.FilerObjectLinks(fo.GetFilerObject(), false)))
+                foreach (string h in ObjectsApiEntry.FilerObjectLinks(fo.GetFilerObject(), true))
                     if (own.Add(h))
                     {
                         FilerObject other = FilerObject.GetFilerObjectByHandle(h);

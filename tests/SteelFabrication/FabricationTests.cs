@@ -213,11 +213,20 @@ namespace Tests.SteelFabrication
         public void Audit_RunsAfterEachHostChange_AndFindsACommittedModelWhole()
         {
             SteelDwgSettingsManager.Instance.EnableAudit = true;
-            CommitPlate();
+            Document model = OpenModel();
+            ElementId plate = _host.Sketch(GeomObjectType.GEOM_BODY, null, new List<ElementId>(), Square(XYZ.Zero, 1), out int key);
+            _host.Sketch(GeomObjectType.GEOM_PARAMETRIC, null, new List<ElementId> { plate }, Square(new XYZ(0.25, 0.25, 0), 0.5), out key);
+            _host.Connect(BasePlate, new List<ElementId> { new ElementId(1) });
+            using (var transaction = new Transaction(model, "Copy"))
+            {
+                transaction.Start();
+                ElementTransformUtils.CopyElements(model, new List<ElementId> { plate }, XYZ.Zero);
+                transaction.Commit();
+            }
 
             Assert.Contains(Journal(), line => line.Contains("Audit time"));
             Assert.Empty(Assertions());
-            Assert.True(AuditHelper.CheckCurrentModel(_doc));
+            Assert.True(AuditHelper.CheckCurrentModel(model));
         }
 
         [Fact]
