@@ -188,18 +188,14 @@ internal static unsafe partial class ObjectsApiEntry
     public static ASObjectsAPI.ClassTypeFilter* CreateClassTypeFilter() { return (ASObjectsAPI.ClassTypeFilter*)NativeHeap.New(new FilterCell()); }
 
     /// <summary>
-    /// The kernel's object classes by the kinds each one holds: beams, plates, and the other objects
-    /// that stand as host elements of their own (fastener patterns, connectors, welds and joints).
+    /// The kernel's class of the objects that stand as host elements or subelements besides beams
+    /// and plates (fastener patterns, connectors, welds, joints and features), by the kinds it holds.
     /// </summary>
     private static readonly Dictionary<int, int[]> objectClasses = new Dictionary<int, int[]>
     {
-        { (int)ASObjectsAPI.FilerObject.eObjectType.kBeamObj, new[] { (int)ASObjectsAPI.FilerObject.eObjectType.kBeam } },
-        { (int)ASObjectsAPI.FilerObject.eObjectType.kBeamObject, new[] { (int)ASObjectsAPI.FilerObject.eObjectType.kBeam } },
-        { (int)ASObjectsAPI.FilerObject.eObjectType.kPlateObj, new[] { (int)ASObjectsAPI.FilerObject.eObjectType.kPlateBase } },
-        { (int)ASObjectsAPI.FilerObject.eObjectType.kPlateObject, new[] { (int)ASObjectsAPI.FilerObject.eObjectType.kPlateBase } },
         { (int)ASObjectsAPI.FilerObject.eObjectType.kColumnObj, new[] { (int)ASObjectsAPI.FilerObject.eObjectType.kBoltPattern,
             (int)ASObjectsAPI.FilerObject.eObjectType.kConnector, (int)ASObjectsAPI.FilerObject.eObjectType.kWeldPattern,
-            (int)ASObjectsAPI.FilerObject.eObjectType.kUserAutoConstructionObject } },
+            (int)ASObjectsAPI.FilerObject.eObjectType.kUserAutoConstructionObject, (int)ASObjectsAPI.FilerObject.eObjectType.kFeatureObject } },
     };
 
     /// <summary>The class of the objects of each kind made so far, which knows the kinds it is one of.</summary>

@@ -22,6 +22,7 @@ internal static unsafe partial class ObjectsApiEntry
             f.Handle = KernelObject.NextHandle();
             f.Database = p.Database;
             p.Database.Objects[f.Handle] = new IntPtrBox { Pointer = (IntPtr)feature };
+            Notify(DatabasePointer(p.Database), (ASObjectsAPI.FilerObject*)feature, (w, d, fo) => w.objectAppended(d, fo));
         }
     }
 

@@ -121,12 +121,16 @@ public static unsafe class DocumentMembers
 
         /// <summary>
         /// Copies of the source's objects join the database under new handles and unique ids; the
-        /// database's watchers are told which copy each unique id became.
+        /// database's watchers are told of each copy appended, and which copy each unique id became.
         /// </summary>
         public void Insert(CadDatabase source)
         {
             Dictionary<Guid, Guid> uids = new Dictionary<Guid, Guid>();
-            Copy(Kdb(source.UnmanagedObject), Kdb(db.UnmanagedObject), null, true, uids);
+            KernelDatabase to = Kdb(db.UnmanagedObject);
+            HashSet<long> before = new HashSet<long>(to?.Objects.Keys ?? Enumerable.Empty<long>());
+            Copy(Kdb(source.UnmanagedObject), to, null, true, uids);
+            foreach (KeyValuePair<long, IntPtrBox> o in to?.Objects.Where(o => !before.Contains(o.Key)).ToList() ?? new List<KeyValuePair<long, IntPtrBox>>())
+                ObjectsApiEntry.Notify(ObjectsApiEntry.DatabasePointer(to), (void*)o.Value.Pointer, (w, d, fo) => w.objectAppended(d, fo));
             ObjectsApiEntry.NotifyDatabase(db.UnmanagedObject, o => o.objectsInserted(source, db, uids));
         }
 
@@ -141,6 +145,13 @@ public static unsafe class DocumentMembers
     {
         if (from == null || to == null)
             return;
+        // An object copied takes what it owns (its features) along.
+        foreach (KeyValuePair<long, IntPtrBox> o in handles == null ? new List<KeyValuePair<long, IntPtrBox>>() : from.Objects.ToList())
+        {
+            KernelObject owner = NativeHeap.Cell<KernelObject>((void*)(NativeHeap.Cell<KernelObject>((void*)o.Value.Pointer)?.Owner ?? IntPtr.Zero));
+            if (owner != null && handles.Contains(owner.Handle))
+                handles.Add(o.Key);
+        }
         KernelLinks links = new KernelLinks();
         foreach (KeyValuePair<long, IntPtrBox> o in from.Objects.ToList())
         {

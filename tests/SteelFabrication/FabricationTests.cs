@@ -216,6 +216,7 @@ namespace Tests.SteelFabrication
             Document model = OpenModel();
             ElementId plate = _host.Sketch(GeomObjectType.GEOM_BODY, null, new List<ElementId>(), Square(XYZ.Zero, 1), out int key);
             _host.Sketch(GeomObjectType.GEOM_PARAMETRIC, null, new List<ElementId> { plate }, Square(new XYZ(0.25, 0.25, 0), 0.5), out key);
+            _host.Sketch(GeomObjectType.GEOM_PROFILE, null, new List<ElementId> { plate }, Square(new XYZ(0.75, 0.75, 0), 0.5), out key);
             _host.Connect(BasePlate, new List<ElementId> { new ElementId(1) });
             using (var transaction = new Transaction(model, "Copy"))
             {

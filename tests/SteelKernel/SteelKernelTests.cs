@@ -93,6 +93,26 @@ namespace Tests.SteelKernel
         }
 
         [Fact]
+        public void ContourOnAPlate_AndNotchOnAUsersBeam_AreTheirFeatures_EachASubelementOfItsElement()
+        {
+            Document doc = OpenModel();
+            ElementId beam = Assert.Single(_host.Fabricate(new List<ElementId> { new ElementId(3) }));
+            ElementId plateId = Sketch(GeomObjectType.GEOM_BODY, Rectangle(0, 0, 400, 300));
+            Assert.Equal(ElementId.InvalidElementId, _host.Sketch(GeomObjectType.GEOM_PROFILE, null, new[] { plateId }, Rectangle(300, 200, 200, 200), out int contourKey));
+            IList<XYZ> end = new[] { new XYZ(0, -0.3, 12.5), new XYZ(1, -0.3, 12.5), new XYZ(1, 0.3, 12.5), new XYZ(0, 0.3, 12.5) };
+            Assert.Equal(ElementId.InvalidElementId, _host.Sketch(GeomObjectType.GEOM_MULTI_NOTCH, null, new[] { beam }, end, out int notchKey));
+
+            Assert.Equal(new[] { 1, 1 }, new[] { contourKey, notchKey });
+            using (new FabricationReadOnlyTransaction(doc))
+            {
+                Assert.IsType<PlateContourNotch>(Autodesk.AdvanceSteel.CADAccess.DatabaseManager.Open(Assert.Single(Steel<Plate>(doc, plateId).GetFeatures())));
+                Assert.IsType<BeamMultiContourNotch>(Autodesk.AdvanceSteel.CADAccess.DatabaseManager.Open(Assert.Single(Steel<Beam>(doc, beam).GetFeatures())));
+            }
+            Assert.Single(doc.GetElement(plateId).GetSubelements());
+            Assert.Empty(Assertions());
+        }
+
+        [Fact]
         public void PatternsSketchedOnAPlate_KeepTheirBoltsHolesAndAnchorsAcrossSaveAndReopen()
         {
             Document doc = _host.NewDocument().Document;

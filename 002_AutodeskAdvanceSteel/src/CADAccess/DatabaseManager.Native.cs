@@ -25,8 +25,9 @@ namespace Autodesk.AdvanceSteel.CADAccess
         }
 
         /// <summary>
-        /// The ids of the objects in the current document's database that the filter accepts (all
-        /// of them without a filter).
+        /// The ids of the model's objects in the current document's database that the filter
+        /// accepts (all of them without a filter); an object another one owns (a feature, a
+        /// joint's node) is not a model object.
         /// </summary>
         public static unsafe void GetModelObjectIds(out ObjectId[] ids, ClassTypeFilter pFilter, object pIterator)
         {
@@ -34,7 +35,7 @@ namespace Autodesk.AdvanceSteel.CADAccess
             foreach (string handle in ObjectsApiEntry.DatabaseHandles(Module1.ecz()))
             {
                 using (FilerObject fo = Open(new ObjectId(handle), FilerObject.eOpenMode.kNormal))
-                    if (fo != null && (pFilter == null || pFilter.Accepts(fo)))
+                    if (fo != null && ObjectsApiEntry.Owner(fo.GetFilerObject()) == null && (pFilter == null || pFilter.Accepts(fo)))
                         list.Add(new ObjectId(handle));
             }
             ids = list.ToArray();

@@ -18,7 +18,6 @@ namespace Autodesk.AdvanceSteel.CADAccess
         /// </summary>
         public enum eObjectType
         {
-            kATOMICELEMENT,
             kActConstructionElem,
             kAnchorPattern,
             kAssemblyObj,
@@ -33,8 +32,6 @@ namespace Autodesk.AdvanceSteel.CADAccess
             kBeamNotch,
             kBeamNotch2Ortho,
             kBeamNotchEx,
-            kBeamObj,
-            kBeamObject,
             kBeamShortening,
             kBeamTapered,
             kBendingLine,
@@ -114,8 +111,6 @@ namespace Autodesk.AdvanceSteel.CADAccess
             kPlateFeatWeldPreparation,
             kPlateFold,
             kPlateFoldRelation,
-            kPlateObj,
-            kPlateObject,
             kPolyBeam,
             kRuleParameterSet,
             kScrewBoltPattern,
@@ -140,7 +135,9 @@ namespace Autodesk.AdvanceSteel.CADAccess
             kWeldStraight,
             kWorkArea,
             kWorkingPlane,
-            kUnknown = -1
+            kUnknown = -1,
+            // The names the add-ins use for every atomic element, beam and plate are those kinds.
+            kATOMICELEMENT = kAtomicElem, kBeamObj = kBeam, kBeamObject = kBeam, kPlateObj = kPlateBase, kPlateObject = kPlateBase
         }
 
         public enum eOpenMode

@@ -134,7 +134,14 @@ namespace Autodesk.Revit.DB
 
         public GeometryObject GetGeometryObjectFromReference(Reference reference) => null;
 
-        public IList<Subelement> GetSubelements() => new List<Subelement>();
+        /// <summary>The element's subelements: one to each that the steel add-in's proxy of its steel object names (none without steel).</summary>
+        public IList<Subelement> GetSubelements()
+        {
+            IList<Guid> ids, parents;
+            IList<int> keys = new List<int>();
+            SteelElement?.GetSubelementsIds(out ids, out keys, out parents);
+            return keys.Select(key => new Subelement { Element = this }).ToList<Subelement>();
+        }
 
         public AnalyticalModel GetAnalyticalModel() => null;
     }
