@@ -107,21 +107,11 @@ public static unsafe class ConnectionMembers
 
     extension(CloneController)
     {
-        /// <summary>The objects that drive the given ones, besides them (a copy's parents).</summary>
-        public static IEnumerable<FilerObject> GetRelatedObjects(List<FilerObject> objects)
-        {
-            HashSet<string> own = new HashSet<string>(objects.Select(o => o.Handle));
-            List<FilerObject> related = new List<FilerObject>();
-            foreach (FilerObject fo in objects)
-                foreach (string h in ObjectsApiEntry.FilerObjectLinks(fo.GetFilerObject(), true))
-                    if (own.Add(h))
-                    {
-                        FilerObject other = FilerObject.GetFilerObjectByHandle(h);
-                        if (other != null)
-                            related.Add(other);
-                    }
-            return related;
-        }
+        /// <summary>
+        /// The objects a copy of the given ones needs besides them: none, as a paste within one
+        /// document links the copies to the objects they need, already there, by unique id.
+        /// </summary>
+        public static IEnumerable<FilerObject> GetRelatedObjects(List<FilerObject> objects) => new List<FilerObject>();
     }
 
     extension(UserAutoConstructionObject j)

@@ -138,23 +138,38 @@ namespace Tests.SteelCallback
         }
 
         [Fact]
-        public void CopiedPlate_GetsASteelPlateOfItsOwn()
+        public void CopiedPlate_GetsASteelPlateOfItsOwn_AndACopiedBoltPatternJoinsThePlateItWasOn()
         {
             Document doc = _host.NewDocument().Document;
             ElementId id = SketchPlate(null, Square(1));
             Assert.NotNull(id);
-            ElementId copy;
-            using (var transaction = new Transaction(doc, "Copy"))
+            ElementId bolts = _host.Sketch(GeomObjectType.GEOM_PARAMETRIC, null, new List<ElementId> { id }, Square(0.5), out int key);
+            ElementId Copy(ElementId original)
             {
-                transaction.Start();
-                copy = Assert.Single(ElementTransformUtils.CopyElements(doc, new List<ElementId> { id }, XYZ.Zero));
-                transaction.Commit();
+                int count = doc.Elements.Count();
+                using (var transaction = new Transaction(doc, "Copy"))
+                {
+                    transaction.Start();
+                    ElementId copied = Assert.Single(ElementTransformUtils.CopyElements(doc, new List<ElementId> { original }, XYZ.Zero));
+                    transaction.Commit();
+                    Assert.Equal(count + 1, doc.Elements.Count());
+                    return copied;
+                }
             }
+            ElementId copy = Copy(id);
             Guid uid = SteelElementProperties.GetExternalId(doc, id), copyUid = SteelElementProperties.GetExternalId(doc, copy);
             Assert.NotEqual(Guid.Empty, copyUid);
             Assert.NotEqual(uid, copyUid);
             Assert.Equal(304.8, Contour(doc, copy).Max(p => p.x), 6);
             Assert.Equal(304.8, Contour(doc, id).Max(p => p.x), 6);
+
+            ElementId boltsCopy = Copy(bolts);
+            using (new FabricationReadOnlyTransaction(doc))
+            {
+                var pattern = (Autodesk.AdvanceSteel.ConstructionTypes.AtomicElement)SteelModelManager.Instance.GetASObject(doc, SteelElementProperties.GetExternalId(doc, boltsCopy));
+                pattern.GetConnectedElements(out IEnumerable<Autodesk.AdvanceSteel.CADLink.Database.ObjectId> joined);
+                Assert.Equal(uid, Autodesk.AdvanceSteel.CADAccess.DatabaseManager.Open(Assert.Single(joined)).GetUniqueId());
+            }
             Assert.Empty(Assertions());
         }
 
