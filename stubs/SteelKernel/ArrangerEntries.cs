@@ -9,6 +9,8 @@ using System.Collections.Generic;
 internal sealed class ArrangerCell : ICloneable
 {
     public int Type, Nx = 1, Ny = 1, Number, BoundedSide;
+    /// <summary>The object whose arranger this is (none for an arranger of its own).</summary>
+    public IntPtr Owner;
     public double Dx, Dy, Wx, Wy, Radius;
     public double[] Matrix = { 1, 0, 0, 0, 1, 0, 0, 0, 1 };
 
@@ -49,6 +51,7 @@ internal static unsafe partial class Module1
         ArrangerCell c = A(p), s = (ArrangerCell)A(src).Clone();
         c.Type = s.Type; c.Nx = s.Nx; c.Ny = s.Ny; c.Number = s.Number; c.BoundedSide = s.BoundedSide;
         c.Dx = s.Dx; c.Dy = s.Dy; c.Wx = s.Wx; c.Wy = s.Wy; c.Radius = s.Radius; c.Matrix = s.Matrix;
+        ObjectsApiEntry.ArrangerChanged(c);
     }
 
     public static int dqh(ASObjectsAPI.Arranger* p) { return A(p).Type; }
@@ -68,35 +71,36 @@ internal static unsafe partial class Module1
     {
         ArrangerCell c = A(p);
         if (c.Type == 1) c.Number = n; else { c.Nx = n; c.Ny = 1; }
+        ObjectsApiEntry.ArrangerChanged(c);
     }
 
     public static double dpz(ASObjectsAPI.Arranger* p) { ArrangerCell c = A(p); return c.Type == 3 ? c.Wx : (c.Nx - 1) * c.Dx; }
 
-    public static void dpy(ASObjectsAPI.Arranger* p, double v) { ArrangerCell c = A(p); c.Wx = v; if (c.Type != 3 && c.Nx > 1) c.Dx = v / (c.Nx - 1); }
+    public static void dpy(ASObjectsAPI.Arranger* p, double v) { ArrangerCell c = A(p); c.Wx = v; if (c.Type != 3 && c.Nx > 1) c.Dx = v / (c.Nx - 1); ObjectsApiEntry.ArrangerChanged(c); }
 
     public static double dpx(ASObjectsAPI.Arranger* p) { ArrangerCell c = A(p); return c.Type == 3 ? c.Wy : (c.Ny - 1) * c.Dy; }
 
-    public static void dpw(ASObjectsAPI.Arranger* p, double v) { ArrangerCell c = A(p); c.Wy = v; if (c.Type != 3 && c.Ny > 1) c.Dy = v / (c.Ny - 1); }
+    public static void dpw(ASObjectsAPI.Arranger* p, double v) { ArrangerCell c = A(p); c.Wy = v; if (c.Type != 3 && c.Ny > 1) c.Dy = v / (c.Ny - 1); ObjectsApiEntry.ArrangerChanged(c); }
 
     public static double dpv(ASObjectsAPI.Arranger* p) { return A(p).Dx; }
 
-    public static void dpu(ASObjectsAPI.Arranger* p, double v) { A(p).Dx = v; }
+    public static void dpu(ASObjectsAPI.Arranger* p, double v) { A(p).Dx = v; ObjectsApiEntry.ArrangerChanged(A(p)); }
 
     public static double dpt(ASObjectsAPI.Arranger* p) { return A(p).Dy; }
 
-    public static void dps(ASObjectsAPI.Arranger* p, double v) { A(p).Dy = v; }
+    public static void dps(ASObjectsAPI.Arranger* p, double v) { A(p).Dy = v; ObjectsApiEntry.ArrangerChanged(A(p)); }
 
     public static int dpr(ASObjectsAPI.Arranger* p) { ArrangerCell c = A(p); return c.Count(c.Wx, c.Dx, c.Nx); }
 
-    public static void dpq(ASObjectsAPI.Arranger* p, int n) { ArrangerCell c = A(p); c.Nx = n; c.Dx = ArrangerCell.Spacing(c, c.Wx, n, c.Dx); }
+    public static void dpq(ASObjectsAPI.Arranger* p, int n) { ArrangerCell c = A(p); c.Nx = n; c.Dx = ArrangerCell.Spacing(c, c.Wx, n, c.Dx); ObjectsApiEntry.ArrangerChanged(c); }
 
     public static int dpp(ASObjectsAPI.Arranger* p) { ArrangerCell c = A(p); return c.Count(c.Wy, c.Dy, c.Ny); }
 
-    public static void dpo(ASObjectsAPI.Arranger* p, int n) { ArrangerCell c = A(p); c.Ny = n; c.Dy = ArrangerCell.Spacing(c, c.Wy, n, c.Dy); }
+    public static void dpo(ASObjectsAPI.Arranger* p, int n) { ArrangerCell c = A(p); c.Ny = n; c.Dy = ArrangerCell.Spacing(c, c.Wy, n, c.Dy); ObjectsApiEntry.ArrangerChanged(c); }
 
     public static int dpn(ASObjectsAPI.Arranger* p) { return A(p).BoundedSide; }
 
-    public static void dpm(ASObjectsAPI.Arranger* p, ASObjectsAPI.Arranger.eBoundedSide side) { A(p).BoundedSide = (int)side; }
+    public static void dpm(ASObjectsAPI.Arranger* p, ASObjectsAPI.Arranger.eBoundedSide side) { A(p).BoundedSide = (int)side; ObjectsApiEntry.ArrangerChanged(A(p)); }
 
     public static double dpl(ASObjectsAPI.Arranger* p) { return dpz(p); }
 
@@ -108,7 +112,7 @@ internal static unsafe partial class Module1
 
     public static double dph(ASObjectsAPI.Arranger* p) { return A(p).Radius; }
 
-    public static void dpg(ASObjectsAPI.Arranger* p, double r) { A(p).Radius = r; }
+    public static void dpg(ASObjectsAPI.Arranger* p, double r) { A(p).Radius = r; ObjectsApiEntry.ArrangerChanged(A(p)); }
 
     /// <summary>The angle of element i on a circle: the elements share the full turn evenly.</summary>
     public static double dpf(ASObjectsAPI.Arranger* p, int i)
@@ -120,6 +124,7 @@ internal static unsafe partial class Module1
     public static void dpc(ASObjectsAPI.Arranger* p, AstGeomMatrix2d* m)
     {
         for (int i = 0; i < 9; i++) A(p).Matrix[i] = ((double*)m)[i];
+        ObjectsApiEntry.ArrangerChanged(A(p));
     }
 }
 
@@ -154,6 +159,14 @@ internal static unsafe partial class ObjectsApiEntry
     }
 
     private static ArrangerCell A(void* p) { return NativeHeap.Cell<ArrangerCell>(p) ?? new ArrangerCell(); }
+
+    /// <summary>A changed arranger's object is told to its database's watchers as modified.</summary>
+    internal static void ArrangerChanged(ArrangerCell c)
+    {
+        KernelObject o = NativeHeap.Cell<KernelObject>((void*)c.Owner);
+        if (o != null && o.Database != null && o.Arranger != IntPtr.Zero && NativeHeap.Cell<ArrangerCell>((void*)o.Arranger) == c)
+            Notify(DatabasePointer(o.Database), (void*)c.Owner, (w, d, fo) => w.objectModified(d, fo));
+    }
 
     /// <summary>
     /// The outline of a round hole of the stored diameter around the arranger's element nIndex

@@ -65,7 +65,9 @@ internal static unsafe partial class ObjectsApiEntry
         KernelObject o = Kernel.Obj(p);
         if (o.Arranger == IntPtr.Zero)
             o.Arranger = (IntPtr)NativeHeap.New(new ArrangerCell { Type = 2 });
-        return NativeHeap.Cell<ArrangerCell>((void*)o.Arranger);
+        ArrangerCell c = NativeHeap.Cell<ArrangerCell>((void*)o.Arranger);
+        c.Owner = (IntPtr)p;
+        return c;
     }
 
     public static ASObjectsAPI.Arranger* GetArranger(void* p)
@@ -78,7 +80,9 @@ internal static unsafe partial class ObjectsApiEntry
     public static void SetArranger(void* p, ASObjectsAPI.Arranger* arranger)
     {
         ArrangerCell a = NativeHeap.Cell<ArrangerCell>(arranger);
-        if (a != null) Kernel.Obj(p).Arranger = (IntPtr)NativeHeap.New(a.Clone());
+        if (a == null) return;
+        Kernel.Obj(p).Arranger = (IntPtr)NativeHeap.New(a.Clone());
+        ArrangerChanged(ArrangerOf(p));
     }
 
     // plates

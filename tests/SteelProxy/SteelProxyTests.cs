@@ -52,6 +52,20 @@ namespace Tests.SteelProxy
         }
 
         [Fact]
+        public void ABoltCountSetThroughTheProxy_IsAppliedAndRedrawnWhenTheHostIsIdle()
+        {
+            Element plate = NewPlate();
+            var corners = new List<XYZ> { new XYZ(50, 25, 0), new XYZ(150, 25, 0), new XYZ(150, 75, 0), new XYZ(50, 75, 0) }.Select(c => c / MMPerFoot).ToList();
+            Element bolts = _doc.GetElement(_host.Sketch(GeomObjectType.GEOM_PARAMETRIC, null, new List<ElementId> { plate.Id }, corners, out int key));
+            _host.Idle();
+            Assert.Equal(4, bolts.get_Geometry(new Options()).OfType<Solid>().Count());
+
+            Assert.True(_host.SetSteelParameter(bolts.Id, BuiltInParameter.STEEL_SCREW_PAT_COUNTX, "3"));
+            _host.Idle();
+            Assert.Equal(6, bolts.get_Geometry(new Options()).OfType<Solid>().Count());
+        }
+
+        [Fact]
         public void AnOpenedDocumentsSteelElements_GetTheirGraphicsOnceItsSteelModelIsLoaded()
         {
             ElementId id = NewPlate().Id;
