@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 
 namespace Autodesk.AutoCAD.Runtime
@@ -10,15 +9,13 @@ namespace Autodesk.AutoCAD.Runtime
     /// <summary>Base of the objects that wrap a native object.</summary>
     public class DisposableWrapper : IDisposable
     {
-        public bool IsDisposed { get; private set; }
-        public virtual void Dispose() { IsDisposed = true; }
+        public virtual void Dispose() { }
     }
 
     public static class RuntimeSystem
     {
-        public static bool Initialized { get; private set; }
-        /// <summary>Starts the CAD runtime (once).</summary>
-        public static void Main(string[] args) { Initialized = true; }
+        /// <summary>Starts the CAD runtime: the stand-in has nothing to start.</summary>
+        public static void Main(string[] args) { }
     }
 }
 
@@ -31,7 +28,6 @@ namespace Autodesk.AutoCAD.Geometry
         public double Y { get; }
         public double Z { get; }
         public static Point3d Origin => new Point3d(0, 0, 0);
-        public Point3d TransformBy(Matrix3d m) => m.Apply(this);
     }
 
     public struct Vector3d
@@ -40,7 +36,6 @@ namespace Autodesk.AutoCAD.Geometry
         public double X { get; }
         public double Y { get; }
         public double Z { get; }
-        public static Vector3d ZAxis => new Vector3d(0, 0, 1);
     }
 
     /// <summary>An affine transform as a row-major 4x4 matrix.</summary>
@@ -49,20 +44,10 @@ namespace Autodesk.AutoCAD.Geometry
         private readonly double[] _m;
         private Matrix3d(double[] m) { _m = m; }
         public static Matrix3d Identity => new Matrix3d(new double[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 });
-        public static Matrix3d Scaling(double factor, Point3d center) =>
-            new Matrix3d(new double[] { factor, 0, 0, center.X * (1 - factor), 0, factor, 0, center.Y * (1 - factor), 0, 0, factor, center.Z * (1 - factor), 0, 0, 0, 1 });
-        internal Point3d Apply(Point3d p)
-        {
-            double[] m = _m ?? Identity._m;
-            return new Point3d(m[0] * p.X + m[1] * p.Y + m[2] * p.Z + m[3], m[4] * p.X + m[5] * p.Y + m[6] * p.Z + m[7], m[8] * p.X + m[9] * p.Y + m[10] * p.Z + m[11]);
-        }
     }
 
     public class Plane
     {
-        public Plane(Point3d origin, Vector3d normal) { Origin = origin; Normal = normal; }
-        public Point3d Origin { get; }
-        public Vector3d Normal { get; }
     }
 
     public class Point3dCollection : List<Point3d>
@@ -74,11 +59,7 @@ namespace Autodesk.AutoCAD.Colors
 {
     public class Color
     {
-        public static Color FromColorIndex(ColorMethod method, short index) => new Color { ColorIndex = index };
-        public short ColorIndex { get; private set; }
     }
-
-    public enum ColorMethod { ByLayer = 192, ByBlock = 193, ByColor = 194, ByAci = 195 }
 
     public struct EntityColor
     {
@@ -138,7 +119,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         private readonly List<ObjectId> _ids = new List<ObjectId>();
         public ObjectIdCollection() { }
-        public ObjectIdCollection(ObjectId[] ids) { _ids.AddRange(ids); }
         public int Add(ObjectId id) { _ids.Add(id); return _ids.Count - 1; }
         public int Count => _ids.Count;
         public ObjectId this[int index] => _ids[index];
@@ -172,10 +152,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public class IdPair
     {
-        public IdPair(ObjectId key, ObjectId value, bool isCloned) { Key = key; Value = value; IsCloned = isCloned; }
+        public IdPair(ObjectId key, ObjectId value, bool isCloned) { Key = key; Value = value; }
         public ObjectId Key { get; }
         public ObjectId Value { get; }
-        public bool IsCloned { get; }
     }
 
     /// <summary>Old id to new id of the objects a clone copied.</summary>
@@ -193,8 +172,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         private readonly Database _db;
         internal Transaction(Database db) { _db = db; }
         public DBObject GetObject(ObjectId id, OpenMode mode) => _db.Find(id) ?? Database.FindAnywhere(id);
-        public void Commit() { }
-        public void Abort() { }
     }
 
     public class TransactionManager
@@ -206,7 +183,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     }
 
     /// <summary>
-    /// A drawing database: its objects by id, and the file it was read from or saved to.
+    /// A drawing database: its objects by id, over a steel database.
     /// </summary>
     public class Database : Runtime.DisposableWrapper
     {
@@ -214,13 +191,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         private static readonly List<WeakReference<Database>> s_databases = new List<WeakReference<Database>>();
 
         private readonly Dictionary<ObjectId, DBObject> _objects = new Dictionary<ObjectId, DBObject>();
-
-        public Database() : this(true, false) { }
-
-        public Database(bool buildDefaultDrawing, bool noDocument)
-            : this(Autodesk.AdvanceSteel.CADLink.Database.Database.CreateDatabase(buildDefaultDrawing, noDocument))
-        {
-        }
 
         /// <summary>The drawing over the steel database (the steel objects live in it).</summary>
         private Database(Autodesk.AdvanceSteel.CADLink.Database.Database steel)
@@ -232,8 +202,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             table.Records[BlockTableRecord.ModelSpace] = Add(new BlockTableRecord());
             TransactionManager = new TransactionManager(this);
         }
-
-        public string FileName { get; private set; } = string.Empty;
 
         /// <summary>The steel database of the drawing.</summary>
         internal Autodesk.AdvanceSteel.CADLink.Database.Database Steel { get; }
@@ -322,17 +290,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void SaveAs(string fileName, DwgVersion version)
         {
             Steel.SaveAs(fileName);
-            FileName = fileName;
         }
 
-        public void ReadDwgFile(string fileName, FileShare share, bool allowCPConversion, string password)
-        {
-            if (!Steel.Open(fileName))
-                throw new FileNotFoundException(fileName);
-            FileName = fileName;
-        }
-
-        public void CloseInput(bool closeFile) { }
     }
 
     /// <summary>The working drawing is the one over the current steel document's database.</summary>
@@ -421,7 +380,5 @@ namespace Autodesk.AutoCAD.GraphicsInterface
         public abstract WorldGeometry Geometry { get; }
         public abstract Context Context { get; }
         public abstract SubEntityTraits SubEntityTraits { get; }
-        public virtual bool RegenAbort => false;
-        public virtual bool IsDragging => false;
     }
 }

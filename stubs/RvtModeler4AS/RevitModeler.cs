@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using Autodesk.AdvanceSteel.Modeler;
+using RvtASGeomConversions;
 using ASPoint3d = Autodesk.AdvanceSteel.Geometry.Point3d;
 using ASMatrix3d = Autodesk.AdvanceSteel.Geometry.Matrix3d;
 
@@ -39,9 +40,7 @@ namespace RvtModeler4AS
         public void CreateBox(ASPoint3d min, ASPoint3d max, ASMatrix3d cs)
         {
             OnModelerProcessing?.Invoke();
-            const double mmPerFoot = 304.8;
-            double volume = Math.Abs((max.x - min.x) * (max.y - min.y) * (max.z - min.z)) / (mmPerFoot * mmPerFoot * mmPerFoot);
-            _body = Autodesk.Revit.DB.Solid.Create(volume);
+            _body = Autodesk.Revit.DB.Solid.Create(Math.Abs((max.x - min.x) * (max.y - min.y) * (max.z - min.z)).ScaleToCubicFeet());
         }
 
         public bool IsNull() => _body == null;

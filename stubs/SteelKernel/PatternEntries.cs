@@ -32,11 +32,11 @@ internal static unsafe partial class Module1
 
     public static double dnj(ASObjectsAPI.AnchorPattern* p) { return Arr(p).Dx; }
 
-    public static void dni(ASObjectsAPI.AnchorPattern* p, double v) { Arr(p).Dx = v; ObjectsApiEntry.ArrangerChanged(Arr(p)); }
+    public static void dni(ASObjectsAPI.AnchorPattern* p, double v) { dpu(ObjectsApiEntry.GetArranger(p), v); }
 
     public static double dnh(ASObjectsAPI.AnchorPattern* p) { return Arr(p).Dy; }
 
-    public static void dng(ASObjectsAPI.AnchorPattern* p, double v) { Arr(p).Dy = v; ObjectsApiEntry.ArrangerChanged(Arr(p)); }
+    public static void dng(ASObjectsAPI.AnchorPattern* p, double v) { dps(ObjectsApiEntry.GetArranger(p), v); }
 
     public static int dne(ASObjectsAPI.AnchorPattern* p) { return Arr(p).NumberOfElements; }
 
@@ -44,7 +44,7 @@ internal static unsafe partial class Module1
 
     public static double dnc(ASObjectsAPI.AnchorPattern* p) { return Arr(p).Radius; }
 
-    public static void dnb(ASObjectsAPI.AnchorPattern* p, double r) { Arr(p).Radius = r; ObjectsApiEntry.ArrangerChanged(Arr(p)); }
+    public static void dnb(ASObjectsAPI.AnchorPattern* p, double r) { dpg(ObjectsApiEntry.GetArranger(p), r); }
 
     public static double dms(ASObjectsAPI.AnchorPattern* p) { return dpz(ObjectsApiEntry.GetArranger(p)); }
 
@@ -56,7 +56,7 @@ internal static unsafe partial class Module1
 
     public static int dmn(ASObjectsAPI.AnchorPattern* p) { return Arr(p).BoundedSide; }
 
-    public static void dmm(ASObjectsAPI.AnchorPattern* p, ASObjectsAPI.AnchorPattern.eBoundedSide side) { Arr(p).BoundedSide = (int)side; ObjectsApiEntry.ArrangerChanged(Arr(p)); }
+    public static void dmm(ASObjectsAPI.AnchorPattern* p, ASObjectsAPI.AnchorPattern.eBoundedSide side) { dpm(ObjectsApiEntry.GetArranger(p), (ASObjectsAPI.Arranger.eBoundedSide)side); }
 
     public static int dml(ASObjectsAPI.AnchorPattern* p) { return Arr(p).Type; }
 
@@ -107,11 +107,11 @@ namespace ASObjectsAPI
 
         internal static double CountableScrewBoltPattern_GetDx(ASObjectsAPI.CountableScrewBoltPattern* p) { return ObjectsApiEntry.ArrangerOf(p).Dx; }
 
-        internal static void CountableScrewBoltPattern_SetDx(ASObjectsAPI.CountableScrewBoltPattern* p, double v) { ObjectsApiEntry.ArrangerOf(p).Dx = v; ObjectsApiEntry.ArrangerChanged(ObjectsApiEntry.ArrangerOf(p)); }
+        internal static void CountableScrewBoltPattern_SetDx(ASObjectsAPI.CountableScrewBoltPattern* p, double v) { Module1.dpu(ObjectsApiEntry.GetArranger(p), v); }
 
         internal static double CountableScrewBoltPattern_GetDy(ASObjectsAPI.CountableScrewBoltPattern* p) { return ObjectsApiEntry.ArrangerOf(p).Dy; }
 
-        internal static void CountableScrewBoltPattern_SetDy(ASObjectsAPI.CountableScrewBoltPattern* p, double v) { ObjectsApiEntry.ArrangerOf(p).Dy = v; ObjectsApiEntry.ArrangerChanged(ObjectsApiEntry.ArrangerOf(p)); }
+        internal static void CountableScrewBoltPattern_SetDy(ASObjectsAPI.CountableScrewBoltPattern* p, double v) { Module1.dps(ObjectsApiEntry.GetArranger(p), v); }
 
         internal static double CountableScrewBoltPattern_GetLength(ASObjectsAPI.CountableScrewBoltPattern* p) { return Module1.dpz(ObjectsApiEntry.GetArranger(p)); }
 
@@ -139,7 +139,7 @@ namespace ASObjectsAPI
 
         internal static double CircleScrewBoltPattern_GetRadius(ASObjectsAPI.CircleScrewBoltPattern* p) { return ObjectsApiEntry.ArrangerOf(p).Radius; }
 
-        internal static void CircleScrewBoltPattern_SetRadius(ASObjectsAPI.CircleScrewBoltPattern* p, double r) { ObjectsApiEntry.ArrangerOf(p).Radius = r; ObjectsApiEntry.ArrangerChanged(ObjectsApiEntry.ArrangerOf(p)); }
+        internal static void CircleScrewBoltPattern_SetRadius(ASObjectsAPI.CircleScrewBoltPattern* p, double r) { Module1.dpg(ObjectsApiEntry.GetArranger(p), r); }
 
         internal static int CircleScrewBoltPattern_GetNumberOfScrews(ASObjectsAPI.CircleScrewBoltPattern* p) { return ObjectsApiEntry.ArrangerOf(p).NumberOfElements; }
 

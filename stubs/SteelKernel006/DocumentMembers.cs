@@ -239,7 +239,7 @@ public static unsafe class DocumentMembers
                 Registered(doc).Add(db.UnmanagedObject);
         }
 
-        /// <summary>Tells the database's watchers that an undo or redo ended: the stand-in keeps no undo history.</summary>
+        /// <summary>Tells the database's watchers that an undo or redo ended: none of them waits for it.</summary>
         public void UndoRedoEnded()
         {
         }

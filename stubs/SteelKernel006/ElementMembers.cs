@@ -46,7 +46,10 @@ public static unsafe class ElementMembers
         return new Matrix3d().SetCoordSystem(origin, xAxis, y, xAxis.CrossProduct(y));
     }
 
-    /// <summary>The coordinate system stored for the object, or the identity.</summary>
+    /// <summary>
+    /// The coordinate system stored for the object: as set, else the origin and axes a pattern was
+    /// placed with, else the identity.
+    /// </summary>
     private static Matrix3d StoredCs(FilerObject fo)
     {
         double[] values = Get<double[]>(fo, "CS", null);
@@ -57,6 +60,12 @@ public static unsafe class ElementMembers
             for (int r = 0; r < 4; r++)
                 rows[r] = new[] { values[r * 4], values[r * 4 + 1], values[r * 4 + 2], values[r * 4 + 3] };
             m.Values = rows;
+        }
+        else if (Get<byte[]>(fo, "Origin", null) is byte[] o && Get<byte[]>(fo, "XAxis", null) is byte[] x && Get<byte[]>(fo, "YAxis", null) is byte[] y)
+        {
+            Func<byte[], int, double> at = (b, i) => BitConverter.ToDouble(b, i * 8);
+            Vector3d xAxis = new Vector3d(at(x, 0), at(x, 1), at(x, 2)), yAxis = new Vector3d(at(y, 0), at(y, 1), at(y, 2));
+            m = new Matrix3d().SetCoordSystem(new Point3d(at(o, 0), at(o, 1), at(o, 2)), xAxis, yAxis, xAxis.CrossProduct(yAxis));
         }
         return m;
     }
@@ -248,7 +257,7 @@ public static unsafe class ElementMembers
             return poly;
         }
 
-        /// <summary>Sets the outline (closed, as a plate's is); the features that fall outside it (none are tracked here) are handed back.</summary>
+        /// <summary>Sets the outline (closed, as a plate's is); the features that fall outside it are handed back (the stand-in checks none against it).</summary>
         public void SetOuterContour(Polyline3d poly, out ObjectId[] removedEdgeFeatures, out ObjectId[] removedVertexFeatures)
         {
             KernelObject o = Kernel.Obj(P(p));

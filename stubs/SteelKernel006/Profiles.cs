@@ -157,8 +157,6 @@ namespace Autodesk.AdvanceSteel.Profiles
             return null;
         }
 
-        public static void Register(ProfileType profile) => RegisterDynamic(profile);
-
         public static void RegisterDynamic(ProfileType profile)
         {
             if (profile != null)

@@ -8,10 +8,8 @@ namespace Autodesk.AdvanceSteel
 {
     public static class ASServicesMgd
     {
-        public static bool Initialized { get; private set; }
-
-        /// <summary>Starts the kernel's managed components (once).</summary>
-        public static void InitializeManagedComponents() { Initialized = true; }
+        /// <summary>Starts the kernel's managed components: the stand-in has none to start.</summary>
+        public static void InitializeManagedComponents() { }
     }
 }
 

@@ -20,7 +20,5 @@ int LoadAdvanceSteel(int setupHostApp) { return 0; }
 
 int SetupEnvironmentForRevit(void) { return 0; }
 
-/* The system loader: a library by name, and a function in it (null when not found). */
+/* The system loader: a library by name (null when not found). */
 void *LoadLibrary(const char *fileName) { return dlopen(fileName, RTLD_LAZY); }
-
-void *GetProcAddress(void *module, const char *procName) { return module == NULL ? NULL : dlsym(module, procName); }

@@ -141,18 +141,6 @@ namespace Tests.SteelDatabase
             Assert.Equal("Base plate", description);
         }
 
-        [Fact]
-        public void SquareInchesShowTheSquareOnce()
-        {
-            System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
-            var set = new Autodesk.AdvanceSteel.DotNetRoots.Units.UnitsSet();
-            set.SetUnit(Unit.eUnitType.kArea, (int)Unit.eSystemUnits.kSquareInch, (int)Unit.eSystemRepresentation.kSquareDecimalInch, (int)Unit.eUnitsPrecision.kDecimalSquare100);
-            Unit squareInch = set.GetUnit(Unit.eUnitType.kArea);
-            string shown = squareInch.GetDisplayString(645.16, false, true);
-            Assert.Equal("1.00 ² in", shown);
-            Assert.True(squareInch.IsValid(shown));
-        }
-
         static double[] Column(DataTable table, string column)
         {
             var values = new System.Collections.Generic.List<double>();

@@ -89,6 +89,9 @@ namespace Tests.SteelDatabase
             Unit cm2 = Make(Unit.eUnitType.kArea, Unit.eSystemUnits.kSquareCentimeter, Unit.eSystemRepresentation.kSquareDecimal, Unit.eUnitsPrecision.kDecimalSquare100);
             Assert.Equal("53.83 cm²", cm2.GetDisplayString(5383, false, true));
             Assert.Equal(5383, cm2.GetDoubleValue("53.83"), 6);
+            Unit squareInch = Make(Unit.eUnitType.kArea, Unit.eSystemUnits.kSquareInch, Unit.eSystemRepresentation.kSquareDecimalInch, Unit.eUnitsPrecision.kDecimalSquare100);
+            Assert.Equal("1.00 ² in", squareInch.GetDisplayString(645.16, false, true));
+            Assert.True(squareInch.IsValid("1.00 ² in"));
 
             Unit kg = Make(Unit.eUnitType.kWeight, Unit.eSystemUnits.kKg, Unit.eSystemRepresentation.kDecimal, Unit.eUnitsPrecision.kDecimal10);
             Assert.Equal("42.2 kg", kg.GetDisplayString(42200, false, true));

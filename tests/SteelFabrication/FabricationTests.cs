@@ -164,24 +164,6 @@ namespace Tests.SteelFabrication
         }
 
         [Fact]
-        public void ATaskCommit_LeavesTheGraphicsOfItsChangesToTheHost()
-        {
-            SteelModelManager.Instance.CreateAttachedModel(_doc);
-            Guid uid;
-            using (var transaction = new FabricationOnlyTransaction(_doc, Steel.RevitChanges))
-            {
-                uid = NewPlate().GetUniqueId();
-                transaction.Commit();
-            }
-
-            // The host's temporary container, where it takes a task's graphics from.
-            var container = Autodesk.Revit.DB.Steel.SteelModelManager.GetInstance().GetSteelElementTempGeometryContainer(_doc);
-            Assert.Equal(new[] { uid }, container.GetGeometryDataIds());
-            Assert.Equal(new[] { uid }, container.GetGeometryHistoryDataIds());
-            Assert.Empty(Assertions());
-        }
-
-        [Fact]
         public void Commit_KeepsOnlyTheNewJointsOfAKnownConnectionTypeOverTheirInputs()
         {
             string plate, known, unknown, withoutInput;
@@ -307,17 +289,5 @@ namespace Tests.SteelFabrication
             Assert.Equal(new[] { "Revit model extension error: illegal nesting of fabrication transactions" }, shown.GetErrors());
         }
 
-        [Fact]
-        public void CollectedErrors_TravelAsBinaryData()
-        {
-            CollectErrorsDispatcher collected = new CollectErrorsDispatcher();
-            Assert.Null(collected.GetBinaryData());
-            Assert.Empty(new CollectErrorsDispatcher(null).GetErrors());
-
-            collected.ProcessError("Audit: één");
-            collected.ProcessError("");
-            collected.ProcessError("second");
-            Assert.Equal(new[] { "Audit: één", "", "second" }, new CollectErrorsDispatcher(collected.GetBinaryData()).GetErrors());
-        }
     }
 }

@@ -172,6 +172,10 @@ namespace Tests.SteelKernel
             AssertBodies(doc, studsId, 4, 19.05, 101.6, 0);
             using (new FabricationReadOnlyTransaction(doc))
             {
+                var centres = new Autodesk.AdvanceSteel.Geometry.Point3d[0];
+                Steel<ScrewBoltPattern>(doc, boltsId).GetMidpoints(ref centres);
+                Assert.Equal(new[] { 50.0, 50.0, 250.0, 250.0 }, centres.Select(c => Math.Round(c.x, 6)).OrderBy(x => x));
+                Assert.Equal(new[] { 50.0, 50.0, 150.0, 150.0 }, centres.Select(c => Math.Round(c.y, 6)).OrderBy(y => y));
                 CircleScrewBoltPattern circle = Steel<CircleScrewBoltPattern>(doc, circleId);
                 Assert.Equal(ScrewBoltPattern.eScrewBoltType.kCircularPattern, circle.ScrewBoltType);
                 Assert.Equal(80, circle.Radius, 9);

@@ -103,9 +103,7 @@ namespace Autodesk.Revit.DB.Structure
 
         public void SetDetailedParameters(IntPtr buffer, int size)
         {
-            byte[] bytes = new byte[size];
-            Marshal.Copy(buffer, bytes, 0, size);
-            SetParameterValue("DetailedParameters", Convert.ToBase64String(bytes));
+            SetParameterValue("DetailedParameters", Convert.ToBase64String(SteelModelInfo.ToBytes(buffer, size)));
         }
 
         public int GetCustomConnectionTemplateDataSize() => Bytes("CustomTemplateData").Length;
@@ -200,9 +198,7 @@ namespace Autodesk.Revit.DB.Steel
 
         public void SetHistory(IntPtr buffer, int size)
         {
-            _history = new byte[Math.Max(size, 0)];
-            if (size > 0)
-                Marshal.Copy(buffer, _history, 0, size);
+            _history = SteelModelInfo.ToBytes(buffer, size);
         }
 
         public int GetHistoryBufferSize() => _history.Length;

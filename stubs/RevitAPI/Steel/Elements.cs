@@ -68,7 +68,6 @@ namespace Autodesk.Revit.DB
         public StructuralMaterialType StructuralMaterialType { get; set; }
         public bool Mirrored { get; set; }
         public bool CanFlipFacing => false;
-        public Element Host { get; set; }
 
         public Transform GetTotalTransform() => GetTransform();
 
@@ -260,10 +259,8 @@ namespace Autodesk.Revit.DB
 
     public partial class UpdaterId
     {
-        public UpdaterId(AddInId addInId, Guid guid) { AddInId = addInId; Guid = guid; }
-        public AddInId AddInId { get; }
+        public UpdaterId(AddInId addInId, Guid guid) { Guid = guid; }
         public Guid Guid { get; }
-        public Guid GetGUID() => Guid;
         public override bool Equals(object obj) => obj is UpdaterId o && o.Guid == Guid;
         public override int GetHashCode() => Guid.GetHashCode();
     }
@@ -402,16 +399,7 @@ namespace Autodesk.Revit.DB.Structure
 
 namespace Autodesk.Revit.DB.Structure.StructuralSections
 {
-    public partial class StructuralSection
-    {
-        public StructuralSectionShape StructuralSectionShape { get; set; }
-    }
-
     public enum StructuralSectionShape { NotDefined, IWideFlange, RectangleHSS, PipeStandard, Channel, LAngle, WideFlange, Tee, Tube }
-}
-
-namespace Autodesk.Revit.DB.Structure.StructuralSections.Steel
-{
 }
 
 namespace Autodesk.Revit.DB.ExternalService

@@ -74,15 +74,13 @@ namespace Autodesk.Revit.DB.Events
     {
         private readonly Document _document;
 
-        internal DocumentChangedEventArgs(Document document, UndoOperation operation, string transactionName)
+        internal DocumentChangedEventArgs(Document document, UndoOperation operation)
         {
             _document = document;
             Operation = operation;
-            TransactionName = transactionName;
         }
 
         public UndoOperation Operation { get; }
-        public string TransactionName { get; }
         public Document GetDocument() => _document;
     }
 }
@@ -111,7 +109,7 @@ namespace Autodesk.Revit.ApplicationServices
         /// <summary>The journal's lines, as the user reads them.</summary>
         public System.Collections.Generic.IReadOnlyList<string> JournalLines => Journal.AsReadOnly();
 
-        public AddInId ActiveAddInId { get; internal set; }
+        public AddInId ActiveAddInId { get; }
 
         public void WriteJournalComment(string comment, bool timeStamp)
         {
@@ -126,7 +124,7 @@ namespace Autodesk.Revit.ApplicationServices
         internal void RaiseDocumentClosed(int documentId) => DocumentClosed?.Invoke(this, new DocumentClosedEventArgs(documentId, RevitAPIEventStatus.Succeeded));
         internal void RaiseDocumentSaving(Document d) => DocumentSaving?.Invoke(this, new DocumentSavingEventArgs(d));
         internal void RaiseDocumentSavingAs(Document d, string path) => DocumentSavingAs?.Invoke(this, new DocumentSavingAsEventArgs(d, path));
-        internal void RaiseDocumentChanged(Document d, UndoOperation operation, string name) => DocumentChanged?.Invoke(this, new DocumentChangedEventArgs(d, operation, name));
+        internal void RaiseDocumentChanged(Document d, UndoOperation operation) => DocumentChanged?.Invoke(this, new DocumentChangedEventArgs(d, operation));
         internal void RaiseLinkedResourceOpening(string path) => LinkedResourceOpening?.Invoke(this, new LinkedResourceOpeningEventArgs(path));
         internal void RaiseLinkedResourceOpened(Document d) => LinkedResourceOpened?.Invoke(this, new LinkedResourceOpenedEventArgs(d, d != null ? RevitAPIEventStatus.Succeeded : RevitAPIEventStatus.Failed));
         internal void RaiseDocumentSynchronizingWithCentral(Document d) => DocumentSynchronizingWithCentral?.Invoke(this, new DocumentSynchronizingWithCentralEventArgs(d));
@@ -150,9 +148,7 @@ namespace Autodesk.Revit.DB
 
     public partial class AddInId
     {
-        public AddInId(Guid guid) { Guid = guid; }
-        public Guid Guid { get; }
-        public Guid GetGUID() => Guid;
+        public AddInId(Guid guid) { }
 
         /// <summary>Usage data the add-in reports; the stand-in host sends it nowhere.</summary>
         public void SendAdpData(object data) { }

@@ -21,8 +21,6 @@ namespace Autodesk.Revit.DB
 
         internal virtual object CreateProxy() => new Autodesk.Revit.Proxy.ProxyObject(this);
 
-        public bool IsReadOnly => false;
-
         public virtual void Dispose() { }
     }
 
@@ -109,8 +107,6 @@ namespace Autodesk.Revit.DB
         public XYZ BasisX { get; set; }
         public XYZ BasisY { get; set; }
         public XYZ BasisZ { get; set; }
-
-        public double Scale => BasisX.GetLength();
 
         public double Determinant => BasisX.DotProduct(BasisY.CrossProduct(BasisZ));
 
@@ -327,8 +323,4 @@ namespace Autodesk.Revit.DB.Structure
 
         internal new Autodesk.Revit.Proxy.DB.Structure.ConnectionInputPointProxy getProxy() => new Autodesk.Revit.Proxy.DB.Structure.ConnectionInputPointProxy(this);
     }
-}
-
-namespace Autodesk.Revit.DB.Events
-{
 }

@@ -43,7 +43,7 @@ namespace Autodesk.Revit.DB
                 return;
             _undoStack.Push(new KeyValuePair<string, JObject>(name, before));
             _redoStack.Clear();
-            Application?.RaiseDocumentChanged(this, UndoOperation.TransactionCommitted, name);
+            Application?.RaiseDocumentChanged(this, UndoOperation.TransactionCommitted);
         }
 
         /// <summary>The undo and redo history is dropped (a synchronization ends it: no undo goes back across one).</summary>
@@ -61,7 +61,7 @@ namespace Autodesk.Revit.DB
             KeyValuePair<string, JObject> last = _undoStack.Pop();
             _redoStack.Push(new KeyValuePair<string, JObject>(last.Key, Write()));
             Read(last.Value);
-            Application?.RaiseDocumentChanged(this, UndoOperation.TransactionUndone, last.Key);
+            Application?.RaiseDocumentChanged(this, UndoOperation.TransactionUndone);
             return true;
         }
     }

@@ -11,15 +11,10 @@ namespace Autodesk.Revit.UI
         /// <summary>The user loads the model of that file into the active document as a link; the link's instance.</summary>
         public RevitLinkInstance LoadLink(string path)
         {
-            Document document = SteelDocument;
             Document linked = OpenLink(path);
-            using (Transaction transaction = new Transaction(document, "Load link"))
-            {
-                transaction.Start();
-                RevitLinkInstance link = document.AddElement(new RevitLinkInstance { Name = path, LinkDocument = linked });
-                transaction.Commit();
-                return link;
-            }
+            RevitLinkInstance link = null;
+            InTransaction("Load link", d => { link = d.AddElement(new RevitLinkInstance { Name = path, LinkDocument = linked }); return true; });
+            return link;
         }
 
         /// <summary>Opens the file as a link, and the files it links.</summary>

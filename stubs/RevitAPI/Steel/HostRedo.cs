@@ -18,7 +18,7 @@ namespace Autodesk.Revit.DB
             KeyValuePair<string, JObject> last = _redoStack.Pop();
             _undoStack.Push(new KeyValuePair<string, JObject>(last.Key, Write()));
             Read(last.Value);
-            Application?.RaiseDocumentChanged(this, UndoOperation.TransactionRedone, last.Key);
+            Application?.RaiseDocumentChanged(this, UndoOperation.TransactionRedone);
             return true;
         }
     }
@@ -58,9 +58,7 @@ namespace Autodesk.Revit.DB.Steel
                 return false;
             Guid uid = items[items.Count - 1];
             items.RemoveAt(items.Count - 1);
-            if (!UndoItems.TryGetValue(doc, out var undoItems))
-                UndoItems[doc] = undoItems = new List<Guid>();
-            undoItems.Add(uid);
+            CreateSteelElementsUndoItem(doc, uid);
             Callback.OnRedo(doc, uid);
             return true;
         }

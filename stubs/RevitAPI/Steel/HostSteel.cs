@@ -1,4 +1,4 @@
-// Stand-in for the host's steel services: the steel model manager the add-in registers its callback and library with, the steel model info stored in each document, and the steel utilities.
+// Stand-in for the host's steel utilities (marks, structural commands, connection base, the steel host's start and stop) and an element's proxy.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -150,8 +150,7 @@ namespace Autodesk.Revit.UI
         public IList<Parameter> GetSteelParameters(ElementId elementId)
         {
             Element element = SteelDocument.GetElement(elementId);
-            Guid uid = SteelElementProperties.GetExternalId(SteelDocument, elementId);
-            ISteelElement steel = uid == Guid.Empty ? null : SteelCallback?.GetObject(SteelDocument, uid);
+            ISteelElement steel = element?.SteelElement;
             if (steel == null)
                 return new List<Parameter>();
             steel.ListParams(out IList<ElementId> shown);

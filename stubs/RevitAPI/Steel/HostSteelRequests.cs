@@ -74,12 +74,7 @@ namespace Autodesk.Revit.UI
         {
             Document document = SteelDocument;
             List<ElementId> before = document.Elements.Select(e => e.Id).ToList();
-            using (Transaction transaction = new Transaction(document, "Delete"))
-            {
-                transaction.Start();
-                document.Delete(ids);
-                transaction.Commit();
-            }
+            InTransaction("Delete", d => { d.Delete(ids); return true; });
             return before.Where(id => document.GetElement(id) == null).ToList();
         }
     }

@@ -15,9 +15,7 @@ namespace Autodesk.Revit.DB
             document.AssertModifiable();
             Element element = document.GetElement(elementId);
             (element?.Location as LocationPoint)?.Rotate(axis, angle);
-            Guid uid = Steel.SteelElementProperties.GetSteelElementProperties(element)?.UniqueID ?? Guid.Empty;
-            if (uid != Guid.Empty)
-                Steel.SteelModelManager.GetInstance().Callback?.GetObject(document, uid)?.TransformBy(Transform.CreateRotationAtPoint(axis.Direction, angle, axis.Origin));
+            element?.SteelElement?.TransformBy(Transform.CreateRotationAtPoint(axis.Direction, angle, axis.Origin));
         }
     }
 }

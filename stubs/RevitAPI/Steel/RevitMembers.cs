@@ -9,23 +9,10 @@ namespace Autodesk.Revit.DB
 {
     public enum FailureSeverity { None, Warning, Error, DocumentCorruption }
 
-    /// <summary>The failures the host knows: each id with its severity and message.</summary>
+    /// <summary>A failure the add-in defines; the host keeps nothing of it.</summary>
     public partial class FailureDefinition
     {
-        internal static readonly Dictionary<FailureDefinitionId, FailureDefinition> Registered = new Dictionary<FailureDefinitionId, FailureDefinition>();
-
-        private FailureDefinition(FailureDefinitionId id, FailureSeverity severity, string message) { Id = id; Severity = severity; Message = message; }
-
-        public FailureDefinitionId Id { get; }
-        public FailureSeverity Severity { get; }
-        public string Message { get; }
-
-        public static FailureDefinition CreateFailureDefinition(FailureDefinitionId id, FailureSeverity severity, string message)
-        {
-            var definition = new FailureDefinition(id, severity, message);
-            Registered[id] = definition;
-            return definition;
-        }
+        public static FailureDefinition CreateFailureDefinition(FailureDefinitionId id, FailureSeverity severity, string message) => new FailureDefinition();
     }
 
     public static partial class BuiltInFailures
@@ -330,9 +317,7 @@ namespace Autodesk.Revit.DB
     {
         public bool IsSlantedColumn { get; set; }
         public bool HasModifiedGeometry() => false;
-        public ICollection<ElementId> GetDependentElements(ElementFilter filter) =>
-            Document?.Elements.Where(e => e is FamilyInstance fi && fi.Host == this && (filter == null || filter.PassesFilter(e))).Select(e => e.Id).ToList()
-            ?? new List<ElementId>();
+        public ICollection<ElementId> GetDependentElements(ElementFilter filter) => new List<ElementId>();
         public bool flipFacing() => false;
     }
 
@@ -420,9 +405,9 @@ namespace Autodesk.Revit.DB
         public ElementId StructuralAssetId { get; set; } = ElementId.InvalidElementId;
     }
 
-    public enum DisplayUnitType { DUT_MILLIMETERS, DUT_METERS, DUT_KILOGRAMS_MASS, DUT_KILOGRAMS_PER_CUBIC_METER, DUT_NEWTONS_PER_SQUARE_MILLIMETER, DUT_PASCALS, DUT_DECIMAL_DEGREES }
+    public enum DisplayUnitType { DUT_MILLIMETERS, DUT_KILOGRAMS_MASS, DUT_KILOGRAMS_PER_CUBIC_METER, DUT_NEWTONS_PER_SQUARE_MILLIMETER }
 
-    public enum UnitType { UT_Length, UT_Area, UT_Volume, UT_Angle, UT_Mass, UT_MassDensity, UT_Stress }
+    public enum UnitType { UT_Length }
 
     /// <summary>Conversions from the host's internal units (feet, kilograms, pascals) to display units.</summary>
     public static partial class UnitUtils
@@ -432,10 +417,8 @@ namespace Autodesk.Revit.DB
             switch (unit)
             {
                 case DisplayUnitType.DUT_MILLIMETERS: return value * 304.8;
-                case DisplayUnitType.DUT_METERS: return value * 0.3048;
                 case DisplayUnitType.DUT_KILOGRAMS_PER_CUBIC_METER: return value / (0.3048 * 0.3048 * 0.3048);
                 case DisplayUnitType.DUT_NEWTONS_PER_SQUARE_MILLIMETER: return value / (304.8 * 304.8) / 0.3048;
-                case DisplayUnitType.DUT_DECIMAL_DEGREES: return value * 180.0 / Math.PI;
                 default: return value;
             }
         }
@@ -477,7 +460,6 @@ namespace Autodesk.Revit.DB
     {
         public static void MirrorElements(Document document, ICollection<ElementId> ids, Plane plane, bool mirrorCopies)
         {
-            Transform reflection = Transform.Identity;
             XYZ n = plane.Normal;
             Func<XYZ, XYZ> reflect = v => v - n * (2 * v.DotProduct(n));
             foreach (ElementId id in ids)
@@ -558,13 +540,6 @@ namespace Autodesk.Revit.DB.Structure
     public partial class StructuralConnectionsProviderData
     {
         public ElementId ConnectionId { get; set; } = ElementId.InvalidElementId;
-    }
-}
-
-namespace Autodesk.Revit.DB.Structure.StructuralSections
-{
-    public partial class StructuralSection
-    {
     }
 }
 

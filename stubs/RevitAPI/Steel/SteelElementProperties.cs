@@ -28,7 +28,7 @@ namespace Autodesk.Revit.DB.Steel
 
         public bool IsDetachedFromFamily => _element.LookupParameter(DetachedParameter)?.AsInteger() == 1;
 
-        /// <summary>Whether the host has graphics for the element (it made them when asked to regenerate).</summary>
+        /// <summary>Whether the host has graphics for the element: it makes them when it first shows the element, so always.</summary>
         public bool HasGraphics => true;
 
         /// <summary>The element's steel changed: the host regenerates its graphics when next idle.</summary>

@@ -40,8 +40,6 @@ namespace Autodesk.Revit.DB.Steel
             m_proxy.All = all;
             m_proxy.Transform = transform;
         }
-
-        internal IList<GeometryObject> MainRepresentation => m_proxy.Main;
     }
 
     public partial class SteelElementGeometryHistoryData
@@ -60,10 +58,7 @@ namespace Autodesk.Revit.DB.Steel
 
         public void SetGeometryGenerationHistory(IntPtr buffer, int size)
         {
-            byte[] bytes = new byte[Math.Max(size, 0)];
-            if (size > 0)
-                Marshal.Copy(buffer, bytes, 0, size);
-            m_proxy.History = bytes;
+            m_proxy.History = SteelModelInfo.ToBytes(buffer, size);
         }
     }
 
@@ -90,11 +85,5 @@ namespace Autodesk.Revit.DB.Steel
             m_proxy.History[uid] = data;
             return data;
         }
-
-        /// <summary>The steel elements the container holds the graphics of.</summary>
-        public ICollection<Guid> GetGeometryDataIds() => m_proxy.Geometry.Keys;
-
-        /// <summary>The steel elements the container holds the graphics generation history of.</summary>
-        public ICollection<Guid> GetGeometryHistoryDataIds() => m_proxy.History.Keys;
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the host's steel services: the steel model manager (registered callback and library, graphics and task requests, undo items), the steel model data kept in each document, the steel data on elements, and the external DB application and updater registries.
+// Stand-in for the host's steel services: the steel model manager (registered callback and library, graphics and task requests, undo items), the steel model data kept in each document, a steel input member, and the external DB application interface.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -202,7 +202,8 @@ namespace Autodesk.Revit.DB.Steel
             return string.IsNullOrEmpty(value) ? new byte[0] : Convert.FromBase64String(value);
         }
 
-        private static byte[] ToBytes(IntPtr data, int size)
+        /// <summary>The bytes of an unmanaged buffer of that size.</summary>
+        internal static byte[] ToBytes(IntPtr data, int size)
         {
             byte[] bytes = new byte[Math.Max(size, 0)];
             if (size > 0)

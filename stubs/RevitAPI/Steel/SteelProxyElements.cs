@@ -70,7 +70,7 @@ namespace Autodesk.Revit.DB
                 Regenerate();
             IList<GeometryObject> shown = options?.DetailLevel == ViewDetailLevel.Fine ? _graphics.m_proxy.Nailing
                 : options?.DetailLevel == ViewDetailLevel.Coarse ? _graphics.m_proxy.All : null;
-            geometry.Objects.AddRange(shown ?? _graphics.MainRepresentation ?? new List<GeometryObject>());
+            geometry.Objects.AddRange(shown ?? _graphics.m_proxy.Main ?? new List<GeometryObject>());
             return geometry;
         }
 
