@@ -290,9 +290,7 @@ namespace RvtDwgAddon
         {
             base.SaveTo(ms);
             JointChangeData.SaveTo(ms, _templateName, _jointInputInformation, _schId);
-            byte[] path = System.Text.Encoding.Unicode.GetBytes(_templateFilePath);
-            ms.Write(BitConverter.GetBytes(path.Length), 0, 4);
-            ms.Write(path, 0, path.Length);
+            Utils.SteelModelUtilities.WriteString(_templateFilePath, ms);
             Utils.SteelModelUtilities.SaveTo(_origin, ms);
         }
 
@@ -303,10 +301,7 @@ namespace RvtDwgAddon
 
             base.SetFrom(buff, ref nIdx);
             JointChangeData.SetFrom(buff, ref nIdx, out _templateName, out _jointInputInformation, out _schId);
-            int length = BitConverter.ToInt32(buff, nIdx);
-            nIdx += 4;
-            _templateFilePath = System.Text.Encoding.Unicode.GetString(buff, nIdx, length);
-            nIdx += length;
+            _templateFilePath = Utils.SteelModelUtilities.ReadString(buff, ref nIdx);
             _origin = Utils.SteelModelUtilities.DeserializePoint3d(buff, ref nIdx);
         }
 
@@ -360,9 +355,7 @@ namespace RvtDwgAddon
     {
         internal static void SaveTo(MemoryStream ms, string name, Dictionary<Guid, Autodesk.AdvanceSteel.Geometry.Point3d> inputs, ElementId schId)
         {
-            byte[] nameBytes = System.Text.Encoding.Unicode.GetBytes(name ?? "");
-            ms.Write(BitConverter.GetBytes(nameBytes.Length), 0, 4);
-            ms.Write(nameBytes, 0, nameBytes.Length);
+            Utils.SteelModelUtilities.WriteString(name, ms);
             ms.Write(BitConverter.GetBytes(inputs.Count), 0, 4);
             foreach (var input in inputs)
             {
@@ -375,10 +368,7 @@ namespace RvtDwgAddon
         internal static void SetFrom(byte[] buff, ref int nIdx, out string name,
             out Dictionary<Guid, Autodesk.AdvanceSteel.Geometry.Point3d> inputs, out ElementId schId)
         {
-            int length = BitConverter.ToInt32(buff, nIdx);
-            nIdx += 4;
-            name = System.Text.Encoding.Unicode.GetString(buff, nIdx, length);
-            nIdx += length;
+            name = Utils.SteelModelUtilities.ReadString(buff, ref nIdx);
             int count = BitConverter.ToInt32(buff, nIdx);
             nIdx += 4;
             inputs = new Dictionary<Guid, Autodesk.AdvanceSteel.Geometry.Point3d>();

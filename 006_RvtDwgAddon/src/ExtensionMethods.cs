@@ -75,7 +75,7 @@ namespace RvtDwgAddon
 
         /// <summary>
         /// The curves as a polyline in millimetres (each curve's start point, then the last end
-        /// point when the curves do not close); an arc's start vertex holds its radius, centre and
+        /// point when the curves do not close and no closed contour is asked for); an arc's start vertex holds its radius, centre and
         /// normal. Arcs of one circle that close on themselves give the circle: its centre as the
         /// one vertex.
         /// </summary>

@@ -4,6 +4,7 @@ using System.Linq;
 
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Steel;
+using RvtASGeomConversions;
 
 namespace RvtDwgAddon
 {
@@ -76,7 +77,7 @@ namespace RvtDwgAddon
             return connected.Select(m => m.GUID).ToList();
         }
 
-        /// <summary>A beam's grips are its end points (keyed by the beam's uid, then a new one for the end).</summary>
+        /// <summary>A beam's grip is its start point, keyed by the beam's uid.</summary>
         public void GetGripPoints(out IDictionary<Guid, XYZ> gripPoints)
         {
             gripPoints = new Dictionary<Guid, XYZ>();
@@ -86,7 +87,7 @@ namespace RvtDwgAddon
             {
                 var beam = SteelModelManager.Instance.GetASObject(_doc, _extId) as Autodesk.AdvanceSteel.Modelling.Beam;
                 if (beam != null)
-                    gripPoints[_extId.ExtId] = RvtASGeomConversions.GeometryConversion.ToXYZ(beam.GetPointAtStart()) / RvtASGeomConversions.GeometryConversion.MMPerFoot;
+                    gripPoints[_extId.ExtId] = beam.GetPointAtStart().ToXYZ().ScaleToFeet();
             }
         }
 

@@ -6,6 +6,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Steel;
 using Autodesk.Revit.DB.Structure;
 using AdvSteel = Autodesk.AdvanceSteel;
+using RvtASGeomConversions;
 
 namespace RvtDwgAddon
 {
@@ -176,7 +177,7 @@ namespace RvtDwgAddon
             planes.Add(Plane.CreateByNormalAndOrigin(dir, start + dir * length));
         }
 
-        /// <summary>The beam's axes; a beam with no contour cuts has no void intervals.</summary>
+        /// <summary>The beam's axes; its void intervals are not computed (none are given).</summary>
         public void GetBeamContourCutVoidIntervals(Document doc, ElementId id, out XYZ beamStart, out XYZ beamDir, out XYZ beamYAxis, out XYZ beamZAxis,
             out IList<SteelBeamVoidInterval> voidIntervals)
         {
@@ -195,8 +196,8 @@ namespace RvtDwgAddon
                 AdvSteel.Modelling.Beam beam = SteelModelManager.Instance.GetASObject(doc, att.RevitLink.GetExtUniqueId(id)) as AdvSteel.Modelling.Beam;
                 if (beam == null)
                     return false;
-                XYZ s = RvtASGeomConversions.GeometryConversion.ToXYZ(beam.GetPointAtStart()) / RvtASGeomConversions.GeometryConversion.MMPerFoot;
-                XYZ e = RvtASGeomConversions.GeometryConversion.ToXYZ(beam.GetPointAtEnd()) / RvtASGeomConversions.GeometryConversion.MMPerFoot;
+                XYZ s = beam.GetPointAtStart().ToXYZ().ScaleToFeet();
+                XYZ e = beam.GetPointAtEnd().ToXYZ().ScaleToFeet();
                 start = s;
                 length = s.DistanceTo(e);
                 dir = (e - s).Normalize();

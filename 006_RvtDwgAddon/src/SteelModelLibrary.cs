@@ -12,7 +12,7 @@ namespace RvtDwgAddon
     /// <summary>
     /// The library the add-in registers with the host at start-up: the keys a steel parameter may
     /// take (the host lists them in its property palette) and their descriptions, plus the hole
-    /// angle keys and the pending values the palette shows until a change is applied.
+    /// angle keys.
     /// </summary>
     internal class SteelModelLibrary : ISteelModelLibrary
     {
@@ -33,12 +33,6 @@ namespace RvtDwgAddon
         /// </summary>
         private static readonly double[] HoleAngles = { 0.0, Math.PI / 6, Math.PI / 4, Math.PI / 3, Math.PI / 2 };
         private const int CustomHoleAngleKey = 5;
-
-        /// <summary>
-        /// Values set from the palette and not yet applied to the steel model, by element and parameter.
-        /// </summary>
-        private readonly Dictionary<Guid, Dictionary<BuiltInParameter, ParameterValue>> _uiTrickParamValues =
-            new Dictionary<Guid, Dictionary<BuiltInParameter, ParameterValue>>();
 
         private SteelModelLibrary()
         {
@@ -97,15 +91,9 @@ namespace RvtDwgAddon
             return wType != WeldType.kNone;
         }
 
+        /// <summary>A value set from the palette and not yet applied: the add-in's changes keep it, the library needs none.</summary>
         internal void UpdateUiTrickParamValues(Document doc, Guid uid, BuiltInParameter param, ParameterValue value)
         {
-            Dictionary<BuiltInParameter, ParameterValue> values;
-            if (!_uiTrickParamValues.TryGetValue(uid, out values))
-            {
-                values = new Dictionary<BuiltInParameter, ParameterValue>();
-                _uiTrickParamValues.Add(uid, values);
-            }
-            values[param] = value;
         }
 
         /// <summary>

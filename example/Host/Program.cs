@@ -27,7 +27,7 @@ namespace Host
             {
                 Console.WriteLine($"[host] {addIn.GetType().FullName}.OnStartup: {addIn.OnStartup(controlled)}");
             }
-            var dbAddIns = LoadDBApplications(("RvtDwgAddon.dll", "RvtDwgAddon.Main"));
+            var dbAddIns = new List<IExternalDBApplication> { new RvtDwgAddon.Main() };
             foreach (var addIn in dbAddIns)
             {
                 Console.WriteLine($"[host] {addIn.GetType().FullName}.OnStartup: {addIn.OnStartup(application.ControlledApplication)}");
@@ -197,7 +197,7 @@ namespace Host
                     PrintRibbon(application);
                     break;
                 default:
-                    Console.WriteLine("[host] commands: new, open FILE, save FILE, close, sync, undo, redo, copy ID..., list, select ID..., connections [ID], click BUTTON, "
+                    Console.WriteLine("[host] commands: new, open FILE, save [FILE], close, sync, undo, redo, copy ID..., list, select ID..., connections [ID], click BUTTON, "
                         + "fabricate ID..., sketch KIND new|ID PARENTS|- x,y,z ..., connect TYPE ID..., retype ID TYPE|none, override ID on|off, set ID PARAMETER VALUE, show ID, delete ID..., workshare, openlocal CENTRAL LOCAL, journal, quit");
                     break;
             }
@@ -269,26 +269,6 @@ namespace Host
                 Console.WriteLine($"  {parameter.Definition.Name} = {parameter.AsValueString()}");
             if (element is StructuralConnectionHandler)
                 Console.WriteLine($"  code checking: {application.GetCodeCheckingStatus(element.Id)?.ToString() ?? "unknown type"}");
-        }
-
-        /// <summary>
-        /// The add-ins without a user interface the manifests name (assembly beside the host, class):
-        /// those whose assembly is present are made.
-        /// </summary>
-        private static List<IExternalDBApplication> LoadDBApplications(params (string assembly, string type)[] manifests)
-        {
-            var result = new List<IExternalDBApplication>();
-            foreach (var (assembly, type) in manifests)
-            {
-                var path = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, assembly);
-                if (!System.IO.File.Exists(path))
-                {
-                    Console.WriteLine($"[host] {assembly} is not installed");
-                    continue;
-                }
-                result.Add((IExternalDBApplication)System.Reflection.Assembly.LoadFrom(path).CreateInstance(type));
-            }
-            return result;
         }
 
         private static Document ActiveDocument(UIDocument document)

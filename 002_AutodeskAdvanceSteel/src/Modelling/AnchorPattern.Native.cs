@@ -25,8 +25,7 @@ namespace Autodesk.AdvanceSteel.Modelling
         }
 
         /// <summary>
-        /// The anchors' part name as the anchor tables write it: standard, diameter and length,
-        /// e.g. "HAS M20x300".
+        /// The anchors' part name: standard, diameter and length, e.g. "HAS M20x300".
         /// </summary>
         public string AnchorPartName => string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} M{1}x{2}", Standard, ScrewDiameter, ScrewLength);
     }

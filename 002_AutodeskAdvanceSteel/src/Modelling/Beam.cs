@@ -191,7 +191,7 @@ namespace Autodesk.AdvanceSteel.Modelling
         }
 
         /// <summary>
-        /// The setter is write-only; there is no getter to read the offsets back.
+        /// The offsets of the beam's section from its system line.
         /// </summary>
         public unsafe Vector2d Offsets
         {

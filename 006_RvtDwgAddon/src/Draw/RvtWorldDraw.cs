@@ -34,7 +34,6 @@ namespace RvtDwgAddon.Draw
         private class RvtWorldGeometry : GXAPI.WorldGeometry
         {
             private readonly double _factor;
-            private State _state = State.kStartNewLoop;
 
             public RvtWorldGeometry(double factor) { _factor = factor; }
 
@@ -44,7 +43,6 @@ namespace RvtDwgAddon.Draw
 
             private void AddLines(IList<Point3d> points, bool close)
             {
-                _state = State.kStartNewLoop;
                 for (int i = 0; i + 1 < points.Count; ++i)
                     AddLine(points[i], points[i + 1]);
                 if (close && points.Count > 2)
@@ -57,7 +55,6 @@ namespace RvtDwgAddon.Draw
                 if (start.IsAlmostEqualTo(end))
                     return;
                 Result.Add(Line.CreateBound(start, end));
-                _state = State.kInLoop;
             }
 
             public override bool Polyline(Point3dCollection points, Vector3d normal, IntPtr subEntityMarker)

@@ -51,8 +51,6 @@ namespace RvtDwgAddon.FamilyProfile
         {
             if (data == null || data.ProfType == null)
                 return new ObjectId();
-            string sectionClass, sectionSize;
-            data.ProfType.GetSectionClass(out sectionClass, out sectionSize);
             StraightBeam beam = new StraightBeam(data.ProfType.InternalName, data.StartPoint, data.EndPoint, data.Normal);
             Apply(beam, data);
             beam.WriteToDb();

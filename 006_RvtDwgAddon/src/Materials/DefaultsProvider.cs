@@ -63,10 +63,5 @@ namespace RvtDwgAddon.Materials
         {
             return DefaultMaterialId;
         }
-
-        internal ICollection<ElementId> GetAllRevitMaterialIds()
-        {
-            return new FilteredElementCollector(_doc).OfClass(typeof(Material)).ToElementIds();
-        }
     }
 }

@@ -12,11 +12,6 @@ namespace RvtDwgAddon.Tasks
     /// </summary>
     internal abstract class ASTaskBase : IASTask, IDisposable
     {
-        /// <summary>
-        /// Steel uid to Revit id of the closure's elements that are linked, filled by BuildTaskData.
-        /// </summary>
-        protected Dictionary<Guid, ElementId> _assoc;
-
         public Guid Id { get; set; } = Guid.NewGuid();
         public virtual Document Doc { get { return null; } }
         public virtual bool Executed { get; set; }
@@ -33,16 +28,6 @@ namespace RvtDwgAddon.Tasks
         public ISet<ElementId> RvtIdsForWhichGraphicsIsAlreadyUpdated { get; set; }
         public string DefaultSteelMaterial { get; set; } = string.Empty;
         public ElementId DefaultSteelMaterialId { get; set; } = ElementId.InvalidElementId;
-
-        internal Dictionary<Guid, ElementId> RvtExtAssoc
-        {
-            get { return _assoc ?? new Dictionary<Guid, ElementId>(); }
-        }
-
-        /// <summary>
-        /// Error text collected while the task ran; empty when it ran cleanly.
-        /// </summary>
-        protected string ErrorMessage { get; set; }
 
         /// <summary>
         /// The base step of every run: the task counts as executed from here on.
@@ -79,9 +64,10 @@ namespace RvtDwgAddon.Tasks
             return new HashSet<Guid>();
         }
 
+        /// <summary>A task that ran reports its failures as warnings: it has no error text of its own.</summary>
         public virtual string GetErrorMessage()
         {
-            return ErrorMessage;
+            return null;
         }
 
         public virtual string GetInfo()

@@ -12,12 +12,10 @@ namespace RvtDwgAddon.Tasks
     /// </summary>
     internal class TasksQueue
     {
-        protected readonly Document _doc;
         private readonly List<IASTask> _tasks = new List<IASTask>();
 
         internal TasksQueue(Document doc)
         {
-            _doc = doc;
         }
 
         internal IEnumerable<IASTask> Tasks

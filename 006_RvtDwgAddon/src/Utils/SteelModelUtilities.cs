@@ -188,7 +188,7 @@ namespace RvtDwgAddon.Utils
             WriteDouble(v.Z, ms);
         }
 
-        private static void WriteString(string value, MemoryStream ms)
+        internal static void WriteString(string value, MemoryStream ms)
         {
             byte[] bytes = Encoding.Unicode.GetBytes(value ?? string.Empty);
             WriteInt(bytes.Length, ms);
@@ -217,7 +217,7 @@ namespace RvtDwgAddon.Utils
             return new XYZ(x, y, z);
         }
 
-        private static string ReadString(byte[] buff, ref int nIdx)
+        internal static string ReadString(byte[] buff, ref int nIdx)
         {
             int length = ReadInt(buff, ref nIdx);
             string value = Encoding.Unicode.GetString(buff, nIdx, length);

@@ -23,10 +23,8 @@ namespace Revit.Plugin
             RibbonManager = new RibbonManager(application);
             StateController = new PluginStateController(RibbonManager);
 
-            // The event that places baseplates and anchors from the imported design; no connection
-            // is picked at start.
+            // The event that places baseplates and anchors from the imported design.
             BaseplateAnchorBuilder.CreateExternalEvent();
-            BaseplateAnchorBuilder.SetConnectionHandler(null);
         }
     }
 }
