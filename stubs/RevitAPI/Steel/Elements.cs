@@ -325,7 +325,9 @@ namespace Autodesk.Revit.DB
 
     public static partial class WorksharingUtils
     {
-        public static CheckoutStatus GetCheckoutStatus(Document document, ElementId elementId) => CheckoutStatus.OwnedByCurrentUser;
+        /// <summary>An element of a workshared document is the user's once checked out; every element of another document is.</summary>
+        public static CheckoutStatus GetCheckoutStatus(Document document, ElementId elementId) =>
+            !document.IsWorkshared || document.CheckedOutElementIds.Contains(elementId) ? CheckoutStatus.OwnedByCurrentUser : CheckoutStatus.NotOwned;
     }
 
     public enum CheckoutStatus
