@@ -135,54 +135,6 @@ namespace Tests.SteelAddin
         }
 
         [Fact]
-        public void Synchronize_BringsTheOtherUsersElementsInWithTheirSteel_AndTheCentralModelKeepsBoth()
-        {
-            string central = NewModel();
-            string mine = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json"), theirs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
-            var square = new List<XYZ> { XYZ.Zero, new XYZ(1, 0, 0), new XYZ(1, 1, 0), new XYZ(0, 1, 0) };
-            try
-            {
-                _host.OpenDocument(central);
-                _host.MakeCentral();
-                _host.SaveActiveDocument(central);
-                _host.CloseDocument();
-
-                // This user's local copy, made before another user's plate is synchronized.
-                _host.OpenLocal(central, mine);
-                _host.CloseDocument();
-                Document doc = _host.OpenLocal(central, theirs).Document;
-                ElementId theirPlate = _host.Sketch(GeomObjectType.GEOM_BODY, null, new List<ElementId>(), square, out int key);
-                Guid theirUid = SteelElementProperties.GetExternalId(doc, theirPlate);
-                _host.SynchronizeWithCentral();
-                _host.CloseDocument();
-
-                // This user's plate takes the same id; the synchronization brings their plate in with its steel, and gives this user's a new id.
-                doc = _host.OpenLocal(central, mine).Document;
-                ElementId myPlate = _host.Sketch(GeomObjectType.GEOM_BODY, null, new List<ElementId>(), square, out key);
-                Assert.Equal(theirPlate, myPlate);
-                Guid myUid = SteelElementProperties.GetExternalId(doc, myPlate);
-                _host.SynchronizeWithCentral();
-                Assert.Equal(theirUid, SteelElementProperties.GetExternalId(doc, theirPlate));
-                ElementId moved = SteelElementProperties.GetRevitId(doc, myUid);
-                Assert.NotEqual(theirPlate, moved);
-                foreach (Guid uid in new[] { theirUid, myUid })
-                    Assert.True(SteelModelManager.Instance.ObjectExists(doc, uid));
-                _host.CloseDocument();
-
-                Document merged = Document.Load(central);
-                Assert.Equal(theirUid, SteelElementProperties.GetExternalId(merged, theirPlate));
-                Assert.Equal(myUid, SteelElementProperties.GetExternalId(merged, moved));
-                Assert.NotNull(merged.GetElement(new ElementId(2)));
-            }
-            finally
-            {
-                foreach (string path in new[] { central, mine, theirs })
-                    File.Delete(path);
-            }
-            Assert.Empty(Assertions());
-        }
-
-        [Fact]
         public void Undo_DropsTheTaskQueuedInTheUndoneTransaction()
         {
             Document doc = _host.NewDocument().Document;

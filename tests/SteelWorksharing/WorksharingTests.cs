@@ -60,8 +60,9 @@ namespace Tests.SteelWorksharing
             // Their plate, saved unsynchronized, reaches the central model when the copy reopened
             // synchronizes.
             ShareTheModel();
-            _host.OpenLocal(_central, _theirs);
+            Document doc = _host.OpenLocal(_central, _theirs).Document;
             ElementId theirPlate = SketchPlate(0, 2);
+            Guid theirUid = SteelElementProperties.GetExternalId(doc, theirPlate);
             _host.SaveActiveDocument(null);
             _host.CloseDocument();
             Synchronize(_theirs);
@@ -69,30 +70,23 @@ namespace Tests.SteelWorksharing
 
             // This user's plate (under the id their plate took, so it comes back under another)
             // is checked in with theirs taken in, and both are in this copy when it is reopened.
-            _host.OpenLocal(_central, _mine);
+            // The synchronization ends the undo history.
+            doc = _host.OpenLocal(_central, _mine).Document;
             Assert.Equal(theirPlate, SketchPlate(5, 1));
-            _host.SynchronizeWithCentral();
-            _host.CloseDocument();
-            _host.OpenLocal(_central, _mine);
-            Assert.Equal(new[] { 4.0, 1.0 }, new[] { theirPlate, new ElementId(theirPlate.IntegerValue + 1) }.Select(id => Math.Round(PlateArea(id), 9)));
-            Assert.Empty(Assertions());
-        }
-
-        [Fact]
-        public void ASynchronization_EndsTheUndoHistory_KeepingWhatCameIn()
-        {
-            ShareTheModel();
-            Synchronize(_theirs);
-            ElementId theirPlate = SketchPlate(0, 2);
-            _host.SynchronizeWithCentral();
-            _host.CloseDocument();
-
-            _host.OpenLocal(_central, _mine);
-            SketchPlate(5, 1);
+            Guid myUid = SteelElementProperties.GetExternalId(doc, theirPlate);
             _host.SynchronizeWithCentral();
             Assert.False(_host.Undo());
             Assert.False(_host.Redo());
-            Assert.Equal(4, PlateArea(theirPlate), 9);
+            Assert.Equal(theirUid, SteelElementProperties.GetExternalId(doc, theirPlate));
+            ElementId moved = SteelElementProperties.GetRevitId(doc, myUid);
+            Assert.NotEqual(theirPlate, moved);
+            _host.CloseDocument();
+            Document merged = Document.Load(_central);
+            Assert.Equal(theirUid, SteelElementProperties.GetExternalId(merged, theirPlate));
+            Assert.Equal(myUid, SteelElementProperties.GetExternalId(merged, moved));
+            Assert.NotNull(merged.GetElement(new ElementId(2)));
+            _host.OpenLocal(_central, _mine);
+            Assert.Equal(new[] { 4.0, 1.0 }, new[] { theirPlate, new ElementId(theirPlate.IntegerValue + 1) }.Select(id => Math.Round(PlateArea(id), 9)));
             Assert.Empty(Assertions());
         }
 
