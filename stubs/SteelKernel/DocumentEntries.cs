@@ -206,12 +206,12 @@ internal static unsafe partial class ObjectsApiEntry
         return new Autodesk.AdvanceSteel.DocumentManagement.OpenDatabase((ASObjectsAPI.OpenDatabase*)db.Self);
     }
 
-    /// <summary>The object leaves its database, and with it the objects it drives or owns (the patterns that connect it, the joints it is an input of, its features).</summary>
+    /// <summary>The object leaves its database, and with it the objects it drives or owns (the patterns that connect it, the joints it is an input of, its features), unless its SkipEraseEnvironment flag is set: then it alone leaves.</summary>
     public static void FilerObjectDelFromDb(ASObjectsAPI.FilerObject* p)
     {
         KernelDatabase db = NativeHeap.Cell<KernelObject>(p)?.Database;
         long handle = Erase(p);
-        if (db == null || handle == 0) return;
+        if (db == null || handle == 0 || GetFlag(p, "SkipEraseEnvironment")) return;
         foreach (IntPtrBox box in new List<IntPtrBox>(db.Objects.Values))
         {
             KernelObject other = NativeHeap.Cell<KernelObject>((void*)box.Pointer);

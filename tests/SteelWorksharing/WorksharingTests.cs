@@ -45,10 +45,11 @@ namespace Tests.SteelWorksharing
             new List<XYZ> { new XYZ(x, 0, 0), new XYZ(x + side, 0, 0), new XYZ(x + side, side, 0), new XYZ(x, side, 0) }, out int key);
 
         /// <summary>The user opens the local copy and synchronizes it.</summary>
-        private void Synchronize(string local)
+        private Document Synchronize(string local)
         {
-            _host.OpenLocal(_central, local);
+            Document doc = _host.OpenLocal(_central, local).Document;
             _host.SynchronizeWithCentral();
+            return doc;
         }
 
         private double PlateArea(ElementId plate) =>
@@ -87,6 +88,24 @@ namespace Tests.SteelWorksharing
             Assert.NotNull(merged.GetElement(new ElementId(2)));
             _host.OpenLocal(_central, _mine);
             Assert.Equal(new[] { 4.0, 1.0 }, new[] { theirPlate, new ElementId(theirPlate.IntegerValue + 1) }.Select(id => Math.Round(PlateArea(id), 9)));
+
+            // This user's plate gets a bolt pattern, and both reach their copy. This user deletes
+            // the plate, its bolts go with it, and their next synchronization erases both.
+            ElementId bolts = _host.Sketch(GeomObjectType.GEOM_PARAMETRIC, null, new List<ElementId> { moved },
+                new List<XYZ> { new XYZ(5.25, 0.25, 0), new XYZ(5.75, 0.25, 0), new XYZ(5.75, 0.75, 0), new XYZ(5.25, 0.75, 0) }, out int key);
+            Guid boltsUid = SteelElementProperties.GetExternalId(doc = _host.ActiveUIDocument.Document, bolts);
+            _host.SynchronizeWithCentral();
+            _host.CloseDocument();
+            doc = Synchronize(_theirs);
+            Assert.NotNull(doc.GetElement(SteelElementProperties.GetRevitId(doc, boltsUid)));
+            _host.CloseDocument();
+            Synchronize(_mine);
+            Assert.Equal(2, _host.DeleteElements(new[] { moved }).Count);
+            _host.SynchronizeWithCentral();
+            _host.CloseDocument();
+            doc = Synchronize(_theirs);
+            Assert.Null(doc.GetElement(SteelElementProperties.GetRevitId(doc, myUid)));
+            Assert.Null(doc.GetElement(SteelElementProperties.GetRevitId(doc, boltsUid)));
             Assert.Empty(Assertions());
         }
 
