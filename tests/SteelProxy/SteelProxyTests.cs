@@ -95,8 +95,10 @@ namespace Tests.SteelProxy
             _host.Fabricate(new List<ElementId> { new ElementId(3) });
 
             IList<Parameter> parameters = _host.GetSteelParameters(new ElementId(3));
-            Assert.EndsWith("IPE 300", parameters.Single(p => p.Definition.Name == nameof(BuiltInParameter.STEEL_ELEM_PROFILE_TYPE)).AsString());
+            Assert.Equal("IPE#@§@#IPE300", parameters.Single(p => p.Definition.Name == nameof(BuiltInParameter.STEEL_ELEM_PROFILE_TYPE)).AsString());
             Assert.Equal(20, parameters.Single(p => p.Definition.Name == nameof(BuiltInParameter.STEEL_ELEM_BEAM_LENGTH)).AsDouble(), 9);
+            // An IPE 300's section (5381 mm²), not its width times its height.
+            Assert.Equal(5381 / (304.8 * 304.8) * 20, parameters.Single(p => p.Definition.Name == nameof(BuiltInParameter.STEEL_ELEM_BEAM_VOLUME)).AsDouble(), 6);
         }
 
         [Fact]
