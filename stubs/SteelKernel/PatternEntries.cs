@@ -143,7 +143,7 @@ namespace ASObjectsAPI
 
         internal static int CircleScrewBoltPattern_GetNumberOfScrews(ASObjectsAPI.CircleScrewBoltPattern* p) { return ObjectsApiEntry.ArrangerOf(p).NumberOfElements; }
 
-        internal static void CircleScrewBoltPattern_SetNumberOfScrews(ASObjectsAPI.CircleScrewBoltPattern* p, int n) { ObjectsApiEntry.ArrangerOf(p).Number = n; ObjectsApiEntry.ArrangerChanged(ObjectsApiEntry.ArrangerOf(p)); }
+        internal static void CircleScrewBoltPattern_SetNumberOfScrews(ASObjectsAPI.CircleScrewBoltPattern* p, int n) { Module1.dqa(ObjectsApiEntry.GetArranger(p), n); }
 
         internal static FilerObject* ConnectionHoleBeam_GetBeam(ConnectionHoleBeam* p) { return (FilerObject*)ObjectsApiEntry.Owner(p); }
     }

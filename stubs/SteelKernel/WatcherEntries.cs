@@ -31,16 +31,7 @@ internal static unsafe partial class ObjectsApiEntry
     /// <summary>Raises the event on each open database of the object's database that watches it.</summary>
     internal static void Notify(IntPtr db, void* obj, Action<OpenDatabase, Autodesk.AdvanceSteel.CADLink.Database.Database, Autodesk.AdvanceSteel.CADAccess.FilerObject> raise)
     {
-        List<OpenDatabase> targets = new List<OpenDatabase>();
-        lock (watchers)
-        {
-            watchers.Watchers.RemoveAll(w => !w.IsAlive);
-            foreach (WeakReference w in watchers.Watchers)
-            {
-                OpenDatabase o = w.Target as OpenDatabase;
-                if (o != null && (IntPtr)o.Native == db) targets.Add(o);
-            }
-        }
+        List<OpenDatabase> targets = Targets(db);
         if (targets.Count == 0) return;
         Autodesk.AdvanceSteel.CADAccess.FilerObject fo = Autodesk.AdvanceSteel.CADAccess.FilerObject.GetFilerObject((ASObjectsAPI.FilerObject*)obj);
         foreach (OpenDatabase o in targets)
@@ -50,12 +41,21 @@ internal static unsafe partial class ObjectsApiEntry
     /// <summary>Raises the event on each open database of the database that watches it.</summary>
     internal static void NotifyDatabase(IntPtr db, Action<OpenDatabase> raise)
     {
+        foreach (OpenDatabase o in Targets(db))
+            raise(o);
+    }
+
+    /// <summary>The open databases of the database that watch it.</summary>
+    private static List<OpenDatabase> Targets(IntPtr db)
+    {
         List<OpenDatabase> targets = new List<OpenDatabase>();
         lock (watchers)
+        {
+            watchers.Watchers.RemoveAll(w => !w.IsAlive);
             foreach (WeakReference w in watchers.Watchers)
                 if (w.Target is OpenDatabase o && (IntPtr)o.Native == db) targets.Add(o);
-        foreach (OpenDatabase o in targets)
-            raise(o);
+        }
+        return targets;
     }
 
     internal static IntPtr DatabasePointer(KernelDatabase db)

@@ -9,7 +9,7 @@ namespace Autodesk.AdvanceSteel.ASSettings
         public const string ASSettingsPath_MachineEnvironment = "MachineEnvironment";
     }
 
-    /// <summary>Settings by path and key; a setting reads as its default.</summary>
+    /// <summary>Settings by path and key; a setting reads as its default, except the machine's DataPath: the steel databases' folder.</summary>
     public class ASSettingsHandler
     {
         public static ASSettingsHandler Instance { get; } = new ASSettingsHandler();

@@ -28,7 +28,7 @@ namespace Autodesk.Revit.DB.Steel
 
         public bool IsDetachedFromFamily => _element.LookupParameter(DetachedParameter)?.AsInteger() == 1;
 
-        /// <summary>Whether the host has graphics for the element: it makes them when it first shows the element, so always.</summary>
+        /// <summary>Whether the host has graphics for the element: always, for a member given steel as for a steel element the add-in draws (drawn when first shown).</summary>
         public bool HasGraphics => true;
 
         /// <summary>The element's steel changed: the host regenerates its graphics when next idle.</summary>
