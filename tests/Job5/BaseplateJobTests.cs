@@ -84,7 +84,7 @@ namespace Tests.Job5
             Import(File.ReadAllText(DataPath("column-foot.xml")));
             Assert.Equal(1, host.RunPendingExternalEvents());
 
-            var placed = model.Elements.OfType<Autodesk.Revit.DB.Steel.SteelProxyElement>().ToDictionary(SteelObject, e => e);
+            var placed = model.Elements.OfType<Autodesk.Revit.DB.Steel.SteelProxyElement>().ToDictionary(e => RvtDwgAddon.SteelModelManager.Instance.GetASObject(model, Autodesk.Revit.DB.Steel.SteelElementProperties.GetExternalId(model, e.Id)), e => e);
             var plate = placed.Keys.OfType<Plate>().Single();
             plate.GetBaseContourPolygon(0, out Polyline3d outline);
             // Turned 0.5 rad with the column, about its foot (19.685 ft in the model, 5999.988 mm).
@@ -96,13 +96,6 @@ namespace Tests.Job5
             Assert.Equal((2, 2, 200.0, 150.0), (anchors.Nx, anchors.Ny, anchors.Dx, anchors.Dy));
             Assert.Equal(("Threaded anchor rod", "5.8", "Nut-Washer", 20.0, 260.0), (anchors.Standard, anchors.Grade, anchors.BoltAssembly, anchors.ScrewDiameter, anchors.ScrewLength));
             Assert.Equal("Threaded anchor rod M20x260", placed[anchors].get_Parameter(BuiltInParameter.STEEL_ELEM_ANCHOR_NAME).AsString());
-        }
-
-        private static Autodesk.AdvanceSteel.CADAccess.FilerObject SteelObject(Element proxy)
-        {
-            Guid uid = Autodesk.Revit.DB.Steel.SteelElementProperties.GetSteelElementProperties(proxy).UniqueID;
-            var database = Autodesk.AdvanceSteel.DocumentManagement.DocumentManager.GetCurrentDocument().CurrentDatabase;
-            return Autodesk.AdvanceSteel.CADAccess.FilerObject.GetFilerObjectByHandle(database.getUidDictionary().GetHandle(uid));
         }
 
         [Fact]

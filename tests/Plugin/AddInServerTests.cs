@@ -2,12 +2,9 @@ using System;
 using System.Collections.Concurrent;
 using System.Linq;
 using System.Net;
-using System.Net.Http;
-using System.Text;
 using System.Threading.Tasks;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.UI;
-using Newtonsoft.Json;
 using Plugins.Common.Enums;
 using Plugins.Common.Interfaces.Services;
 using Plugins.Common.Models;
@@ -101,12 +98,7 @@ namespace Tests.Plugin
                 // The subscription follows the connection: a design is added until one is heard.
                 var data = IoC.Get<IAuthenticationService>().Data;
                 await Until(() => notifications.State == NotificationConnectionState.Connected);
-                using (var client = new HttpClient())
-                {
-                    client.DefaultRequestHeaders.Add("Authorization", "Bearer " + data.AccessToken);
-                    var design = JsonConvert.SerializeObject(new DocumentModel { DocumentName = "After the second login", IntegrationType = DocumentIntegrationType.ProfisEngineer, Content = Convert.ToBase64String(new byte[1]) });
-                    await Until(() => !heard.IsEmpty, async () => await client.PostAsync($"{ApplicationSettings.IntegrationServiceServerUrl}api/document/Revit/addDocument", new StringContent(design, Encoding.UTF8, "application/json")));
-                }
+                await Until(() => !heard.IsEmpty, () => ServerJobsTests.AddDocument(data, "After the second login", "\0"));
                 Assert.Equal("After the second login", heard.First().DocumentName);
             }
             finally
@@ -136,7 +128,7 @@ namespace Tests.Plugin
             var authentication = IoC.Get<IAuthenticationService>();
             authentication.Data = await ServerJobsTests.SignIn();
             var http = new HttpProviderService(authentication);
-            var list = $"{ApplicationSettings.IntegrationServiceServerUrl}api/document/Revit/listDocuments/false";
+            var list = $"{ServerJobsTests.Documents}/listDocuments/false";
             Assert.Equal(HttpStatusCode.OK, (await http.GetAsync(list)).StatusCode);
 
             addIn.OnShutdown(host);

@@ -98,7 +98,7 @@ namespace Tests.Servers
             ApplicationSettings.PluginAssemblyLocation = fixture.Settings;
         }
 
-        private string Documents => $"{ApplicationSettings.IntegrationServiceServerUrl}api/document/Revit";
+        internal static string Documents => $"{ApplicationSettings.IntegrationServiceServerUrl}api/document/Revit";
 
         [Fact]
         public async Task Login_TokenExchangeGivesUser_AndLogoutEndsTheToken()
@@ -182,7 +182,7 @@ namespace Tests.Servers
             $"{ApplicationSettings.AuthenticationUrl}{ApplicationSettings.Tokens}?grant_type=authorization_code&code={code}&client_id={ApplicationSettings.ClientId}&redirect_uri={ApplicationSettings.RedirectUrl}/oauth_callback";
 
         /// <summary>A design sent to the design-document server, as the design application does.</summary>
-        private async Task<DocumentModel> AddDocument(AuthenticationData signedIn, string name, string text)
+        internal static async Task<DocumentModel> AddDocument(AuthenticationData signedIn, string name, string text)
         {
             var document = new DocumentModel { DocumentName = name, IntegrationType = DocumentIntegrationType.ProfisEngineer, Content = Convert.ToBase64String(Encoding.UTF8.GetBytes(text)) };
             using (var client = new HttpClient())

@@ -30,17 +30,6 @@ namespace Tests.SteelAddin
     [Collection("Steel kernel")]
     public class SteelAddinTests : SteelSession
     {
-        /// <summary>The user's model opened, its column and beam given steel and connected (a connection type of the provider's list); the connection.</summary>
-        private ElementId OpenConnected(string model)
-        {
-            _host.OpenDocument(model);
-            ElementId[] members = { new ElementId(1), new ElementId(3) };
-            Assert.Equal(members, _host.Fabricate(members));
-            ElementId connection = _host.Connect(_host.GetConnectionTypes(ElementId.InvalidElementId).First().ConnectionTypeGuid, members).Id;
-            Assert.NotEqual(Guid.Empty, SteelElementProperties.GetExternalId(_host.ActiveUIDocument.Document, connection));
-            return connection;
-        }
-
         private void CloseModel(string model)
         {
             _host.CloseDocument();
@@ -115,39 +104,21 @@ namespace Tests.SteelAddin
         [Fact]
         public void CopiedConnection_WithItsMembers_JoinsTheCopies()
         {
-            string model = NewModel();
-            ElementId connection = OpenConnected(model);
-            Document doc = _host.ActiveUIDocument.Document;
+            ElementId connection = Connect(out Document doc).Id;
             Dictionary<ElementId, ElementId> copies;
             using (var transaction = new Autodesk.Revit.DB.Transaction(doc, "Copy"))
             {
                 transaction.Start();
-                var originals = new List<ElementId> { new ElementId(1), new ElementId(3), connection };
+                var originals = new List<ElementId> { new ElementId(2), new ElementId(3), connection };
                 copies = originals.Zip(ElementTransformUtils.CopyElements(doc, originals, new XYZ(30, 0, 0)), (from, to) => new { from, to }).ToDictionary(p => p.from, p => p.to);
                 transaction.Commit();
             }
 
             var copy = (Autodesk.Revit.DB.Structure.StructuralConnectionHandler)doc.GetElement(copies[connection]);
-            Assert.Equal(new[] { copies[new ElementId(1)], copies[new ElementId(3)] }, copy.GetConnectedElementIds());
+            Assert.Equal(new[] { copies[new ElementId(2)], copies[new ElementId(3)] }, copy.GetConnectedElementIds());
             Assert.Equal(copy.GetConnectedElementIds().Select(id => SteelElementProperties.GetExternalId(doc, id)).OrderBy(u => u), JointInputs(doc, copy.Id).OrderBy(u => u));
-            Assert.Equal(new[] { 1, 3 }.Select(id => SteelElementProperties.GetExternalId(doc, new ElementId(id))).OrderBy(u => u), JointInputs(doc, connection).OrderBy(u => u));
-            CloseModel(model);
-        }
-
-        [Fact]
-        public void Undo_DropsTheTaskQueuedInTheUndoneTransaction()
-        {
-            Document doc = _host.NewDocument().Document;
-            ElementId plate = _host.Sketch(GeomObjectType.GEOM_BODY, null, new List<ElementId>(), new List<XYZ> { XYZ.Zero, new XYZ(1, 0, 0), new XYZ(1, 1, 0), new XYZ(0, 1, 0) }, out int key);
-            SteelModelManager.Instance.UIProxy = new UserInterface();
-            SteelAttDocument att = SteelModelManager.Instance.GetAttachments(doc);
-
-            // The user's change of the plate: as its transaction ends, the change becomes a queued task.
-            Assert.True(_host.SetSteelParameter(plate, BuiltInParameter.STEEL_ELEM_PLATE_LENGTH, "2"));
-            Assert.Single(att.Tasks.Tasks);
-
-            Assert.True(_host.Undo());
-            Assert.Empty(att.Tasks.Tasks);
+            Assert.Equal(new[] { 2, 3 }.Select(id => SteelElementProperties.GetExternalId(doc, new ElementId(id))).OrderBy(u => u), JointInputs(doc, connection).OrderBy(u => u));
+            Assert.Empty(Assertions());
         }
     }
 }

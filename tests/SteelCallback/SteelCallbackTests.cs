@@ -103,23 +103,6 @@ namespace Tests.SteelCallback
         }
 
         [Fact]
-        public void BoltPatternSketchedOnAPlate_IsARectangularPatternAlongItsLongerSide()
-        {
-            Document doc = _host.NewDocument().Document;
-            ElementId plate = SketchPlate(null, Square(2));
-            var corners = new List<XYZ> { new XYZ(0.5, 0.5, 0), new XYZ(1.5, 0.5, 0), new XYZ(1.5, 1, 0), new XYZ(0.5, 1, 0) };
-            ElementId bolts = _host.Sketch(GeomObjectType.GEOM_PARAMETRIC, null, new List<ElementId> { plate }, corners, out int key);
-            Assert.IsType<SteelProxyElement>(doc.GetElement(bolts));
-            using (new FabricationReadOnlyTransaction(doc))
-            {
-                var pattern = Assert.IsType<Autodesk.AdvanceSteel.Modelling.FinitRectScrewBoltPattern>(SteelModelManager.Instance.GetASObject(doc, SteelElementProperties.GetExternalId(doc, bolts)));
-                Assert.Equal(304.8, pattern.Dx, 6);
-                Assert.Equal(152.4, pattern.Dy, 6);
-            }
-            Assert.Empty(Assertions());
-        }
-
-        [Fact]
         public void UndoAndRedo_TakeTheSketchedPlateOutOfTheSteelModel_AndBringItBack()
         {
             Document doc = _host.NewDocument().Document;

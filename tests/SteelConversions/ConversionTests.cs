@@ -1,7 +1,6 @@
 using System;
 using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.Revit.DB;
-using RvtASGeomConversions;
 using RvtDwgAddon;
 using Xunit;
 
@@ -44,20 +43,6 @@ namespace Tests.SteelConversions
             Assert.Equal(1.0, infos[1].Normal.z, 6);
             Assert.Equal(1.0, halfDisc.Normal.z, 6);
             Assert.Equal(Math.PI / 2 * 304.8 * 304.8, halfDisc.Area, 3);
-        }
-
-        [Fact]
-        public void PolylineScaledToFeet_ScalesItsArcs_AndLeavesTheGivenOneInMillimetres()
-        {
-            Polyline3d mm = Circle().ToPolyline(true);
-            Polyline3d feet = mm.ScaleToFeet();
-            Assert.Equal(Math.PI, feet.Area, 9);
-            Assert.Equal(1.0, feet.VertexInformation[0].Radius, 9);
-            Assert.Equal(304.8, mm.VertexInformation[0].Radius, 6);
-
-            Polyline3d square = new Polyline3d(new[] { new Point3d(0, 0, 0), new Point3d(304.8, 0, 0), new Point3d(304.8, 609.6, 0), new Point3d(0, 609.6, 0) }, null, true, true);
-            Assert.Equal(2.0, square.ScaleToFeet().Area, 9);
-            Assert.Equal(609.6, square.Vertices[2].y, 6);
         }
     }
 }

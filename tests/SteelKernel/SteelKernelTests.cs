@@ -89,7 +89,10 @@ namespace Tests.SteelKernel
                 var holes = Assert.IsAssignableFrom<ConnectionHoleFeature>(Autodesk.AdvanceSteel.CADAccess.DatabaseManager.Open(Assert.Single(beam.GetFeatures())));
                 Assert.Equal(190, holes.Depth);
             }
-            Assert.Equal(5383 * length / Math.Pow(MMPerFoot, 3), SteelParameter(column, BuiltInParameter.STEEL_ELEM_BEAM_VOLUME), 9);
+            double volume = SteelParameter(column, BuiltInParameter.STEEL_ELEM_BEAM_VOLUME);
+            Assert.Equal(5383 * length / Math.Pow(MMPerFoot, 3), volume, 9);
+            // A beam's default material is the structural beam's, the model's steel: it weighs as 7850 kg/m3 steel.
+            Assert.Equal(UnitUtils.ConvertToInternalUnits(7850, DisplayUnitType.DUT_KILOGRAMS_PER_CUBIC_METER) * volume, SteelParameter(column, BuiltInParameter.STEEL_ELEM_BEAM_WEIGHT), 6);
         }
 
         [Fact]
@@ -173,7 +176,7 @@ namespace Tests.SteelKernel
             using (new FabricationReadOnlyTransaction(doc))
             {
                 var centres = new Autodesk.AdvanceSteel.Geometry.Point3d[0];
-                Steel<ScrewBoltPattern>(doc, boltsId).GetMidpoints(ref centres);
+                Steel<FinitRectScrewBoltPattern>(doc, boltsId).GetMidpoints(ref centres);
                 Assert.Equal(new[] { 50.0, 50.0, 250.0, 250.0 }, centres.Select(c => Math.Round(c.x, 6)).OrderBy(x => x));
                 Assert.Equal(new[] { 50.0, 50.0, 150.0, 150.0 }, centres.Select(c => Math.Round(c.y, 6)).OrderBy(y => y));
                 CircleScrewBoltPattern circle = Steel<CircleScrewBoltPattern>(doc, circleId);

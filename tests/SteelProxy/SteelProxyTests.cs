@@ -102,7 +102,7 @@ namespace Tests.SteelProxy
         }
 
         [Fact]
-        public void ANewParameterValue_ReadsBackWhileItWaitsInTheTaskQueuedAsTheTransactionEnds()
+        public void ANewParameterValue_ReadsBackWhileItWaitsInTheTaskQueuedAsTheTransactionEnds_AndUndoDropsTheTask()
         {
             Element element = NewPlate();
             SteelModelManager.Instance.UIProxy = new Tests.SteelAddin.UserInterface();
@@ -114,6 +114,9 @@ namespace Tests.SteelProxy
             Assert.Single(att.Tasks.Tasks);
             using (new FabricationReadOnlyTransaction(_doc))
                 Assert.Equal(200, ((Plate)SteelModelManager.Instance.GetASObject(_doc, SteelElementProperties.GetExternalId(_doc, element.Id))).Length, 9);
+
+            Assert.True(_host.Undo());
+            Assert.Empty(att.Tasks.Tasks);
         }
 
         [Fact]

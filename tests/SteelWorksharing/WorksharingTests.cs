@@ -119,12 +119,6 @@ namespace Tests.SteelWorksharing
             Assert.NotNull(_host.Sketch(GeomObjectType.GEOM_PARAMETRIC, null, new List<ElementId> { plate },
                 new List<XYZ> { new XYZ(0.25, 0.25, 0), new XYZ(0.75, 0.25, 0), new XYZ(0.75, 0.75, 0), new XYZ(0.25, 0.75, 0) }, out int key));
             Assert.Empty(Assertions());
-
-            // A beam's default material is the structural beam's, the model's steel: it weighs as 7850 kg/m3 steel.
-            ElementId beam = Assert.Single(_host.Fabricate(new List<ElementId> { new ElementId(1) }));
-            IList<Parameter> parameters = _host.GetSteelParameters(beam);
-            double volume = parameters.Single(p => p.Definition.Name == nameof(BuiltInParameter.STEEL_ELEM_BEAM_VOLUME)).AsDouble();
-            Assert.Equal(UnitUtils.ConvertToInternalUnits(7850, DisplayUnitType.DUT_KILOGRAMS_PER_CUBIC_METER) * volume, parameters.Single(p => p.Definition.Name == nameof(BuiltInParameter.STEEL_ELEM_BEAM_WEIGHT)).AsDouble(), 6);
         }
     }
 }
