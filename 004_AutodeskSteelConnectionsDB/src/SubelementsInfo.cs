@@ -127,6 +127,7 @@ namespace Autodesk.SteelConnectionsDB
             /// There is the special case where the feat builds the plates (ex. hole plate), in that case the concon derives
             /// from feature - when part of the assembly, and the owner shall be asked.
             bool gotcontinue = true;
+            bool ownerAsked = false;
             // After walking up the driving chain, a connection object at the top means the object
             // is a feature. The walk is then restarted from the feature's owner.
             while (gotcontinue)
@@ -152,8 +153,12 @@ namespace Autodesk.SteelConnectionsDB
               {
                 if (filerObject is FeatureObject filerfeat)
                 {                
-                  driving = filerfeat.GetOwner() as ConstructionElement;
-                  gotcontinue = true;
+                  if (!ownerAsked)
+                  {
+                    driving = filerfeat.GetOwner() as ConstructionElement;
+                    gotcontinue = true;
+                    ownerAsked = true;
+                  }
                 }
                 else
                 {
