@@ -661,9 +661,9 @@ namespace Autodesk.SteelConnectionsDB.Worksharing
         }
 
         /// <summary>
-        /// Bolt patterns propagate differently from other objects: connected objects only get a
-        /// weak feature change, whatever the incoming strength, while bolt holes follow the
-        /// incoming strength.
+        /// Bolt patterns propagate differently from other objects: on erase or hard change,
+        /// connected objects only get a weak feature change, while bolt holes follow the incoming
+        /// strength. On notify they get support entries only.
         /// </summary>
         public override void visit_ScrewBoltPattern(ScrewBoltPattern obj)
         {
@@ -695,8 +695,8 @@ namespace Autodesk.SteelConnectionsDB.Worksharing
                 }
 
                 AddDriverJointAsErase(obj);
-                // kNotify is not set here. A notify-only incoming reason has no branch of its own
-                // and reaches the final assert.
+                // kNotify is not set here. A later notify-only incoming reason returns at the
+                // erased check above.
                 _regenInfo._reason |= (RegenInfo.eRegenReason.kHardChange | RegenInfo.eRegenReason.kErased | RegenInfo.eRegenReason.kSupport);
             }
             else if ((RegenInfo.eRegenReason.kHardChange & _regenInfo._reason) != 0)
@@ -721,6 +721,31 @@ namespace Autodesk.SteelConnectionsDB.Worksharing
 
                 AddDriverJointAsNotify(obj);
                 _regenInfo._reason |= (RegenInfo.eRegenReason.kHardChange | RegenInfo.eRegenReason.kSupport);
+            }
+            else if ((RegenInfo.eRegenReason.kNotify & _regenInfo._reason) != 0)
+            {
+                return;     // The children are already accounted for
+            }
+            else if ((RegenInfo.eRegenReason.kNotify & _regenReason) != 0)
+            {
+                AddDriverJointAsNotify(obj);
+
+                if (ShouldBuildSupport)
+                {
+                    var cons = HelperMethods.GetConnectedObjects(_att.RevitLink, obj);
+                    foreach (Guid uid in cons)
+                    {
+                        AddSupportItem(uid);
+                    }
+
+                    var bh = GetBoltHoles(obj);
+                    foreach (Guid uid in bh)
+                    {
+                        AddSupportItem(uid);
+                    }
+                }
+
+                _regenInfo._reason |= (RegenInfo.eRegenReason.kNotify | RegenInfo.eRegenReason.kSupport);
             }
             else if ((RegenInfo.eRegenReason.kSupport & _regenInfo._reason) != 0)
             {
