@@ -413,10 +413,10 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
         /// <returns></returns>
         public string CreateSearchParameters4DiameterParameters(double Diameter, double tolerance)
         {
-            // ToString() follows the current culture. A filter built for 0.5 can therefore read
-            // "0,5" under a comma-decimal culture. Keep the format in step with wherever this
+            // The numbers are formatted with the invariant culture, so a filter built for 0.5
+            // reads "0.5" under any culture. Keep the format in step with wherever this
             // expression is parsed.
-            return "Diameter = " + Diameter.ToString() + " AND HoleTolerance = " + tolerance.ToString();
+            return "Diameter = " + Diameter.ToString(CultureInfo.InvariantCulture) + " AND HoleTolerance = " + tolerance.ToString(CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -755,15 +755,15 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
         /// <returns></returns>
         public string GetSetNutsBoltsFilterCriteria(string standard, string material, double diameter)
         {
-            // Standard and Material are placed inside single quotes with no escaping. A value that
-            // contains an apostrophe ends the literal early.
-            string filterCriteria = "Standard = '" + standard + "'";
+            // Standard and Material are placed inside single quotes with any apostrophe doubled,
+            // so a value that contains one stays a single literal.
+            string filterCriteria = "Standard = '" + EscapeFilterValue(standard) + "'";
             // An empty material leaves out the Material condition, and a diameter of -1 leaves out
             // the Diameter condition. The sentinels are "" and -1 exactly.
             if (material != "")
-                filterCriteria += " AND Material = '" + material + "'";
+                filterCriteria += " AND Material = '" + EscapeFilterValue(material) + "'";
             if (diameter != -1)
-                filterCriteria += " AND Diameter = " + diameter.ToString();
+                filterCriteria += " AND Diameter = " + diameter.ToString(CultureInfo.InvariantCulture);
             return filterCriteria;
         }
 
@@ -871,7 +871,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
         {
             // All three conditions are always included here, unlike GetSetNutsBoltsFilterCriteria.
             // Empty or -1 values are matched literally.
-            return "Standard = '" + Standard + "' AND Material = '" + Material + "' AND Diameter = " + Diameter.ToString();
+            return "Standard = '" + EscapeFilterValue(Standard) + "' AND Material = '" + EscapeFilterValue(Material) + "' AND Diameter = " + Diameter.ToString(CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -1104,9 +1104,9 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
         /// <returns></returns>
         public string CreateSearchParameters4Diameters(double Diameter)
         {
-            // The value is formatted with the current culture, unlike the invariant format in
+            // The value is formatted with the invariant culture, the same as in
             // GetFilteredDiameters.
-            return "Key = " + Diameter.ToString();
+            return "Key = " + Diameter.ToString(CultureInfo.InvariantCulture);
         }
 
         /// <summary>
