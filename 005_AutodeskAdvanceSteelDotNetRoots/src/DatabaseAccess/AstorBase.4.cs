@@ -240,17 +240,17 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 		/// <summary>
 		/// Diameter is left out of the filter only when it is exactly -1, unlike
 		/// GetAnchorsNameRows, which leaves it out for any value of 0 or less. Values are placed
-		/// inside quotes unescaped.
+		/// inside quotes with any apostrophe doubled.
 		/// </summary>
 		public string GetAnchorsNameFilterCriteria(string standard, string material, double diameter, string setName)
 		{
-			string sFilter = $"Standard = '{standard}'";
+			string sFilter = $"Standard = '{EscapeFilterValue(standard)}'";
 			if (material != "")
-				sFilter += $" AND MaterialKey = '{material}'";
+				sFilter += $" AND MaterialKey = '{EscapeFilterValue(material)}'";
 			if (diameter != -1)
-				sFilter += $" AND Diameter = {diameter}";
+				sFilter += $" AND Diameter = {diameter.ToString(System.Globalization.CultureInfo.InvariantCulture)}";
 			if (setName != "")
-				sFilter += $" AND SetName = '{setName}'";
+				sFilter += $" AND SetName = '{EscapeFilterValue(setName)}'";
 			return sFilter;
 		}
 
@@ -344,7 +344,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 
 		public string CreateSearchParameters4AnchorsName(string Standard, string Material, double Diameter)
 		{
-			string selectsql = $"Standard = '{Standard}' AND Material = '{Material}' AND Diameter = {Diameter}";
+			string selectsql = $"Standard = '{EscapeFilterValue(Standard)}' AND Material = '{EscapeFilterValue(Material)}' AND Diameter = {Diameter.ToString(System.Globalization.CultureInfo.InvariantCulture)}";
 			return selectsql;
 		}
 
@@ -359,8 +359,8 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 			var db = ASRepository.DatabaseFactory.CreateDatabase();
 			using (var connection = db.CreateConnection(GetDatabase()))
 			{
-				// Any failure during the update is swallowed, and the caller gets no signal that
-				// the save failed or was only partly applied.
+				// Any failure during the update is passed on to the caller, so a failed or partly
+				// applied save is reported.
 				try
 				{
 					string sql = "SELECT * FROM AnchorsName";
@@ -381,6 +381,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 				}
 				catch (System.Exception)
 				{
+					throw;
 				}
 			}
 
