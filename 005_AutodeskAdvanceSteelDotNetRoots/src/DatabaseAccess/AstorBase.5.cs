@@ -223,6 +223,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
             }
         }
@@ -961,6 +962,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
             }
         }
