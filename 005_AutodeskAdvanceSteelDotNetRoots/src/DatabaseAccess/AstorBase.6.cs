@@ -184,6 +184,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
         }
         catch (Exception ex)
         {
+          throw;
         }
       }
     }
@@ -277,12 +278,16 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 
 		private void SaveTable(ASRepository.eDatabase eDb, DataTable dt)
 		{
+			if (dt == null)
+				return;
 			ASRepository.IDatabase database = ASRepository.DatabaseFactory.CreateDatabase();
 			this.SaveTable(database.CreateConnection(eDb), dt);
 		}
 
 		private void SaveTable(ASRepository.DbFile dbfile, DataTable dt)
 		{
+			if (dt == null)
+				return;
 			ASRepository.IDatabase database = ASRepository.DatabaseFactory.CreateDatabase();
 			this.SaveTable(database.CreateConnection(dbfile), dt);
 		}
@@ -454,14 +459,14 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
             foreach (DataRow row4 in tbAncDef.Select(anchorsDefinitionFilterCriteria1))
             {
               double num4 = Convert.ToDouble(row4["Length"]);
-              string filterExpression = "AnchorID = " + num3.ToString() + " AND Length = " + num4.ToString();
+              string filterExpression = "AnchorID = " + num3.ToString() + " AND Length = " + num4.ToString(System.Globalization.CultureInfo.InvariantCulture);
               if (anchorsDefinitionTable.Select(filterExpression).Length == 0)
               {
                 int definitionNextId = this.GetAnchorsDefinitionNextID(anchorsDefinitionTable);
-                row4["ID"] = (object) definitionNextId;
-                row4["AnchorID"] = (object) num3;
                 DataRow row5 = anchorsDefinitionTable.NewRow();
                 row5.ItemArray = row4.ItemArray;
+                row5["ID"] = (object) definitionNextId;
+                row5["AnchorID"] = (object) num3;
                 anchorsDefinitionTable.Rows.Add(row5);
               }
             }
@@ -469,17 +474,18 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
             {
               string str4 = "AnchorNameID = " + num2.ToString();
               DataRow[] dataRowArray = tbAncHoles.Select(str4);
+              bool flag = holeDefinitionTable.Select("AnchorNameID = " + num3.ToString()).Length == 0;
               if (dataRowArray.Length != 0)
               {
                 foreach (DataRow row4 in dataRowArray)
                 {
-                  if (holeDefinitionTable.Select(str4).Length == 0)
+                  if (flag)
                   {
                     DataRow row5 = holeDefinitionTable.NewRow();
                     int anchorHoleNextId = this.GetAnchorHoleNextID(holeDefinitionTable);
-                    row4["ID"] = (object) anchorHoleNextId;
-                    row4["AnchorNameID"] = (object) num3;
                     row5.ItemArray = row4.ItemArray;
+                    row5["ID"] = (object) anchorHoleNextId;
+                    row5["AnchorNameID"] = (object) num3;
                     holeDefinitionTable.Rows.Add(row5);
                   }
                 }
@@ -992,7 +998,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
     /// <summary>
     /// A diam of -1 means no diameter filter. Otherwise the match is the open range diam ± _eps, so
     /// doubles that differ slightly in storage still match. An empty material or setName leaves
-    /// that filter out. The strings are placed inside single quotes as they are.
+    /// that filter out. The strings are placed inside single quotes with any apostrophe doubled.
     /// </summary>
     public string GetSetOfBoltsFilterCriteria(
       string standard,
@@ -1000,13 +1006,13 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
       double diam,
       string setName)
     {
-      string str = "Standard = '" + standard + "'";
+      string str = "Standard = '" + AstorBase.EscapeFilterValue(standard) + "'";
       if (material != "")
-        str = str + " AND Material = '" + material + "'";
+        str = str + " AND Material = '" + AstorBase.EscapeFilterValue(material) + "'";
       if (diam != -1.0)
-        str = str + " AND Diameter < " + (diam + AstorBase._eps).ToString() + " AND Diameter > " + (diam - AstorBase._eps).ToString();
+        str = str + " AND Diameter < " + (diam + AstorBase._eps).ToString(System.Globalization.CultureInfo.InvariantCulture) + " AND Diameter > " + (diam - AstorBase._eps).ToString(System.Globalization.CultureInfo.InvariantCulture);
       if (setName != "")
-        str = str + " AND Set = '" + setName + "'";
+        str = str + " AND Set = '" + AstorBase.EscapeFilterValue(setName) + "'";
       return str;
     }
   }
