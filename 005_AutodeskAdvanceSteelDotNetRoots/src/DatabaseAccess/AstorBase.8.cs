@@ -101,6 +101,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 			}
 			catch (Exception)
 			{
+				throw;
 			}
 			finally
 			{
@@ -204,9 +205,8 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 					da.Fill(dtA);
 
 					// The stud name is put into a DataTable filter expression between single
-					// quotes; a name that itself contains a quote changes the expression and makes
-					// Select throw.
-					string sFilter = @"Key = '" + name + "'";
+					// quotes, with any quote in the name doubled so it stays one literal.
+					string sFilter = @"Key = '" + EscapeFilterValue(name) + "'";
 					DataRow[] dra = dtA.Select(sFilter);
 					// Every row whose Key matches is deleted, so duplicate keys are all removed in
 					// one call.
@@ -264,7 +264,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 
 					// Only RunName changes; the Key stays the same, so relations that point at
 					// this key keep pointing at it.
-					string sFilter = @"Key = '" + key + "'";
+					string sFilter = @"Key = '" + EscapeFilterValue(key) + "'";
 					DataRow[] dra = dtA.Select(sFilter);
 					foreach (DataRow DR in dra)
 					{
@@ -781,9 +781,9 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 		/// <returns>row search criteria</returns>
 		public string CreateSearchParameters4StudGrade(String key)
 		{
-			// The key is wrapped in single quotes in the filter expression; a key that contains a
-			// quote breaks it.
-			return "Key = '" + key + "'";
+			// The key is wrapped in single quotes in the filter expression, with any quote in it
+			// doubled.
+			return "Key = '" + EscapeFilterValue(key) + "'";
 		}
 
 		/// <summary>
@@ -823,7 +823,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 						{
 							// The material is quoted in the filter, and each material is listed
 							// once.
-							string sFilter = "Key = '" + material + "'";
+							string sFilter = "Key = '" + EscapeFilterValue(material) + "'";
 							if (tbResult.Select(sFilter).Length == 0)
 							{
 								tbResult.Rows.Add(tbRes.Rows[0].ItemArray);
@@ -1018,7 +1018,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 
 					// Every relation row of this standard is removed, whatever its material or
 					// diameter.
-					string sFilter = @"ConnectorStandard = '" + name + "'";
+					string sFilter = @"ConnectorStandard = '" + EscapeFilterValue(name) + "'";
 					DataRow[] dra = dtA.Select(sFilter);
 					foreach (DataRow DR in dra)
 					{
