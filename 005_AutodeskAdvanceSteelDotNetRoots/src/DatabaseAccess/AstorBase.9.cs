@@ -42,9 +42,8 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                 //we need to keep the same order otherwise saveable table will throw  a foreign constraint error
                 SaveTable(this.GetDatabase(), ConnectorStandard);
                 // The save order runs parent tables before the tables that refer to them.
-                // Reordering these calls makes a save fail on a foreign-key constraint; the
-                // exception is then swallowed and the import stops part-way with no signal to the
-                // caller.
+                // Reordering these calls makes a save fail on a foreign-key constraint, which
+                // SaveTable swallows, leaving the table unwritten without any signal.
                 SaveTable(this.GetDatabase(), SetBolts);
                 SaveTable(this.GetDatabase(), ConnectorDiameters);
                 SaveTable(this.GetDatabase(), ConnectorDistances);
@@ -57,6 +56,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
             }
             catch (Exception)
             {
+                throw;
             }
             finally
             {
