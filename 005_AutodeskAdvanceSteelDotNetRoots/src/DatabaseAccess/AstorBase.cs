@@ -257,12 +257,12 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
       {
          bFoundNewDiameter = false;
          double retVal = dDiameter;
-         // There is no ORDER BY, so the value returned is whichever qualifying row the database
-         // yields first.
+         // Ordered by diameter, so the value returned is the smallest qualifying diameter.
          string query = @"SELECT [Diameter] FROM [SetOfBolts] WHERE [Standard] = @sStandard
                                                                    AND [Set] = @sSet
                                                                    AND [Material] = @sMaterial 
-                                                                   AND [Diameter] > @dDiameter;";
+                                                                   AND [Diameter] > @dDiameter
+                                                                   ORDER BY [Diameter] ASC;";
 
          var databaseConnector = ASRepository.DatabaseFactory.CreateDatabase();
 
@@ -650,8 +650,8 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 
       /// <summary>
       /// Returns the summed washer and nut heights and the bolt head height, cached per standard,
-      /// material and diameter. sAssembly is only used for anchors and is not part of the cache
-      /// key, so two assemblies with the same other inputs share one cached result.
+      /// material, set name and diameter. sAssembly is only used for anchors but is part of the cache
+      /// key, so two assemblies with the same other inputs are cached separately.
       /// </summary>
       public void getBoltThicknesses(string sStandard, string sMaterial, string sAssembly, double dDiameter,
           out double dWaserThicknes, out double dNutThickness, out double dBoltHeadThickness)
@@ -660,9 +660,9 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
          dWaserThicknes = 0;
          dNutThickness = 0;
          dBoltHeadThickness = 0;
-         // The diameter is formatted with the current culture. Example: "S", "M" and 16 give
-         // "S###M###16".
-         string cacheKey = sStandard + "###" + sMaterial + "###" + dDiameter.ToString();
+         // The diameter is formatted with the current culture. Example: "S", "M", "A" and 16 give
+         // "S###M###A###16".
+         string cacheKey = sStandard + "###" + sMaterial + "###" + sAssembly + "###" + dDiameter.ToString();
          string foundData;
 
          if (!BoltThicknesses.TryGetValue(cacheKey, out foundData))
