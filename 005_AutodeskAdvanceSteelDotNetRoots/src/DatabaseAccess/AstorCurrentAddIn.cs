@@ -138,7 +138,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
             if (masterKey != "" && masterKey != "-")
             {
                 sSearchCriteria += " AND MasterTableID = " + masterTableID.ToString();
-                sSearchCriteria += " AND MasterKeyValue = '" + masterKey + "'";
+                sSearchCriteria += " AND MasterKeyValue = '" + masterKey.Replace("'", "''") + "'";
             }
             return sSearchCriteria;
         }
@@ -180,7 +180,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
             else
                 sFormat += " AND (TableID = " + tableID.ToString() + " OR TableID = " + tableID2.ToString() + ")";
             if (masterKey != "" && masterKey != "-")
-                sFormat += " AND MasterTableID = " + masterTableID.ToString() + " AND MasterKeyValue = '" + masterKey + "'";
+                sFormat += " AND MasterTableID = " + masterTableID.ToString() + " AND MasterKeyValue = '" + masterKey.Replace("'", "''") + "'";
             return sFormat;
         }
 
@@ -777,7 +777,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                         cb.QuoteSuffix = "]";
                         da.FillSchema(dt, SchemaType.Source);
                         da.Fill(dt);
-                        string filter = "Key = '" + key + "'";
+                        string filter = "Key = '" + key.Replace("'", "''") + "'";
                         DataRow[] foundRows = dt.Select(filter);
                         if (foundRows.Length > 0)
                         {
@@ -850,7 +850,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                         cb.QuoteSuffix = "]";
                         da.FillSchema(dt, SchemaType.Source);
                         da.Fill(dt);
-                        string filter = "Key = '" + key + "'";
+                        string filter = "Key = '" + key.Replace("'", "''") + "'";
                         DataRow[] foundRows = dt.Select(filter);
                         if (foundRows.Length > 0)
                         {
@@ -900,7 +900,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                         cb.QuoteSuffix = "]";
                         da.FillSchema(dt, SchemaType.Source);
                         da.Fill(dt);
-                        string filter = "Key = '" + key + "'";
+                        string filter = "Key = '" + key.Replace("'", "''") + "'";
                         DataRow[] foundRows = dt.Select(filter);
                         if (foundRows.Length > 0)
                         {
@@ -947,7 +947,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                         cb.QuoteSuffix = "]";
                         da.FillSchema(dt, SchemaType.Source);
                         da.Fill(dt);
-                        string filter = "Key = '" + key + "'";
+                        string filter = "Key = '" + key.Replace("'", "''") + "'";
                         DataRow[] foundRows = dt.Select(filter);
                         if (foundRows.Length > 0)
                         {
@@ -995,7 +995,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                         cb.QuoteSuffix = "]";
                         da.FillSchema(dt, SchemaType.Source);
                         da.Fill(dt);
-                        string filter = "Key = '" + key + "'";
+                        string filter = "Key = '" + key.Replace("'", "''") + "'";
                         DataRow[] foundRows = dt.Select(filter);
                         if (foundRows.Length > 0)
                         {
@@ -1038,7 +1038,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                         cb.QuoteSuffix = "]";
                         da.FillSchema(dt, SchemaType.Source);
                         da.Fill(dt);
-                        string filter = "Key = '" + key + "'";
+                        string filter = "Key = '" + key.Replace("'", "''") + "'";
                         DataRow[] foundRows = dt.Select(filter);
                         if (foundRows.Length > 0)
                         {
@@ -1084,7 +1084,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                         cb.QuoteSuffix = "]";
                         da.FillSchema(dt, SchemaType.Source);
                         da.Fill(dt);
-                        string filter = "Short = '" + sShort + "'";
+                        string filter = "Short = '" + sShort.Replace("'", "''") + "'";
                         DataRow[] foundRows = dt.Select(filter);
                         if (foundRows.Length > 0)
                         {
@@ -1132,7 +1132,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                         cb.QuoteSuffix = "]";
                         da.FillSchema(dt, SchemaType.Source);
                         da.Fill(dt);
-                        string filter = "RunName = '" + name + "'";
+                        string filter = "RunName = '" + name.Replace("'", "''") + "'";
                         DataRow[] foundRows = dt.Select(filter);
                         if (foundRows.Length > 0)
                         {
