@@ -884,10 +884,9 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
         public double getBoltTensileStressArea(string sBoltType, double dBoltDiameter, bool ignoreBoltType)
         {
             double dBoltTensileStressArea = 0.0;
-            // The diameter is formatted with the current culture and without the comma-to-point
-            // replacement used elsewhere, so a fractional diameter under a comma culture produces
-            // an invalid literal and the method returns 0.
-            string sql = "SELECT [BoltTensileStressArea] FROM [EC3_BoltsTensileStressArea]" + " WHERE [BoltDiameter] = " + dBoltDiameter.ToString();
+            // The diameter is formatted with the current culture and any decimal comma is swapped
+            // for a point, as elsewhere, so the SQL literal parses under comma cultures.
+            string sql = "SELECT [BoltTensileStressArea] FROM [EC3_BoltsTensileStressArea]" + " WHERE [BoltDiameter] = " + dBoltDiameter.ToString().Replace(",", ".");
 
             if (!ignoreBoltType)
             {
@@ -1073,9 +1072,10 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
         public double getOversizedHoleDiameter(double dBoltDiameter)
         {
             double dHoleDiameter = 12.0;
-            // The diameter is formatted the same culture-dependent way as in
-            // getBoltTensileStressArea. Falls back to 12.0 when no row matches.
-            string sql = "SELECT [OversizedHoleDiameter] FROM [EC3_OversizedHoles]" + " WHERE [BoltDiameter] = " + dBoltDiameter.ToString();
+            // The diameter is formatted with the current culture and any decimal comma is swapped
+            // for a point, as elsewhere, so the SQL literal parses under comma cultures. Falls
+            // back to 12.0 when no row matches.
+            string sql = "SELECT [OversizedHoleDiameter] FROM [EC3_OversizedHoles]" + " WHERE [BoltDiameter] = " + dBoltDiameter.ToString().Replace(",", ".");
 
             IDatabase database = DatabaseFactory.CreateDatabase();
 
@@ -1256,11 +1256,11 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
         {
             base.ResetCache();
 
-            this.resources?.Clear();
-            this.resourcesEC3?.Clear();
-            // Clear rather than null: the lazy loaders test for null, so after a reset the
-            // resource dictionaries and factor cache are not reloaded and stay empty.
-            this.partialSafetyFactors?.Clear();
+            this.resources = null;
+            this.resourcesEC3 = null;
+            // Set to null: the lazy loaders test for null, so after a reset the resource
+            // dictionaries and factor cache are reloaded on next access.
+            this.partialSafetyFactors = null;
         }
 
         //===============================
