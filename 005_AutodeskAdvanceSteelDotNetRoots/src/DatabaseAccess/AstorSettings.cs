@@ -518,12 +518,13 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
         }
 
         /// <summary>
-        /// CopyTable swallows its own errors, so if the copy fails the original table is still
-        /// dropped.
+        /// The copy is made directly so its errors reach the caller, and the original table is
+        /// dropped only after the copy succeeds.
         /// </summary>
         public void RenameTable(string originalTable, string targetTable)
         {
-            CopyTable(originalTable, targetTable, false);
+            IDatabase database = DatabaseFactory.CreateDatabase();
+            database.CopyTable(GetDatabase(), originalTable, targetTable, false);
             DropTable(originalTable);
         }
 
