@@ -36,7 +36,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 			/// <summary>Unit basis is kilo newton</summary>
 			kKiloNewton         = 3101,
 			/// <summary>Unit basis is kip</summary>
-			kKip                = 3202,
+			kKip                = 3102,
 			/// <summary>Unit basis is kilo newton meter</summary>
 			kKiloNewtonMeter    = 3201,
 			/// <summary>Unit basis is kip foot</summary>
