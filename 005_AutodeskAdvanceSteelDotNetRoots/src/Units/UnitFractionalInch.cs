@@ -91,9 +91,9 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 					lDenominator = 0;
 					lNumerator = 0;
 					lInteger += lInteger >= 0 ? 1 : -1;
-					// A carry up to 12 inches turns into one more foot, so 11 15/16" rounded up
-					// shows as 1'-0" and not 12".
-					if (lInteger == 12)
+					// A carry up to one foot (12^Power inch units) turns into one more foot, so
+					// 11 15/16" rounded up shows as 1'-0" and not 12".
+					if (lInteger == (long)Math.Pow(12, Power))
 					{
 						feet++;
 						lInteger = 0;
@@ -239,7 +239,9 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 
 			int len = strVal.Length;
 			// Input with no closing mark is treated as inches by adding a trailing inch mark. An
-			// empty string throws here.
+			// empty string is rejected here.
+			if (len == 0)
+				return false;
 			if ('\"' != strVal[len - 1] && '\'' != strVal[len - 1])
 				strVal += "\"";
 
