@@ -69,7 +69,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 				try
 				{
 					if (double.Parse(str) == 0)
-						str = str.TrimStart('-');
+						str = (bNegatice && dblFraction != 0) ? "-0" : str.TrimStart('-');
 				}
 				catch (Exception)
 				{
@@ -92,7 +92,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 				try
 				{
 					if (double.Parse(str) == 0)
-						str = str.TrimStart('-');
+						str = (bNegatice && (dblFraction != 0 || dblSec >= 0.5)) ? "-0" : str.TrimStart('-');
 				}
 				catch (Exception)
 				{
@@ -136,7 +136,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 				try
 				{
 					if (double.Parse(str) == 0)
-						str = str.TrimStart('-');
+						str = (bNegatice && (dblFraction != 0 || dblSec >= 0.5 / Math.Pow(10, nPow60))) ? "-0" : str.TrimStart('-');
 				}
 				catch (Exception)
 				{
@@ -178,8 +178,9 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 			str = str.TrimEnd();
 			int nDeg = 0, nMin = 0, nSec = 0;
 			GetDegMinSec(str, out nDeg, out nMin, out nSec);
-			// Only the degree part carries the sign, so -1°30' adds up to -0.5 and not -1.5.
-			return (double)nDeg + (double)nMin / 60.0 + (double)nSec / 3600.0;
+			// The sign applies to the whole angle, so -1°30' adds up to -1.5.
+			double dAbs = (double)Math.Abs(nDeg) + (double)nMin / 60.0 + (double)nSec / 3600.0;
+			return str.StartsWith("-") ? -dAbs : dAbs;
 		}
 
 		public override bool IsValid(string strVal)
@@ -197,12 +198,11 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 			if (indexDeg > -1)
 			{
 				// The degree mark must come before the minute and second marks. When either mark
-				// is absent its index is -1, and the check rejects any text that contains a degree
-				// mark.
-				if (indexDeg > indexFeet || indexDeg > indexInch)
+				// is absent its index is -1, and that mark is not compared.
+				if ((indexFeet > -1 && indexDeg > indexFeet) || (indexInch > -1 && indexDeg > indexInch))
 					return false;
 			}                   
-			if (indexFeet > -1 && indexFeet > indexInch)
+			if (indexFeet > -1 && indexInch > -1 && indexFeet > indexInch)
 				return false;
 
 			if (indexDeg > -1)
@@ -214,10 +214,8 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 
 				try
 				{
-					// A part that parses to zero is rejected, in the same way as a part that does
-					// not parse.
-					if (int.Parse(Deg) == 0)
-						return false;
+					// A part that does not parse is rejected.
+					int.Parse(Deg);
 				}
 				catch (Exception)
 				{
@@ -231,8 +229,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 
 					try
 					{
-						if (int.Parse(min) == 0)
-							return false;
+						int.Parse(min);
 					}
 					catch (Exception)
 					{
@@ -245,8 +242,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 
 						try
 						{
-							if (double.Parse(min) == 0)
-								return false;
+							double.Parse(min);
 						}
 						catch (Exception)
 						{
@@ -262,8 +258,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 
 					try
 					{
-						if (double.Parse(min) == 0)
-							return false;
+						double.Parse(min);
 					}
 					catch (Exception)
 					{
@@ -277,8 +272,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 
 				try
 				{
-					if (int.Parse(Deg) == 0)
-						return false;
+					int.Parse(Deg);
 				}
 				catch (Exception)
 				{
@@ -291,8 +285,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 
 					try
 					{
-						if (double.Parse(min) == 0)
-							return false;
+						double.Parse(min);
 					}
 					catch (Exception)
 					{
@@ -306,8 +299,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 
 				try
 				{
-					if (double.Parse(Deg) == 0)
-						return false;
+					double.Parse(Deg);
 				}
 				catch (Exception)
 				{
@@ -387,10 +379,9 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 					{
 					}
 
-					// Without an inch mark, the seconds run to the last character, and that
-					// character is excluded.
+					// Without an inch mark, the seconds run to the end of the text.
 					if (indexInch < 0)
-						indexInch = str.Length - 1;
+						indexInch = str.Length;
 
 					if (indexInch > indexFeet)
 					{
@@ -455,7 +446,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 					}
 
 					if (indexInch < 0)
-						indexInch = str.Length - 1;
+						indexInch = str.Length;
 
 					if (indexFeet > indexDeg)
 					{
