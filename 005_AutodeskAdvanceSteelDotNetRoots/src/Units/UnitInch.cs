@@ -53,13 +53,13 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 			{
 				double factor = (PrecisionDivisor != 0) ? PrecisionDivisor : 1.0;
 				double delta = 1.0 / factor;
-				// When the leftover inches are within one precision step of 0 or of 12, feet only
-				// are shown. The 12 case rounds up to the next foot.
+				// When the leftover inches are within one precision step of 0 or of one foot
+				// (12^Power), feet only are shown. The one foot case rounds up to the next foot.
 				if (Math.Abs(remainder) < delta)
 				{
 					str = feet + "'";
 				}
-				else if (Math.Abs(12.0 - remainder) < delta)
+				else if (Math.Abs(Math.Pow(12.0, Power) - remainder) < delta)
 				{
 					str = (feet + 1) + "'";
 				}
@@ -179,16 +179,15 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 					return false;
 
 				string inch;
-				// Reads the character after the foot mark, so text ending in a foot mark throws
-				// IndexOutOfRangeException.
-				if (strVal[feetIndex + 1] == ' ')
+				// Reads the character after the foot mark, when there is one.
+				if (feetIndex + 1 < strVal.Length && strVal[feetIndex + 1] == ' ')
 					inch = strVal.Substring(feetIndex + 1, strVal.Length - feetIndex - 1);
 				else
-					inch = strVal.Substring(feetIndex, strVal.Length - feetIndex);
-				if (inch[inch.Length - 1] == '\"')
+					inch = strVal.Substring(feetIndex + 1, strVal.Length - feetIndex - 1);
+				if (inch != "" && inch[inch.Length - 1] == '\"')
 					inch = inch.Substring(0, inch.Length - 1);
 
-				if (!double.TryParse(inch, out tmp))
+				if (inch != "" && !double.TryParse(inch, out tmp))
 					return false;
 			}
 			else
@@ -196,7 +195,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 				string inch = "";
 				// Text with no feet must end in an inch mark. Otherwise the empty string fails to
 				// parse.
-				if (strVal[strVal.Length - 1] == '\"')
+				if (strVal.Length > 0 && strVal[strVal.Length - 1] == '\"')
 					inch = strVal.Substring(0, strVal.Length - 1);
 
 				double tmp = 0.0;
