@@ -43,7 +43,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
         strPrecValue = " " + strPrecValue;
         Normalize(ref Lbs, ref Ounces);
 
-        long nPrecDivisor = PrecisionDivisor;
+        long nPrecDivisor = PrecisionDivisor == 0 ? 1 : PrecisionDivisor;
         // A half-step and a full step of precision are the tolerances for deciding that the ounces
         // round to 0 or to a whole pound.
         double dPrecFactor = 1.0 / (2 * nPrecDivisor);
@@ -149,7 +149,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
         {
           // The extra character taken out of the length skips the single character just before
           // "oz" (for example the space in "2 lb 3 oz").
-          string str2 = strVal.Substring(nPosLbs + 2, nPosOunces - nPosLbs - 3);
+          string str2 = strVal.Substring(nPosLbs + 2, Math.Max(0, nPosOunces - nPosLbs - 3));
           try
           {
             if (0 == double.Parse(str2))
@@ -187,6 +187,22 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
     }
     public override double GetDoubleValue(string str)
     {
+      if (Factor > 90000)
+      {
+        // Tons input is converted back to grams with the unit factor.
+        string strTons = str.Trim();
+        if (strTons.EndsWith("tons"))
+          strTons = strTons.Remove(strTons.Length - 4).TrimEnd();
+        try
+        {
+          return double.Parse(strTons) * Factor;
+        }
+        catch (Exception)
+        {
+          return 0.0;
+        }
+      }
+
       double Lbs = 0.0;
       double pOunces = 0.0;
 
