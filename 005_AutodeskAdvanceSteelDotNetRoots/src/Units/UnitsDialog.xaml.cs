@@ -156,9 +156,9 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
         m_units.UnitOfDistance = m_currentUnitDistanceModel;
 
         if (AlternateUnits.IsChecked == true)
-          m_units.UnitOfDistance = m_currentUnitDistanceGUI;
+          m_units.UnitOfDistanceGUI = m_currentUnitDistanceGUI;
         else
-          m_units.UnitOfDistance = m_currentUnitDistanceModel;
+          m_units.UnitOfDistanceGUI = m_currentUnitDistanceModel;
 
         m_units.UnitOfAngle = m_currentUnitAngle;
         m_units.UnitOfArea = m_currentUnitOfArea;
@@ -519,7 +519,10 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 
     private void ComboBoxUnits_SelectionChanged(object sender, SelectionChangedEventArgs e)
     {
-      UnitSelectionChanged(ComboDistanceUnits, ref m_UnitsOfDistRows, ref m_currentUnitDistanceGUI, ref m_UnitOfDistFormatRows, ref m_unitOfDistPrecisionRows, ref ComboDistanceUnitsType, ref ComboDistancePrecision);
+      if (AlternateUnits.IsChecked == true)
+        UnitSelectionChanged(ComboDistanceUnits, ref m_UnitsOfDistRows, ref m_currentUnitDistanceModel, ref m_UnitOfDistFormatRows, ref m_unitOfDistPrecisionRows, ref ComboDistanceUnitsType, ref ComboDistancePrecision);
+      else
+        UnitSelectionChanged(ComboDistanceUnits, ref m_UnitsOfDistRows, ref m_currentUnitDistanceGUI, ref m_UnitOfDistFormatRows, ref m_unitOfDistPrecisionRows, ref ComboDistanceUnitsType, ref ComboDistancePrecision);
     }
 
     private void ComboAngle_SelectionChanged(object sender, SelectionChangedEventArgs e)
