@@ -1007,9 +1007,9 @@ namespace RvtDwgAddon
                                 {
                                     ConnectionHoleFeature feature = filer as ConnectionHoleFeature;
                                     ExtendedHole eh = feature.Hole as ExtendedHole;
-                                    // This assigns the angle through the millimetre scaling,
-                                    // unlike the plain angle case above.
-                                    eh.Alpha_e = GeometryConversion.ScaleToMM((value as DoubleParameterValue).Value);
+                                    // This converts the angle to degrees, like the plain angle
+                                    // case above.
+                                    eh.Alpha_e = GeometryConversion.ToDegrees((value as DoubleParameterValue).Value);
                                 }
                                 break;
 
