@@ -70,8 +70,10 @@ namespace RvtDwgAddon
       {
          PaletteItem concreteCon = null;
          // The key is lowercased, but the dictionary holds Command as read, with the default
-         // case-sensitive comparer. Only items whose Command is all lowercase can be found here.
-         _paletteItems.TryGetValue(connectionRunName.ToLower(), out concreteCon);
+         // case-sensitive comparer. When no all-lowercase Command matches, the keys are compared
+         // ignoring case.
+         if (!_paletteItems.TryGetValue(connectionRunName.ToLower(), out concreteCon))
+            concreteCon = _paletteItems.FirstOrDefault(x => string.Equals(x.Key, connectionRunName, StringComparison.OrdinalIgnoreCase)).Value;
 
          return concreteCon;
       }
