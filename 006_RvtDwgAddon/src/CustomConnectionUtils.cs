@@ -311,6 +311,15 @@ namespace RvtDwgAddon
                 {
                     string msg = string.Format("Cannot create template: {0}", ex.Message);
                     SCAssert.Assert(false, msg);
+                    if (retDb != null)
+                    {
+                        retDb.CADDatabase.CloseInput(true);
+
+                        // Need to destroy the database to stop tracking it by our library
+                        DocumentManager.DestroyDatabase(retDb.CADDatabase);
+                        retDb.CADDatabase.ReleaseDatabase();
+                        retDb = null;
+                    }
                 }
                 finally
                 {
