@@ -55,8 +55,8 @@ namespace RvtDwgAddon
         static IList<ElementId> CreateASObjectsImpl(Document doc, IList<Element> rvtElements, out List<Tuple<ElementId, ElementId>> elemsConnCope, bool bCheckExtensibleStorage = false, bool bCreateASConcreteExternal = false)
         {
             List<ElementId> elementsWithError = new List<ElementId>();
-            // res accumulates across the loop: after the first failure every later concrete part
-            // or beam is also reported as an error.
+            // res holds the result for the current concrete part or beam; only failed ones are
+            // reported as errors.
             bool res = rvtElements != null && rvtElements.Any();
 
             elemsConnCope = new List<Tuple<ElementId, ElementId>>();
@@ -69,7 +69,7 @@ namespace RvtDwgAddon
             {
                 if (ElementSelection.IsConcreteObject(rvtElem))
                 {
-                    res = CreateASConcreteExternalElementFromRvtElement(doc, rvtElem, bCreateASConcreteExternal) && res;
+                    res = CreateASConcreteExternalElementFromRvtElement(doc, rvtElem, bCreateASConcreteExternal);
                     if (!res)
                         elementsWithError.Add(rvtElem.Id);
                     continue;
@@ -84,7 +84,7 @@ namespace RvtDwgAddon
                 var rvtBeam = rvtElem as FamilyInstance;
                 if (null != rvtBeam)
                 {
-                    res = CreateASBeamFromRvtBeam(doc, rvtBeam, ref elemsConnCope) && res;
+                    res = CreateASBeamFromRvtBeam(doc, rvtBeam, ref elemsConnCope);
                     if (!res)
                         elementsWithError.Add(rvtElem.Id);
                     continue;
