@@ -317,7 +317,7 @@ namespace RvtDwgAddon.FamilyProfile
             }
 
             // Location is read again after the level offsets have been written.
-            LocationCurve locCurve = (LocationCurve)element.Location;
+            LocationCurve locCurve = element.Location as LocationCurve;
 
             // The curve is replaced only when the instance is curve-located, so point-located
             // instances keep their position.
