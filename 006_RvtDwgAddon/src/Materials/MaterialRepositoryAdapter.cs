@@ -224,10 +224,13 @@ namespace RvtDwgAddon.Materials
                 Material revMaterial = GetASMaterial(attachedInstance.RvtDoc, material);
                 if(revMaterial != null)
                 {
-                  // Keys must be unique across the project's materials, because Dictionary.Add
-                  // throws on a duplicate key.
-                  _materials.Add(revMaterial.Key, revMaterial);
-                  materials.Add(revMaterial);
+                  // Keys are unique in the cache; a material whose key is already present is
+                  // skipped and the first one is kept.
+                  if(!_materials.ContainsKey(revMaterial.Key))
+                  {
+                    _materials.Add(revMaterial.Key, revMaterial);
+                    materials.Add(revMaterial);
+                  }
                 }
               }
             }
