@@ -122,7 +122,8 @@ namespace RvtDwgAddon
 				Guid uid = ExtUidDictionary.GetUid(strHandle);
 				if (uid != Guid.Empty)
 				{
-					_assoc.TryGetValue(uid, out eId);
+					if (!_assoc.TryGetValue(uid, out eId))
+						eId = ElementId.InvalidElementId;
 				}
 			}
 			return eId;
