@@ -66,9 +66,9 @@ namespace RvtDwgAddon
             /// per document.
             /// </summary>
             private static bool _lazyFailureGatekeeper = false;
-            private static bool _lazyFailureGatekeeperPrev = false;
+            private bool _lazyFailureGatekeeperPrev = false;
             private static LazyFailureGatekeeper _currLazyFailureGatekeeperInstance = null;
-            private static LazyFailureGatekeeper _currLazyFailureGatekeeperInstancePrev = null;
+            private LazyFailureGatekeeper _currLazyFailureGatekeeperInstancePrev = null;
 
             private Document _doc = null;
             private List<FailureMessage> _fmList = new List<FailureMessage>();
