@@ -129,7 +129,7 @@ namespace RvtDwgAddon
                 FamilyInstance fi = (FamilyInstance)_rvtElem;
                 if (fi.StructuralType == StructuralType.Column)
                 {
-                    LocationPoint lpt = (LocationPoint)_rvtElem.Location;
+                    LocationPoint lpt = _rvtElem.Location as LocationPoint;
                     if (lpt != null)
                     {
                         origin = RvtASGConv.ToPoint(lpt.Point);
