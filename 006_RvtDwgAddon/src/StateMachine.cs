@@ -106,7 +106,7 @@ namespace RvtDwgAddon
                 {
                     SCAssert.Assert(false, "Revit model extension error: trying to access non-existing state for document ");
                 }
-                state = new SteelModelSyncState();
+                state = new SteelModelSyncState { RvtDoc = doc };
             }
             return state;
         }
