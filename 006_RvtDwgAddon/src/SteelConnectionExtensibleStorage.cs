@@ -103,7 +103,7 @@ namespace RvtDwgAddon
       }
       catch (Exception)
       {
-        //void
+        connData = null;
       }
       return connData;
     }
