@@ -192,7 +192,7 @@ namespace RvtDwgAddon
       if (att != null)
       {
         ElementId connTypeId = detailedConn.GetTypeId();
-        string[][] rvtIds = null;
+        string[][] rvtIds = new string[0][];
         var sF = new Autodesk.AdvanceSteel.CADAccess.SteelPersistence();
         Autodesk.AdvanceSteel.ConstructionTypes.IFiler jointParams = null;
         // Reading the engine object and running the engine propagation happen in a separate
@@ -225,7 +225,7 @@ namespace RvtDwgAddon
           var existingConnInputIds = BuildConnectedElementsList(doc);
 
           // rvtIds is only filled when the engine returned an AutoConstructionObject. Otherwise it
-          // stays null and this loop throws inside the transaction.
+          // stays empty and no connection is created.
           for (int i = 0; i < rvtIds.Length; ++i)
           {
             List<ElementId> connectedElemIds = new List<ElementId>();
