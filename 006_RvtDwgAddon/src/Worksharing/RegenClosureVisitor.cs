@@ -400,11 +400,13 @@ namespace RvtDwgAddon.Worksharing
 					}
 				else
 				 {
-					// The three weaker levels share one guard here. Any one of them already on
-					// record means the relations were notified.
+					// The three weaker levels share one guard here. A hard feature change on record
+					// covers them all; a weak feature change or notify on record means the relations
+					// were notified, but an incoming hard feature change still goes on to visit_Plate.
 					if ((_regenInfo._reason & RegenInfo.eRegenReason.kHardFeatureChanged) != 0 ||
-					    (_regenInfo._reason & RegenInfo.eRegenReason.kWeakFeatureChanged) != 0 ||
-					    (_regenInfo._reason & RegenInfo.eRegenReason.kNotify) != 0)
+					    (((_regenInfo._reason & RegenInfo.eRegenReason.kWeakFeatureChanged) != 0 ||
+					      (_regenInfo._reason & RegenInfo.eRegenReason.kNotify) != 0) &&
+					     (_regenReason & RegenInfo.eRegenReason.kHardFeatureChanged) == 0))
 						return;
 					if ((_regenReason & RegenInfo.eRegenReason.kHardFeatureChanged) != 0 ||
 					    (_regenReason & RegenInfo.eRegenReason.kWeakFeatureChanged) != 0 ||
