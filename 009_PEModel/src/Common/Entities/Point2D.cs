@@ -40,6 +40,13 @@ namespace PE.Model.Common.Entities {
             return Equals(obj as Point2D);
         }
 
+        public override int GetHashCode() {
+            unchecked {
+                // -0.0 and 0.0 compare equal, so both hash as 0.0.
+                return ((X == 0 ? 0.0 : X).GetHashCode() * 397) ^ (Y == 0 ? 0.0 : Y).GetHashCode();
+            }
+        }
+
         public static bool operator ==(Point2D n1, Point2D n2) {
             // Reference check first, so two nulls are equal and Equals is never called on null.
             if (ReferenceEquals(n1, n2)) {
