@@ -48,8 +48,7 @@ namespace PE.Model.Entities.Baseplate.ProjectDesign
         public bool IsSlotted { get; set; }
 
         /// <summary>
-        /// Omitted from the output when null. Clone copies neither this nor IsSlotted, so both
-        /// return to defaults in the copy.
+        /// Omitted from the output when null. Clone copies this and IsSlotted.
         /// </summary>
         [DataMember(EmitDefaultValue = false)]
         public int? SlottingOrientation { get; set; }
@@ -58,7 +57,7 @@ namespace PE.Model.Entities.Baseplate.ProjectDesign
         /// Clone this object.
         /// </summary>
         /// <returns>Clone of this object.</returns>
-        public virtual object Clone() => new Point2DEntity(X, Y);
+        public virtual object Clone() => new Point2DEntity(X, Y) { IsSlotted = IsSlotted, SlottingOrientation = SlottingOrientation };
 
         /// <summary>
         /// Invariant culture keeps '.' as the decimal point, so X = 1.5, Y = -2 gives "1.5, -2"
