@@ -210,7 +210,8 @@ namespace Plugins.Controls.Controls
         private async Task<ObservableCollection<DocumentModel>> GetAvailableDesignsAsync()
         {
             // On a 401 response this returns null and the current list is left as it is. Any other
-            // response is deserialized from UTF-8 JSON.
+            // response is deserialized from UTF-8 JSON; a body that is not such JSON also returns
+            // null.
             string requestUri = $"{ApplicationSettings.IntegrationServiceServerUrl}api/document/{DocumentIntegrationType.Revit}/listDocuments/false";
             var response = await HttpProviderService.GetAsync(requestUri);
 
@@ -221,7 +222,14 @@ namespace Plugins.Controls.Controls
             }
 
             var serviceResponse = await response.Content.ReadAsByteArrayAsync();
-            return JsonConvert.DeserializeObject<ObservableCollection<DocumentModel>>(Encoding.UTF8.GetString(serviceResponse));
+            try
+            {
+                return JsonConvert.DeserializeObject<ObservableCollection<DocumentModel>>(Encoding.UTF8.GetString(serviceResponse));
+            }
+            catch (JsonException)
+            {
+                return null;
+            }
         }
 
         private void OnDocumentSelectionChange(object sender, SelectionChangedEventArgs e)
