@@ -79,13 +79,13 @@ namespace Tests.Plugins
         }
 
         [Fact]
-        public async Task PostAsync_SendsTheBodyWithoutHeaders()
+        public async Task PostAsync_SendsTheBodyAndTheToken()
         {
             var (request, body, _) = await ServeOnce(url => Provider().PostAsync(url, "payload"));
 
             Assert.Equal("POST", request.HttpMethod);
             Assert.Equal("payload", body);
-            Assert.Null(request.Headers["Authorization"]);
+            Assert.Equal("Bearer token-1", request.Headers["Authorization"]);
         }
 
         [Fact]

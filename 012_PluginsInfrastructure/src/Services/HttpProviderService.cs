@@ -37,11 +37,13 @@ namespace Plugins.Infrastructure.Services
         /// <inheritdoc />
         public async Task<HttpResponseMessage> PostAsync(string url, string content = null)
         {
-            // No headers are prepared here, so the post goes out without the bearer token or the
-            // local development user headers.
+            // Headers are prepared on a fresh client per call, so the post carries the bearer token
+            // and the local development user headers like the other requests.
             using (var httpClient = new HttpClient())
             using (var stringContent = new StringContent(content ?? string.Empty, Encoding.UTF8))
             {
+                PrepareHeaders(httpClient);
+
                 return await httpClient.PostAsync(url, stringContent);
             }
         }
