@@ -96,6 +96,7 @@ internal sealed class BaseplateAnchorBuilder
 
             List<Reference> elementRefs = SelectFirstBeams(activeUIDocument, document, selection, localizationService);
             List<PlacementContext> placementContexts = new List<PlacementContext>();
+            Dictionary<PlacementContext, ProjectDesignConcreteEntity> designs = new Dictionary<PlacementContext, ProjectDesignConcreteEntity>();
 
             using (FabricationTransaction fabricationTransaction = new FabricationTransaction(document, false, "3D Model", false))
             {
@@ -103,11 +104,13 @@ internal sealed class BaseplateAnchorBuilder
                 {
                     PlacementContext context = new PlacementContext();
                     Autodesk.Revit.DB.LocationPoint locationPoint = (document.GetElement(reference).Location as Autodesk.Revit.DB.LocationPoint);
+                    if (locationPoint == null)
+                        continue;
                     context.SetLocation(locationPoint.Point);
                     context.SetOffset(locationPoint.Rotation);
 
-                    // Only structural columns get a plate. Framing and foundation elements still
-                    // produce a context holding just the location and rotation.
+                    // Only structural columns get a plate. Framing and foundation elements with a
+                    // point location still produce a context holding just the location and rotation.
                     if (document.GetElement(reference).Category.Id.IntegerValue == (int)BuiltInCategory.OST_StructuralColumns)
                     {
                         ProjectDesignConcreteEntity projectDesignConcreteEntity = new ProjectDesignConcreteEntity();
@@ -136,6 +139,7 @@ internal sealed class BaseplateAnchorBuilder
                             return;
                         }
 
+                        designs[context] = projectDesignConcreteEntity;
                         Beam columnBeam = BaseplateAnchorBuilder.GetOrCreateFilerObject(document, reference) as Beam;
                         if (columnBeam != null)
                         {
@@ -181,11 +185,13 @@ internal sealed class BaseplateAnchorBuilder
                 fabricationTransaction.Commit();
             }
 
-            // Every context is expected to carry both a plate and an anchor pattern. Contexts for
+            // Only contexts that carry both a plate and an anchor pattern are processed. Contexts for
             // framing or foundation elements, or for columns with no steel object, have neither
             // set.
             foreach (PlacementContext obj in placementContexts)
             {
+                if (obj.GetPlate() == null || obj.GetAnchorPattern() == null)
+                    continue;
                 Guid uniqueId = obj.GetPlate().GetUniqueId();
                 Reference anchorPlateReference = SteelElementProperties.GetReference(document, uniqueId);
                 if (anchorPlateReference == null)
@@ -198,6 +204,7 @@ internal sealed class BaseplateAnchorBuilder
                 // Rotation uses the column location point and rotation that were saved before the
                 // steel objects were built. This keeps the plate and anchors aligned with the
                 // column's own angle.
+                BaseplateAnchorBuilder.catalog.SetCurrentMapping(AnchorManager.GetPatternMappings().FirstOrDefault(pm => pm.AnchorLayoutId == designs[obj].AnchorLayout.AnchorLayoutId));
                 BaseplateAnchorBuilder.SecondRotateAnchorPattern(document, obj.GetAnchorPattern(), obj.GetOffset(), obj.GetLocation(), anchorPlateReference);
                 Guid uniqueId2 = obj.GetAnchorPattern().GetUniqueId();
                 Parameter parameter = document.GetElement(SteelElementProperties.GetReference(document, uniqueId2)).get_Parameter(BuiltInParameter.STEEL_ELEM_ANCHOR_NAME);
@@ -364,10 +371,9 @@ internal sealed class BaseplateAnchorBuilder
         using (Transaction transaction3 = new Transaction(doc))
         {
             transaction3.Start("RotateElements");
-            // The axis runs from the insert point to a point straight above it at Z = 1.0. This
-            // only gives a vertical line while the insert point is not already at Z = 1.0, since
-            // CreateBound needs two distinct points.
-            Autodesk.Revit.DB.Line line = Autodesk.Revit.DB.Line.CreateBound(insertPoint, new Autodesk.Revit.DB.XYZ(insertPoint.X, insertPoint.Y, 1.0));
+            // The axis runs from the insert point to a point 1.0 straight above it, so it always
+            // points upward and CreateBound gets two distinct points.
+            Autodesk.Revit.DB.Line line = Autodesk.Revit.DB.Line.CreateBound(insertPoint, new Autodesk.Revit.DB.XYZ(insertPoint.X, insertPoint.Y, insertPoint.Z + 1.0));
 
             // The plate and the anchor pattern share one vertical axis through the column location
             // point. The plate is rotated first, because the added quarter turn then changes the
