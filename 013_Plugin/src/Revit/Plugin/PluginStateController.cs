@@ -83,9 +83,10 @@ namespace Revit.Plugin
             }
             else
             {
-                // The login button is left enabled here so a logged-out user can always log back
-                // in.
+                // The login button is enabled again here, also after the designs window disabled
+                // it, so a logged-out user can always log back in.
                 GetRibbonManager().LoginButton.ItemText = GetLocalizationService().GetLocalizedString(PluginLanguageConstants.LoginLanguageConstant);
+                GetRibbonManager().LoginButton.Enabled = true;
                 GetRibbonManager().DisplayAvailableDesignsButton.Enabled = false;
                 GetRibbonManager().UpdateDatabaseButton.Enabled = false;
             }
