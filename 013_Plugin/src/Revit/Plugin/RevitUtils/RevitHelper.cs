@@ -55,6 +55,7 @@ namespace Revit.Plugin.RevitUtils
                 return document.Selection.PickObjects(ObjectType.Element, selection, selectmessage).ToList().ToList();
             }
             catch (Autodesk.Revit.Exceptions.InvalidOperationException) { }
+            catch (Autodesk.Revit.Exceptions.OperationCanceledException) { }
             return new List<Reference>();
         }
 
