@@ -1285,9 +1285,8 @@ namespace RvtDwgAddon
 
             ExtendedHole eh = hole as ExtendedHole;
 
-            // Alpha_e is passed through the length scale here, unlike the radian conversion in the
-            // Alpha_e reader.
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToFeet(eh.Alpha_e));
+            // Alpha_e is converted to radians here, like the Alpha_e reader.
+            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ToRadians(eh.Alpha_e));
             return pv;
         }
 
