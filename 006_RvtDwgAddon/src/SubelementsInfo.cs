@@ -125,6 +125,7 @@ namespace RvtDwgAddon
               {
                 ConstructionElement ce = fo as ConstructionElement;
                 bool goOn = true;
+                bool ownerAsked = false;
                 while (goOn)
                 {
                   // Climbs through driving passive objects and feature owners until reaching an
@@ -145,14 +146,19 @@ namespace RvtDwgAddon
                   }
                   goOn = false;
                   // When the climb ends on a connection object, restart from the owner of the
-                  // original feature so the connection itself is not taken as the main element.
+                  // original feature so the connection itself is not taken as the main element;
+                  // once only, since an owner driven by the same connection climbs to it again.
                   if (ce is ConnectionConstructionObject)
                   {
                     FeatureObject feat = fo as FeatureObject;
                     if (null != feat)
                     {
-                      ce = feat.GetOwner() as ConstructionElement;
-                      goOn = true;
+                      if (!ownerAsked)
+                      {
+                        ce = feat.GetOwner() as ConstructionElement;
+                        goOn = true;
+                        ownerAsked = true;
+                      }
                     }
                     else
                     {
