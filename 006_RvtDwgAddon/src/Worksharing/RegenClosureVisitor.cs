@@ -520,6 +520,26 @@ namespace RvtDwgAddon.Worksharing
 				return;
 				}
 
+			if ((_regenInfo._reason & RegenInfo.eRegenReason.kNotify) != 0)
+				return;
+			if ((_regenReason & RegenInfo.eRegenReason.kNotify) != 0)
+				{
+				AddDriverJointAsNotify(obj);
+				if (ShouldBuildSupport)
+					{
+					foreach (var c in GetConnectedObjects(obj))
+						{
+						AddSupportItem(c);
+						}
+					foreach (var c in GetBoltHoles(obj))
+						{
+						AddSupportItem(c);
+						}
+					}
+				_regenInfo._reason |= RegenInfo.eRegenReason.kNotify | RegenInfo.eRegenReason.kSupport;
+				return;
+				}
+
 			if ((_regenInfo._reason & RegenInfo.eRegenReason.kSupport) != 0)
 				return;
 			if ((_regenReason & RegenInfo.eRegenReason.kSupport) != 0)
