@@ -84,7 +84,7 @@ namespace Tests.Job5
             Import(File.ReadAllText(DataPath("column-foot.xml")));
             Assert.Equal(1, host.RunPendingExternalEvents());
 
-            var placed = model.Elements.OfType<Autodesk.Revit.DB.Steel.SteelProxyElement>().ToDictionary(e => RvtDwgAddon.SteelModelManager.Instance.GetASObject(model, Autodesk.Revit.DB.Steel.SteelElementProperties.GetExternalId(model, e.Id)), e => e);
+            var placed = Placed(model);
             var plate = placed.Keys.OfType<Plate>().Single();
             plate.GetBaseContourPolygon(0, out Polyline3d outline);
             // Turned 0.5 rad with the column, about its foot (19.685 ft in the model, 5999.988 mm).
@@ -97,6 +97,30 @@ namespace Tests.Job5
             Assert.Equal(("Threaded anchor rod", "5.8", "Nut-Washer", 20.0, 260.0), (anchors.Standard, anchors.Grade, anchors.BoltAssembly, anchors.ScrewDiameter, anchors.ScrewLength));
             Assert.Equal("Threaded anchor rod M20x260", placed[anchors].get_Parameter(BuiltInParameter.STEEL_ELEM_ANCHOR_NAME).AsString());
         }
+
+        [Fact]
+        public void BeamPickedBesideARaisedColumn_TheColumnGetsItsBaseplate_TurnedWithIt()
+        {
+            AddAnchor("Threaded anchor rod");
+            Assert.Equal(Result.Succeeded, new Startup().OnStartup(new UIControlledApplication(_host)));
+            // Column C2 stands 3 ft up, and a beam (located by a curve) is picked before it.
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(path, File.ReadAllText(DataPath("columns.json")).Replace("[19.685, 0.0, 0.0, 0.5]", "[19.685, 0.0, 3.0, 0.5]").Replace("\"elements\": [",
+                "\"elements\": [ { \"id\": 7, \"class\": \"Element\", \"category\": \"OST_StructuralFraming\", \"name\": \"B1\", \"curve\": [[0, 0, 9.8], [19.685, 0, 9.8]] },"));
+            UIDocument document = _host.OpenDocument(path);
+            Element column = document.Document.GetElement(Assert.Single(_host.Fabricate(new[] { new ElementId(2) })));
+            document.Selection.SetElementIds(new[] { new ElementId(7), column.Id });
+
+            Import(File.ReadAllText(DataPath("column-foot.xml")));
+            Assert.Equal(1, _host.RunPendingExternalEvents());
+
+            Placed(document.Document).Keys.OfType<Plate>().Single().GetBaseContourPolygon(0, out Polyline3d outline);
+            Vector3d firstEdge = outline.Vertices[1] - outline.Vertices[0];
+            Assert.Equal(0.5, Math.Atan2(firstEdge.y, firstEdge.x), 6);
+        }
+
+        private static System.Collections.Generic.Dictionary<Autodesk.AdvanceSteel.CADAccess.FilerObject, Element> Placed(Document model) =>
+            model.Elements.OfType<Autodesk.Revit.DB.Steel.SteelProxyElement>().ToDictionary(e => RvtDwgAddon.SteelModelManager.Instance.GetASObject(model, Autodesk.Revit.DB.Steel.SteelElementProperties.GetExternalId(model, e.Id)), e => (Element)e);
 
         [Fact]
         public void Import_WithoutADesign_WarnsAndRaisesNoEvent()

@@ -72,6 +72,16 @@ namespace Tests.Plugin
             Assert.Null(IoC.Get<IAuthenticationService>().Data);
             Assert.Equal("Login", buttons[0].ItemText);
             Assert.Equal(new[] { true, false, false }, buttons.Select(b => b.Enabled));
+
+            // A session that ends while the pane is open (the pane's steps on a 401) lets the user
+            // log in again.
+            IoC.Get<IAuthenticationService>().Data = new AuthenticationData { AccessToken = "token", UserId = "u-1", Username = "anna" };
+            PluginBootstrap.StateController.SetActiveUser("anna");
+            Assert.Equal(Result.Succeeded, host.PressButton("Available designs", out _));
+            IoC.Get<IAuthenticationService>().Data = null;
+            PluginBootstrap.StateController.SetActiveUser(string.Empty);
+            pane.Hide();
+            Assert.Equal(new[] { true, false, false }, buttons.Select(b => b.Enabled));
         }
 
         [Fact]
