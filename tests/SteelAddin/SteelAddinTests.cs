@@ -102,6 +102,23 @@ namespace Tests.SteelAddin
         }
 
         [Fact]
+        public void NestedFailureGatekeepers_StopCachingFailuresOnceBothEnd()
+        {
+            Document doc = OpenModel();
+            using (var transaction = new Autodesk.Revit.DB.Transaction(doc, "Warnings"))
+            {
+                transaction.Start();
+                using (new RvtExtWarnings.LazyFailureGatekeeper(doc))
+                using (new RvtExtWarnings.LazyFailureGatekeeper(doc))
+                {
+                    Assert.True(RvtExtWarnings.LazyFailureGatekeeper.IsEnabled());
+                }
+                Assert.False(RvtExtWarnings.LazyFailureGatekeeper.IsEnabled());
+                transaction.RollBack();
+            }
+        }
+
+        [Fact]
         public void CopiedConnection_WithItsMembers_JoinsTheCopies()
         {
             ElementId connection = Connect(out Document doc).Id;
