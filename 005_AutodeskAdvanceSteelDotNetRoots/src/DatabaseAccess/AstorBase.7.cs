@@ -91,7 +91,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
         /// </summary>
         public string CreateSearchParameters4SetOfBolts(string Standard, string Material, double Diameter)
         {
-            return "Standard = '" + Standard + "' AND Material = '" + Material + "' AND Diameter = " + Diameter.ToString();
+            return "Standard = '" + EscapeFilterValue(Standard) + "' AND Material = '" + EscapeFilterValue(Material) + "' AND Diameter = " + Diameter.ToString();
         }
 
         /// <summary>
@@ -353,7 +353,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                         double dLength = Convert.ToDouble(convRow["OrigLength"]);
                         // Doubles are matched within plus or minus _eps rather than by equality,
                         // so small rounding differences between the two tables still find the row.
-                        string searchString = "Standard = '" + sStandard + "' AND Material = '" + sMaterial + "' AND Diameter < " + (dDiameter + _eps).ToString() + " AND Diameter > " + (dDiameter - _eps).ToString() + " AND Length < " + (dLength + _eps).ToString() + " AND Length > " + (dLength - _eps).ToString();
+                        string searchString = "Standard = '" + EscapeFilterValue(sStandard) + "' AND Material = '" + EscapeFilterValue(sMaterial) + "' AND Diameter < " + (dDiameter + _eps).ToString() + " AND Diameter > " + (dDiameter - _eps).ToString() + " AND Length < " + (dLength + _eps).ToString() + " AND Length > " + (dLength - _eps).ToString();
                         DataRow[] foundRows = origTable.Select(searchString);
                         if (foundRows.Length != 0)
                         {
@@ -381,7 +381,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                         // Matching uses OrigLength, the length before the edit. An edited Length
                         // is therefore written onto the original row found by its old value.
                         double dLength = Convert.ToDouble(convRow["OrigLength"]);
-                        string searchString = "Standard = '" + sStandard + "' AND Material = '" + sMaterial + "' AND Diameter < " + (dDiameter + _eps).ToString() + " AND Diameter > " + (dDiameter - _eps).ToString() + " AND Length < " + (dLength + _eps).ToString() + " AND Length > " + (dLength - _eps).ToString();
+                        string searchString = "Standard = '" + EscapeFilterValue(sStandard) + "' AND Material = '" + EscapeFilterValue(sMaterial) + "' AND Diameter < " + (dDiameter + _eps).ToString() + " AND Diameter > " + (dDiameter - _eps).ToString() + " AND Length < " + (dLength + _eps).ToString() + " AND Length > " + (dLength - _eps).ToString();
                         DataRow[] foundRows = origTable.Select(searchString);
                         if (foundRows.Length != 0)
                         {
@@ -475,10 +475,10 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
         /// </summary>
         public string GetSetBoltsFilterCriteria(string standard, string material, double diam)
         {
-            string filterCriteria = "Standard = '" + standard + "'";
+            string filterCriteria = "Standard = '" + EscapeFilterValue(standard) + "'";
             if (material != "")
             {
-                filterCriteria += " AND Material = '" + material + "'";
+                filterCriteria += " AND Material = '" + EscapeFilterValue(material) + "'";
             }
             if (diam != -1.0)
             {
