@@ -141,6 +141,15 @@ namespace Tests.SteelDatabase
             Assert.Equal("Base plate", description);
         }
 
+        [Fact]
+        public void PartialSafetyFactorsAreReloadedAfterAReset()
+        {
+            AstorJointsCalculation joints = AstorJointsCalculation.Instance;
+            Assert.Equal(1.0, joints.getPartialSafetyFactors("GammaM0"));
+            joints.ResetCache();
+            Assert.Equal(1.0, joints.getPartialSafetyFactors("GammaM0"));
+        }
+
         static double[] Column(DataTable table, string column)
         {
             var values = new System.Collections.Generic.List<double>();
