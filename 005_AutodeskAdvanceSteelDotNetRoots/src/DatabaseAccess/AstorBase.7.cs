@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
+using System.Globalization;
 using System.Linq;
 using ASRepository;
 using Autodesk.AdvanceSteel.DotNetRoots.Units;
@@ -91,7 +92,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
         /// </summary>
         public string CreateSearchParameters4SetOfBolts(string Standard, string Material, double Diameter)
         {
-            return "Standard = '" + EscapeFilterValue(Standard) + "' AND Material = '" + EscapeFilterValue(Material) + "' AND Diameter = " + Diameter.ToString();
+            return "Standard = '" + EscapeFilterValue(Standard) + "' AND Material = '" + EscapeFilterValue(Material) + "' AND Diameter = " + Diameter.ToString(CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -353,7 +354,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                         double dLength = Convert.ToDouble(convRow["OrigLength"]);
                         // Doubles are matched within plus or minus _eps rather than by equality,
                         // so small rounding differences between the two tables still find the row.
-                        string searchString = "Standard = '" + EscapeFilterValue(sStandard) + "' AND Material = '" + EscapeFilterValue(sMaterial) + "' AND Diameter < " + (dDiameter + _eps).ToString() + " AND Diameter > " + (dDiameter - _eps).ToString() + " AND Length < " + (dLength + _eps).ToString() + " AND Length > " + (dLength - _eps).ToString();
+                        string searchString = "Standard = '" + EscapeFilterValue(sStandard) + "' AND Material = '" + EscapeFilterValue(sMaterial) + "' AND Diameter < " + (dDiameter + _eps).ToString(CultureInfo.InvariantCulture) + " AND Diameter > " + (dDiameter - _eps).ToString(CultureInfo.InvariantCulture) + " AND Length < " + (dLength + _eps).ToString(CultureInfo.InvariantCulture) + " AND Length > " + (dLength - _eps).ToString(CultureInfo.InvariantCulture);
                         DataRow[] foundRows = origTable.Select(searchString);
                         if (foundRows.Length != 0)
                         {
@@ -381,7 +382,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                         // Matching uses OrigLength, the length before the edit. An edited Length
                         // is therefore written onto the original row found by its old value.
                         double dLength = Convert.ToDouble(convRow["OrigLength"]);
-                        string searchString = "Standard = '" + EscapeFilterValue(sStandard) + "' AND Material = '" + EscapeFilterValue(sMaterial) + "' AND Diameter < " + (dDiameter + _eps).ToString() + " AND Diameter > " + (dDiameter - _eps).ToString() + " AND Length < " + (dLength + _eps).ToString() + " AND Length > " + (dLength - _eps).ToString();
+                        string searchString = "Standard = '" + EscapeFilterValue(sStandard) + "' AND Material = '" + EscapeFilterValue(sMaterial) + "' AND Diameter < " + (dDiameter + _eps).ToString(CultureInfo.InvariantCulture) + " AND Diameter > " + (dDiameter - _eps).ToString(CultureInfo.InvariantCulture) + " AND Length < " + (dLength + _eps).ToString(CultureInfo.InvariantCulture) + " AND Length > " + (dLength - _eps).ToString(CultureInfo.InvariantCulture);
                         DataRow[] foundRows = origTable.Select(searchString);
                         if (foundRows.Length != 0)
                         {
@@ -482,7 +483,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
             }
             if (diam != -1.0)
             {
-                filterCriteria += " AND Diameter < " + (diam + _eps).ToString() + " AND Diameter > " + (diam - _eps).ToString();
+                filterCriteria += " AND Diameter < " + (diam + _eps).ToString(CultureInfo.InvariantCulture) + " AND Diameter > " + (diam - _eps).ToString(CultureInfo.InvariantCulture);
             }
             return filterCriteria;
         }
