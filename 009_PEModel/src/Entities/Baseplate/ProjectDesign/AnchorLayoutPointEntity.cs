@@ -19,7 +19,7 @@ namespace PE.Model.Entities.Baseplate.ProjectDesign {
 
         public override object Clone() {
             // Copies the Id too; callers get object and must cast.
-            return new AnchorLayoutPointEntity(this.Id, this.X, this.Y);
+            return new AnchorLayoutPointEntity(this.Id, this.X, this.Y) { IsSlotted = this.IsSlotted, SlottingOrientation = this.SlottingOrientation };
         }
     }
 }
