@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization;
 using PE.IO;
+using PE.Model.Common.Entities;
 using PE.Model.Common.Pattern;
 using PE.Model.Entities.Baseplate.ProjectDesign;
 using Xunit;
@@ -57,6 +59,19 @@ namespace Tests.Plugins
             Assert.Equal(9, rotated.AnchorLayoutId);
             Assert.Equal(PatternType.Circular, read.LayoutMappings.Find(m => m.AnchorLayoutId == 15).PatternType);
             File.Delete(file);
+        }
+
+        [Fact]
+        public void EqualPointsHashAlike_AndClonesKeepTheSlot()
+        {
+            Assert.Single(new HashSet<Point2D> { new Point2D(1, 2), new Point2D(1, 2) });
+
+            var point = (Point2DEntity)new Point2DEntity(1, 2) { IsSlotted = true, SlottingOrientation = 90 }.Clone();
+            Assert.True(point.IsSlotted);
+            Assert.Equal(90, point.SlottingOrientation);
+            var anchor = (AnchorLayoutPointEntity)new AnchorLayoutPointEntity(3, 1, 2) { IsSlotted = true, SlottingOrientation = 90 }.Clone();
+            Assert.True(anchor.IsSlotted);
+            Assert.Equal(90, anchor.SlottingOrientation);
         }
     }
 }

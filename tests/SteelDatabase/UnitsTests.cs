@@ -66,6 +66,7 @@ namespace Tests.SteelDatabase
             Assert.False(ft.IsValid("abc"));
             Assert.False(ft.IsValid("1'2'"));
             Assert.True(ft.IsValid("1'-2 1/2\""));
+            Assert.False(ft.IsValid(""));
         }
 
         [Fact]
@@ -81,6 +82,33 @@ namespace Tests.SteelDatabase
 
             Unit rad = Make(Unit.eUnitType.kAngle, Unit.eSystemUnits.kRadian, Unit.eSystemRepresentation.kRadianDimension, Unit.eUnitsPrecision.kRadian1000);
             Assert.Equal("3.142", rad.GetDisplayString(180, false));
+        }
+
+        [Fact]
+        public void DegreesMinutesSecondsKeepTheSignAndAcceptEveryPart()
+        {
+            Unit dms = Make(Unit.eUnitType.kAngle, Unit.eSystemUnits.kDegreeMinSec, Unit.eSystemRepresentation.kDegreeMinSec, Unit.eUnitsPrecision.kDegreeMinSec3600);
+            Unit dm = Make(Unit.eUnitType.kAngle, Unit.eSystemUnits.kDegreeMinSec, Unit.eSystemRepresentation.kDegreeMinSec, Unit.eUnitsPrecision.kDegreeMinSec60);
+            Assert.Equal(-1.5, dms.GetDoubleValue("-1°30'"), 6);
+            Assert.Equal(1.5 + 15 / 3600.0, dms.GetDoubleValue("1°30'15"), 6);
+            Assert.All(new[] { "10°", "30'", "1'0\"", "0\"", dms.GetDisplayString(10.01, false) }, text => Assert.True(dms.IsValid(text), text));
+            Assert.Equal("-0°30'0\"", dms.GetDisplayString(-0.5, false));
+            Assert.Equal("-0°30'", dm.GetDisplayString(-0.5, false));
+        }
+
+        [Fact]
+        public void FeetAndDecimalInchesInputAndAreas()
+        {
+            Unit ft = Make(Unit.eUnitType.kDistance, Unit.eSystemUnits.kFoot, Unit.eSystemRepresentation.kEngineering, Unit.eUnitsPrecision.kDecimal100);
+            Assert.True(ft.IsValid("2'"));
+            Assert.True(ft.IsValid("1'2\""));
+            Assert.False(ft.IsValid(""));
+
+            // A square foot is 144 square inches, so 12 in² are left over and not rounded up to the next foot.
+            Unit squareFoot = Make(Unit.eUnitType.kArea, Unit.eSystemUnits.kSquareFoot, Unit.eSystemRepresentation.kSquareEngineering, Unit.eUnitsPrecision.kDecimal100);
+            Assert.Equal("1' 12.00\" ²", squareFoot.GetDisplayString(156 * Inch * Inch, false));
+            Unit squareFootFractions = Make(Unit.eUnitType.kArea, Unit.eSystemUnits.kSquareFoot, Unit.eSystemRepresentation.kSquareArchitectural, Unit.eUnitsPrecision.kArchitectural16);
+            Assert.Equal("12\" ²", squareFootFractions.GetDisplayString(11.99 * Inch * Inch, false));
         }
 
         [Fact]
@@ -100,6 +128,22 @@ namespace Tests.SteelDatabase
             Unit lb = Make(Unit.eUnitType.kWeight, Unit.eSystemUnits.kPound, Unit.eSystemRepresentation.kLbsOunces, Unit.eUnitsPrecision.kDecimal0);
             Assert.Equal("1 lb 2 oz", lb.GetDisplayString(18 * 28.34952, false));
             Assert.Equal(18 * 28.34952, lb.GetDoubleValue("1 lb 2 oz"), 6);
+        }
+
+        [Fact]
+        public void PoundsAndOuncesWithoutPrecisionAndTons()
+        {
+            Unit lb = Make(Unit.eUnitType.kWeight, Unit.eSystemUnits.kPound, Unit.eSystemRepresentation.kLbsOunces, Unit.eUnitsPrecision.kDecimal0);
+            // As when the precision key has no row in the table.
+            lb.PrecisionDivisor = 0;
+            Assert.Equal("1 lb 2 oz", lb.GetDisplayString(18 * 28.34952, false));
+            Assert.False(lb.IsValid("1 lboz"));
+
+            // A ton-sized factor (a U.S. ton in grams) switches the unit to tons.
+            var set = new UnitsSet();
+            set.SetUnit(Unit.eUnitType.kWeight, Unit.eBasisUnit.kOunce, (long)Unit.eUnitsPrecision.kDecimal10, Unit.eSystemRepresentation.kLbsOunces, 907184.74);
+            Unit tons = set.GetUnit(Unit.eUnitType.kWeight);
+            Assert.Equal(2.5 * tons.Factor, tons.GetDoubleValue("2.5 tons"), 6);
         }
 
         [Fact]
