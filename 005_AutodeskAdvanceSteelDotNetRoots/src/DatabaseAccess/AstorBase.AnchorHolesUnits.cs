@@ -53,7 +53,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
       {
         try
         {
-          string commandText = string.Format("SELECT * FROM {0}", (object) "AnchorsHoleDefinition");
+          string commandText = string.Format("SELECT * FROM {0}", "AnchorsHoleDefinition");
           using (System.Data.Common.DbDataAdapter dataAdapter = database.CreateDataAdapter())
           {
             dataAdapter.SelectCommand = database.CreateCommand(commandText, connection);
@@ -73,8 +73,8 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                 // This is computed after the previous copy was added, so every copy gets a
                 // different ID.
                 int anchorHoleNextId = this.GetAnchorHoleNextID(table);
-                row2["ID"] = (object) anchorHoleNextId;
-                row2["AnchorNameID"] = (object) newID;
+                row2["ID"] = anchorHoleNextId;
+                row2["AnchorNameID"] = newID;
                 table.Rows.Add(row2);
               }
             }
@@ -104,7 +104,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
         ASRepository.IDatabase database = ASRepository.DatabaseFactory.CreateDatabase();
         using (System.Data.Common.DbConnection connection = database.CreateConnection(this.GetDatabase()))
         {
-          string commandText = string.Format("SELECT * FROM {0}", (object) "AnchorsHoleDefinition");
+          string commandText = string.Format("SELECT * FROM {0}", "AnchorsHoleDefinition");
           using (System.Data.Common.DbDataAdapter dataAdapter = database.CreateDataAdapter())
           {
             dataAdapter.SelectCommand = database.CreateCommand(commandText, connection);
@@ -120,7 +120,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
         {
           string selectCommand = "SELECT * FROM [AnchorsHoleDefinition]";
           Dictionary<string, object> criteria = new Dictionary<string, object>();
-          criteria.Add("AnchorNameID", (object) Convert.ToInt32(row1["ID"]));
+          criteria.Add("AnchorNameID", Convert.ToInt32(row1["ID"]));
           foreach (DataRow row2 in (InternalDataCollectionBase) this.ReadTable("AnchorsHoleDefinition", selectCommand, criteria).Rows)
           {
             try
@@ -145,7 +145,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
       ASRepository.IDatabase database = ASRepository.DatabaseFactory.CreateDatabase();
       using (System.Data.Common.DbConnection connection = database.CreateConnection(this.GetDatabase()))
       {
-        string commandText = string.Format("SELECT * FROM {0}", (object) "AnchorsHoleDefinition");
+        string commandText = string.Format("SELECT * FROM {0}", "AnchorsHoleDefinition");
         using (System.Data.Common.DbDataAdapter dataAdapter = database.CreateDataAdapter())
         {
           dataAdapter.SelectCommand = database.CreateCommand(commandText, connection);
@@ -170,7 +170,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
       {
         try
         {
-          string commandText = string.Format("SELECT * FROM {0}", (object) "AnchorsHoleDefinition");
+          string commandText = string.Format("SELECT * FROM {0}", "AnchorsHoleDefinition");
           using (System.Data.Common.DbDataAdapter dataAdapter = database.CreateDataAdapter())
           {
             dataAdapter.SelectCommand = database.CreateCommand(commandText, connection);
@@ -395,12 +395,12 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
         {
           string selectCommand = "SELECT * FROM [AnchorsName]";
           Dictionary<string, object> criteria = new Dictionary<string, object>();
-          criteria.Add("Standard", (object) str1);
-          criteria.Add("MaterialKey", (object) str2);
+          criteria.Add("Standard", str1);
+          criteria.Add("MaterialKey", str2);
           // The diameter is passed as text, so the match depends on how the double formats as a
           // string.
-          criteria.Add("Diameter", (object)num1.ToString());
-          criteria.Add("SetName", (object) str3);
+          criteria.Add("Diameter", num1.ToString());
+          criteria.Add("SetName", str3);
           DataTable tb = this.ReadTable("AnchorsName", selectCommand, criteria);
           // This is the name ID inside the import file. Definition and hole rows in the file refer
           // to it, not to the target ID.
@@ -412,7 +412,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
             int anchorsNameNextId = this.GetAnchorsNameNextID(anchorsNameTable);
             DataRow row2 = anchorsNameTable.NewRow();
             row2.ItemArray = row1.ItemArray;
-            row2["ID"] = (object) anchorsNameNextId;
+            row2["ID"] = anchorsNameNextId;
             anchorsNameTable.Rows.Add(row2);
             string anchorsDefinitionFilterCriteria1 = this.GetAnchorsDefinitionFilterCriteria(num2);
             foreach (DataRow row3 in tbAncDef.Select(anchorsDefinitionFilterCriteria1))
@@ -422,8 +422,8 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                 int definitionNextId = this.GetAnchorsDefinitionNextID(anchorsDefinitionTable);
                 DataRow row4 = anchorsDefinitionTable.NewRow();
                 row4.ItemArray = row3.ItemArray;
-                row4["ID"] = (object) definitionNextId;
-                row4["AnchorID"] = (object) anchorsNameNextId;
+                row4["ID"] = definitionNextId;
+                row4["AnchorID"] = anchorsNameNextId;
                 anchorsDefinitionTable.Rows.Add(row4);
               }
               catch (Exception ex)
@@ -443,8 +443,8 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                   DataRow row4 = holeDefinitionTable.NewRow();
                   row4.ItemArray = row3.ItemArray;
                   int anchorHoleNextId = this.GetAnchorHoleNextID(holeDefinitionTable);
-                  row4["ID"] = (object) anchorHoleNextId;
-                  row4["AnchorNameID"] = (object) anchorsNameNextId;
+                  row4["ID"] = anchorHoleNextId;
+                  row4["AnchorNameID"] = anchorsNameNextId;
                   holeDefinitionTable.Rows.Add(row4);
                 }
               }
@@ -465,8 +465,8 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                 int definitionNextId = this.GetAnchorsDefinitionNextID(anchorsDefinitionTable);
                 DataRow row5 = anchorsDefinitionTable.NewRow();
                 row5.ItemArray = row4.ItemArray;
-                row5["ID"] = (object) definitionNextId;
-                row5["AnchorID"] = (object) num3;
+                row5["ID"] = definitionNextId;
+                row5["AnchorID"] = num3;
                 anchorsDefinitionTable.Rows.Add(row5);
               }
             }
@@ -484,8 +484,8 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                     DataRow row5 = holeDefinitionTable.NewRow();
                     int anchorHoleNextId = this.GetAnchorHoleNextID(holeDefinitionTable);
                     row5.ItemArray = row4.ItemArray;
-                    row5["ID"] = (object) anchorHoleNextId;
-                    row5["AnchorNameID"] = (object) num3;
+                    row5["ID"] = anchorHoleNextId;
+                    row5["AnchorNameID"] = num3;
                     holeDefinitionTable.Rows.Add(row5);
                   }
                 }
@@ -515,7 +515,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
       {
         try
         {
-          string commandText = string.Format("SELECT * FROM {0}", (object) tableName);
+          string commandText = string.Format("SELECT * FROM {0}", tableName);
           using (System.Data.Common.DbDataAdapter dataAdapter = database.CreateDataAdapter())
           {
             dataAdapter.SelectCommand = database.CreateCommand(commandText, connection);
@@ -598,7 +598,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
       int basisUnit = Convert.ToInt32(row["BasisUnit"]);
       string table = "SELECT * FROM [UnitsType]";
       Dictionary<string, object> dictionary = new Dictionary<string, object>();
-      dictionary.Add("BasisUnitKey", (object) basisUnit);
+      dictionary.Add("BasisUnitKey", basisUnit);
       Dictionary<string, object> criteria = dictionary;
       return this.ReadTable("UnitsType", table, criteria);
     }
@@ -609,7 +609,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
       keyName = "Key";
       string table = "SELECT * FROM [UnitsType]";
       Dictionary<string, object> dictionary = new Dictionary<string, object>();
-      dictionary.Add("BasisUnitKey", (object) key);
+      dictionary.Add("BasisUnitKey", key);
       Dictionary<string, object> criteria = dictionary;
       return this.ReadTable("UnitsType", table, criteria);
     }
@@ -620,7 +620,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
       keyName = "Key";
       string table = "SELECT * FROM [UnitsPrecision]";
       Dictionary<string, object> dictionary = new Dictionary<string, object>();
-      dictionary.Add("UnitsTypeKey", (object) key);
+      dictionary.Add("UnitsTypeKey", key);
       Dictionary<string, object> criteria = dictionary;
       return this.ReadTable("UnitsPrecision", table, criteria);
     }
@@ -632,7 +632,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
       int type = Convert.ToInt32(row["UnitType"]);
       string table = "SELECT * FROM [UnitsPrecision]";
       Dictionary<string, object> dictionary = new Dictionary<string, object>();
-      dictionary.Add("UnitsTypeKey", (object) type);
+      dictionary.Add("UnitsTypeKey", type);
       Dictionary<string, object> criteria = dictionary;
       return this.ReadTable("UnitsPrecision", table, criteria);
     }
@@ -662,7 +662,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
       string table = "SELECT [FactorToBasis] FROM [Units]";
       Dictionary<string, object> dictionary = new Dictionary<string, object>();
       // The key is compared as text.
-      dictionary.Add("Key", (object) BasisUnit.ToString());
+      dictionary.Add("Key", BasisUnit.ToString());
       Dictionary<string, object> criteria = dictionary;
       DataTable dataTable = this.ReadTable("Units", table, criteria);
       if (dataTable.Rows.Count > 0)
@@ -691,7 +691,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
       int basisUnit = Convert.ToInt32(row["BasisUnit"]);
       string table = "SELECT * FROM [UnitsType]";
       Dictionary<string, object> dictionary = new Dictionary<string, object>();
-      dictionary.Add("BasisUnitKey", (object) basisUnit);
+      dictionary.Add("BasisUnitKey", basisUnit);
       Dictionary<string, object> criteria = dictionary;
       DataTable dataTable = this.ReadTable("UnitsType", table, criteria);
       if (dataTable.Rows.Count > 0)
@@ -699,7 +699,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
         int num = Convert.ToInt32(dataTable.Rows[0]["Key"]);
         table = "SELECT * FROM [UnitsPrecision]";
         Dictionary<string, object> criteria1 = new Dictionary<string, object>();
-        criteria1.Add("UnitsTypeKey", (object) num);
+        criteria1.Add("UnitsTypeKey", num);
         return this.ReadTable("UnitsPrecision", table, criteria1);
       }
       return (DataTable) null;
@@ -753,7 +753,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
         using (System.Data.Common.DbConnection connection = database.CreateConnection(this.GetDatabase()))
         {
           DataTable table = new DataTable("Standard");
-          string commandText = string.Format("SELECT * FROM {0}", (object) "Standard");
+          string commandText = string.Format("SELECT * FROM {0}", "Standard");
           using (System.Data.Common.DbDataAdapter dataAdapter = database.CreateDataAdapter())
           {
             dataAdapter.SelectCommand = database.CreateCommand(commandText, connection);
@@ -767,15 +767,15 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
             if (dataRowArray.Length == 0)
             {
               DataRow row = table.NewRow();
-              row["Key"] = (object) anchorName;
-              row["RunName"] = (object) anchorName;
-              row["StandardSet"] = (object) standardSet;
-              row["OwnerText"] = (object) author;
-              row["AutoLengthCalc"] = (object) autoLength;
+              row["Key"] = anchorName;
+              row["RunName"] = anchorName;
+              row["StandardSet"] = standardSet;
+              row["OwnerText"] = author;
+              row["AutoLengthCalc"] = autoLength;
               table.Rows.Add(row);
             }
             else
-              dataRowArray[0]["AutoLengthCalc"] = (object) autoLength;
+              dataRowArray[0]["AutoLengthCalc"] = autoLength;
             dataAdapter.Update(table.Select((string) null, (string) null, DataViewRowState.Deleted));
             dataAdapter.Update(table.Select((string) null, (string) null, DataViewRowState.ModifiedCurrent));
             dataAdapter.Update(table.Select((string) null, (string) null, DataViewRowState.Added));
@@ -796,7 +796,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
       using (System.Data.Common.DbConnection connection = database.CreateConnection(this.GetDatabase()))
       {
         DataTable table = new DataTable("Standard");
-        string commandText = string.Format("SELECT * FROM {0}", (object) "Standard");
+        string commandText = string.Format("SELECT * FROM {0}", "Standard");
         using (System.Data.Common.DbDataAdapter dataAdapter = database.CreateDataAdapter())
         {
           dataAdapter.SelectCommand = database.CreateCommand(commandText, connection);
@@ -821,7 +821,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
       {
         string selectCommand = "SELECT * FROM [Standard]";
         Dictionary<string, object> dictionary = new Dictionary<string, object>();
-        dictionary.Add("Key", (object) boltKey);
+        dictionary.Add("Key", boltKey);
         Dictionary<string, object> criteria = dictionary;
         return this.ReadTable("Standard", selectCommand, criteria);
       }
@@ -846,7 +846,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
       using (System.Data.Common.DbConnection connection = database.CreateConnection(this.GetDatabase()))
       {
         DataTable table = new DataTable("Standard");
-        string commandText = string.Format("SELECT * FROM {0}", (object) "Standard");
+        string commandText = string.Format("SELECT * FROM {0}", "Standard");
         using (System.Data.Common.DbDataAdapter dataAdapter = database.CreateDataAdapter())
         {
           dataAdapter.SelectCommand = database.CreateCommand(commandText, connection);
@@ -856,7 +856,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
           dataAdapter.FillSchema(table, SchemaType.Source);
           dataAdapter.Fill(table);
           foreach (DataRow row in table.Select("Key = '" + AstorBase.EscapeFilterValue(key) + "'"))
-            row["RunName"] = (object) newName;
+            row["RunName"] = newName;
           dataAdapter.Update(table.Select((string) null, (string) null, DataViewRowState.ModifiedCurrent));
         }
       }
@@ -881,7 +881,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
       ASRepository.IDatabase database = ASRepository.DatabaseFactory.CreateDatabase();
       using (System.Data.Common.DbConnection connection = database.CreateConnection(this.GetDatabase()))
       {
-        string commandText = string.Format("SELECT * FROM {0}", (object) nameof (SetOfBolts));
+        string commandText = string.Format("SELECT * FROM {0}", nameof (SetOfBolts));
         using (System.Data.Common.DbDataAdapter dataAdapter = database.CreateDataAdapter())
         {
           dataAdapter.SelectCommand = database.CreateCommand(commandText, connection);
@@ -907,11 +907,11 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
         {
           string selectCommand = "SELECT * FROM [SetOfBolts]";
           Dictionary<string, object> dictionary = new Dictionary<string, object>();
-          dictionary.Add("Standard", (object) Name);
+          dictionary.Add("Standard", Name);
           if (Grade != "")
-            dictionary.Add("Material", (object) Grade);
+            dictionary.Add("Material", Grade);
           if (Diameter > 0.0)
-            dictionary.Add("Diameter", (object) Diameter);
+            dictionary.Add("Diameter", Diameter);
           Dictionary<string, object> criteria = dictionary;
           return this.ReadTable("SetOfBolts", selectCommand, criteria);
         }
@@ -961,38 +961,38 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
       int pos6,
       string author)
     {
-      newRow["Standard"] = (object) standard;
-      newRow["Material"] = (object) material;
-      newRow["Source"] = (object) source;
-      newRow["Diameter"] = (object) diameter;
-      newRow["Explodeable"] = (object) explodable;
-      newRow["Set"] = (object) setName;
-      newRow["Length"] = (object) numItems;
-      newRow["DIN1"] = (object) din1;
-      newRow["Diameter1 (mm)"] = (object) diam1;
-      newRow["Material1"] = (object) mat1;
-      newRow["Position1"] = (object) pos1;
-      newRow["DIN2"] = (object) din2;
-      newRow["Diameter2 (mm)"] = (object) diam2;
-      newRow["Material2"] = (object) mat2;
-      newRow["Position2"] = (object) pos2;
-      newRow["DIN3"] = (object) din3;
-      newRow["Diameter3 (mm)"] = (object) diam3;
-      newRow["Material3"] = (object) mat3;
-      newRow["Position3"] = (object) pos3;
-      newRow["DIN4"] = (object) din4;
-      newRow["Diameter4 (mm)"] = (object) diam4;
-      newRow["Material4"] = (object) mat4;
-      newRow["Position4"] = (object) pos4;
-      newRow["DIN5"] = (object) din5;
-      newRow["Diameter5 (mm)"] = (object) diam5;
-      newRow["Material5"] = (object) mat5;
-      newRow["Position5"] = (object) pos5;
-      newRow["DIN6"] = (object) din6;
-      newRow["Diameter6 (mm)"] = (object) diam6;
-      newRow["Material6"] = (object) mat6;
-      newRow["Position6"] = (object) pos6;
-      newRow["OwnerText"] = (object) author;
+      newRow["Standard"] = standard;
+      newRow["Material"] = material;
+      newRow["Source"] = source;
+      newRow["Diameter"] = diameter;
+      newRow["Explodeable"] = explodable;
+      newRow["Set"] = setName;
+      newRow["Length"] = numItems;
+      newRow["DIN1"] = din1;
+      newRow["Diameter1 (mm)"] = diam1;
+      newRow["Material1"] = mat1;
+      newRow["Position1"] = pos1;
+      newRow["DIN2"] = din2;
+      newRow["Diameter2 (mm)"] = diam2;
+      newRow["Material2"] = mat2;
+      newRow["Position2"] = pos2;
+      newRow["DIN3"] = din3;
+      newRow["Diameter3 (mm)"] = diam3;
+      newRow["Material3"] = mat3;
+      newRow["Position3"] = pos3;
+      newRow["DIN4"] = din4;
+      newRow["Diameter4 (mm)"] = diam4;
+      newRow["Material4"] = mat4;
+      newRow["Position4"] = pos4;
+      newRow["DIN5"] = din5;
+      newRow["Diameter5 (mm)"] = diam5;
+      newRow["Material5"] = mat5;
+      newRow["Position5"] = pos5;
+      newRow["DIN6"] = din6;
+      newRow["Diameter6 (mm)"] = diam6;
+      newRow["Material6"] = mat6;
+      newRow["Position6"] = pos6;
+      newRow["OwnerText"] = author;
     }
 
     /// <summary>

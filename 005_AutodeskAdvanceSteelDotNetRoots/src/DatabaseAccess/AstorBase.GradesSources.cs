@@ -85,11 +85,11 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
           {
             selectString = "SELECT * FROM SetNutsBolts";
             fieldValues = new Dictionary<string, object>();
-            fieldValues.Add("Standard", (object) StdN);
-            fieldValues.Add("Material", (object) MatN);
+            fieldValues.Add("Standard", StdN);
+            fieldValues.Add("Material", MatN);
             // The diameter is matched as text produced by double.ToString, which follows the
             // current culture. With a comma culture, 12.5 becomes "12,5".
-            fieldValues.Add("Diameter", (object) DiamN.ToString());
+            fieldValues.Add("Diameter", DiamN.ToString());
             foreach (DataRow row in this.ReadTable("SetNutsBolts", selectString, fieldValues, "", "").Rows)
             {
               try
@@ -117,9 +117,9 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
           {
             selectString = "SELECT * FROM SetNutsBolts";
             fieldValues = new Dictionary<string, object>();
-            fieldValues.Add("Standard", (object) StdW);
-            fieldValues.Add("Material", (object) MatW);
-            fieldValues.Add("Diameter", (object) DiamW.ToString());
+            fieldValues.Add("Standard", StdW);
+            fieldValues.Add("Material", MatW);
+            fieldValues.Add("Diameter", DiamW.ToString());
             foreach (DataRow row in this.ReadTable("SetNutsBolts", selectString, fieldValues, "", "").Rows)
             {
               try
@@ -142,9 +142,9 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
           {
             selectString = "SELECT * FROM SetNutsBolts";
             fieldValues = new Dictionary<string, object>();
-            fieldValues.Add("Standard", (object) StdNW);
-            fieldValues.Add("Material", (object) MatNW);
-            fieldValues.Add("Diameter", (object) DiamNW.ToString());
+            fieldValues.Add("Standard", StdNW);
+            fieldValues.Add("Material", MatNW);
+            fieldValues.Add("Diameter", DiamNW.ToString());
             foreach (DataRow row in this.ReadTable("SetNutsBolts", selectString, fieldValues, "", "").Rows)
             {
               try
@@ -169,9 +169,9 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
           {
             selectString = "SELECT * FROM SetNutsBolts";
             fieldValues = new Dictionary<string, object>();
-            fieldValues.Add("Standard", (object) StdHN);
-            fieldValues.Add("Material", (object) MatHN);
-            fieldValues.Add("Diameter", (object) DiamHN.ToString());
+            fieldValues.Add("Standard", StdHN);
+            fieldValues.Add("Material", MatHN);
+            fieldValues.Add("Diameter", DiamHN.ToString());
             foreach (DataRow row in this.ReadTable("SetNutsBolts", selectString, fieldValues, "", "").Rows)
             {
               try
@@ -196,9 +196,9 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
           {
             selectString = "SELECT * FROM SetNutsBolts";
             fieldValues = new Dictionary<string, object>();
-            fieldValues.Add("Standard", (object)StdHW);
-            fieldValues.Add("Material", (object)MatHW);
-            fieldValues.Add("Diameter", (object)DiamHW.ToString());
+            fieldValues.Add("Standard", StdHW);
+            fieldValues.Add("Material", MatHW);
+            fieldValues.Add("Diameter", DiamHW.ToString());
             foreach (DataRow row in this.ReadTable("SetNutsBolts", selectString, fieldValues, "", "").Rows)
             {
               try
@@ -223,9 +223,9 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
           {
             selectString = "SELECT * FROM SetNutsBolts";
             fieldValues = new Dictionary<string, object>();
-            fieldValues.Add("Standard", (object) StdHNW);
-            fieldValues.Add("Material", (object) MatHNW);
-            fieldValues.Add("Diameter", (object) DiamHNW.ToString());
+            fieldValues.Add("Standard", StdHNW);
+            fieldValues.Add("Material", MatHNW);
+            fieldValues.Add("Diameter", DiamHNW.ToString());
             foreach (DataRow row in this.ReadTable("SetNutsBolts", selectString, fieldValues, "", "").Rows)
             {
               try
@@ -322,9 +322,9 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
           {
             selectString = "SELECT * FROM SetNutsBolts";
             fieldValues = new Dictionary<string, object>();
-            fieldValues.Add("Standard", (object) StdN);
-            fieldValues.Add("Material", (object) MatN);
-            fieldValues.Add("Diameter", (object) DiamN.ToString());
+            fieldValues.Add("Standard", StdN);
+            fieldValues.Add("Material", MatN);
+            fieldValues.Add("Diameter", DiamN.ToString());
             foreach (DataRow row in this.ReadTable("SetNutsBolts", selectString, fieldValues, "", "").Rows)
             {
               try
@@ -350,9 +350,9 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
           {
             selectString = "SELECT * FROM SetNutsBolts";
             fieldValues = new Dictionary<string, object>();
-            fieldValues.Add("Standard", (object) StdW);
-            fieldValues.Add("Material", (object) MatW);
-            fieldValues.Add("Diameter", (object) DiamW.ToString());
+            fieldValues.Add("Standard", StdW);
+            fieldValues.Add("Material", MatW);
+            fieldValues.Add("Diameter", DiamW.ToString());
             foreach (DataRow row in this.ReadTable("SetNutsBolts", selectString, fieldValues, "", "").Rows)
             {
               try
@@ -374,9 +374,9 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
           {
             selectString = "SELECT * FROM SetNutsBolts";
             fieldValues = new Dictionary<string, object>();
-            fieldValues.Add("Standard", (object) StdNW);
-            fieldValues.Add("Material", (object) MatNW);
-            fieldValues.Add("Diameter", (object) DiamNW.ToString());
+            fieldValues.Add("Standard", StdNW);
+            fieldValues.Add("Material", MatNW);
+            fieldValues.Add("Diameter", DiamNW.ToString());
             foreach (DataRow row in this.ReadTable("SetNutsBolts", selectString, fieldValues, "", "").Rows)
             {
               try
@@ -400,9 +400,9 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
           {
             selectString = "SELECT * FROM SetNutsBolts";
             fieldValues = new Dictionary<string, object>();
-            fieldValues.Add("Standard", (object) StdHN);
-            fieldValues.Add("Material", (object) MatHN);
-            fieldValues.Add("Diameter", (object) DiamHN.ToString());
+            fieldValues.Add("Standard", StdHN);
+            fieldValues.Add("Material", MatHN);
+            fieldValues.Add("Diameter", DiamHN.ToString());
             foreach (DataRow row in this.ReadTable("SetNutsBolts", selectString, fieldValues, "", "").Rows)
             {
               try
@@ -426,9 +426,9 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
           {
             selectString = "SELECT * FROM SetNutsBolts";
             fieldValues = new Dictionary<string, object>();
-            fieldValues.Add("Standard", (object) StdHW);
-            fieldValues.Add("Material", (object) MatHW);
-            fieldValues.Add("Diameter", (object) DiamHW.ToString());
+            fieldValues.Add("Standard", StdHW);
+            fieldValues.Add("Material", MatHW);
+            fieldValues.Add("Diameter", DiamHW.ToString());
             foreach (DataRow row in this.ReadTable("SetNutsBolts", selectString, fieldValues, "", "").Rows)
             {
               try
@@ -452,9 +452,9 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
           {
             selectString = "SELECT * FROM SetNutsBolts";
             fieldValues = new Dictionary<string, object>();
-            fieldValues.Add("Standard", (object) StdHNW);
-            fieldValues.Add("Material", (object) MatHNW);
-            fieldValues.Add("Diameter", (object) DiamHNW.ToString());
+            fieldValues.Add("Standard", StdHNW);
+            fieldValues.Add("Material", MatHNW);
+            fieldValues.Add("Diameter", DiamHNW.ToString());
             foreach (DataRow row in this.ReadTable("SetNutsBolts", selectString, fieldValues, "", "").Rows)
             {
               try
