@@ -78,12 +78,12 @@ namespace Autodesk.AdvanceSteel.CADAccess
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add
 			{
-				aboutToStartHandlers = (TransactionStateEvent)Delegate.Combine(aboutToStartHandlers, (Delegate)(object)value);
+				aboutToStartHandlers = (TransactionStateEvent)Delegate.Combine(aboutToStartHandlers, (Delegate)value);
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			remove
 			{
-				aboutToStartHandlers = (TransactionStateEvent)Delegate.Remove(aboutToStartHandlers, (Delegate)(object)value);
+				aboutToStartHandlers = (TransactionStateEvent)Delegate.Remove(aboutToStartHandlers, (Delegate)value);
 			}
 		}
 
@@ -104,12 +104,12 @@ namespace Autodesk.AdvanceSteel.CADAccess
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add
 			{
-				startedHandlers = (TransactionStateEvent)Delegate.Combine(startedHandlers, (Delegate)(object)value);
+				startedHandlers = (TransactionStateEvent)Delegate.Combine(startedHandlers, (Delegate)value);
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			remove
 			{
-				startedHandlers = (TransactionStateEvent)Delegate.Remove(startedHandlers, (Delegate)(object)value);
+				startedHandlers = (TransactionStateEvent)Delegate.Remove(startedHandlers, (Delegate)value);
 			}
 		}
 
@@ -128,12 +128,12 @@ namespace Autodesk.AdvanceSteel.CADAccess
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add
 			{
-				aboutToEndHandlers = (TransactionStateEvent)Delegate.Combine(aboutToEndHandlers, (Delegate)(object)value);
+				aboutToEndHandlers = (TransactionStateEvent)Delegate.Combine(aboutToEndHandlers, (Delegate)value);
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			remove
 			{
-				aboutToEndHandlers = (TransactionStateEvent)Delegate.Remove(aboutToEndHandlers, (Delegate)(object)value);
+				aboutToEndHandlers = (TransactionStateEvent)Delegate.Remove(aboutToEndHandlers, (Delegate)value);
 			}
 		}
 
@@ -152,12 +152,12 @@ namespace Autodesk.AdvanceSteel.CADAccess
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add
 			{
-				endedHandlers = (TransactionStateEvent)Delegate.Combine(endedHandlers, (Delegate)(object)value);
+				endedHandlers = (TransactionStateEvent)Delegate.Combine(endedHandlers, (Delegate)value);
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			remove
 			{
-				endedHandlers = (TransactionStateEvent)Delegate.Remove(endedHandlers, (Delegate)(object)value);
+				endedHandlers = (TransactionStateEvent)Delegate.Remove(endedHandlers, (Delegate)value);
 			}
 		}
 
@@ -176,12 +176,12 @@ namespace Autodesk.AdvanceSteel.CADAccess
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add
 			{
-				aboutToCancelHandlers = (TransactionStateEvent)Delegate.Combine(aboutToCancelHandlers, (Delegate)(object)value);
+				aboutToCancelHandlers = (TransactionStateEvent)Delegate.Combine(aboutToCancelHandlers, (Delegate)value);
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			remove
 			{
-				aboutToCancelHandlers = (TransactionStateEvent)Delegate.Remove(aboutToCancelHandlers, (Delegate)(object)value);
+				aboutToCancelHandlers = (TransactionStateEvent)Delegate.Remove(aboutToCancelHandlers, (Delegate)value);
 			}
 		}
 
@@ -200,12 +200,12 @@ namespace Autodesk.AdvanceSteel.CADAccess
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add
 			{
-				canceledHandlers = (TransactionStateEvent)Delegate.Combine(canceledHandlers, (Delegate)(object)value);
+				canceledHandlers = (TransactionStateEvent)Delegate.Combine(canceledHandlers, (Delegate)value);
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			remove
 			{
-				canceledHandlers = (TransactionStateEvent)Delegate.Remove(canceledHandlers, (Delegate)(object)value);
+				canceledHandlers = (TransactionStateEvent)Delegate.Remove(canceledHandlers, (Delegate)value);
 			}
 		}
 

@@ -25,7 +25,7 @@ internal class ModuleLoadExceptionHandlerException : ModuleLoadException
       // Must use the same key name that GetObjectData writes, or deserialization will not find the
       // value.
       this.m_nestedException = (Exception)info.GetValue(nameof(NestedException), typeof(Exception));
-      GC.KeepAlive((object)this);
+      GC.KeepAlive(this);
    }
 
    public ModuleLoadExceptionHandlerException(
@@ -53,13 +53,13 @@ internal class ModuleLoadExceptionHandlerException : ModuleLoadException
       string str2 = NestedException == null ? string.Empty : NestedException.ToString();
       object[] objArray = new object[4]
       {
-        (object) this.GetType(),
-        (object) (Message == null ? string.Empty : Message),
-        (object) (str1 == null ? string.Empty : str1),
-        (object) (str2 == null ? string.Empty : str2)
+        this.GetType(),
+        (Message == null ? string.Empty : Message),
+        (str1 == null ? string.Empty : str1),
+        (str2 == null ? string.Empty : str2)
       };
       string str3 = string.Format(formatString, objArray);
-      GC.KeepAlive((object)this);
+      GC.KeepAlive(this);
       return str3;
    }
 
@@ -68,7 +68,7 @@ internal class ModuleLoadExceptionHandlerException : ModuleLoadException
    {
       base.GetObjectData(info, context);
       // Stored under the property name, which the serialization constructor reads back.
-      info.AddValue(nameof(NestedException), (object)NestedException, typeof(Exception));
-      GC.KeepAlive((object)this);
+      info.AddValue(nameof(NestedException), NestedException, typeof(Exception));
+      GC.KeepAlive(this);
    }
 }
