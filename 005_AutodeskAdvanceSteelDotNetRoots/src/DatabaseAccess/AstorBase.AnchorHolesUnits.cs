@@ -81,9 +81,9 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
             // The CommandBuilder creates the INSERT, UPDATE and DELETE commands from the SELECT
             // and uses bracket quoting. Updates are sent in the order deletes, modifications, then
             // additions.
-            dataAdapter.Update(table.Select((string) null, (string) null, DataViewRowState.Deleted));
-            dataAdapter.Update(table.Select((string) null, (string) null, DataViewRowState.ModifiedCurrent));
-            dataAdapter.Update(table.Select((string) null, (string) null, DataViewRowState.Added));
+            dataAdapter.Update(table.Select(null, null, DataViewRowState.Deleted));
+            dataAdapter.Update(table.Select(null, null, DataViewRowState.ModifiedCurrent));
+            dataAdapter.Update(table.Select(null, null, DataViewRowState.Added));
           }
         }
         catch (Exception ex)
@@ -116,12 +116,12 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
             dataAdapter.FillSchema(table, SchemaType.Source);
           }
         }
-        foreach (DataRow row1 in (InternalDataCollectionBase) tbAncNames.Rows)
+        foreach (DataRow row1 in tbAncNames.Rows)
         {
           string selectCommand = "SELECT * FROM [AnchorsHoleDefinition]";
           Dictionary<string, object> criteria = new Dictionary<string, object>();
           criteria.Add("AnchorNameID", Convert.ToInt32(row1["ID"]));
-          foreach (DataRow row2 in (InternalDataCollectionBase) this.ReadTable("AnchorsHoleDefinition", selectCommand, criteria).Rows)
+          foreach (DataRow row2 in this.ReadTable("AnchorsHoleDefinition", selectCommand, criteria).Rows)
           {
             try
             {
@@ -136,7 +136,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
         }
         return table;
       }
-      return (DataTable) null;
+      return null;
     }
 
     public DataTable GetAnchorsHoleDefinitionTable()
@@ -177,9 +177,9 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
             System.Data.Common.DbCommandBuilder commandBuilder = database.CreateCommandBuilder(dataAdapter);
             commandBuilder.QuotePrefix = "[";
             commandBuilder.QuoteSuffix = "]";
-            dataAdapter.Update(newTable.Select((string) null, (string) null, DataViewRowState.Deleted));
-            dataAdapter.Update(newTable.Select((string) null, (string) null, DataViewRowState.ModifiedCurrent));
-            dataAdapter.Update(newTable.Select((string) null, (string) null, DataViewRowState.Added));
+            dataAdapter.Update(newTable.Select(null, null, DataViewRowState.Deleted));
+            dataAdapter.Update(newTable.Select(null, null, DataViewRowState.ModifiedCurrent));
+            dataAdapter.Update(newTable.Select(null, null, DataViewRowState.Added));
           }
         }
         catch (Exception ex)
@@ -242,28 +242,28 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 			{
 				// Any of these can be null when the table is missing from the file or cannot be
 				// read.
-				DataTable dataTable = this.OpenTable(dbFile, "AnchorsStandard");
-				DataTable dataTable2 = this.OpenTable(dbFile, "AnchorsName");
-				DataTable dataTable3 = this.OpenTable(dbFile, "AnchorsDefinition");
-				DataTable dataTable4 = this.OpenTable(dbFile, "StrengthClass");
-				DataTable dataTable5 = this.OpenTable(dbFile, "Sources");
-				DataTable dataTable6 = this.OpenTable(dbFile, "BoltsDiameters");
-				DataTable dataTable7 = this.OpenTable(dbFile, "Sets");
-				DataTable dataTable8 = this.OpenTable(dbFile, "BoltsDistances");
-				DataTable dataTable9 = this.OpenTable(dbFile, "SetNutsBolts");
+				DataTable tbAncStandard = this.OpenTable(dbFile, "AnchorsStandard");
+				DataTable tbAncNames = this.OpenTable(dbFile, "AnchorsName");
+				DataTable tbAncDef = this.OpenTable(dbFile, "AnchorsDefinition");
+				DataTable tbStrength = this.OpenTable(dbFile, "StrengthClass");
+				DataTable tbSources = this.OpenTable(dbFile, "Sources");
+				DataTable tbDiameters = this.OpenTable(dbFile, "BoltsDiameters");
+				DataTable tbSets = this.OpenTable(dbFile, "Sets");
+				DataTable tbDistances = this.OpenTable(dbFile, "BoltsDistances");
+				DataTable tbSetNutsBolts = this.OpenTable(dbFile, "SetNutsBolts");
 				DataTable tbAncHoles = this.OpenTable(dbFile, "AnchorsHoleDefinition");
 				// These tables keep their original keys. SaveTable skips any row whose key already
 				// exists in the target, so existing rows are not overwritten. The anchor name,
 				// definition and hole tables are handled by ConvertAndSaveTables instead, because
 				// their IDs must be renumbered.
-				this.SaveTable(this.GetDatabase(), dataTable6);
-				this.SaveTable(this.GetDatabase(), dataTable8);
-				this.SaveTable(this.GetDatabase(), dataTable9);
-				this.SaveTable(this.GetDatabase(), dataTable7);
-				this.SaveTable(this.GetDatabase(), dataTable5);
-				this.SaveTable(this.GetDatabase(), dataTable);
-				this.SaveTable(this.GetDatabase(), dataTable4);
-				this.ConvertAndSaveTables(dataTable2, dataTable3, tbAncHoles);
+				this.SaveTable(this.GetDatabase(), tbDiameters);
+				this.SaveTable(this.GetDatabase(), tbDistances);
+				this.SaveTable(this.GetDatabase(), tbSetNutsBolts);
+				this.SaveTable(this.GetDatabase(), tbSets);
+				this.SaveTable(this.GetDatabase(), tbSources);
+				this.SaveTable(this.GetDatabase(), tbAncStandard);
+				this.SaveTable(this.GetDatabase(), tbStrength);
+				this.ConvertAndSaveTables(tbAncNames, tbAncDef, tbAncHoles);
 			}
 			catch (Exception ex)
 			{
@@ -315,7 +315,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 						commandBuilder.QuoteSuffix = "]";
 						dataAdapter.FillSchema(table, SchemaType.Source);
 						dataAdapter.Fill(table);
-						foreach (DataRow row1 in (InternalDataCollectionBase)dt.Rows)
+						foreach (DataRow row1 in dt.Rows)
 						{
 							try
 							{
@@ -385,46 +385,46 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
       DataTable holeDefinitionTable = this.GetAnchorsHoleDefinitionTable();
       // The three target tables are loaded once and reused on every pass. This lets the next-ID
       // helpers see rows added for earlier name rows.
-      foreach (DataRow row1 in (InternalDataCollectionBase) tbAncNames.Rows)
+      foreach (DataRow nameRow in tbAncNames.Rows)
       {
-        string str1 = row1["Standard"].ToString();
-        string str2 = row1["MaterialKey"].ToString();
-        double num1 = Convert.ToDouble(row1["Diameter"]);
-        string str3 = row1["SetName"].ToString();
+        string standard = nameRow["Standard"].ToString();
+        string materialKey = nameRow["MaterialKey"].ToString();
+        double diameter = Convert.ToDouble(nameRow["Diameter"]);
+        string setName = nameRow["SetName"].ToString();
         try
         {
           string selectCommand = "SELECT * FROM [AnchorsName]";
           Dictionary<string, object> criteria = new Dictionary<string, object>();
-          criteria.Add("Standard", str1);
-          criteria.Add("MaterialKey", str2);
+          criteria.Add("Standard", standard);
+          criteria.Add("MaterialKey", materialKey);
           // The diameter is passed as text, so the match depends on how the double formats as a
           // string.
-          criteria.Add("Diameter", num1.ToString());
-          criteria.Add("SetName", str3);
+          criteria.Add("Diameter", diameter.ToString());
+          criteria.Add("SetName", setName);
           DataTable tb = this.ReadTable("AnchorsName", selectCommand, criteria);
           // This is the name ID inside the import file. Definition and hole rows in the file refer
           // to it, not to the target ID.
-          int num2 = Convert.ToInt32(row1["ID"]);
+          int fileNameId = Convert.ToInt32(nameRow["ID"]);
           // The name is new to the target: it gets a new ID, and all of its definitions and holes
           // are copied under that ID.
           if (tb.Rows.Count == 0)
           {
             int anchorsNameNextId = this.GetAnchorsNameNextID(anchorsNameTable);
-            DataRow row2 = anchorsNameTable.NewRow();
-            row2.ItemArray = row1.ItemArray;
-            row2["ID"] = anchorsNameNextId;
-            anchorsNameTable.Rows.Add(row2);
-            string anchorsDefinitionFilterCriteria1 = this.GetAnchorsDefinitionFilterCriteria(num2);
-            foreach (DataRow row3 in tbAncDef.Select(anchorsDefinitionFilterCriteria1))
+            DataRow newNameRow = anchorsNameTable.NewRow();
+            newNameRow.ItemArray = nameRow.ItemArray;
+            newNameRow["ID"] = anchorsNameNextId;
+            anchorsNameTable.Rows.Add(newNameRow);
+            string definitionFilter = this.GetAnchorsDefinitionFilterCriteria(fileNameId);
+            foreach (DataRow sourceRow in tbAncDef.Select(definitionFilter))
             {
               try
               {
                 int definitionNextId = this.GetAnchorsDefinitionNextID(anchorsDefinitionTable);
-                DataRow row4 = anchorsDefinitionTable.NewRow();
-                row4.ItemArray = row3.ItemArray;
-                row4["ID"] = definitionNextId;
-                row4["AnchorID"] = anchorsNameNextId;
-                anchorsDefinitionTable.Rows.Add(row4);
+                DataRow newRow = anchorsDefinitionTable.NewRow();
+                newRow.ItemArray = sourceRow.ItemArray;
+                newRow["ID"] = definitionNextId;
+                newRow["AnchorID"] = anchorsNameNextId;
+                anchorsDefinitionTable.Rows.Add(newRow);
               }
               catch (Exception ex)
               {
@@ -434,18 +434,18 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
             // that case holes are skipped and the names and definitions are still imported.
             if (tbAncHoles != null)
             {
-              string str4 = "AnchorNameID = " + num2.ToString();
-              DataRow[] dataRowArray = tbAncHoles.Select(str4);
+              string holeFilter = "AnchorNameID = " + fileNameId.ToString();
+              DataRow[] dataRowArray = tbAncHoles.Select(holeFilter);
               if (dataRowArray.Length != 0)
               {
-                foreach (DataRow row3 in dataRowArray)
+                foreach (DataRow sourceRow in dataRowArray)
                 {
-                  DataRow row4 = holeDefinitionTable.NewRow();
-                  row4.ItemArray = row3.ItemArray;
+                  DataRow newRow = holeDefinitionTable.NewRow();
+                  newRow.ItemArray = sourceRow.ItemArray;
                   int anchorHoleNextId = this.GetAnchorHoleNextID(holeDefinitionTable);
-                  row4["ID"] = anchorHoleNextId;
-                  row4["AnchorNameID"] = anchorsNameNextId;
-                  holeDefinitionTable.Rows.Add(row4);
+                  newRow["ID"] = anchorHoleNextId;
+                  newRow["AnchorNameID"] = anchorsNameNextId;
+                  holeDefinitionTable.Rows.Add(newRow);
                 }
               }
             }
@@ -454,39 +454,39 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
           {
             // The name already exists: its existing target ID is reused, and a definition is added
             // only when no row with the same AnchorID and Length is present.
-            int num3 = Convert.ToInt32(tb.Rows[0]["ID"]);
-            string anchorsDefinitionFilterCriteria1 = this.GetAnchorsDefinitionFilterCriteria(num2);
-            foreach (DataRow row4 in tbAncDef.Select(anchorsDefinitionFilterCriteria1))
+            int targetNameId = Convert.ToInt32(tb.Rows[0]["ID"]);
+            string definitionFilter = this.GetAnchorsDefinitionFilterCriteria(fileNameId);
+            foreach (DataRow sourceRow in tbAncDef.Select(definitionFilter))
             {
-              double num4 = Convert.ToDouble(row4["Length"]);
-              string filterExpression = "AnchorID = " + num3.ToString() + " AND Length = " + num4.ToString(System.Globalization.CultureInfo.InvariantCulture);
+              double length = Convert.ToDouble(sourceRow["Length"]);
+              string filterExpression = "AnchorID = " + targetNameId.ToString() + " AND Length = " + length.ToString(System.Globalization.CultureInfo.InvariantCulture);
               if (anchorsDefinitionTable.Select(filterExpression).Length == 0)
               {
                 int definitionNextId = this.GetAnchorsDefinitionNextID(anchorsDefinitionTable);
-                DataRow row5 = anchorsDefinitionTable.NewRow();
-                row5.ItemArray = row4.ItemArray;
-                row5["ID"] = definitionNextId;
-                row5["AnchorID"] = num3;
-                anchorsDefinitionTable.Rows.Add(row5);
+                DataRow newRow = anchorsDefinitionTable.NewRow();
+                newRow.ItemArray = sourceRow.ItemArray;
+                newRow["ID"] = definitionNextId;
+                newRow["AnchorID"] = targetNameId;
+                anchorsDefinitionTable.Rows.Add(newRow);
               }
             }
             if (tbAncHoles != null)
             {
-              string str4 = "AnchorNameID = " + num2.ToString();
-              DataRow[] dataRowArray = tbAncHoles.Select(str4);
-              bool flag = holeDefinitionTable.Select("AnchorNameID = " + num3.ToString()).Length == 0;
+              string holeFilter = "AnchorNameID = " + fileNameId.ToString();
+              DataRow[] dataRowArray = tbAncHoles.Select(holeFilter);
+              bool noHolesYet = holeDefinitionTable.Select("AnchorNameID = " + targetNameId.ToString()).Length == 0;
               if (dataRowArray.Length != 0)
               {
-                foreach (DataRow row4 in dataRowArray)
+                foreach (DataRow sourceRow in dataRowArray)
                 {
-                  if (flag)
+                  if (noHolesYet)
                   {
-                    DataRow row5 = holeDefinitionTable.NewRow();
+                    DataRow newRow = holeDefinitionTable.NewRow();
                     int anchorHoleNextId = this.GetAnchorHoleNextID(holeDefinitionTable);
-                    row5.ItemArray = row4.ItemArray;
-                    row5["ID"] = anchorHoleNextId;
-                    row5["AnchorNameID"] = num3;
-                    holeDefinitionTable.Rows.Add(row5);
+                    newRow.ItemArray = sourceRow.ItemArray;
+                    newRow["ID"] = anchorHoleNextId;
+                    newRow["AnchorNameID"] = targetNameId;
+                    holeDefinitionTable.Rows.Add(newRow);
                   }
                 }
               }
@@ -702,7 +702,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
         criteria1.Add("UnitsTypeKey", num);
         return this.ReadTable("UnitsPrecision", table, criteria1);
       }
-      return (DataTable) null;
+      return null;
     }
 
     public DataTable GetUnitsOfForceTable(out string displayName, out string keyName)
@@ -733,7 +733,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
       }
       catch (Exception ex)
       {
-        return (DataTable) null;
+        return null;
       }
     }
 
@@ -776,9 +776,9 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
             }
             else
               dataRowArray[0]["AutoLengthCalc"] = autoLength;
-            dataAdapter.Update(table.Select((string) null, (string) null, DataViewRowState.Deleted));
-            dataAdapter.Update(table.Select((string) null, (string) null, DataViewRowState.ModifiedCurrent));
-            dataAdapter.Update(table.Select((string) null, (string) null, DataViewRowState.Added));
+            dataAdapter.Update(table.Select(null, null, DataViewRowState.Deleted));
+            dataAdapter.Update(table.Select(null, null, DataViewRowState.ModifiedCurrent));
+            dataAdapter.Update(table.Select(null, null, DataViewRowState.Added));
           }
         }
       }
@@ -807,7 +807,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
           dataAdapter.Fill(table);
           foreach (DataRow row in table.Select("Key = '" + AstorBase.EscapeFilterValue(anchorName) + "'"))
             row.Delete();
-          dataAdapter.Update(table.Select((string) null, (string) null, DataViewRowState.Deleted));
+          dataAdapter.Update(table.Select(null, null, DataViewRowState.Deleted));
         }
       }
     }
@@ -827,7 +827,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
       }
       catch (Exception ex)
       {
-        return (DataTable) null;
+        return null;
       }
     }
 
@@ -857,7 +857,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
           dataAdapter.Fill(table);
           foreach (DataRow row in table.Select("Key = '" + AstorBase.EscapeFilterValue(key) + "'"))
             row["RunName"] = newName;
-          dataAdapter.Update(table.Select((string) null, (string) null, DataViewRowState.ModifiedCurrent));
+          dataAdapter.Update(table.Select(null, null, DataViewRowState.ModifiedCurrent));
         }
       }
     }
@@ -915,11 +915,11 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
           Dictionary<string, object> criteria = dictionary;
           return this.ReadTable("SetOfBolts", selectCommand, criteria);
         }
-        return (DataTable) null;
+        return null;
       }
       catch (Exception ex)
       {
-        return (DataTable) null;
+        return null;
       }
     }
 

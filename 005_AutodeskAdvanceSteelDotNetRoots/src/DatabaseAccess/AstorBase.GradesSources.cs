@@ -38,7 +38,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
             adap.FillSchema(tbNuts, SchemaType.Source);
           }
         }
-        foreach (DataRow dataRow in (InternalDataCollectionBase)tbAncNames.Rows)
+        foreach (DataRow dataRow in tbAncNames.Rows)
         {
           int iD;
           string standard;
@@ -250,7 +250,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
         return tbNuts;
       }
       // An empty input gives null rather than an empty table, so callers must check for null.
-      return (DataTable) null;
+      return null;
     }
 
     /// <summary>
@@ -279,7 +279,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
           }
         }
 
-        foreach (DataRow dataRow in (InternalDataCollectionBase) tbBolts.Rows)
+        foreach (DataRow dataRow in tbBolts.Rows)
         {
           string standard;
           string material;
@@ -479,7 +479,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
         return tbNuts;
       }
       // An empty tbBolts gives null rather than an empty table.
-      return (DataTable) null;
+      return null;
     }
     #endregion
 
@@ -702,7 +702,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
         }
         return tbGrades;
       }  
-      return (DataTable) null;
+      return null;
     }
 
     /// <summary>
@@ -748,7 +748,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
         }
         return tbGrades;
       }
-      return (DataTable) null;
+      return null;
     }
 
     /// <summary>
@@ -921,7 +921,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
         }
         return tbGrades;
       }
-      return (DataTable) null;
+      return null;
     }
 
     /// <summary>
