@@ -25,34 +25,34 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 		{
 			string str = "";
 			// Wraps the angle into one turn while keeping its sign, so -370 becomes -10.
-			double unit = Fmod(dValue, 360);
-			double dblFraction;
-			double dblRest = Fmod(Math.Abs(unit), 1);
-			bool bNegatice = false;
-			if (unit < 0)
-				bNegatice = true;
+			double angle = Fmod(dValue, 360);
+			double dblMinutes;
+			double dblRest = Fmod(Math.Abs(angle), 1);
+			bool bNegative = false;
+			if (angle < 0)
+				bNegative = true;
 
 			long display = PrecisionDivisor;
 
 			// Degrees, minutes and seconds are worked out from the absolute value, and the sign is
 			// put back on the degrees only.
-			double dblDeg = Math.Abs(unit) - dblRest;
+			double dblDeg = Math.Abs(angle) - dblRest;
 
-			dblFraction = dblRest * 60;
-			double dblMin = Fmod(dblFraction, 1);
-			dblFraction -= dblMin;
+			dblMinutes = dblRest * 60;
+			double dblMinFraction = Fmod(dblMinutes, 1);
+			dblMinutes -= dblMinFraction;
 
-			// dblMin holds the leftover fraction of a minute, so times 60 gives seconds. For 10.51
-			// degrees that is 10°30'36".
-			double dblSec = dblMin * 60;
+			// dblMinFraction holds the leftover fraction of a minute, so times 60 gives seconds. For
+			// 10.51 degrees that is 10°30'36".
+			double dblSec = dblMinFraction * 60;
 
-			if (bNegatice)
+			if (bNegative)
 				dblDeg *= -1;
 			switch (display)
 			{
 			case 0:
 				// Degrees-only output rounds the signed angle directly.
-				str = string.Format("{0:F0}", unit);
+				str = string.Format("{0:F0}", angle);
 				try
 				{
 					if (double.Parse(str) == 0)
@@ -69,13 +69,13 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 				try
 				{
 					if (double.Parse(str) == 0)
-						str = (bNegatice && dblFraction != 0) ? "-0" : str.TrimStart('-');
+						str = (bNegative && dblMinutes != 0) ? "-0" : str.TrimStart('-');
 				}
 				catch (Exception)
 				{
 				}
 
-				string mins = string.Format("{0:F0}", dblFraction);
+				string mins = string.Format("{0:F0}", dblMinutes);
 				try
 				{
 					if (double.Parse(mins) == 0)
@@ -92,13 +92,13 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 				try
 				{
 					if (double.Parse(str) == 0)
-						str = (bNegatice && (dblFraction != 0 || dblSec >= 0.5)) ? "-0" : str.TrimStart('-');
+						str = (bNegative && (dblMinutes != 0 || dblSec >= 0.5)) ? "-0" : str.TrimStart('-');
 				}
 				catch (Exception)
 				{
 				}
 
-				string mins2 = string.Format("{0:F0}", dblFraction);
+				string mins2 = string.Format("{0:F0}", dblMinutes);
 				try
 				{
 					if (double.Parse(mins2) == 0)
@@ -136,13 +136,13 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 				try
 				{
 					if (double.Parse(str) == 0)
-						str = (bNegatice && (dblFraction != 0 || dblSec >= 0.5 / Math.Pow(10, nPow60))) ? "-0" : str.TrimStart('-');
+						str = (bNegative && (dblMinutes != 0 || dblSec >= 0.5 / Math.Pow(10, nPow60))) ? "-0" : str.TrimStart('-');
 				}
 				catch (Exception)
 				{
 				}
 
-				string tmp2 = string.Format("{0:F0}", dblFraction);
+				string tmp2 = string.Format("{0:F0}", dblMinutes);
 				try
 				{
 					if (double.Parse(tmp2) == 0)
