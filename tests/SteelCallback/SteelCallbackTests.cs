@@ -13,7 +13,7 @@ using SteelModelManager = RvtDwgAddon.SteelModelManager;
 
 namespace Tests.SteelCallback
 {
-    /// <summary>The host's calls to the steel add-in's callback (job 10), with both started as the example starts them.</summary>
+    /// <summary>The host's calls to the steel add-in's callback, with both started as the example starts them.</summary>
     [Collection("Steel kernel")]
     public class SteelCallbackTests : Tests.SteelAddin.SteelSession
     {

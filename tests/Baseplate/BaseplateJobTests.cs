@@ -11,7 +11,7 @@ using Plugins.Common.ViewModels;
 using Revit.Plugin;
 using Xunit;
 
-namespace Tests.Job5
+namespace Tests.Baseplate
 {
     /// <summary>
     /// Baseplates and anchors placed from a design on the selected columns, as the host runs it:

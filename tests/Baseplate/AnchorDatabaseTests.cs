@@ -14,7 +14,7 @@ using Serilog;
 using Tests.Servers;
 using Xunit;
 
-namespace Tests.Job5
+namespace Tests.Baseplate
 {
     /// <summary>
     /// The anchor database: the downloaded anchors written into the steel database's anchor
