@@ -363,8 +363,8 @@ namespace Plugins.Controls.Controls
             }
 
             // After logout the login page is shown again with a fresh state.
-            var logoutUrl = CreateLoginUrl();
-            LoginBrowser.Source = new Uri(logoutUrl);
+            var loginUrl = CreateLoginUrl();
+            LoginBrowser.Source = new Uri(loginUrl);
         }
 
         /// <summary>

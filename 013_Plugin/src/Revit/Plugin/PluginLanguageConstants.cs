@@ -37,7 +37,7 @@ namespace Revit.Plugin
         public const string LoginLanguageConstant = "Elteza.Plugins.Revit.Ribbon.Button.Login";
         public const string LogoutLanguageConstant = "Elteza.Plugins.Revit.Ribbon.Button.Logout";
         public const string AvailableDesignsLanguageConstant = "Elteza.Plugins.Revit.Ribbon.Button.AvailableDesigns";
-        public const string RecommendedSizeLanguageConstant = "Elteza.Plugins.Revit.Ribbon.Button.UpdateDatabase";
+        public const string UpdateDatabaseLanguageConstant = "Elteza.Plugins.Revit.Ribbon.Button.UpdateDatabase";
         public const string AppLanguageConstant = "Elteza.Plugins.Revit.Label.App";
         public const string UserNameLanguageConstant = "Elteza.Plugins.Revit.Label.Username";
         public const string ProfisEngineeringLanguageConstant = "Elteza.Plugins.Revit.Label.Website";

@@ -23,7 +23,7 @@ namespace Revit.Plugin.Commands
             var application = commandData.Application.ControlledApplication;
             var authenticationService = IoC.Get<IAuthenticationService>();
             var culture = application.Language.ToCultureInfo();
-            var title = IoC.Get<ILocalizationService>().GetLocalizedString(PluginLanguageConstants.RecommendedSizeLanguageConstant);
+            var title = IoC.Get<ILocalizationService>().GetLocalizedString(PluginLanguageConstants.UpdateDatabaseLanguageConstant);
 
             try
             {

@@ -45,7 +45,7 @@ namespace Revit.Plugin.RevitUtils
 
         public RibbonButton UpdateDatabaseButton { get; private set; }
         private RibbonPanel _ribbonPanel { get; set; }
-        private RibbonPanel _availableDesignsPanel { get; set; }
+        private RibbonPanel _legendPanel { get; set; }
         private RibbonButton _usernameButton { get; set; }
 
         private ILocalizationService GetLocalizationService() {
@@ -75,7 +75,7 @@ namespace Revit.Plugin.RevitUtils
                 _application.CreateRibbonTab(GetTabName());
 
                 AddProductsPanel();
-                AddAvailableDesignsPanel();
+                AddLegendPanel();
             }
             catch (Exception ex)
             {
@@ -101,26 +101,26 @@ namespace Revit.Plugin.RevitUtils
             DisplayAvailableDesignsButton.Enabled = false;
 
             imageUri = RevitHelper.GetImageResourceUri("download-cloud.png");
-            UpdateDatabaseButton = CreatePushButton(_ribbonPanel, GetLocalizationService().GetLocalizedString(PluginLanguageConstants.RecommendedSizeLanguageConstant),
+            UpdateDatabaseButton = CreatePushButton(_ribbonPanel, GetLocalizationService().GetLocalizedString(PluginLanguageConstants.UpdateDatabaseLanguageConstant),
                 typeof(UpdateDatabaseCmd).FullName, imageUri, null);
             UpdateDatabaseButton.Enabled = false;
         }
 
-        private void AddAvailableDesignsPanel()
+        private void AddLegendPanel()
         {
-            _availableDesignsPanel = CreateRibbonPanel(GetLocalizationService().GetLocalizedString(PluginLanguageConstants.LegendLanguageConstant));
+            _legendPanel = CreateRibbonPanel(GetLocalizationService().GetLocalizedString(PluginLanguageConstants.LegendLanguageConstant));
 
             ButtonData pluginVersionData = CreateButtonData(PluginLanguageConstants.VersionLanguageConstant, 
                 string.Format(PluginLanguageConstants.VersionInfoLanguageConstant, GetLocalizationService().GetLocalizedString(PluginLanguageConstants.AppLanguageConstant), _currentVersion));
 
-            ButtonData baseplateLegendData = CreateButtonData(PluginLanguageConstants.UserInformationLanguageConstant, GetLocalizationService().GetLocalizedString(PluginLanguageConstants.UserNameLanguageConstant) + PluginLanguageConstants.EmptyString);
+            ButtonData usernameButtonData = CreateButtonData(PluginLanguageConstants.UserInformationLanguageConstant, GetLocalizationService().GetLocalizedString(PluginLanguageConstants.UserNameLanguageConstant) + PluginLanguageConstants.EmptyString);
 
             ButtonData websiteButtonData = CreateButtonData(PluginLanguageConstants.WebsiteLanguageConstant, 
                 GetLocalizationService().GetLocalizedString(PluginLanguageConstants.ProfisEngineeringLanguageConstant) + PluginLanguageConstants.ProfisEngineeringLinkConstant);
           
             // The order sets the index: the username item must stay first, because index 0 is cast
             // to the username button below.
-            IList<RibbonItem> stackedButtons = _availableDesignsPanel.AddStackedItems(baseplateLegendData, pluginVersionData, websiteButtonData);
+            IList<RibbonItem> stackedButtons = _legendPanel.AddStackedItems(usernameButtonData, pluginVersionData, websiteButtonData);
             
             // These are labels, not actions, so they are disabled and clicking them runs nothing.
             stackedButtons.ToList().ForEach(button => button.Enabled = false);
