@@ -82,7 +82,7 @@ internal sealed class BaseplateAnchorBuilder
         }
     }
 
-    internal static void BuildAnchorsFromSelection(UIApplication uiApp, bool isSuccess)
+    internal static void BuildAnchorsFromSelection(UIApplication uiApp, bool askForDesignFile)
     {
         UIDocument activeUIDocument = uiApp.ActiveUIDocument;
         Document document = activeUIDocument.Document;
@@ -117,7 +117,7 @@ internal sealed class BaseplateAnchorBuilder
                         // The flag picks the source of the design: true asks the user for a design
                         // file, false uses the currently loaded document. A design is read again
                         // for every column.
-                        if (isSuccess)
+                        if (askForDesignFile)
                         {
                             projectDesignConcreteEntity = AnchorManager.SelectProjectDesignFile();
                         }
@@ -273,13 +273,13 @@ internal sealed class BaseplateAnchorBuilder
         {
             if (connection.AnchorPlate.PlateShape == PlateShape.Rectangular)
             {
-                double lengthA = (double)connection.AnchorPlate.LengthA;
-                double lengthB = (double)connection.AnchorPlate.LengthB;
+                double lengthA = connection.AnchorPlate.LengthA;
+                double lengthB = connection.AnchorPlate.LengthB;
                 plate = new Plate(plane, point, lengthA, lengthB);
             }
             else if (connection.AnchorPlate.PlateShape == PlateShape.Circular)
             {
-                double lengthA2 = (double)connection.AnchorPlate.LengthA;
+                double lengthA2 = connection.AnchorPlate.LengthA;
                 plate = new Plate(plane, point, lengthA2);
             }
             else if (connection.AnchorPlate.PlateShape == PlateShape.Custom)
@@ -288,7 +288,7 @@ internal sealed class BaseplateAnchorBuilder
                 plate = new Plate(plane, points);
             }
 
-            plate.Thickness = (double)connection.AnchorPlate.Thickness;
+            plate.Thickness = connection.AnchorPlate.Thickness;
 
             if (plate != null)
             {
@@ -346,8 +346,8 @@ internal sealed class BaseplateAnchorBuilder
         anchorPattern.Standard = datarow.Field<string>("Standard");
         anchorPattern.Grade = datarow.Field<string>("Grade");
         anchorPattern.BoltAssembly = datarow.Field<string>("Name");
-        anchorPattern.ScrewDiameter = (double)connection.CalculatedData.Diameter.Value;
-        anchorPattern.ScrewLength = (double)connection.CalculatedData.InsertLength.Value;
+        anchorPattern.ScrewDiameter = connection.CalculatedData.Diameter.Value;
+        anchorPattern.ScrewLength = connection.CalculatedData.InsertLength.Value;
         BaseplateAnchorBuilder.SetPatternDetails(connection, anchorPattern);
         HashSet<FilerObject> inputObjects = new HashSet<FilerObject>
         {
@@ -359,18 +359,18 @@ internal sealed class BaseplateAnchorBuilder
         return anchorPattern;
     }
 
-    private static void SecondRotateAnchorPattern(Document doc, AnchorPattern anchorPattern, double rotation, XYZ insertPoint, Reference selectedReferenceElement)
+    private static void SecondRotateAnchorPattern(Document doc, AnchorPattern anchorPattern, double rotation, XYZ insertPoint, Reference plateReference)
     {
-        Autodesk.Revit.DB.Element element = doc.GetElement(selectedReferenceElement);
+        Autodesk.Revit.DB.Element plateElement = doc.GetElement(plateReference);
 
-        Guid uniqueId = anchorPattern.GetUniqueId();
-        Autodesk.Revit.DB.Reference reference2 = SteelElementProperties.GetReference(doc, uniqueId);
+        Guid anchorPatternUid = anchorPattern.GetUniqueId();
+        Autodesk.Revit.DB.Reference anchorPatternReference = SteelElementProperties.GetReference(doc, anchorPatternUid);
 
-        Autodesk.Revit.DB.Element element2 = doc.GetElement(reference2);
+        Autodesk.Revit.DB.Element anchorPatternElement = doc.GetElement(anchorPatternReference);
 
-        using (Transaction transaction3 = new Transaction(doc))
+        using (Transaction transaction = new Transaction(doc))
         {
-            transaction3.Start("RotateElements");
+            transaction.Start("RotateElements");
             // The axis runs from the insert point to a point 1.0 straight above it, so it always
             // points upward and CreateBound gets two distinct points.
             Autodesk.Revit.DB.Line line = Autodesk.Revit.DB.Line.CreateBound(insertPoint, new Autodesk.Revit.DB.XYZ(insertPoint.X, insertPoint.Y, insertPoint.Z + 1.0));
@@ -378,7 +378,7 @@ internal sealed class BaseplateAnchorBuilder
             // The plate and the anchor pattern share one vertical axis through the column location
             // point. The plate is rotated first, because the added quarter turn then changes the
             // local rotation value used for the anchors.
-            ElementTransformUtils.RotateElement(doc, element.Id, line, rotation);
+            ElementTransformUtils.RotateElement(doc, plateElement.Id, line, rotation);
             // Layout id 9 gets an extra quarter turn (pi/4, 45 degrees) on the anchors only. With
             // a column rotation of 0.5 rad the plate turns 0.5 and the anchors turn about 1.285.
             if (BaseplateAnchorBuilder.catalog.GetCurrentMapping().AnchorLayoutId == 9)
@@ -387,9 +387,9 @@ internal sealed class BaseplateAnchorBuilder
                 // the plate.
                 rotation = rotation + 0.7853981633974483;
             }
-            ElementTransformUtils.RotateElement(doc, element2.Id, line, rotation);
+            ElementTransformUtils.RotateElement(doc, anchorPatternElement.Id, line, rotation);
 
-            transaction3.Commit();
+            transaction.Commit();
         }
     }
 
@@ -434,8 +434,8 @@ internal sealed class BaseplateAnchorBuilder
                 new AnchorPattern(new Point3d(point.x, point.y, point.z), new Vector3d(1.0, 0.0, 0.0), new Vector3d(0.0, 1.0, 0.0))
                 {
                     Radius =
-                new Point2d((double)connection.CalculatedData.AnchorLayoutPoints.FirstOrDefault().X,
-                           (double)connection.CalculatedData.AnchorLayoutPoints.FirstOrDefault().Y).DistanceTo(
+                new Point2d(connection.CalculatedData.AnchorLayoutPoints.FirstOrDefault().X,
+                           connection.CalculatedData.AnchorLayoutPoints.FirstOrDefault().Y).DistanceTo(
                                new Point2d(0.0, 0.0)),
                     NumberOfScrews = connection.CalculatedData.AnchorLayoutPoints.Count(),
                     ArrangerType = Arranger.eArrangerType.kCircle,
@@ -454,19 +454,19 @@ internal sealed class BaseplateAnchorBuilder
     {
         if (anchorPattern.Nx > 1)
         {
-            anchorPattern.Dx = new Point2d((double)connection.CalculatedData.AnchorLayoutPoints.ElementAtOrDefault(0).X,
-                (double)connection.CalculatedData.AnchorLayoutPoints.ElementAtOrDefault(0).Y).DistanceTo(new Point2d((double)connection.CalculatedData.AnchorLayoutPoints.ElementAtOrDefault(1).X,
-                    (double)connection.CalculatedData.AnchorLayoutPoints.ElementAtOrDefault(1).Y));
-            anchorPattern.Dy = new Point2d((double)connection.CalculatedData.AnchorLayoutPoints.ElementAtOrDefault(0).X,
-                (double)connection.CalculatedData.AnchorLayoutPoints.ElementAtOrDefault(0).Y).DistanceTo(new Point2d((double)connection.CalculatedData.AnchorLayoutPoints.ElementAtOrDefault(anchorPattern.Nx).X,
-                    (double)connection.CalculatedData.AnchorLayoutPoints.ElementAtOrDefault(anchorPattern.Nx).Y));
+            anchorPattern.Dx = new Point2d(connection.CalculatedData.AnchorLayoutPoints.ElementAtOrDefault(0).X,
+                connection.CalculatedData.AnchorLayoutPoints.ElementAtOrDefault(0).Y).DistanceTo(new Point2d(connection.CalculatedData.AnchorLayoutPoints.ElementAtOrDefault(1).X,
+                    connection.CalculatedData.AnchorLayoutPoints.ElementAtOrDefault(1).Y));
+            anchorPattern.Dy = new Point2d(connection.CalculatedData.AnchorLayoutPoints.ElementAtOrDefault(0).X,
+                connection.CalculatedData.AnchorLayoutPoints.ElementAtOrDefault(0).Y).DistanceTo(new Point2d(connection.CalculatedData.AnchorLayoutPoints.ElementAtOrDefault(anchorPattern.Nx).X,
+                    connection.CalculatedData.AnchorLayoutPoints.ElementAtOrDefault(anchorPattern.Nx).Y));
             return;
         }
         else if (anchorPattern.Nx == 1)
         {
-            anchorPattern.Dy = new Point2d((double)connection.CalculatedData.AnchorLayoutPoints.ElementAtOrDefault(0).X,
-                (double)connection.CalculatedData.AnchorLayoutPoints.ElementAtOrDefault(0).Y).DistanceTo(new Point2d((double)connection.CalculatedData.AnchorLayoutPoints.ElementAtOrDefault(1).X,
-                    (double)connection.CalculatedData.AnchorLayoutPoints.ElementAtOrDefault(1).Y));
+            anchorPattern.Dy = new Point2d(connection.CalculatedData.AnchorLayoutPoints.ElementAtOrDefault(0).X,
+                connection.CalculatedData.AnchorLayoutPoints.ElementAtOrDefault(0).Y).DistanceTo(new Point2d(connection.CalculatedData.AnchorLayoutPoints.ElementAtOrDefault(1).X,
+                    connection.CalculatedData.AnchorLayoutPoints.ElementAtOrDefault(1).Y));
             return;
         }
     }
@@ -511,7 +511,7 @@ internal sealed class BaseplateAnchorBuilder
             List<Point3d> platePointsLst = new List<Point3d>();
             foreach (Point2DEntity PP in platePoints)
             {
-                Point3d tempPlatePoint = new Point3d(Insertpoint.x + (double)PP.X, Insertpoint.y + (double)PP.Y, Insertpoint.z);
+                Point3d tempPlatePoint = new Point3d(Insertpoint.x + PP.X, Insertpoint.y + PP.Y, Insertpoint.z);
 
                 platePointsLst.Add(tempPlatePoint);
             }
