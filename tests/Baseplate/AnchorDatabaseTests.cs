@@ -30,6 +30,8 @@ namespace Tests.Baseplate
             this.fixture = fixture;
             ASRepository.DatabaseFactory.DataFolder = Path.Combine(Path.GetTempPath(), "anchor-tests-" + Guid.NewGuid().ToString("N"));
             IoC.Initialize(new LoggerConfiguration().CreateLogger());
+            // Signing in reads the settings, which another test's catalog may have pointed elsewhere.
+            ApplicationSettings.PluginAssemblyLocation = fixture.Settings;
         }
 
         public void Dispose()
