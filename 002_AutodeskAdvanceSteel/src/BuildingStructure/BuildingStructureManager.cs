@@ -54,9 +54,9 @@ namespace Autodesk.AdvanceSteel.BuildingStructure
     /// <summary>
     /// Deletes this BuildingStructureManager. 
     /// </summary>
-    protected override void Dispose(bool A_0)
+    protected override void Dispose(bool disposing)
     {
-      if (A_0)
+      if (disposing)
       {
         try
         {

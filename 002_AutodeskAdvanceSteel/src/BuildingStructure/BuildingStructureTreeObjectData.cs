@@ -52,9 +52,9 @@ namespace Autodesk.AdvanceSteel.BuildingStructure
     }
 
     [global::System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-    protected virtual void Dispose(bool A_0)
+    protected virtual void Dispose(bool disposing)
     {
-      if (A_0)
+      if (disposing)
       {
         DestroyNode();
       }

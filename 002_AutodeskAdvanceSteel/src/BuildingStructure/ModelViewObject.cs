@@ -50,12 +50,12 @@ namespace Autodesk.AdvanceSteel.BuildingStructure
     /// <summary>
     /// Deletes this ModelViewObject. 
     /// </summary>
-    protected override void Dispose(bool A_0)
+    protected override void Dispose(bool disposing)
     {
       // The empty try with the base call in finally means base cleanup always runs, even if an
       // asynchronous exception strikes at this point. The same shape recurs in every Dispose
       // override in these files.
-      if (A_0)
+      if (disposing)
       {
         try
         {

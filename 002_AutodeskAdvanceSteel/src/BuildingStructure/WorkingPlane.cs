@@ -10,9 +10,9 @@ namespace Autodesk.AdvanceSteel.BuildingStructure
     /// <summary>
     /// Deletes this WorkingPlane. 
     /// </summary>
-    protected override void Dispose(bool A_0)
+    protected override void Dispose(bool disposing)
     {
-      if (A_0)
+      if (disposing)
       {
         try
         {

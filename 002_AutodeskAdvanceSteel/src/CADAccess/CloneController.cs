@@ -64,10 +64,10 @@ namespace Autodesk.AdvanceSteel.CADAccess
         #endregion DestructorDestructor
 
         [HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] Boolean A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] Boolean disposing)
         {
             // Both branches destroy, so a finalizer path also frees native memory.
-            if (A_0)
+            if (disposing)
                 this.DestroyObject();
             else
             {

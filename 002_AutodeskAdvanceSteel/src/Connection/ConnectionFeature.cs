@@ -53,9 +53,9 @@ namespace Autodesk.AdvanceSteel.Connection
         /// Cleanup runs first, and FeatureObject disposal still runs in finally if it throws.
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {
@@ -63,11 +63,11 @@ namespace Autodesk.AdvanceSteel.Connection
                 }
                 finally
                 {
-                    base.Dispose(A_0);
+                    base.Dispose(disposing);
                 }
                 return;
             }
-            base.Dispose(A_0);
+            base.Dispose(disposing);
         }
     }
 }

@@ -60,9 +60,9 @@ namespace Autodesk.AdvanceSteel.Connection
         /// Cleanup runs first, and ConnectionFeature's disposal still runs in finally if it throws.
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {
@@ -70,11 +70,11 @@ namespace Autodesk.AdvanceSteel.Connection
                 }
                 finally
                 {
-                    base.Dispose(A_0);
+                    base.Dispose(disposing);
                 }
                 return;
             }
-            base.Dispose(A_0);
+            base.Dispose(disposing);
         }
     }
 }

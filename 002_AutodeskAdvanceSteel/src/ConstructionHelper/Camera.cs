@@ -189,9 +189,9 @@ namespace Autodesk.AdvanceSteel.ConstructionHelper
         #region Public Methods
 
         [HandleProcessCorruptedStateExceptions]
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] Boolean A_0)
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] Boolean disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {

@@ -34,9 +34,9 @@ namespace Autodesk.AdvanceSteel.ConstructionHelper
 		/// Disposing releases the native part on both paths, either through Cleanup or directly.
 		/// </summary>
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				Cleanup();
 			}

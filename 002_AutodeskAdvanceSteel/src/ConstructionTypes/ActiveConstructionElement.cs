@@ -84,11 +84,11 @@ namespace Autodesk.AdvanceSteel.ConstructionTypes
         }
 
         [HandleProcessCorruptedStateExceptions]
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
             // Only the disposing path runs Destroy; the finally block makes sure the base still
             // releases its state if Destroy throws.
-            if (A_0)
+            if (disposing)
             {
                 try
                 {

@@ -48,11 +48,11 @@ public override void Accept (Autodesk.AdvanceSteel.Modelling.IVisitor visitor)
 	}
 
 [HandleProcessCorruptedStateExceptions]
-protected override void Dispose ([MarshalAs(UnmanagedType.U1)] bool A_0)
+protected override void Dispose ([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
 			// OnDisposing runs only for explicit disposal; finally guarantees base.Dispose(true)
 			// even if it throws.
-			if (A_0)
+			if (disposing)
 				try
 		    {
 		        OnDisposing();

@@ -161,9 +161,9 @@ namespace Autodesk.AdvanceSteel.ConstructionTypes
         }
 
         [HandleProcessCorruptedStateExceptions]
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {

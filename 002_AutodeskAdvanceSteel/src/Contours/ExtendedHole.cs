@@ -82,9 +82,9 @@ namespace Autodesk.AdvanceSteel.Contours
         /// having them bypass managed handlers.
         /// </summary>
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions()]
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {

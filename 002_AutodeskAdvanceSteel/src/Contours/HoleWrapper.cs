@@ -88,9 +88,9 @@ namespace Autodesk.AdvanceSteel.Contours
         /// Disposing calls Cleanup and finalizing calls flo directly. Both paths reach flo.
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose(bool A_0)
+        protected virtual void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 this.Cleanup();
             }

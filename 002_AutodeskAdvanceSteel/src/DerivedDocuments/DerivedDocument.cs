@@ -61,7 +61,7 @@ namespace Autodesk.AdvanceSteel.DerivedDocuments
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
 		}
 

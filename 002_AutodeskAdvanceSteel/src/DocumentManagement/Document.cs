@@ -29,9 +29,9 @@ namespace Autodesk.AdvanceSteel.DocumentManagement
 			m_pDocument = (ASObjectsAPI.Document*)(void*)doc;
 		}
 
-		public unsafe void setDocument(ASObjectsAPI.Document* A_0)
+		public unsafe void setDocument(ASObjectsAPI.Document* pDocument)
 		{
-			m_pDocument = A_0;
+			m_pDocument = pDocument;
 		}
 
 		/// <summary>
@@ -81,9 +81,9 @@ namespace Autodesk.AdvanceSteel.DocumentManagement
 		public unsafe ASObjectsAPI.Document* Native => m_pDocument;
 
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				Cleanup();
 			}

@@ -190,9 +190,9 @@ namespace Autodesk.AdvanceSteel.Modelling
         }
 
         [HandleProcessCorruptedStateExceptions]
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 // Nothing is released here; the finally block still forwards to the base dispose.
                 try

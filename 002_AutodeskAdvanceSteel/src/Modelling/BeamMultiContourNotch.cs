@@ -316,11 +316,11 @@ public override void Accept (Autodesk.AdvanceSteel.Modelling.IVisitor visitor)
 /// unseen.
 /// </summary>
 [HandleProcessCorruptedStateExceptions]
-protected override void Dispose ([MarshalAs(UnmanagedType.U1)] bool A_0)
+protected override void Dispose ([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
 			// On explicit disposal the try returns, but finally still runs base.Dispose(true);
 			// only the finalizer path reaches base.Dispose(false).
-			if (A_0)
+			if (disposing)
 				try
 		    {
 		        return;

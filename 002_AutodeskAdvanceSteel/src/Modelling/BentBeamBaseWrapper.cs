@@ -153,9 +153,9 @@ namespace Autodesk.AdvanceSteel.Modelling
         /// Cleanup runs first, and Beam's disposal still runs in finally if it throws.
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {
@@ -163,11 +163,11 @@ namespace Autodesk.AdvanceSteel.Modelling
                 }
                 finally
                 {
-                    base.Dispose(A_0);
+                    base.Dispose(disposing);
                 }
                 return;
             }
-            base.Dispose(A_0);
+            base.Dispose(disposing);
         }
     }
 }

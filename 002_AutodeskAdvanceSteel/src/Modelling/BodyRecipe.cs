@@ -35,9 +35,9 @@ namespace Autodesk.AdvanceSteel.Modelling
 
         #region Public Methods
         [HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] Boolean A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] Boolean disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 Destroy();
             }

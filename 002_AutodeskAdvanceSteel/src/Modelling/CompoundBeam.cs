@@ -38,9 +38,9 @@ namespace Autodesk.AdvanceSteel.Modelling
 		/// The base is always disposed with the same flag; the local destroy step does nothing.
 		/// </summary>
 		[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-		protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]  bool A_0)
+		protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]  bool disposing)
 			{
-			if (A_0)
+			if (disposing)
 				{
 				try
 					{

@@ -33,9 +33,9 @@ namespace Autodesk.AdvanceSteel.Modelling
     /// <summary>
     /// Deletes this ConnectionHoleBeam.
     /// </summary>
-    protected override void Dispose(bool A_0)
+    protected override void Dispose(bool disposing)
     {
-      if (A_0)
+      if (disposing)
       {
         try
         {

@@ -60,20 +60,20 @@ namespace Autodesk.AdvanceSteel.Modelling
         /// Base disposal runs in finally, so the hole feature's cleanup always follows.
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {
                 }
                 finally
                 {
-                    base.Dispose(A_0);
+                    base.Dispose(disposing);
                 }
                 return;
             }
-            base.Dispose(A_0);
+            base.Dispose(disposing);
         }
     }
 }

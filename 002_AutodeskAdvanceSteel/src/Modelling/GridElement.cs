@@ -41,9 +41,9 @@ namespace Autodesk.AdvanceSteel.Modelling
 		/// <summary>
 		/// Only the disposing path does any work; a finalizer call releases nothing here.
 		/// </summary>
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				DisposeManaged();
 				return;

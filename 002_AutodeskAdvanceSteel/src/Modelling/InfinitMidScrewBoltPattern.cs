@@ -39,9 +39,9 @@ namespace Autodesk.AdvanceSteel.Modelling
     /// <summary>
     /// Deletes this InfinitMidScrewBoltPattern.
     /// </summary>
-    protected override void Dispose(bool A_0)
+    protected override void Dispose(bool disposing)
     {
-      if (A_0)
+      if (disposing)
       {
         try
         {

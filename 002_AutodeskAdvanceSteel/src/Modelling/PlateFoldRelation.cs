@@ -173,9 +173,9 @@ namespace Autodesk.AdvanceSteel.Modelling
 		/// bypassing it.
 		/// </summary>
 		[HandleProcessCorruptedStateExceptions]
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				// The finally makes sure the base releases its native side even if managed cleanup
 				// throws.

@@ -175,20 +175,20 @@ namespace Autodesk.AdvanceSteel.Modelling
         /// The finally block makes base disposal run even if work added to the try block throws.
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {
                 }
                 finally
                 {
-                    base.Dispose(A_0);
+                    base.Dispose(disposing);
                 }
                 return;
             }
-            base.Dispose(A_0);
+            base.Dispose(disposing);
         }
     }
 }

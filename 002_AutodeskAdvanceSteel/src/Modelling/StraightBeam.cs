@@ -64,9 +64,9 @@ namespace Autodesk.AdvanceSteel.Modelling
         /// Cleanup runs first, and base disposal still runs in finally if Cleanup throws.
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {
@@ -74,11 +74,11 @@ namespace Autodesk.AdvanceSteel.Modelling
                 }
                 finally
                 {
-                    base.Dispose(A_0);
+                    base.Dispose(disposing);
                 }
                 return;
             }
-            base.Dispose(A_0);
+            base.Dispose(disposing);
         }
     }
 }

@@ -176,9 +176,9 @@ public override void Accept (Autodesk.AdvanceSteel.Modelling.IVisitor visitor)
 	}
 
 [HandleProcessCorruptedStateExceptions]
-protected override void Dispose ([MarshalAs(UnmanagedType.U1)] bool A_0)
+protected override void Dispose ([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 				try
 		    {
 		        return;

@@ -130,9 +130,9 @@ public override void Accept (Autodesk.AdvanceSteel.Modelling.IVisitor visitor)
 /// Same disposal shape as the base: explicit disposal runs base.Dispose(true) from finally.
 /// </summary>
 [HandleProcessCorruptedStateExceptions]
-protected override void Dispose ([MarshalAs(UnmanagedType.U1)] bool A_0)
+protected override void Dispose ([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 				try
 		    {
 		        return;

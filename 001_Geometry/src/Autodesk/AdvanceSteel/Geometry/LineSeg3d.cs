@@ -12,9 +12,9 @@ namespace Autodesk.AdvanceSteel.Geometry
         }
 
         [HandleProcessCorruptedStateExceptions]
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {
@@ -22,12 +22,12 @@ namespace Autodesk.AdvanceSteel.Geometry
                 }
                 finally
                 {
-                    base.Dispose(A_0);
+                    base.Dispose(disposing);
                 }
             }
             else
             {
-                base.Dispose(A_0);
+                base.Dispose(disposing);
             }
         }
 
