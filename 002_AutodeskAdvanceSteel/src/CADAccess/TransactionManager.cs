@@ -88,14 +88,14 @@ namespace Autodesk.AdvanceSteel.CADAccess
 		}
 
 		[SpecialName]
-		protected static void raise_TransactionAboutToStartEvent(OpenDatabase value0)
+		protected static void raise_TransactionAboutToStartEvent(OpenDatabase db)
 		{
 			// Copying into a local first keeps a concurrent unsubscribe from nulling the field
 			// between the check and the call.
 			TransactionStateEvent transactionStateEvent = aboutToStartHandlers;
 			if (transactionStateEvent != null)
 			{
-				transactionStateEvent(value0);
+				transactionStateEvent(db);
 			}
 		}
 
@@ -114,12 +114,12 @@ namespace Autodesk.AdvanceSteel.CADAccess
 		}
 
 		[SpecialName]
-		protected static void raise_TransactionStartedEvent(OpenDatabase value0)
+		protected static void raise_TransactionStartedEvent(OpenDatabase db)
 		{
 			TransactionStateEvent transactionStateEvent = startedHandlers;
 			if (transactionStateEvent != null)
 			{
-				transactionStateEvent(value0);
+				transactionStateEvent(db);
 			}
 		}
 
@@ -138,12 +138,12 @@ namespace Autodesk.AdvanceSteel.CADAccess
 		}
 
 		[SpecialName]
-		protected static void raise_TransactionAboutToEndEvent(OpenDatabase value0)
+		protected static void raise_TransactionAboutToEndEvent(OpenDatabase db)
 		{
 			TransactionStateEvent transactionStateEvent = aboutToEndHandlers;
 			if (transactionStateEvent != null)
 			{
-				transactionStateEvent(value0);
+				transactionStateEvent(db);
 			}
 		}
 
@@ -162,12 +162,12 @@ namespace Autodesk.AdvanceSteel.CADAccess
 		}
 
 		[SpecialName]
-		protected static void raise_TransactionEndedEvent(OpenDatabase value0)
+		protected static void raise_TransactionEndedEvent(OpenDatabase db)
 		{
 			TransactionStateEvent transactionStateEvent = endedHandlers;
 			if (transactionStateEvent != null)
 			{
-				transactionStateEvent(value0);
+				transactionStateEvent(db);
 			}
 		}
 
@@ -186,12 +186,12 @@ namespace Autodesk.AdvanceSteel.CADAccess
 		}
 
 		[SpecialName]
-		protected static void raise_TransactionAboutToCancelEvent(OpenDatabase value0)
+		protected static void raise_TransactionAboutToCancelEvent(OpenDatabase db)
 		{
 			TransactionStateEvent transactionStateEvent = aboutToCancelHandlers;
 			if (transactionStateEvent != null)
 			{
-				transactionStateEvent(value0);
+				transactionStateEvent(db);
 			}
 		}
 
@@ -210,12 +210,12 @@ namespace Autodesk.AdvanceSteel.CADAccess
 		}
 
 		[SpecialName]
-		protected static void raise_TransactionCanceledEvent(OpenDatabase value0)
+		protected static void raise_TransactionCanceledEvent(OpenDatabase db)
 		{
 			TransactionStateEvent transactionStateEvent = canceledHandlers;
 			if (transactionStateEvent != null)
 			{
-				transactionStateEvent(value0);
+				transactionStateEvent(db);
 			}
 		}
 

@@ -361,10 +361,10 @@ namespace Autodesk.AdvanceSteel.ConstructionTypes
             }
         }
 
-        protected static void raise_BeginUpdate(OpenDatabase value0, ObjectId value1)
+        protected static void raise_BeginUpdate(OpenDatabase db, ObjectId id)
         {
             if (BeginUpdateEvent != null)
-                BeginUpdateEvent(value0, value1);
+                BeginUpdateEvent(db, id);
         }
 
         /// <summary>
@@ -395,11 +395,11 @@ namespace Autodesk.AdvanceSteel.ConstructionTypes
             }
         }
 
-        protected static void raise_Updated(OpenDatabase value0, ObjectId value1)
+        protected static void raise_Updated(OpenDatabase db, ObjectId id)
         {
             if (UpdatedEventHandler != null)
             {
-                UpdatedEventHandler(value0, value1);
+                UpdatedEventHandler(db, id);
             }
         }
 
@@ -427,11 +427,11 @@ namespace Autodesk.AdvanceSteel.ConstructionTypes
             }
         }
 
-        protected static void raise_UpdateFailed(OpenDatabase value0, ObjectId value1)
+        protected static void raise_UpdateFailed(OpenDatabase db, ObjectId id)
         {
             if (UpdateFailedEvent != null)
             {
-                UpdateFailedEvent(value0, value1);
+                UpdateFailedEvent(db, id);
             }
         }
 
@@ -459,11 +459,11 @@ namespace Autodesk.AdvanceSteel.ConstructionTypes
             }
         }
 
-        protected static void raise_QueryFinished(OpenDatabase value0, ObjectId value1)
+        protected static void raise_QueryFinished(OpenDatabase db, ObjectId id)
         {
             if (QueryFinishedEvent != null)
             {
-                QueryFinishedEvent(value0, value1);
+                QueryFinishedEvent(db, id);
             }
         }
 
@@ -491,11 +491,11 @@ namespace Autodesk.AdvanceSteel.ConstructionTypes
             }
         }
 
-        protected static void raise_QueryFailed(OpenDatabase value0, ObjectId value1)
+        protected static void raise_QueryFailed(OpenDatabase db, ObjectId id)
         {
             if (QueryFailedEvent != null)
             {
-                QueryFailedEvent(value0, value1);
+                QueryFailedEvent(db, id);
             }
         }
 
@@ -523,11 +523,11 @@ namespace Autodesk.AdvanceSteel.ConstructionTypes
             }
         }
 
-        protected static void raise_DesignParametersUpdated(OpenDatabase value0, ObjectId value1)
+        protected static void raise_DesignParametersUpdated(OpenDatabase db, ObjectId id)
         {
             if (DesignParametersUpdatedEvent != null)
             {
-                DesignParametersUpdatedEvent(value0, value1);
+                DesignParametersUpdatedEvent(db, id);
             }
         }
 

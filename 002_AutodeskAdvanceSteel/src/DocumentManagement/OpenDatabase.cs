@@ -245,45 +245,45 @@ namespace Autodesk.AdvanceSteel.DocumentManagement
    public partial class OpenDatabase
    {
       private event DatabaseEventHandler ObjectAppendedImpl;
-      private void raise_ObjectAppendedImpl(object value0, DatabaseEventArgs value1)
+      private void raise_ObjectAppendedImpl(object source, DatabaseEventArgs args)
       {
          // The delegate is copied to a local first, so a handler removed on another thread between
          // the check and the call cannot cause a null invocation.
          DatabaseEventHandler handler = ObjectAppendedImpl;
          if (handler != null)
-            handler(value0, value1);
+            handler(source, args);
       }
 
       private event DatabaseEventHandler ObjectErasedImpl;
-      private void raise_ObjectErasedImpl(object value0, DatabaseEventArgs value1)
+      private void raise_ObjectErasedImpl(object source, DatabaseEventArgs args)
       {
          DatabaseEventHandler handler = ObjectErasedImpl;
          if (handler != null)
-            handler(value0, value1);
+            handler(source, args);
       }
 
       private event DatabaseEventHandler ObjectModifiedImpl;
-      private void raise_ObjectModifiedImpl(object value0, DatabaseEventArgs value1)
+      private void raise_ObjectModifiedImpl(object source, DatabaseEventArgs args)
       {
          DatabaseEventHandler handler = ObjectModifiedImpl;
          if (handler != null)
-            handler(value0, value1);
+            handler(source, args);
       }
 
       private event IdMappingEventHandler ObjectsInsertedImpl;
-      private void raise_ObjectsInsertedImpl(object value0, IdMappingEventArgs value1)
+      private void raise_ObjectsInsertedImpl(object source, IdMappingEventArgs args)
       {
          IdMappingEventHandler handler = ObjectsInsertedImpl;
          if (handler != null)
-            handler(value0, value1);
+            handler(source, args);
       }
 
       private event ObjectsTransferredEventHandler ObjectsTransferredImpl;
-      private void raise_ObjectsTransferredImpl(object value0, ObjectsTransferredEventArgs value1)
+      private void raise_ObjectsTransferredImpl(object source, ObjectsTransferredEventArgs args)
       {
          ObjectsTransferredEventHandler handler = ObjectsTransferredImpl;
          if (handler != null)
-            handler(value0, value1);
+            handler(source, args);
       }
     }
     #endregion
