@@ -390,94 +390,94 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
     }
     public Unit UnitOfWeight
     {
-      get { return m_units[2]; }
+      get { return m_units[(int)Unit.eUnitType.kWeight]; }
       set
       {
         // Units with a negative key are ignored and the current slot is kept. A null value throws
         // here.
         if (value.UnitKey < 0)
           return;
-        m_units[2] = value;
+        m_units[(int)Unit.eUnitType.kWeight] = value;
       }
     }
     public Unit UnitOfWeightPerDistance
     {
-      get { return m_units[8]; }
+      get { return m_units[(int)Unit.eUnitType.kWeightPerDistance]; }
       set
       {
         if (value.UnitKey < 0)
           return;
-        m_units[8] = value;
+        m_units[(int)Unit.eUnitType.kWeightPerDistance] = value;
       }
     }
     public Unit UnitOfAreaPerDistance
     {
-      get { return m_units[9]; }
+      get { return m_units[(int)Unit.eUnitType.kAreaPerDistance]; }
       set
       {
         if (value.UnitKey < 0)
           return;
-        m_units[9] = value;
+        m_units[(int)Unit.eUnitType.kAreaPerDistance] = value;
       }
     }
     public Unit UnitOfAngle
     {
-      get { return m_units[1]; }
+      get { return m_units[(int)Unit.eUnitType.kAngle]; }
       set
       {
         if (value.UnitKey < 0)
           return;
-        m_units[1] = value;
+        m_units[(int)Unit.eUnitType.kAngle] = value;
       }
     }
     public Unit UnitOfDensity
     {
-      get { return m_units[15]; }
+      get { return m_units[(int)Unit.eUnitType.kDensity]; }
       set
       {
         if (value.UnitKey < 0)
           return;
-        m_units[15] = value;
+        m_units[(int)Unit.eUnitType.kDensity] = value;
       }
     }
     public Unit UnitOfArea
     {
-      get { return m_units[4]; }
+      get { return m_units[(int)Unit.eUnitType.kArea]; }
       set
       {
         if (value.UnitKey < 0)
           return;
-        m_units[4] = value;
+        m_units[(int)Unit.eUnitType.kArea] = value;
       }
     }
     public Unit UnitOfDistance
     {
-      get { return m_units[0]; }
+      get { return m_units[(int)Unit.eUnitType.kDistance]; }
       set
       {
         if (value.UnitKey < 0)
           return;
-        m_units[0] = value;
+        m_units[(int)Unit.eUnitType.kDistance] = value;
       }
     }
     public Unit UnitOfDistanceM
     {
-      get { return m_units[16]; }
+      get { return m_units[(int)Unit.eUnitType.kDistanceM]; }
       set
       {
         if (value.UnitKey < 0)
           return;
-        m_units[16] = value;
+        m_units[(int)Unit.eUnitType.kDistanceM] = value;
       }
     }
     public Unit UnitOfDistanceGUI
     {
-      get { return m_units[3]; }
+      get { return m_units[(int)Unit.eUnitType.kDistanceGUI]; }
       set
       {
         if (value.UnitKey < 0)
           return;
-        m_units[3] = value;
+        m_units[(int)Unit.eUnitType.kDistanceGUI] = value;
       }
     }
   }
