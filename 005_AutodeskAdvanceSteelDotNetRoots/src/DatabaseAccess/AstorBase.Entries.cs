@@ -179,24 +179,24 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                     DataTable Material = new DataTable("Material");
                     string commandText = string.Format("SELECT * FROM {0}", "Material");
 
-                    using (DbDataAdapter oraAdapter = Db.CreateDataAdapter())
+                    using (DbDataAdapter dataAdapter = Db.CreateDataAdapter())
                     {
                         // The command builder derives UPDATE, INSERT and DELETE statements from
                         // this select, so the query must return the table's key columns.
-                        oraAdapter.SelectCommand = Db.CreateCommand(commandText, Connection);
+                        dataAdapter.SelectCommand = Db.CreateCommand(commandText, Connection);
 
-                        var rCommandBuilder = Db.CreateCommandBuilder(oraAdapter);
+                        var rCommandBuilder = Db.CreateCommandBuilder(dataAdapter);
                         // Bracket quoting lets generated statements use column names such as Key
                         // and Group, which would otherwise clash with SQL keywords.
                         rCommandBuilder.QuotePrefix = "[";
                         rCommandBuilder.QuoteSuffix = "]";
                         // FillSchema loads the primary key, which the command builder needs to
                         // form the WHERE clause of each generated update.
-                        oraAdapter.FillSchema(Material, SchemaType.Source);
+                        dataAdapter.FillSchema(Material, SchemaType.Source);
 
 
                         //fill the table
-                        oraAdapter.Fill(Material);
+                        dataAdapter.Fill(Material);
 
                         //find the chosen entry
                         string Filter = "Key = '" + EscapeFilterValue(key) + "'";
@@ -234,13 +234,13 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 
                         //update the database
                         //first the deleted entries
-                        oraAdapter.Update(Material.Select(null, null, DataViewRowState.Deleted));
+                        dataAdapter.Update(Material.Select(null, null, DataViewRowState.Deleted));
 
                         // second the modified data
-                        oraAdapter.Update(Material.Select(null, null, DataViewRowState.ModifiedCurrent));
+                        dataAdapter.Update(Material.Select(null, null, DataViewRowState.ModifiedCurrent));
 
                         // and finaly the new rows
-                        oraAdapter.Update(Material.Select(null, null, DataViewRowState.Added));
+                        dataAdapter.Update(Material.Select(null, null, DataViewRowState.Added));
                     }
                 }
             }
@@ -309,17 +309,17 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                     DataTable Coating = new DataTable("Coating");
                     var commandText = string.Format("SELECT * FROM {0}", "Coating");
 
-                    using (DbDataAdapter oraAdapter = Db.CreateDataAdapter())
+                    using (DbDataAdapter dataAdapter = Db.CreateDataAdapter())
                     {
-                        oraAdapter.SelectCommand = Db.CreateCommand(commandText, Connection);
+                        dataAdapter.SelectCommand = Db.CreateCommand(commandText, Connection);
 
-                        var rCommandBuilder = Db.CreateCommandBuilder(oraAdapter);
+                        var rCommandBuilder = Db.CreateCommandBuilder(dataAdapter);
                         rCommandBuilder.QuotePrefix = "[";
                         rCommandBuilder.QuoteSuffix = "]";
-                        oraAdapter.FillSchema(Coating, SchemaType.Source);
+                        dataAdapter.FillSchema(Coating, SchemaType.Source);
 
                         //fill the table
-                        oraAdapter.Fill(Coating);
+                        dataAdapter.Fill(Coating);
 
                         //find the chosen entry
                         string Filter = "Key = '" + EscapeFilterValue(key) + "'";
@@ -337,13 +337,13 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 
                         //update the database
                         //first the deleted entries
-                        oraAdapter.Update(Coating.Select(null, null, DataViewRowState.Deleted));
+                        dataAdapter.Update(Coating.Select(null, null, DataViewRowState.Deleted));
 
                         // second the modified data
-                        oraAdapter.Update(Coating.Select(null, null, DataViewRowState.ModifiedCurrent));
+                        dataAdapter.Update(Coating.Select(null, null, DataViewRowState.ModifiedCurrent));
 
                         // and finaly the new rows
-                        oraAdapter.Update(Coating.Select(null, null, DataViewRowState.Added));
+                        dataAdapter.Update(Coating.Select(null, null, DataViewRowState.Added));
                     }
                 }
             }
@@ -441,18 +441,18 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                     DataTable ModelRole = new DataTable("ModelRole");
                     string commandText = string.Format("SELECT * FROM {0}", "ModelRole");
 
-                    using (DbDataAdapter oraAdapter = Db.CreateDataAdapter())
+                    using (DbDataAdapter dataAdapter = Db.CreateDataAdapter())
                     {
-                        oraAdapter.SelectCommand = Db.CreateCommand(commandText, Connection);
+                        dataAdapter.SelectCommand = Db.CreateCommand(commandText, Connection);
 
-                        var rCommandBuilder = Db.CreateCommandBuilder(oraAdapter);
+                        var rCommandBuilder = Db.CreateCommandBuilder(dataAdapter);
                         rCommandBuilder.QuotePrefix = "[";
                         rCommandBuilder.QuoteSuffix = "]";
-                        oraAdapter.FillSchema(ModelRole, SchemaType.Source);
+                        dataAdapter.FillSchema(ModelRole, SchemaType.Source);
 
 
                         //fill the table
-                        oraAdapter.Fill(ModelRole);
+                        dataAdapter.Fill(ModelRole);
 
                         //find the chosen entry
                         string Filter = "Key = '" + EscapeFilterValue(key) + "'";
@@ -470,13 +470,13 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 
                         //update the database
                         //first the deleted entries
-                        oraAdapter.Update(ModelRole.Select(null, null, DataViewRowState.Deleted));
+                        dataAdapter.Update(ModelRole.Select(null, null, DataViewRowState.Deleted));
 
                         // second the modified data
-                        oraAdapter.Update(ModelRole.Select(null, null, DataViewRowState.ModifiedCurrent));
+                        dataAdapter.Update(ModelRole.Select(null, null, DataViewRowState.ModifiedCurrent));
 
                         // and finaly the new rows
-                        oraAdapter.Update(ModelRole.Select(null, null, DataViewRowState.Added));
+                        dataAdapter.Update(ModelRole.Select(null, null, DataViewRowState.Added));
                     }
                 }
             }
@@ -538,18 +538,18 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                     DataTable BoltsCoating = new DataTable("BoltsCoating");
                     var commandText = string.Format("SELECT * FROM {0}", "BoltsCoating");
 
-                    using (DbDataAdapter oraAdapter = Db.CreateDataAdapter())
+                    using (DbDataAdapter dataAdapter = Db.CreateDataAdapter())
                     {
-                        oraAdapter.SelectCommand = Db.CreateCommand(commandText, Connection);
+                        dataAdapter.SelectCommand = Db.CreateCommand(commandText, Connection);
 
-                        var rCommandBuilder = Db.CreateCommandBuilder(oraAdapter);
+                        var rCommandBuilder = Db.CreateCommandBuilder(dataAdapter);
                         rCommandBuilder.QuotePrefix = "[";
                         rCommandBuilder.QuoteSuffix = "]";
-                        oraAdapter.FillSchema(BoltsCoating, SchemaType.Source);
+                        dataAdapter.FillSchema(BoltsCoating, SchemaType.Source);
 
 
                         //fill the table
-                        oraAdapter.Fill(BoltsCoating);
+                        dataAdapter.Fill(BoltsCoating);
 
                         //find the chosen entry
                         string Filter = "Key = '" + EscapeFilterValue(key) + "'";
@@ -566,13 +566,13 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 
                         //update the database
                         //first the deleted entries
-                        oraAdapter.Update(BoltsCoating.Select(null, null, DataViewRowState.Deleted));
+                        dataAdapter.Update(BoltsCoating.Select(null, null, DataViewRowState.Deleted));
 
                         // second the modified data
-                        oraAdapter.Update(BoltsCoating.Select(null, null, DataViewRowState.ModifiedCurrent));
+                        dataAdapter.Update(BoltsCoating.Select(null, null, DataViewRowState.ModifiedCurrent));
 
                         // and finaly the new rows
-                        oraAdapter.Update(BoltsCoating.Select(null, null, DataViewRowState.Added));
+                        dataAdapter.Update(BoltsCoating.Select(null, null, DataViewRowState.Added));
                     }
                 }
             }
@@ -633,18 +633,18 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                     DataTable Notes = new DataTable("Notes");
                     var commandText = string.Format("SELECT * FROM {0}", "Notes");
 
-                    using (DbDataAdapter oraAdapter = Db.CreateDataAdapter())
+                    using (DbDataAdapter dataAdapter = Db.CreateDataAdapter())
                     {
-                        oraAdapter.SelectCommand = Db.CreateCommand(commandText, Connection);
+                        dataAdapter.SelectCommand = Db.CreateCommand(commandText, Connection);
 
-                        var rCommandBuilder = Db.CreateCommandBuilder(oraAdapter);
+                        var rCommandBuilder = Db.CreateCommandBuilder(dataAdapter);
                         rCommandBuilder.QuotePrefix = "[";
                         rCommandBuilder.QuoteSuffix = "]";
-                        oraAdapter.FillSchema(Notes, SchemaType.Source);
+                        dataAdapter.FillSchema(Notes, SchemaType.Source);
 
 
                         //fill the table
-                        oraAdapter.Fill(Notes);
+                        dataAdapter.Fill(Notes);
 
                         //find the chosen entry
                         string Filter = "Key = '" + EscapeFilterValue(key) + "'";
@@ -660,13 +660,13 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 
                         //update the database
                         //first the deleted entries
-                        oraAdapter.Update(Notes.Select(null, null, DataViewRowState.Deleted));
+                        dataAdapter.Update(Notes.Select(null, null, DataViewRowState.Deleted));
 
                         // second the modified data
-                        oraAdapter.Update(Notes.Select(null, null, DataViewRowState.ModifiedCurrent));
+                        dataAdapter.Update(Notes.Select(null, null, DataViewRowState.ModifiedCurrent));
 
                         // and finaly the new rows
-                        oraAdapter.Update(Notes.Select(null, null, DataViewRowState.Added));
+                        dataAdapter.Update(Notes.Select(null, null, DataViewRowState.Added));
                     }
                 }
             }
@@ -727,18 +727,18 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                     DataTable ApprovalComment = new DataTable("ApprovalComment");
                     var commandText = string.Format("SELECT * FROM {0}", "ApprovalComment");
 
-                    using (DbDataAdapter oraAdapter = Db.CreateDataAdapter())
+                    using (DbDataAdapter dataAdapter = Db.CreateDataAdapter())
                     {
-                        oraAdapter.SelectCommand = Db.CreateCommand(commandText, Connection);
+                        dataAdapter.SelectCommand = Db.CreateCommand(commandText, Connection);
 
-                        var rCommandBuilder = Db.CreateCommandBuilder(oraAdapter);
+                        var rCommandBuilder = Db.CreateCommandBuilder(dataAdapter);
                         rCommandBuilder.QuotePrefix = "[";
                         rCommandBuilder.QuoteSuffix = "]";
-                        oraAdapter.FillSchema(ApprovalComment, SchemaType.Source);
+                        dataAdapter.FillSchema(ApprovalComment, SchemaType.Source);
 
 
                         //fill the table
-                        oraAdapter.Fill(ApprovalComment);
+                        dataAdapter.Fill(ApprovalComment);
 
                         //find the chosen entry
                         string Filter = "Key = '" + EscapeFilterValue(key) + "'";
@@ -754,13 +754,13 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 
                         //update the database
                         //first the deleted entries
-                        oraAdapter.Update(ApprovalComment.Select(null, null, DataViewRowState.Deleted));
+                        dataAdapter.Update(ApprovalComment.Select(null, null, DataViewRowState.Deleted));
 
                         // second the modified data
-                        oraAdapter.Update(ApprovalComment.Select(null, null, DataViewRowState.ModifiedCurrent));
+                        dataAdapter.Update(ApprovalComment.Select(null, null, DataViewRowState.ModifiedCurrent));
 
                         // and finaly the new rows
-                        oraAdapter.Update(ApprovalComment.Select(null, null, DataViewRowState.Added));
+                        dataAdapter.Update(ApprovalComment.Select(null, null, DataViewRowState.Added));
                     }
                 }
             }
@@ -844,18 +844,18 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                     DataTable ApprovalStatus = new DataTable("ApprovalStatus");
                     var commandText = string.Format("SELECT * FROM {0}", "ApprovalStatus");
 
-                    using (DbDataAdapter oraAdapter = Db.CreateDataAdapter())
+                    using (DbDataAdapter dataAdapter = Db.CreateDataAdapter())
                     {
-                        oraAdapter.SelectCommand = Db.CreateCommand(commandText, Connection);
+                        dataAdapter.SelectCommand = Db.CreateCommand(commandText, Connection);
 
-                        var rCommandBuilder = Db.CreateCommandBuilder(oraAdapter);
+                        var rCommandBuilder = Db.CreateCommandBuilder(dataAdapter);
                         rCommandBuilder.QuotePrefix = "[";
                         rCommandBuilder.QuoteSuffix = "]";
-                        oraAdapter.FillSchema(ApprovalStatus, SchemaType.Source);
+                        dataAdapter.FillSchema(ApprovalStatus, SchemaType.Source);
 
 
                         //fill the table
-                        oraAdapter.Fill(ApprovalStatus);
+                        dataAdapter.Fill(ApprovalStatus);
 
                         //find the chosen entry
                         string Filter = "RunName = '" + EscapeFilterValue(name) + "'";
@@ -886,13 +886,13 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                         }
                         //update the database
                         //first the deleted entries
-                        oraAdapter.Update(ApprovalStatus.Select(null, null, DataViewRowState.Deleted));
+                        dataAdapter.Update(ApprovalStatus.Select(null, null, DataViewRowState.Deleted));
 
                         // second the modified data
-                        oraAdapter.Update(ApprovalStatus.Select(null, null, DataViewRowState.ModifiedCurrent));
+                        dataAdapter.Update(ApprovalStatus.Select(null, null, DataViewRowState.ModifiedCurrent));
 
                         // and finaly the new rows
-                        oraAdapter.Update(ApprovalStatus.Select(null, null, DataViewRowState.Added));
+                        dataAdapter.Update(ApprovalStatus.Select(null, null, DataViewRowState.Added));
                     }
                 }
             }
@@ -936,18 +936,18 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                     DataTable Texts = new DataTable("Texts");
                     var commandText = string.Format("SELECT * FROM {0}", "Texts");
 
-                    using (DbDataAdapter oraAdapter = Db.CreateDataAdapter())
+                    using (DbDataAdapter dataAdapter = Db.CreateDataAdapter())
                     {
-                        oraAdapter.SelectCommand = Db.CreateCommand(commandText, Connection);
+                        dataAdapter.SelectCommand = Db.CreateCommand(commandText, Connection);
 
-                        var rCommandBuilder = Db.CreateCommandBuilder(oraAdapter);
+                        var rCommandBuilder = Db.CreateCommandBuilder(dataAdapter);
                         rCommandBuilder.QuotePrefix = "[";
                         rCommandBuilder.QuoteSuffix = "]";
-                        oraAdapter.FillSchema(Texts, SchemaType.Source);
+                        dataAdapter.FillSchema(Texts, SchemaType.Source);
 
 
                         //fill the table
-                        oraAdapter.Fill(Texts);
+                        dataAdapter.Fill(Texts);
 
                         //find the chosen entry
                         string Filter = "Short = '" + EscapeFilterValue(sShort) + "'";
@@ -965,13 +965,13 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 
                         //update the database
                         //first the deleted entries
-                        oraAdapter.Update(Texts.Select(null, null, DataViewRowState.Deleted));
+                        dataAdapter.Update(Texts.Select(null, null, DataViewRowState.Deleted));
 
                         // second the modified data
-                        oraAdapter.Update(Texts.Select(null, null, DataViewRowState.ModifiedCurrent));
+                        dataAdapter.Update(Texts.Select(null, null, DataViewRowState.ModifiedCurrent));
 
                         // and finaly the new rows
-                        oraAdapter.Update(Texts.Select(null, null, DataViewRowState.Added));
+                        dataAdapter.Update(Texts.Select(null, null, DataViewRowState.Added));
                     }
                 }
             }

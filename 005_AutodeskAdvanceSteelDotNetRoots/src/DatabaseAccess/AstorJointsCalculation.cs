@@ -1508,7 +1508,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
                 case DesignSystemUnits.Imperial:
                     // 1.25 * 25.4 converts 1.25 in to 31.75 mm, so the diameter compared here is
                     // in millimetres even for the Imperial system.
-                    ret = diameter > 1.25 * 25.4;//1.25in
+                    ret = diameter > 1.25 * Units.Unit.dFactorInch2mm;//1.25in
                     break;
             }
             // Above the size limit the edge distance is taken as 1.25 times the diameter, e.g. a
