@@ -267,29 +267,28 @@ namespace Autodesk.AdvanceSteel.ConstructionTypes
         {
             if (m_pFilerObject != null) 
             {
-                int result = objects.Count();
+                int count = objects.Count();
 
-                if (result != groupIds.Count()) 
+                if (count != groupIds.Count()) 
                     return;
 
                 // Both arrays are filled from the last slot back, so objects are handed to native
                 // code in reverse order; for inputs A, B, C with groups 1, 2, 3 the calls are C/3,
                 // B/2, A/1.
-                int lenghtCreateObjects = result;
-                int i = lenghtCreateObjects - 1;
+                int i = count - 1;
 
-                FilerObject[] _createdObjects = new FilerObject[result];
+                FilerObject[] inputObjects = new FilerObject[count];
                 foreach (FilerObject inputObjInstance in objects)
                 {
-                    _createdObjects[i] = inputObjInstance;
+                    inputObjects[i] = inputObjInstance;
                     i--;
                 }
 
-                int[] _createdNodes = new int[result];
-                i = lenghtCreateObjects - 1;
+                int[] inputGroupIds = new int[count];
+                i = count - 1;
                 foreach (int groupId in groupIds)
                 {
-                    _createdNodes[i] = groupId;
+                    inputGroupIds[i] = groupId;
                     i--;
                 }
 
@@ -298,11 +297,11 @@ namespace Autodesk.AdvanceSteel.ConstructionTypes
                 // append.
                 Native.ClearInputObjects(pWorkedFilerObject);
 
-                for (i = 0; i < result; i++)
+                for (i = 0; i < count; i++)
                 {
                     // Each object must be non-null and still hold a native object; a null entry
                     // throws here after the clear, leaving only the earlier inputs added.
-                    Native.AddInputObject(pWorkedFilerObject, _createdObjects[i].GetFilerObject(), _createdNodes[i]);
+                    Native.AddInputObject(pWorkedFilerObject, inputObjects[i].GetFilerObject(), inputGroupIds[i]);
                 }
             }
         }

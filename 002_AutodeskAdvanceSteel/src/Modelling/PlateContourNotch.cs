@@ -81,10 +81,10 @@ namespace Autodesk.AdvanceSteel.Modelling
       get 
       {
         ASObjectsAPI.FilerObject* pFilerObj = m_pFilerObject;
-        double t01 = 0;
+        double width = 0;
         if (pFilerObj != null)
-          t01 = Module1.ete((ASObjectsAPI.PlateContourNotch*)pFilerObj);
-        return t01;
+          width = Module1.ete((ASObjectsAPI.PlateContourNotch*)pFilerObj);
+        return width;
       }
       set 
       {
@@ -103,10 +103,10 @@ namespace Autodesk.AdvanceSteel.Modelling
       {
         ASObjectsAPI.FilerObject* pFilerObj = m_pFilerObject;
         // The value behind the Length property is the notch height, as its summary states.
-        double lenght = 0;
+        double length = 0;
         if (pFilerObj != null)
-          lenght = Module1.etc((ASObjectsAPI.PlateContourNotch*)pFilerObj);
-        return lenght;
+          length = Module1.etc((ASObjectsAPI.PlateContourNotch*)pFilerObj);
+        return length;
       }
       set 
       {
@@ -239,10 +239,10 @@ namespace Autodesk.AdvanceSteel.Modelling
       get 
       {
         ASObjectsAPI.FilerObject* pFilerObj = m_pFilerObject;
-        bool bStarightCut = false;
+        bool bStraightCut = false;
         if (pFilerObj != null)
-          bStarightCut = Module1.ess((ASObjectsAPI.PlateContourNotch*)pFilerObj);
-        return bStarightCut;
+          bStraightCut = Module1.ess((ASObjectsAPI.PlateContourNotch*)pFilerObj);
+        return bStraightCut;
       }
       set 
       {
