@@ -66,9 +66,9 @@ namespace PelnoDor.Controller
             var responseString = await GetResponse(url);
             // A body of "null" or an empty string deserializes to null, so callers always get a
             // list. A request or parse failure is not caught and reaches the caller.
-            var fastener = JsonConvert.DeserializeObject<List<Fastener>>(responseString) ?? new List<Fastener>();
+            var fasteners = JsonConvert.DeserializeObject<List<Fastener>>(responseString) ?? new List<Fastener>();
 
-            return fastener;
+            return fasteners;
         }
 
         internal async Task<List<FastenerInsert>> GetFastenerInserts()
@@ -82,9 +82,9 @@ namespace PelnoDor.Controller
             // convert from bytestream to string
             byte[] responseAsBytes = await responseData.ReadAsByteArrayAsync();
             var responseString = Encoding.UTF8.GetString(responseAsBytes);
-            var fasteners = JsonConvert.DeserializeObject<List<FastenerInsert>>(responseString) ?? new List<FastenerInsert>();
+            var fastenerInserts = JsonConvert.DeserializeObject<List<FastenerInsert>>(responseString) ?? new List<FastenerInsert>();
 
-            return fasteners;
+            return fastenerInserts;
         }
 
         internal async Task<List<FamilyRegion>> GetFamilyRegions()
@@ -102,9 +102,9 @@ namespace PelnoDor.Controller
                 var responseString = Encoding.UTF8.GetString(responseAsBytes);
                 // Without the fallback, a "null" body would reach callers as a null list rather
                 // than an empty one.
-                var fastenerFamilies = JsonConvert.DeserializeObject<List<FamilyRegion>>(responseString) ?? new List<FamilyRegion>();
+                var familyRegions = JsonConvert.DeserializeObject<List<FamilyRegion>>(responseString) ?? new List<FamilyRegion>();
 
-                return fastenerFamilies;
+                return familyRegions;
             }
             catch (Exception)
             {
