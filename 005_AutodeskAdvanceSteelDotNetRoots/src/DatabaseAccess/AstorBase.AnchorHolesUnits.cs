@@ -116,18 +116,18 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
             dataAdapter.FillSchema(table, SchemaType.Source);
           }
         }
-        foreach (DataRow row1 in tbAncNames.Rows)
+        foreach (DataRow nameRow in tbAncNames.Rows)
         {
           string selectCommand = "SELECT * FROM [AnchorsHoleDefinition]";
           Dictionary<string, object> criteria = new Dictionary<string, object>();
-          criteria.Add("AnchorNameID", Convert.ToInt32(row1["ID"]));
-          foreach (DataRow row2 in this.ReadTable("AnchorsHoleDefinition", selectCommand, criteria).Rows)
+          criteria.Add("AnchorNameID", Convert.ToInt32(nameRow["ID"]));
+          foreach (DataRow sourceRow in this.ReadTable("AnchorsHoleDefinition", selectCommand, criteria).Rows)
           {
             try
             {
-              DataRow row3 = table.NewRow();
-              row3.ItemArray = row2.ItemArray;
-              table.Rows.Add(row3);
+              DataRow newRow = table.NewRow();
+              newRow.ItemArray = sourceRow.ItemArray;
+              table.Rows.Add(newRow);
             }
             catch (Exception ex)
             {
@@ -315,15 +315,15 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
 						commandBuilder.QuoteSuffix = "]";
 						dataAdapter.FillSchema(table, SchemaType.Source);
 						dataAdapter.Fill(table);
-						foreach (DataRow row1 in dt.Rows)
+						foreach (DataRow sourceRow in dt.Rows)
 						{
 							try
 							{
-								DataRow row2 = table.NewRow();
+								DataRow newRow = table.NewRow();
 								// Copying by ItemArray matches columns by position, so dt must
 								// have the same column order as the target table.
-								row2.ItemArray = row1.ItemArray;
-								table.Rows.Add(row2);
+								newRow.ItemArray = sourceRow.ItemArray;
+								table.Rows.Add(newRow);
 							}
 							catch (Exception)
 							{

@@ -269,33 +269,33 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 
 				if (-1 != indexSpaceInInch)
 				{
-					string inch1 = inch.Substring(0, indexSpaceInInch);
-					string inch2 = inch.Substring(indexSpaceInInch, inch.Length - indexSpaceInInch);
-					if (inch1 != "" && '-' == inch1[0])
-						inch1 = inch1.Substring(1, inch1.Length - 1);
-					if (!double.TryParse(inch1, out tmp))
+					string wholeText = inch.Substring(0, indexSpaceInInch);
+					string fractionText = inch.Substring(indexSpaceInInch, inch.Length - indexSpaceInInch);
+					if (wholeText != "" && '-' == wholeText[0])
+						wholeText = wholeText.Substring(1, wholeText.Length - 1);
+					if (!double.TryParse(wholeText, out tmp))
 						return false;
 
-					int indexSlash = inch2.IndexOf('/');
+					int indexSlash = fractionText.IndexOf('/');
 
 					if (-1 == indexSlash)
 					{
-						if (!double.TryParse(inch2, out tmp))
+						if (!double.TryParse(fractionText, out tmp))
 							return false;
 					}
 					else
 					{
 						// A slash at either end of the fraction means a part is missing, so it is
 						// rejected.
-						if (indexSlash == 0 || indexSlash == inch2.Length - 1)
+						if (indexSlash == 0 || indexSlash == fractionText.Length - 1)
 							return false;
 
-						string inch3 = inch2.Substring(0, indexSlash);
-						string inch4 = inch2.Substring(indexSlash + 1, inch2.Length - indexSlash - 1);
-						if (inch3 != "" && '-' == inch3[0])
-							inch3 = inch3.Substring(1, inch3.Length - 1);
-						if (!double.TryParse(inch3, out tmp)
-							|| !double.TryParse(inch4, out tmp))
+						string numeratorText = fractionText.Substring(0, indexSlash);
+						string denominatorText = fractionText.Substring(indexSlash + 1, fractionText.Length - indexSlash - 1);
+						if (numeratorText != "" && '-' == numeratorText[0])
+							numeratorText = numeratorText.Substring(1, numeratorText.Length - 1);
+						if (!double.TryParse(numeratorText, out tmp)
+							|| !double.TryParse(denominatorText, out tmp))
 						{
 							return false;
 						}
@@ -314,12 +314,12 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 						if (indexSlash == 0 || indexSlash == inch.Length - 1)
 							return false;
 
-						string inch1 = inch.Substring(0, indexSlash);
-						if (inch1 != "" && '-' == inch1[0])
-							inch1 = inch1.Substring(1, inch1.Length - 1);
-						string inch2 = inch.Substring(indexSlash + 1, inch.Length - indexSlash - 1);
-						if (!double.TryParse(inch1, out tmp)
-							|| !double.TryParse(inch2, out tmp))
+						string numeratorText = inch.Substring(0, indexSlash);
+						if (numeratorText != "" && '-' == numeratorText[0])
+							numeratorText = numeratorText.Substring(1, numeratorText.Length - 1);
+						string denominatorText = inch.Substring(indexSlash + 1, inch.Length - indexSlash - 1);
+						if (!double.TryParse(numeratorText, out tmp)
+							|| !double.TryParse(denominatorText, out tmp))
 						{
 							return false;
 						}

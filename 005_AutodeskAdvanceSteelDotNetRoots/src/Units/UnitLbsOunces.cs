@@ -130,11 +130,11 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
       // This is for the lbs check.
       if (nPosLbs > -1)
       {
-        string str1 = strVal.Substring(0, nPosLbs);
+        string lbsText = strVal.Substring(0, nPosLbs);
         try
         {
           // Pounds must be a whole number and not zero. A zero weight counts as invalid.
-          if (0 == Int64.Parse(str1))
+          if (0 == Int64.Parse(lbsText))
           {
             bValid = false;
             return bValid;
@@ -149,10 +149,10 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
         {
           // The extra character taken out of the length skips the single character just before
           // "oz" (for example the space in "2 lb 3 oz").
-          string str2 = strVal.Substring(nPosLbs + 2, Math.Max(0, nPosOunces - nPosLbs - 3));
+          string ouncesText = strVal.Substring(nPosLbs + 2, Math.Max(0, nPosOunces - nPosLbs - 3));
           try
           {
-            if (0 == double.Parse(str2))
+            if (0 == double.Parse(ouncesText))
             {
               bValid = false;
               return bValid;
@@ -168,10 +168,10 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
       else
       {
         // This is for the ounces check.
-        string str1 = nPosOunces > -1 ? strVal.Substring(0, nPosOunces) : strVal;
+        string ouncesText = nPosOunces > -1 ? strVal.Substring(0, nPosOunces) : strVal;
         try
         {
-          if (0 == double.Parse(str1))
+          if (0 == double.Parse(ouncesText))
           {
             bValid = false;
             return bValid;
@@ -239,10 +239,10 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
       if (nPos > -1)
       {
         // we have some lbs in our string
-        string str1 = str.Substring(0, nPos);
+        string lbsText = str.Substring(0, nPos);
         try
         {
-          Lbs = double.Parse(str1);
+          Lbs = double.Parse(lbsText);
         }
         catch (Exception)
         {
