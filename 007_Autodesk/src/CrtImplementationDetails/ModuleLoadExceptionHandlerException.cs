@@ -49,18 +49,18 @@ internal class ModuleLoadExceptionHandlerException : ModuleLoadException
    {
       // Null parts become empty strings, so the format never prints the word null and a missing
       // exception leaves an empty block.
-      string str1 = InnerException == null ? string.Empty : InnerException.ToString();
-      string str2 = NestedException == null ? string.Empty : NestedException.ToString();
+      string innerText = InnerException == null ? string.Empty : InnerException.ToString();
+      string nestedText = NestedException == null ? string.Empty : NestedException.ToString();
       object[] objArray = new object[4]
       {
         this.GetType(),
         (Message == null ? string.Empty : Message),
-        (str1 == null ? string.Empty : str1),
-        (str2 == null ? string.Empty : str2)
+        (innerText == null ? string.Empty : innerText),
+        (nestedText == null ? string.Empty : nestedText)
       };
-      string str3 = string.Format(formatString, objArray);
+      string text = string.Format(formatString, objArray);
       GC.KeepAlive(this);
-      return str3;
+      return text;
    }
 
    [SecurityCritical]

@@ -19,22 +19,22 @@ internal class ModuleUninitializer : Stack
    [SecuritySafeCritical]
    internal void AddHandler(EventHandler handler)
    {
-      bool flag = false;
+      bool lockTaken = false;
       // Prepares the delegate ahead of time so that running it during unload does not have to JIT
       // it, which could fail under low memory.
       RuntimeHelpers.PrepareConstrainedRegions();
       try
       {
          RuntimeHelpers.PrepareConstrainedRegions();
-         // Passing flag by reference ensures the lock is released only if it was actually taken,
-         // even if an asynchronous exception arrives.
-         Monitor.Enter(@lock, ref flag);
-         RuntimeHelpers.PrepareDelegate((Delegate)handler);
-         Push((object)handler);
+         // Passing lockTaken by reference ensures the lock is released only if it was actually
+         // taken, even if an asynchronous exception arrives.
+         Monitor.Enter(@lock, ref lockTaken);
+         RuntimeHelpers.PrepareDelegate(handler);
+         Push(handler);
       }
       finally
       {
-         if (flag)
+         if (lockTaken)
             Monitor.Exit(@lock);
       }
    }
@@ -59,12 +59,12 @@ internal class ModuleUninitializer : Stack
    [PrePrepareMethod]
    private void SingletonDomainUnload(object source, EventArgs arguments)
    {
-      bool flag = false;
+      bool lockTaken = false;
       RuntimeHelpers.PrepareConstrainedRegions();
       try
       {
          RuntimeHelpers.PrepareConstrainedRegions();
-         Monitor.Enter(@lock, ref flag);
+         Monitor.Enter(@lock, ref lockTaken);
          IEnumerator enumerator = this.GetEnumerator();
          try
          {
@@ -81,7 +81,7 @@ internal class ModuleUninitializer : Stack
       }
       finally
       {
-         if (flag)
+         if (lockTaken)
             Monitor.Exit(@lock);
       }
    }

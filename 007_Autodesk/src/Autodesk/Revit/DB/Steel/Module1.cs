@@ -21,7 +21,7 @@ namespace Autodesk.Revit.DB.Steel
             if (A_0)
             {
                 this.ReleaseUnmanagedResources(true);
-                GC.SuppressFinalize((object)this);
+                GC.SuppressFinalize(this);
             }
             else
             {
@@ -36,8 +36,8 @@ namespace Autodesk.Revit.DB.Steel
         public void Dispose()
         {
             this.Dispose(true);
-            GC.SuppressFinalize((object)this);
-            GC.KeepAlive((object)this);
+            GC.SuppressFinalize(this);
+            GC.KeepAlive(this);
         }
 
         /// <summary>
@@ -55,19 +55,19 @@ namespace Autodesk.Revit.DB.Steel
             this.m_proxy = Module1.CreateSteelBeamVoidIntervalProxy(axialMin, axialMax, transYMin, transYMax, transZMin, transZMax);
             // Keeps the wrapper alive until the native proxy is stored, so it is not finalized
             // during construction.
-            GC.KeepAlive((object)this);
+            GC.KeepAlive(this);
         }
         public SteelBeamVoidInterval(SteelBeamVoidInterval other)
         {
             // Builds a new native proxy from other, so the two wrappers own separate proxies and
             // can be disposed independently.
             this.m_proxy = Module1.CreateSteelBeamVoidIntervalProxy(other);
-            GC.KeepAlive((object)this);
+            GC.KeepAlive(this);
         }
         private void Destroy()
         {
             this.ReleaseUnmanagedResources(true);
-            GC.SuppressFinalize((object)this);
+            GC.SuppressFinalize(this);
         }
 
         private void FinalizeNative()
@@ -85,7 +85,7 @@ namespace Autodesk.Revit.DB.Steel
                 if (steelBeamVoidIntervalProxy != null)
                     ((IDisposable)steelBeamVoidIntervalProxy).Dispose();
             }
-            GC.KeepAlive((object)this);
+            GC.KeepAlive(this);
         }
 
         public bool IsValidObject
@@ -96,7 +96,7 @@ namespace Autodesk.Revit.DB.Steel
                 // Reads validity from the native side; false means the underlying native object is
                 // gone, and every other member should be treated as unusable.
                 int num = (this.m_proxy.IsValidObject ? 1 : 0);
-                GC.KeepAlive((object)this);
+                GC.KeepAlive(this);
                 return num != 0;
             }
         }
@@ -120,7 +120,7 @@ namespace Autodesk.Revit.DB.Steel
             if (A_0)
             {
                 this.ReleaseUnmanagedResources(true);
-                GC.SuppressFinalize((object)this);
+                GC.SuppressFinalize(this);
             }
             else
             {
@@ -131,8 +131,8 @@ namespace Autodesk.Revit.DB.Steel
         public void Dispose()
         {
             this.Dispose(true);
-            GC.SuppressFinalize((object)this);
-            GC.KeepAlive((object)this);
+            GC.SuppressFinalize(this);
+            GC.KeepAlive(this);
         }
 
         internal SteelElementGeometryHistoryData(object proxy)
@@ -140,7 +140,7 @@ namespace Autodesk.Revit.DB.Steel
         private void Destroy()
         {
             this.ReleaseUnmanagedResources(true);
-            GC.SuppressFinalize((object)this);
+            GC.SuppressFinalize(this);
         }
 
         private void FinalizeNative()
@@ -154,7 +154,7 @@ namespace Autodesk.Revit.DB.Steel
                 if (dataProxy != null)
                     ((IDisposable)dataProxy).Dispose();
             }
-            GC.KeepAlive((object)this);
+            GC.KeepAlive(this);
         }
 
         public bool IsValidObject
@@ -163,7 +163,7 @@ namespace Autodesk.Revit.DB.Steel
             get
             {
                 int num = (this.m_proxy.IsValidObject ? 1 : 0);
-                GC.KeepAlive((object)this);
+                GC.KeepAlive(this);
                 return num != 0;
             }
         }
@@ -188,7 +188,7 @@ namespace Autodesk.Revit.DB.Steel
         private void Destroy()
         {
             this.ReleaseUnmanagedResources(true);
-            GC.SuppressFinalize((object)this);
+            GC.SuppressFinalize(this);
         }
 
         private void FinalizeNative()
@@ -202,7 +202,7 @@ namespace Autodesk.Revit.DB.Steel
                 if (steelModelLibraryNativeWrapper != null)
                     ((IDisposable)steelModelLibraryNativeWrapper).Dispose();
             }
-            GC.KeepAlive((object)this);
+            GC.KeepAlive(this);
         }
 
         internal Autodesk.Revit.Proxy.DB.Steel.ISteelModelLibraryNativeWrapper getProxy()
@@ -215,7 +215,7 @@ namespace Autodesk.Revit.DB.Steel
             if (A_0)
             {
                 this.ReleaseUnmanagedResources(true);
-                GC.SuppressFinalize((object)this);
+                GC.SuppressFinalize(this);
             }
             else
             {
@@ -226,8 +226,8 @@ namespace Autodesk.Revit.DB.Steel
         public void Dispose()
         {
             this.Dispose(true);
-            GC.SuppressFinalize((object)this);
-            GC.KeepAlive((object)this);
+            GC.SuppressFinalize(this);
+            GC.KeepAlive(this);
         }
     }
 }
@@ -261,7 +261,7 @@ namespace Autodesk.Revit.DB.Steel
             // The add-in's list is copied into a new list for the native side, so the add-in may
             // reuse its own list afterwards.
             Module1.ConvertStringList(paramValue, ref strList, resultListTag);
-            GC.KeepAlive((object)this);
+            GC.KeepAlive(this);
             return strList;
         }
 
@@ -280,7 +280,7 @@ namespace Autodesk.Revit.DB.Steel
             IList<int> paramValue = this.m_managedInstance.GetIntKeys(paramType, doc1, guids1);
             // Mirrors GetKeys, but the keys are integers.
             Module1.ConvertIntList(paramValue, ref intList, resultListTag);
-            GC.KeepAlive((object)this);
+            GC.KeepAlive(this);
             return intList;
         }
 
@@ -290,7 +290,7 @@ namespace Autodesk.Revit.DB.Steel
         {
             // Exceptions from the add-in are not caught here and propagate to the native caller.
             string paramDescription = this.m_managedInstance.GetParamDescription(paramType, key);
-            GC.KeepAlive((object)this);
+            GC.KeepAlive(this);
             return paramDescription;
         }
         public virtual string GetParamDescription(
@@ -298,7 +298,7 @@ namespace Autodesk.Revit.DB.Steel
           string key)
         {
             string paramDescription = this.m_managedInstance.GetParamDescription(paramType, key);
-            GC.KeepAlive((object)this);
+            GC.KeepAlive(this);
             return paramDescription;
         }
 
@@ -344,7 +344,7 @@ namespace Autodesk.Revit.UI
             if (A_0)
             {
                 this.ReleaseUnmanagedResources(true);
-                GC.SuppressFinalize((object)this);
+                GC.SuppressFinalize(this);
             }
             else
             {
@@ -355,8 +355,8 @@ namespace Autodesk.Revit.UI
         public void Dispose()
         {
             this.Dispose(true);
-            GC.SuppressFinalize((object)this);
-            GC.KeepAlive((object)this);
+            GC.SuppressFinalize(this);
+            GC.KeepAlive(this);
         }
 
         internal ModelessUIManager(object proxy)
@@ -364,7 +364,7 @@ namespace Autodesk.Revit.UI
         private void Destroy()
         {
             this.ReleaseUnmanagedResources(true);
-            GC.SuppressFinalize((object)this);
+            GC.SuppressFinalize(this);
         }
 
         private void FinalizeNative()
@@ -378,7 +378,7 @@ namespace Autodesk.Revit.UI
                 if (uiManagerProxy != null)
                     ((IDisposable)uiManagerProxy).Dispose();
             }
-            GC.KeepAlive((object)this);
+            GC.KeepAlive(this);
         }
 
         public bool IsValidObject
@@ -387,7 +387,7 @@ namespace Autodesk.Revit.UI
             get
             {
                 int num = (this.m_proxy.IsValidObject ? 1 : 0);
-                GC.KeepAlive((object)this);
+                GC.KeepAlive(this);
                 return num != 0;
             }
         }
@@ -411,7 +411,7 @@ namespace Autodesk.Revit.DB.Steel
             if (A_0)
             {
                 this.ReleaseUnmanagedResources(true);
-                GC.SuppressFinalize((object)this);
+                GC.SuppressFinalize(this);
             }
             else
             {
@@ -422,8 +422,8 @@ namespace Autodesk.Revit.DB.Steel
         public void Dispose()
         {
             this.Dispose(true);
-            GC.SuppressFinalize((object)this);
-            GC.KeepAlive((object)this);
+            GC.SuppressFinalize(this);
+            GC.KeepAlive(this);
         }
 
         internal SteelElementTempGeometryContainer(object proxy)
@@ -431,7 +431,7 @@ namespace Autodesk.Revit.DB.Steel
         private void Destroy()
         {
             this.ReleaseUnmanagedResources(true);
-            GC.SuppressFinalize((object)this);
+            GC.SuppressFinalize(this);
         }
 
         private void FinalizeNative()
@@ -445,7 +445,7 @@ namespace Autodesk.Revit.DB.Steel
                 if (geometryContainerProxy != null)
                     ((IDisposable)geometryContainerProxy).Dispose();
             }
-            GC.KeepAlive((object)this);
+            GC.KeepAlive(this);
         }
 
         public bool IsValidObject
@@ -454,7 +454,7 @@ namespace Autodesk.Revit.DB.Steel
             get
             {
                 int num = (this.m_proxy.IsValidObject ? 1 : 0);
-                GC.KeepAlive((object)this);
+                GC.KeepAlive(this);
                 return num != 0;
             }
         }
@@ -478,7 +478,7 @@ namespace Autodesk.Revit.DB.Steel
             if (A_0)
             {
                 this.ReleaseUnmanagedResources(true);
-                GC.SuppressFinalize((object)this);
+                GC.SuppressFinalize(this);
             }
             else
             {
@@ -489,8 +489,8 @@ namespace Autodesk.Revit.DB.Steel
         public void Dispose()
         {
             this.Dispose(true);
-            GC.SuppressFinalize((object)this);
-            GC.KeepAlive((object)this);
+            GC.SuppressFinalize(this);
+            GC.KeepAlive(this);
         }
 
         internal SteelModelSaveBackup(object proxy)
@@ -498,7 +498,7 @@ namespace Autodesk.Revit.DB.Steel
         private void Destroy()
         {
             this.ReleaseUnmanagedResources(true);
-            GC.SuppressFinalize((object)this);
+            GC.SuppressFinalize(this);
         }
 
         private void FinalizeNative()
@@ -512,7 +512,7 @@ namespace Autodesk.Revit.DB.Steel
                 if (modelSaveBackupProxy != null)
                     ((IDisposable)modelSaveBackupProxy).Dispose();
             }
-            GC.KeepAlive((object)this);
+            GC.KeepAlive(this);
         }
 
         public bool IsValidObject
@@ -521,7 +521,7 @@ namespace Autodesk.Revit.DB.Steel
             get
             {
                 int num = (this.m_proxy.IsValidObject ? 1 : 0);
-                GC.KeepAlive((object)this);
+                GC.KeepAlive(this);
                 return num != 0;
             }
         }
@@ -545,7 +545,7 @@ namespace Autodesk.Revit.DB.Steel
             if (A_0)
             {
                 this.ReleaseUnmanagedResources(true);
-                GC.SuppressFinalize((object)this);
+                GC.SuppressFinalize(this);
             }
             else
             {
@@ -556,8 +556,8 @@ namespace Autodesk.Revit.DB.Steel
         public void Dispose()
         {
             this.Dispose(true);
-            GC.SuppressFinalize((object)this);
-            GC.KeepAlive((object)this);
+            GC.SuppressFinalize(this);
+            GC.KeepAlive(this);
         }
 
         internal SteelModelInfo(object proxy)
@@ -565,7 +565,7 @@ namespace Autodesk.Revit.DB.Steel
         private void Destroy()
         {
             this.ReleaseUnmanagedResources(true);
-            GC.SuppressFinalize((object)this);
+            GC.SuppressFinalize(this);
         }
 
         private void FinalizeNative()
@@ -579,7 +579,7 @@ namespace Autodesk.Revit.DB.Steel
                 if (modelInfoProxy != null)
                     ((IDisposable)modelInfoProxy).Dispose();
             }
-            GC.KeepAlive((object)this);
+            GC.KeepAlive(this);
         }
 
         public bool IsValidObject
@@ -588,7 +588,7 @@ namespace Autodesk.Revit.DB.Steel
             get
             {
                 int num = (this.m_proxy.IsValidObject ? 1 : 0);
-                GC.KeepAlive((object)this);
+                GC.KeepAlive(this);
                 return num != 0;
             }
         }
@@ -613,7 +613,7 @@ namespace Autodesk.Revit.DB.Steel
             if (A_0)
             {
                 this.ReleaseUnmanagedResources(true);
-                GC.SuppressFinalize((object)this);
+                GC.SuppressFinalize(this);
             }
             else
             {
@@ -624,8 +624,8 @@ namespace Autodesk.Revit.DB.Steel
         public void Dispose()
         {
             this.Dispose(true);
-            GC.SuppressFinalize((object)this);
-            GC.KeepAlive((object)this);
+            GC.SuppressFinalize(this);
+            GC.KeepAlive(this);
         }
 
         internal SteelModelManager(object proxy)
@@ -633,7 +633,7 @@ namespace Autodesk.Revit.DB.Steel
         private void Destroy()
         {
             this.ReleaseUnmanagedResources(true);
-            GC.SuppressFinalize((object)this);
+            GC.SuppressFinalize(this);
         }
 
         private void FinalizeNative()
@@ -647,7 +647,7 @@ namespace Autodesk.Revit.DB.Steel
                 if (modelManagerProxy != null)
                     ((IDisposable)modelManagerProxy).Dispose();
             }
-            GC.KeepAlive((object)this);
+            GC.KeepAlive(this);
         }
 
         public bool IsValidObject
@@ -656,7 +656,7 @@ namespace Autodesk.Revit.DB.Steel
             get
             {
                 int num = (this.m_proxy.IsValidObject ? 1 : 0);
-                GC.KeepAlive((object)this);
+                GC.KeepAlive(this);
                 return num != 0;
             }
         }
