@@ -238,10 +238,10 @@ namespace RvtDwgAddon.Worksharing
 					}
 				// Bolts and welds on an erased part are only hard-changed, not erased, so that
 				// they can drop the missing part. Features and joints are erased with it.
-				var subjo = new HashSet<Guid>();
-				subjo.UnionWith(GetDrivenBolts(obj));
-				subjo.UnionWith(GetDrivenWelds(obj));
-				foreach (var c in subjo)
+				var drivenBoltsAndWelds = new HashSet<Guid>();
+				drivenBoltsAndWelds.UnionWith(GetDrivenBolts(obj));
+				drivenBoltsAndWelds.UnionWith(GetDrivenWelds(obj));
+				foreach (var c in drivenBoltsAndWelds)
 					{
 					AddNewlyChangedItem(c, RegenInfo.eRegenReason.kHardChange);
 					}
@@ -267,8 +267,8 @@ namespace RvtDwgAddon.Worksharing
 				// hard-changed.
 				if (ShouldBuildSupport)
 					{
-					var subjo = GetDrivenWelds(obj);
-					foreach (var s in subjo)
+					var drivenWelds = GetDrivenWelds(obj);
+					foreach (var s in drivenWelds)
 						{
 						AddSupportItem(s);
 						}
@@ -309,8 +309,8 @@ namespace RvtDwgAddon.Worksharing
 						{
 						AddSupportItem(s);
 						}
-					var subjo = GetDrivenWelds(obj);
-					foreach (var s in subjo)
+					var drivenWelds = GetDrivenWelds(obj);
+					foreach (var s in drivenWelds)
 						{
 						AddSupportItem(s);
 						}
@@ -485,13 +485,13 @@ namespace RvtDwgAddon.Worksharing
 				{
 				// Erasing bolts makes the parts they joined lose a weak feature, and it erases the
 				// holes the bolts drove.
-				var clal = GetConnectedObjects(obj);
-				foreach (var c in clal)
+				var connectedObjects = GetConnectedObjects(obj);
+				foreach (var c in connectedObjects)
 					{
 					AddNewlyChangedItem(c, RegenInfo.eRegenReason.kWeakFeatureChanged);
 					}
-				var bollock = GetBoltHoles(obj);
-				foreach (var c in bollock)
+				var boltHoles = GetBoltHoles(obj);
+				foreach (var c in boltHoles)
 					{
 					AddNewlyChangedItem(c, RegenInfo.eRegenReason.kErased);
 					}
@@ -505,13 +505,13 @@ namespace RvtDwgAddon.Worksharing
 				return;
 			if ((_regenReason & RegenInfo.eRegenReason.kHardChange) != 0)
 				{
-				var clal = GetConnectedObjects(obj);
-				foreach (var c in clal)
+				var connectedObjects = GetConnectedObjects(obj);
+				foreach (var c in connectedObjects)
 					{
 					AddNewlyChangedItem(c, RegenInfo.eRegenReason.kWeakFeatureChanged);
 					}
-				var bollock = GetBoltHoles(obj);
-				foreach (var c in bollock)
+				var boltHoles = GetBoltHoles(obj);
+				foreach (var c in boltHoles)
 					{
 					AddNewlyChangedItem(c, RegenInfo.eRegenReason.kHardChange);
 					}
@@ -564,8 +564,8 @@ namespace RvtDwgAddon.Worksharing
 				return;
 			if ((_regenReason & RegenInfo.eRegenReason.kErased) != 0)
 				{
-				var clal = GetConnectedObjects(obj);
-				foreach (var c in clal)
+				var connectedObjects = GetConnectedObjects(obj);
+				foreach (var c in connectedObjects)
 					{
 					AddNewlyChangedItem(c, RegenInfo.eRegenReason.kNotify);
 					}
@@ -584,8 +584,8 @@ namespace RvtDwgAddon.Worksharing
 				AddDriverJointAsNotify(obj);
 				if (ShouldBuildSupport)
 					{
-					var clal = GetConnectedObjects(obj);
-					foreach (var c in clal)
+					var connectedObjects = GetConnectedObjects(obj);
+					foreach (var c in connectedObjects)
 						{
 						AddSupportItem(c);
 						}
@@ -620,13 +620,13 @@ namespace RvtDwgAddon.Worksharing
 
 			// Every driven object of a connector is expected to be a weld pattern. If this ever
 			// fails, non-weld driven items are skipped without a sign.
-			var c1 = obj.NumberOfDrivenConObj;
-			var clal = GetDrivenWelds(obj);
-			SCAssert.Assert(c1 == clal.Count(), "Revit model extension error: wrong assumption about connector driven");
+			var drivenCount = obj.NumberOfDrivenConObj;
+			var drivenWelds = GetDrivenWelds(obj);
+			SCAssert.Assert(drivenCount == drivenWelds.Count(), "Revit model extension error: wrong assumption about connector driven");
 
 			if ((_regenReason & RegenInfo.eRegenReason.kErased) != 0)
 				{
-				foreach (var c in clal)
+				foreach (var c in drivenWelds)
 					{
 					AddNewlyChangedItem(c, RegenInfo.eRegenReason.kNotify);
 					}
@@ -643,7 +643,7 @@ namespace RvtDwgAddon.Worksharing
 				AddDriverJointAsNotify(obj);
 				if (ShouldBuildSupport)
 					{
-					foreach (var c in clal)
+					foreach (var c in drivenWelds)
 						{
 						AddSupportItem(c);
 						}
@@ -673,8 +673,8 @@ namespace RvtDwgAddon.Worksharing
 				}
 
 			// A hole feature without an owner queues nothing and records no reason.
-			var clal = obj.GetOwner();
-			if (null != clal)
+			var owner = obj.GetOwner();
+			if (null != owner)
 				{
 				// nothing would make me dirtier than erasing whatever got changed above
 				if ((_regenInfo._reason & RegenInfo.eRegenReason.kErased) != 0)
@@ -683,7 +683,7 @@ namespace RvtDwgAddon.Worksharing
 					{
 					// Removing or changing a hole is only a weak feature change for its owning
 					// part.
-					AddNewlyChangedItem(clal.GetUniqueId(), RegenInfo.eRegenReason.kWeakFeatureChanged);
+					AddNewlyChangedItem(owner.GetUniqueId(), RegenInfo.eRegenReason.kWeakFeatureChanged);
 					AddDriverJointAsErase(obj);
 					_regenInfo._reason |= RegenInfo.eRegenReason.kHardChange | RegenInfo.eRegenReason.kNotify
 						| RegenInfo.eRegenReason.kErased | RegenInfo.eRegenReason.kSupport;
@@ -694,7 +694,7 @@ namespace RvtDwgAddon.Worksharing
 					return;
 				if ((_regenReason & RegenInfo.eRegenReason.kHardChange) != 0)
 					{
-					AddNewlyChangedItem(clal.GetUniqueId(), RegenInfo.eRegenReason.kWeakFeatureChanged);
+					AddNewlyChangedItem(owner.GetUniqueId(), RegenInfo.eRegenReason.kWeakFeatureChanged);
 					AddDriverJointAsNotify(obj);
 					_regenInfo._reason |= RegenInfo.eRegenReason.kHardChange | RegenInfo.eRegenReason.kNotify
 						| RegenInfo.eRegenReason.kSupport;
@@ -721,8 +721,8 @@ namespace RvtDwgAddon.Worksharing
 				return;
 				}
 
-			var clal = obj.GetOwner();
-			if (null != clal)
+			var owner = obj.GetOwner();
+			if (null != owner)
 				{
 				// nothing would make me dirtier than erasing whatever got changed above
 				if ((_regenInfo._reason & RegenInfo.eRegenReason.kErased) != 0)
@@ -731,7 +731,7 @@ namespace RvtDwgAddon.Worksharing
 					{
 					// A general feature counts as a hard feature change for its owner, unlike a
 					// hole, which counts as weak.
-					AddNewlyChangedItem(clal.GetUniqueId(), RegenInfo.eRegenReason.kHardFeatureChanged);
+					AddNewlyChangedItem(owner.GetUniqueId(), RegenInfo.eRegenReason.kHardFeatureChanged);
 					AddDriverJointAsErase(obj);
 					_regenInfo._reason |= RegenInfo.eRegenReason.kHardChange | RegenInfo.eRegenReason.kNotify
 						| RegenInfo.eRegenReason.kErased | RegenInfo.eRegenReason.kSupport;
@@ -742,7 +742,7 @@ namespace RvtDwgAddon.Worksharing
 					return;
 				if ((_regenReason & RegenInfo.eRegenReason.kHardChange) != 0)
 					{
-					AddNewlyChangedItem(clal.GetUniqueId(), RegenInfo.eRegenReason.kHardFeatureChanged);
+					AddNewlyChangedItem(owner.GetUniqueId(), RegenInfo.eRegenReason.kHardFeatureChanged);
 					AddDriverJointAsNotify(obj);
 					_regenInfo._reason |= RegenInfo.eRegenReason.kHardChange | RegenInfo.eRegenReason.kNotify
 						| RegenInfo.eRegenReason.kSupport;
@@ -1079,7 +1079,7 @@ namespace RvtDwgAddon.Worksharing
 				var con = atomi.GetConnection();
 				if (null != con)
 					{
-					var th = con.Handle;
+					var connectionHandle = con.Handle;
 					var count = con.NumberOfDrivenConObj;
 					for (var i = 0; i < count; ++i)
 						{
@@ -1089,14 +1089,14 @@ namespace RvtDwgAddon.Worksharing
 							var conCon = pco as ConnectionConstructionObject;
 							if (null != conCon)
 								{
-								var clas = conCon.Drivers;
-								if (null != clas && clas.Any())
+								var drivers = conCon.Drivers;
+								if (null != drivers && drivers.Any())
 									{
-									SCAssert.Assert(2 == clas.Count(), "Revit model extension error: Wrong assumption about concon drivers?");
-									foreach (var la in clas)
+									SCAssert.Assert(2 == drivers.Count(), "Revit model extension error: Wrong assumption about concon drivers?");
+									foreach (var driver in drivers)
 										{
-										var h = la.Handle;
-										if (!string.Equals(h, th))
+										var h = driver.Handle;
+										if (!string.Equals(h, connectionHandle))
 											{
 											var ext_guid = _att.RevitLink.GetExtUniqueId(h);
 											if (Guid.Empty != ext_guid)
@@ -1124,7 +1124,7 @@ namespace RvtDwgAddon.Worksharing
 		/// </summary>
 		private IEnumerable<Guid> GetBoltHoles(ScrewBoltPattern bolt)
 			{
-			IEnumerable<Guid> quids = new List<Guid>();
+			IEnumerable<Guid> holeUids = new List<Guid>();
 			if (null != bolt)
 				{
 				var atomi = bolt as AtomicElement;
@@ -1135,11 +1135,11 @@ namespace RvtDwgAddon.Worksharing
 					for (var i = 0; i < count; ++i)
 						{
 						var pco = con.GetDrivenConObj(i);
-						quids = quids.Union(GetAllDriven(pco));
+						holeUids = holeUids.Union(GetAllDriven(pco));
 						}
 					}
 				}
-			return quids;
+			return holeUids;
 			}
 
 		#region Data Members
