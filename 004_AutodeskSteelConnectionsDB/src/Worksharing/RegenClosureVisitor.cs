@@ -781,8 +781,8 @@ namespace Autodesk.SteelConnectionsDB.Worksharing
             if ((RegenInfo.eRegenReason.kErased & _regenReason) != 0)
             {
                 // The children should be notified
-                var aControlRod = HelperMethods.GetConnectedObjects(_att.RevitLink, obj);
-                foreach (Guid uid in aControlRod)
+                var connectedObjects = HelperMethods.GetConnectedObjects(_att.RevitLink, obj);
+                foreach (Guid uid in connectedObjects)
                 {
                     AddNewlyChangedItem(uid, RegenInfo.eRegenReason.kNotify);
                 }
@@ -800,8 +800,8 @@ namespace Autodesk.SteelConnectionsDB.Worksharing
                 if (ShouldBuildSupport)
                 {
                     // Notify all features so that they know that they need to build joint - driver or driven
-                    var aControlRod = HelperMethods.GetConnectedObjects(_att.RevitLink, obj);
-                    foreach (Guid uid in aControlRod)
+                    var connectedObjects = HelperMethods.GetConnectedObjects(_att.RevitLink, obj);
+                    foreach (Guid uid in connectedObjects)
                     {
                         AddSupportItem(uid);
                     }
@@ -958,8 +958,8 @@ namespace Autodesk.SteelConnectionsDB.Worksharing
 
             // An ownerless feature is ignored entirely. No reason is recorded on _regenInfo for
             // it.
-            FilerObject plateLocks = obj.GetOwner();
-            if (null == plateLocks) // happens when dwg holes are fit to plate locks / openings
+            FilerObject owner = obj.GetOwner();
+            if (null == owner) // happens when dwg holes are fit to plate locks / openings
                 return;
 
             if ((RegenInfo.eRegenReason.kErased & _regenInfo._reason) != 0)
@@ -969,7 +969,7 @@ namespace Autodesk.SteelConnectionsDB.Worksharing
 
             if ((RegenInfo.eRegenReason.kErased & _regenReason) != 0)
             {
-                AddNewlyChangedItem(plateLocks.GetUniqueId(), RegenInfo.eRegenReason.kHardFeatureChanged);
+                AddNewlyChangedItem(owner.GetUniqueId(), RegenInfo.eRegenReason.kHardFeatureChanged);
                 AddDriverJointAsErase(obj);
                 _regenInfo._reason |= (RegenInfo.eRegenReason.kHardChange | RegenInfo.eRegenReason.kNotify | RegenInfo.eRegenReason.kErased | RegenInfo.eRegenReason.kSupport);
             }
@@ -979,7 +979,7 @@ namespace Autodesk.SteelConnectionsDB.Worksharing
             }
             else if ((RegenInfo.eRegenReason.kHardChange & _regenReason) != 0)
             {
-                AddNewlyChangedItem(plateLocks.GetUniqueId(), RegenInfo.eRegenReason.kHardFeatureChanged);
+                AddNewlyChangedItem(owner.GetUniqueId(), RegenInfo.eRegenReason.kHardFeatureChanged);
                 AddDriverJointAsNotify(obj);
                 _regenInfo._reason |= (RegenInfo.eRegenReason.kHardChange | RegenInfo.eRegenReason.kNotify | RegenInfo.eRegenReason.kSupport);
             }
@@ -1014,16 +1014,16 @@ namespace Autodesk.SteelConnectionsDB.Worksharing
                         // Only the first means is used. The assert documents that a connection is
                         // expected to have exactly one.
                         SCAssert.Assert(1 == cc.getNumberOfMeans(), "What type of connection is this?");
-                        var aControlRod = cc.getMeans(0);
-                        if (null != aControlRod)
+                        var means = cc.getMeans(0);
+                        if (null != means)
                         {
                             if (bSupport)
                             {
-                                AddSupportItem(aControlRod.GetUniqueId());
+                                AddSupportItem(means.GetUniqueId());
                             }
                             else
                             {
-                                AddNewlyChangedItem(aControlRod.GetUniqueId(), rr);
+                                AddNewlyChangedItem(means.GetUniqueId(), rr);
                             }
                         }
                     }
@@ -1163,14 +1163,14 @@ namespace Autodesk.SteelConnectionsDB.Worksharing
                             if (null != cc)
                             {
                                 SCAssert.Assert(1 == cc.getNumberOfMeans(), "What type of connection is this?");
-                                var aControlRod = cc.getMeans(0);
-                                if (null != aControlRod)
+                                var means = cc.getMeans(0);
+                                if (null != means)
                                 {
                                     // Ordering like this for now, since we work only with plates / joints/ bolts/ welds & assemblies.
-                                    SCAssert.Assert((aControlRod is ScrewBoltPattern ||
-                                                    aControlRod is WeldPattern), "Wrong assumption here?");
+                                    SCAssert.Assert((means is ScrewBoltPattern ||
+                                                    means is WeldPattern), "Wrong assumption here?");
                                     {
-                                        Guid uidAs = aControlRod.GetUniqueId();
+                                        Guid uidAs = means.GetUniqueId();
                                         aResults.Add(uidAs);
                                     }
                                 }
@@ -1249,17 +1249,17 @@ namespace Autodesk.SteelConnectionsDB.Worksharing
                             if (null != cc)
                             {
                                 SCAssert.Assert(1 == cc.getNumberOfMeans(), "What type of connection is this?");
-                                var aControlRod = cc.getMeans(0);
-                                if (null != aControlRod)
+                                var means = cc.getMeans(0);
+                                if (null != means)
                                 {
                                     // Ordering like this for now, since we work only with plates / joints/ bolts/ welds & assemblies.
-                                    SCAssert.Assert((aControlRod is ScrewBoltPattern ||
-                                                    aControlRod is WeldPattern), "Wrong assumption here?");
+                                    SCAssert.Assert((means is ScrewBoltPattern ||
+                                                    means is WeldPattern), "Wrong assumption here?");
 
-                                    if (aControlRod is ScrewBoltPattern)
+                                    if (means is ScrewBoltPattern)
                                     {
                                         // They recognize themselves.
-                                        Guid uidAs = aControlRod.GetUniqueId();
+                                        Guid uidAs = means.GetUniqueId();
                                         aResults.Add(uidAs);
                                     }
                                 }
@@ -1293,17 +1293,17 @@ namespace Autodesk.SteelConnectionsDB.Worksharing
                             if (null != cc)
                             {
                                 SCAssert.Assert(1 == cc.getNumberOfMeans(), "What type of connection is this?");
-                                var aControlRod = cc.getMeans(0);
-                                if (null != aControlRod)
+                                var means = cc.getMeans(0);
+                                if (null != means)
                                 {
                                     // Ordering like this for now, since we work only with plates / joints/ bolts/ welds & assemblies.
-                                    SCAssert.Assert((aControlRod is ScrewBoltPattern ||
-                                                    aControlRod is WeldPattern), "Wrong assumption here?");
+                                    SCAssert.Assert((means is ScrewBoltPattern ||
+                                                    means is WeldPattern), "Wrong assumption here?");
 
-                                    if (aControlRod is WeldPattern)
+                                    if (means is WeldPattern)
                                     {
                                         // They recognize themselves.
-                                        Guid uidAs = aControlRod.GetUniqueId();
+                                        Guid uidAs = means.GetUniqueId();
                                         aResults.Add(uidAs);
                                     }
                                 }
@@ -1334,7 +1334,7 @@ namespace Autodesk.SteelConnectionsDB.Worksharing
                         AutoConstructionObject ccd = potentialCk as AutoConstructionObject;
                         if (null != ccd)
                         {
-                            // Connection joints that don't have aControlRod and have this flag set to false let us not need to regenerate connection plates when features change
+                            // Connection joints that don't have means and have this flag set to false let us not need to regenerate connection plates when features change
                             if (bOnlyThoseThatCareAboutFeatures)
                             {
                                 var userDefinedCk = ccd as UserAutoConstructionObject;
@@ -1366,16 +1366,16 @@ namespace Autodesk.SteelConnectionsDB.Worksharing
             IEnumerable<Guid> aBoltHoles = new List<Guid>();
             if (null != bolt)
             {
-                Connection aConnet = bolt.GetConnection();
-                if (null != aConnet)
+                Connection connection = bolt.GetConnection();
+                if (null != connection)
                 {
-                    int cmobj = aConnet.NumberOfDrivenConObj;
-                    for (int i = 0; i < cmobj; ++i)
+                    int drivenCount = connection.NumberOfDrivenConObj;
+                    for (int i = 0; i < drivenCount; ++i)
                     {
-                        PassiveConstructionObject kpCon1 = aConnet.GetDrivenConObj(i);
+                        PassiveConstructionObject drivenConObj = connection.GetDrivenConObj(i);
                         // GetAllDriven on a passive object returns an empty list for a null entry,
                         // so null driven objects add nothing.
-                        aBoltHoles = aBoltHoles.Union(GetAllDriven(kpCon1));
+                        aBoltHoles = aBoltHoles.Union(GetAllDriven(drivenConObj));
                     }
                 }
             }
