@@ -171,29 +171,28 @@ namespace RvtDwgAddon
                 if (bb != null)
                 {
                     Transform t = bb.Transform;
-                    // minP is mapped from bb.Max and maxP from bb.Min, so the names are swapped;
-                    // only the midpoint and the distances between them are used, and neither
-                    // depends on the order.
-                    AOSG.Point3d minP = RvtASGConv.ToPoint(t.OfPoint(bb.Max));
-                    AOSG.Point3d maxP = RvtASGConv.ToPoint(t.OfPoint(bb.Min));
+                    // Only the midpoint and the distances between the corners are used, and neither
+                    // depends on their order.
+                    AOSG.Point3d maxCorner = RvtASGConv.ToPoint(t.OfPoint(bb.Max));
+                    AOSG.Point3d minCorner = RvtASGConv.ToPoint(t.OfPoint(bb.Min));
 
-                    origin = minP + (maxP - minP)/2.0;
+                    origin = maxCorner + (minCorner - maxCorner)/2.0;
 
-                    var minXPlane       = new AOSG.Plane(minP, vxn);
-                    var minZPlane       = new AOSG.Plane(minP, vyn);
-                    var minPerpPlane    = new AOSG.Plane(minP, normal);
+                    var xPlane          = new AOSG.Plane(maxCorner, vxn);
+                    var zPlane          = new AOSG.Plane(maxCorner, vyn);
+                    var perpPlane       = new AOSG.Plane(maxCorner, normal);
 
                     // convert Revit dimensions, i.e. feets, into mm for AS
-                    double lLenX = (minP.DistanceTo(maxP.OrthoProject(minZPlane).OrthoProject(minPerpPlane)) /2.0)*304.8;
+                    double lLenX = (maxCorner.DistanceTo(minCorner.OrthoProject(zPlane).OrthoProject(perpPlane)) /2.0)*304.8;
                     // A zero extent along an axis, as with a flat element, would give a
                     // zero-length axis vector; 200 mm is used instead so the frame stays
                     // non-degenerate.
                     vxn *= (lLenX > 0.0 ? lLenX : 200.0);
 
-                    double lLenZ = (minP.DistanceTo(maxP.OrthoProject(minXPlane).OrthoProject(minPerpPlane)) /2.0)*304.8;
+                    double lLenZ = (maxCorner.DistanceTo(minCorner.OrthoProject(xPlane).OrthoProject(perpPlane)) /2.0)*304.8;
                     vyn *= (lLenZ > 0.0 ? lLenZ : 200.0);
 
-                    double lLenT = (minP.DistanceTo(maxP.OrthoProject(minXPlane).OrthoProject(minZPlane)) /2.0)*304.8;
+                    double lLenT = (maxCorner.DistanceTo(minCorner.OrthoProject(xPlane).OrthoProject(zPlane)) /2.0)*304.8;
                     normal *= (lLenT > 0.0 ? lLenT : 200.0);
                 }
                 else
