@@ -121,10 +121,10 @@ namespace RvtDwgAddon
                 return;
 
             base.SetFrom(buff, ref nIdx);
-            int lenght = BitConverter.ToInt32(buff, nIdx);
+            int length = BitConverter.ToInt32(buff, nIdx);
             nIdx += 4;
-            _jointName = Encoding.Unicode.GetString(buff, nIdx, lenght);
-            nIdx += lenght;
+            _jointName = Encoding.Unicode.GetString(buff, nIdx, length);
+            nIdx += length;
             _jointFiler = SteelModelUtilities.DeserializeFiler(buff, ref nIdx);
 
             // The dictionary is rebuilt on every read. A repeated Guid in the stream would make

@@ -80,10 +80,10 @@ namespace RvtDwgAddon
 
             base.SetFrom(buff, ref nIdx);
             // The prefix counts bytes, not characters, so nIdx advances by exactly that amount.
-            int lenght = BitConverter.ToInt32(buff, nIdx);
+            int length = BitConverter.ToInt32(buff, nIdx);
             nIdx += 4;
-            _jointDesignModuleName = Encoding.Unicode.GetString(buff, nIdx, lenght);
-            nIdx += lenght;
+            _jointDesignModuleName = Encoding.Unicode.GetString(buff, nIdx, length);
+            nIdx += length;
 
             return;
         }

@@ -102,10 +102,10 @@ namespace RvtDwgAddon
             // filer.
             base.SetFrom(buff, ref nIdx);
             // The length is in bytes, not characters, matching the count written by SaveTo.
-            int lenght = BitConverter.ToInt32(buff, nIdx);
+            int length = BitConverter.ToInt32(buff, nIdx);
             nIdx += 4;
-            _moduleNormId = Encoding.Unicode.GetString(buff, nIdx, lenght);
-            nIdx += lenght;
+            _moduleNormId = Encoding.Unicode.GetString(buff, nIdx, length);
+            nIdx += length;
             // DeserializeFiler advances nIdx past the filer block, so later readers start after
             // it.
             _jointDesignFiler = SteelModelUtilities.DeserializeFiler(buff, ref nIdx);

@@ -58,7 +58,7 @@ namespace RvtDwgAddon
             catFilterList.Add(BuiltInCategory.OST_StructuralColumns); //-2001330
             catFilterList.Add(BuiltInCategory.OST_Walls); //-2000011
             catFilterList.Add(BuiltInCategory.OST_Floors); //-2000032
-            var asCategoryStealPresent = new ElementMulticategoryFilter(catFilterList);
+            var asCategorySteelPresent = new ElementMulticategoryFilter(catFilterList);
 
             var catFilterList2 = new List<BuiltInCategory> { };
             catFilterList2.Add(BuiltInCategory.OST_StructuralFoundation); //-2001300
@@ -77,15 +77,15 @@ namespace RvtDwgAddon
             IList<ElementFilter> vectorFilter = new List<ElementFilter>();
 
             vectorFilter.Add(steelProxyPresent);
-            vectorFilter.Add(asCategoryStealPresent);
+            vectorFilter.Add(asCategorySteelPresent);
             vectorFilter.Add(concreteObjects);
 
             var steelFilters = new LogicalOrFilter(vectorFilter);
 
             // Passing true inverts the filter, so element types are left out and only instances
             // pass.
-            ElementIsElementTypeFilter filterElementType = new ElementIsElementTypeFilter(true);
-            var retFilter = new LogicalAndFilter(steelFilters, filterElementType);
+            ElementIsElementTypeFilter instancesOnlyFilter = new ElementIsElementTypeFilter(true);
+            var retFilter = new LogicalAndFilter(steelFilters, instancesOnlyFilter);
             return retFilter;
         }
 
@@ -194,8 +194,8 @@ namespace RvtDwgAddon
         {
             var collector = new FilteredElementCollector(doc);
             // true inverts the filter, so this yields every non-type element, lazily.
-            ElementIsElementTypeFilter filterElementType = new ElementIsElementTypeFilter(true);
-            var result = collector.WherePasses(filterElementType);
+            ElementIsElementTypeFilter instancesOnlyFilter = new ElementIsElementTypeFilter(true);
+            var result = collector.WherePasses(instancesOnlyFilter);
             return result;
         }
 

@@ -692,9 +692,9 @@ namespace RvtDwgAddon
                 {
                     changes = new RvtDwgAddon.Warnings.WarningsChanges();
 
-                    HashSet<ElementId> removedWarings = memoryWarnings.GetElemIdsToRemoveWarnings(task.Doc);
+                    HashSet<ElementId> removedWarnings = memoryWarnings.GetElemIdsToRemoveWarnings(task.Doc);
                     // First first remove all old warnings, only after that will add the new ones
-                    foreach (ElementId id in removedWarings)
+                    foreach (ElementId id in removedWarnings)
                     {
                         changes.RemoveWarnings(task.Doc, id);
                     }

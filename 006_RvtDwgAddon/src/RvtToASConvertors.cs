@@ -396,7 +396,7 @@ namespace RvtDwgAddon
             if (_newItems.Keys.Contains(strHandle))
             {
                 _newItems.Remove(strHandle);
-                Guid transferedERasedItemUid;
+                Guid transferredErasedItemUid;
                 HandleTransfer transferInfo;
                 if(_transferredItems.TryGetValue(uid, out transferInfo))
                 {
@@ -414,9 +414,9 @@ namespace RvtDwgAddon
                 // we use this information to track incremental transfers.
                 // (we also check _transferredItems if it contains the element + delete
                 // the 'ancestor' transfer info - this is for completness only)
-                else if(_transferredItemsOldHandleNewUid.TryGetValue(strHandle, out transferedERasedItemUid))
+                else if(_transferredItemsOldHandleNewUid.TryGetValue(strHandle, out transferredErasedItemUid))
                 {
-                    RemoveTransferInfo(transferedERasedItemUid, strHandle);
+                    RemoveTransferInfo(transferredErasedItemUid, strHandle);
                     _transferredItemsOldHandleNewUid.Remove(strHandle);
                 }
             }

@@ -452,8 +452,8 @@ namespace RvtDwgAddon
                     // The recursion ends when the driven elements are not active construction
                     // elements, since the cast yields null and the call returns at once; a cycle
                     // in the driven graph would keep recursing.
-                    IEnumerable<ASObjectsMgd.Database.ObjectId> friends = aco.Drivens;
-                    foreach (ASObjectsMgd.Database.ObjectId objId in friends)
+                    IEnumerable<ASObjectsMgd.Database.ObjectId> drivens = aco.Drivens;
+                    foreach (ASObjectsMgd.Database.ObjectId objId in drivens)
                     {
                         ASConstructionTypes.ActiveConstructionElement acef = Autodesk.AdvanceSteel.CADAccess.FilerObject.GetFilerObject(objId) as ASConstructionTypes.ActiveConstructionElement;
                         PostWarningsForConnOnDisconnectedObject(acef, rel);

@@ -3200,8 +3200,8 @@ namespace RvtDwgAddon
                         // now actually clone the objects
                         AutoCAD.DatabaseServices.ObjectId blkModelSpace;
                         blkModelSpace = AutoCAD.DatabaseServices.SymbolUtilityServices.GetBlockModelSpaceId(destDb);
-                        var idmapoerator = new AutoCAD.DatabaseServices.IdMapping();
-                        destDb.DeepCloneObjects(objectsToClone, blkModelSpace, idmapoerator, false);
+                        var idMapping = new AutoCAD.DatabaseServices.IdMapping();
+                        destDb.DeepCloneObjects(objectsToClone, blkModelSpace, idMapping, false);
 
                         using (var fac = AdvSteel.DocumentManagement.DocumentManager.GetCurrentDocument())
                         {
@@ -3209,7 +3209,7 @@ namespace RvtDwgAddon
                             {
                                 foreach (AutoCAD.DatabaseServices.ObjectId id in objectsToClone)
                                 {
-                                    AutoCAD.DatabaseServices.IdPair pair = idmapoerator[id];
+                                    AutoCAD.DatabaseServices.IdPair pair = idMapping[id];
 
                                     AdvSteel.CADLink.Database.ObjectId clonedId = new AdvSteel.CADLink.Database.ObjectId((long)pair.Value.OldIdPtr);
                                     var xclonedId = dbprj.getFilerObjectIdFromHandle(clonedId.Handle);
@@ -3480,10 +3480,10 @@ namespace RvtDwgAddon
         /// </summary>
         public void ExecuteTask(Document docSource, Guid taskId, IntPtr taskData, int nDataSize, out IntPtr taskResult, out int nTaskResultSize)
         {
-            System.Diagnostics.Stopwatch Stopwatch0 = null;
+            System.Diagnostics.Stopwatch stopwatch = null;
             if (SteelDwgSettingsManager.Instance.EnableAudit)
             {
-                Stopwatch0 = System.Diagnostics.Stopwatch.StartNew();
+                stopwatch = System.Diagnostics.Stopwatch.StartNew();
             }
             taskResult = IntPtr.Zero;
             nTaskResultSize = 0;
@@ -3698,8 +3698,8 @@ namespace RvtDwgAddon
             }
             if (SteelDwgSettingsManager.Instance.EnableAudit)
             {
-                Stopwatch0.Stop();
-                Utils.ApplicationUtilities.WriteJournalComment($"Cyborg: Task execution: {Stopwatch0.ElapsedMilliseconds} milliseconds", true);
+                stopwatch.Stop();
+                Utils.ApplicationUtilities.WriteJournalComment($"Cyborg: Task execution: {stopwatch.ElapsedMilliseconds} milliseconds", true);
             }
         }
 

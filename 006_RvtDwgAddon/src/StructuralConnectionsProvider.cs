@@ -182,8 +182,8 @@ namespace RvtDwgAddon
 
       // Candidates are all members in the active view that can carry steel data. With none there
       // is nothing to propagate to.
-      var relevantDscriptors = getRelevantDescriptors(doc);
-      if (relevantDscriptors.Count == 0)
+      var relevantDescriptors = getRelevantDescriptors(doc);
+      if (relevantDescriptors.Count == 0)
       {
         return 0;
       }
@@ -212,7 +212,7 @@ namespace RvtDwgAddon
               jointParams = ((Autodesk.AdvanceSteel.ConstructionTypes.UserAutoConstructionObject)connObj).Save();
             }
 
-            var tR = AutoConnectionUtilities.PropagateJoint(connObj, relevantDscriptors.ToArray(), out rvtIds, out points);
+            var tR = AutoConnectionUtilities.PropagateJoint(connObj, relevantDescriptors.ToArray(), out rvtIds, out points);
           }
 
           trans.Commit();
@@ -317,7 +317,7 @@ namespace RvtDwgAddon
     {
       List<string[]> inputRvtIds = new List<string[]>();
 
-      ElementClassFilter structConnFiter = new ElementClassFilter(typeof(StructuralConnectionHandler));
+      ElementClassFilter structConnFilter = new ElementClassFilter(typeof(StructuralConnectionHandler));
       FilteredElementCollector elementCollector = null;
       // The connection search is limited to the active view when there is one, the same scope used
       // to pick the candidates.
@@ -330,7 +330,7 @@ namespace RvtDwgAddon
         elementCollector = new FilteredElementCollector(doc);
       }
 
-      var connTypes = elementCollector.WherePasses(structConnFiter).ToList();
+      var connTypes = elementCollector.WherePasses(structConnFilter).ToList();
 
       foreach (StructuralConnectionHandler structConn in connTypes)
       {

@@ -255,8 +255,8 @@ namespace RvtDwgAddon.Utils
                                 {
                                     try
                                     {
-                                        // hiding and snow drivers inside features!
-                                        bool snowThis = true;
+                                        // hiding and show drivers inside features!
+                                        bool show = true;
                                         // Features driven by auto constructions or user
                                         // connections are hidden, except those of the user
                                         // connection currently open in edit mode when
@@ -270,11 +270,11 @@ namespace RvtDwgAddon.Utils
                                                 PassiveConstructionObject pco = afof.DrivingPassiveConstructionObject;
                                                 if (pco is UserAutoConstructionObject)
                                                 {
-                                                    snowThis = false;
+                                                    show = false;
                                                 }
                                                 else if (pco is UserDefinedConnectionInstance)
                                                 {
-                                                    snowThis = false;
+                                                    show = false;
                                                     // but "drivers" inside edit connection are the core of the model at this point
                                                     ElementId uniqueId = ElementId.InvalidElementId;
                                                     if (
@@ -288,13 +288,13 @@ namespace RvtDwgAddon.Utils
                                                         if (System.Guid.Empty != guidInRvt &&
                                                             guidInRvt == pco.GetUniqueId())
                                                         {
-                                                            snowThis = true;
+                                                            show = true;
                                                         }
                                                     }
                                                 }
                                             }
                                         }
-                                        if (snowThis)
+                                        if (show)
                                         {
                                             // The unit factor is turned into a scale to feet, the
                                             // Revit internal length unit.
@@ -451,17 +451,17 @@ namespace RvtDwgAddon.Utils
                         // Holes driven by any construction other than auto constructions or user
                         // connections get no axes: their fields stay null, so GetAxesAndExtraKeys
                         // returns null.
-                        bool snowThis = true;
+                        bool show = true;
                         if (holeFeat.HasDrivingPassiveConstructionObject)
                         {
                             PassiveConstructionObject pco = holeFeat.DrivingPassiveConstructionObject;
                             if (pco != null && !(pco is UserAutoConstructionObject) &&
                                 !(pco is UserDefinedConnectionInstance))
                             {
-                                snowThis = false;
+                                show = false;
                             }
                         }
-                        if (snowThis)
+                        if (show)
                         {
                             holeFeat.GetElementOrigins(ref _points);
                             // Hole axes run from each origin against the top direction, over the
@@ -671,7 +671,7 @@ namespace RvtDwgAddon.Utils
             cs.GetCoordSystem(out origin, out vX, out vY, out vZ);
             foreach (var pt in unorderedPts)
             {
-                IList<Point3d> gravetyCenter = new List<Point3d>();
+                IList<Point3d> gravityCenter = new List<Point3d>();
                 double cX = double.NaN;
                 if (axis.IsParallelTo(vX))
                 {
@@ -696,10 +696,10 @@ namespace RvtDwgAddon.Utils
 
                 if (unOrdered.ContainsKey(cX))
                 {
-                    gravetyCenter = unOrdered[cX];
+                    gravityCenter = unOrdered[cX];
                 }
-                gravetyCenter.Add(pt);
-                unOrdered[cX] = gravetyCenter;
+                gravityCenter.Add(pt);
+                unOrdered[cX] = gravityCenter;
             }
             SortedDictionary<double, IList<Point3d>> ordered = 
                 new SortedDictionary<double, IList<Point3d>>(unOrdered);
