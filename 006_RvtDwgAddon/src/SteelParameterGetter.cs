@@ -126,8 +126,7 @@ namespace RvtDwgAddon
                 return null;
             }
             // Plate thickness is converted to feet, the model's length unit.
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToFeet((fo as Plate).Thickness));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToFeet((fo as Plate).Thickness));
         }
 
         [Parameter((BuiltInParameter)(-1155136))]
@@ -139,8 +138,7 @@ namespace RvtDwgAddon
             int outPopCount;
             // The pop count output is required by GetName and is discarded.
             string name = (fo as Plate).GetName(out outPopCount);
-            ParameterValue pv = new StringParameterValue(name);
-            return pv;
+            return new StringParameterValue(name);
         }
 
         [Parameter((BuiltInParameter)(-1155137))]
@@ -149,8 +147,7 @@ namespace RvtDwgAddon
             if (fo == null || !(fo is Plate))
                 return null;
 
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToFeet((fo as Plate).Length));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToFeet((fo as Plate).Length));
         }
 
         [Parameter((BuiltInParameter)(-1155138))]
@@ -159,8 +156,7 @@ namespace RvtDwgAddon
             if (fo == null || !(fo is Plate))
                 return null;
 
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToFeet((fo as Plate).Width));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToFeet((fo as Plate).Width));
         }
 
         [Parameter((BuiltInParameter)(-1155139))]
@@ -170,8 +166,7 @@ namespace RvtDwgAddon
                 return null;
 
             // The area is scaled with the squared factor, not the linear one.
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToFeetsSquared((fo as Plate).GetArea()));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToFeetsSquared((fo as Plate).GetArea()));
         }
 
         [Parameter((BuiltInParameter)(-1155140))]
@@ -181,8 +176,7 @@ namespace RvtDwgAddon
                 return null;
 
             // The volume is scaled with the cubic factor.
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToCubicFeet((fo as Plate).Volume));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToCubicFeet((fo as Plate).Volume));
         }
 
         [Parameter((BuiltInParameter)(-1155141))]
@@ -282,8 +276,7 @@ namespace RvtDwgAddon
             if (fo == null || !(fo is AtomicElement))
                 return null;
 
-            ParameterValue pv = new StringParameterValue((fo as AtomicElement).Coating);
-            return pv;
+            return new StringParameterValue((fo as AtomicElement).Coating);
         }
 
         [Parameter((BuiltInParameter)(-1155018))]
@@ -309,8 +302,7 @@ namespace RvtDwgAddon
                 return null;
             }
 
-            ParameterValue pv = new StringParameterValue(coating);
-            return pv;
+            return new StringParameterValue(coating);
         }
 
         [Parameter((BuiltInParameter)(-1001384))]
@@ -366,8 +358,7 @@ namespace RvtDwgAddon
             // to cubic feet.
             double vol = (fo as Beam).Volume; ;
 
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToCubicFeet(vol));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToCubicFeet(vol));
         }
 
         [Parameter((BuiltInParameter)(-1155092))]
@@ -386,8 +377,7 @@ namespace RvtDwgAddon
             int outPopCount;
             // The pop count is discarded; only the name is kept.
             string name = (fo as Beam).GetName(out outPopCount);
-            ParameterValue pv = new StringParameterValue(name);
-            return pv;
+            return new StringParameterValue(name);
         }
 
         [Parameter((BuiltInParameter)(-1155147))]
@@ -397,8 +387,7 @@ namespace RvtDwgAddon
                 return null;
 
             // SysLength is used here, not the cut reference length used by the cut length readers.
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToFeet((fo as Beam).SysLength));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToFeet((fo as Beam).SysLength));
         }
 
         [Parameter((BuiltInParameter)(-1155148))]
@@ -407,8 +396,7 @@ namespace RvtDwgAddon
             if (fo == null || !(fo is Beam))
                 return null;
 
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToCubicFeet((fo as Beam).Volume));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToCubicFeet((fo as Beam).Volume));
         }
 
         [Parameter((BuiltInParameter)(-1155005))]
@@ -417,8 +405,7 @@ namespace RvtDwgAddon
             if (fo == null || !(fo is ScrewBoltPattern))
                 return null;
 
-            ParameterValue pv = new StringParameterValue((fo as ScrewBoltPattern).Standard);
-            return pv;
+            return new StringParameterValue((fo as ScrewBoltPattern).Standard);
         }
 
         [Parameter((BuiltInParameter)(-1155006))]
@@ -427,8 +414,7 @@ namespace RvtDwgAddon
             if (fo == null || !(fo is ScrewBoltPattern))
                 return null;
 
-            ParameterValue pv = new StringParameterValue((fo as ScrewBoltPattern).Grade);
-            return pv;
+            return new StringParameterValue((fo as ScrewBoltPattern).Grade);
         }
 
         [Parameter((BuiltInParameter)(-1155008))]
@@ -450,8 +436,7 @@ namespace RvtDwgAddon
             if (fo == null || !(fo is ScrewBoltPattern))
                 return null;
 
-            ParameterValue pv = new StringParameterValue((fo as ScrewBoltPattern).BoltAssembly);
-            return pv;
+            return new StringParameterValue((fo as ScrewBoltPattern).BoltAssembly);
         }
 
         [Parameter((BuiltInParameter)(-1155117))]
@@ -460,8 +445,7 @@ namespace RvtDwgAddon
             if (fo == null || !(fo is ScrewBoltPattern))
                 return null;
 
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToFeet((fo as ScrewBoltPattern).ScrewLength));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToFeet((fo as ScrewBoltPattern).ScrewLength));
         }
 
         [Parameter((BuiltInParameter)(-1155118))]
@@ -470,8 +454,7 @@ namespace RvtDwgAddon
             if (fo == null || !(fo is ScrewBoltPattern))
                 return null;
 
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToFeet((fo as ScrewBoltPattern).BindingLength));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToFeet((fo as ScrewBoltPattern).BindingLength));
         }
 
         [Parameter((BuiltInParameter)(-1155119))]
@@ -480,8 +463,7 @@ namespace RvtDwgAddon
             if (fo == null || !(fo is ScrewBoltPattern))
                 return null;
 
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToFeet((fo as ScrewBoltPattern).BindingLengthAddition));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToFeet((fo as ScrewBoltPattern).BindingLengthAddition));
         }
 
         [Parameter((BuiltInParameter)(-1155120))]
@@ -491,8 +473,7 @@ namespace RvtDwgAddon
                 return null;
 
             // The boolean is stored as an integer flag: true becomes 1 and false becomes 0.
-            ParameterValue pv = new IntegerParameterValue(Convert.ToInt32((fo as ScrewBoltPattern as BoltPattern).IsInverted));
-            return pv;
+            return new IntegerParameterValue(Convert.ToInt32((fo as ScrewBoltPattern as BoltPattern).IsInverted));
         }
 
         [Parameter((BuiltInParameter)(-1155121))]
@@ -503,8 +484,7 @@ namespace RvtDwgAddon
 
             // The stored value is the negation of IgnoreMaxGap. It is 1 when the gap is not
             // ignored and 0 when it is.
-            ParameterValue pv = new IntegerParameterValue(Convert.ToInt32(!(fo as ScrewBoltPattern).IgnoreMaxGap));
-            return pv;
+            return new IntegerParameterValue(Convert.ToInt32(!(fo as ScrewBoltPattern).IgnoreMaxGap));
         }
 
         [Parameter((BuiltInParameter)(-1155122))]
@@ -514,8 +494,7 @@ namespace RvtDwgAddon
                 return null;
 
             ScrewBoltPattern sbp = fo as ScrewBoltPattern;
-            ParameterValue pv = new IntegerParameterValue((int)sbp.AssemblyLocation);
-            return pv;
+            return new IntegerParameterValue((int)sbp.AssemblyLocation);
         }
 
         [Parameter((BuiltInParameter)(-1155135))]
@@ -527,8 +506,7 @@ namespace RvtDwgAddon
             // GetWeight is divided by 1000 before it is treated as kilograms. For example, a raw
             // 2500 is stored as 2.5 kg, converted to internal mass units.
             double value = UnitUtils.ConvertToInternalUnits((fo as ScrewBoltPattern).GetWeight() / 1000, DisplayUnitType.DUT_KILOGRAMS_MASS);
-            ParameterValue pv = new DoubleParameterValue((value));
-            return pv;
+            return new DoubleParameterValue((value));
         }
 
         [Parameter((BuiltInParameter)(-1155010))]
@@ -537,8 +515,7 @@ namespace RvtDwgAddon
             if (fo == null || !(fo is AnchorPattern))
                 return null;
 
-            ParameterValue pv = new StringParameterValue((fo as AnchorPattern as ScrewBoltPattern).Standard);
-            return pv;
+            return new StringParameterValue((fo as AnchorPattern as ScrewBoltPattern).Standard);
         }
 
         [Parameter((BuiltInParameter)(-1155011))]
@@ -547,8 +524,7 @@ namespace RvtDwgAddon
             if (fo == null || !(fo is AnchorPattern))
                 return null;
 
-            ParameterValue pv = new StringParameterValue((fo as AnchorPattern as ScrewBoltPattern).Grade);
-            return pv;
+            return new StringParameterValue((fo as AnchorPattern as ScrewBoltPattern).Grade);
         }
 
         [Parameter((BuiltInParameter)(-1155013))]
@@ -571,8 +547,7 @@ namespace RvtDwgAddon
             if (fo == null || !(fo is AnchorPattern))
                 return null;
 
-            ParameterValue pv = new StringParameterValue((fo as AnchorPattern as ScrewBoltPattern).BoltAssembly);
-            return pv;
+            return new StringParameterValue((fo as AnchorPattern as ScrewBoltPattern).BoltAssembly);
         }   
 
         [Parameter((BuiltInParameter)(-1155017))]
@@ -610,8 +585,7 @@ namespace RvtDwgAddon
             // Same scaling as the bolt total weight: divided by 1000, then treated as kilograms.
             // For example, 1200 becomes 1.2 kg.
             double value = UnitUtils.ConvertToInternalUnits((fo as AnchorPattern).GetWeight() / 1000, DisplayUnitType.DUT_KILOGRAMS_MASS);
-            ParameterValue pv = new DoubleParameterValue((value));
-            return pv;
+            return new DoubleParameterValue((value));
         }
 
         [Parameter((BuiltInParameter)(-1155130))]
@@ -620,8 +594,7 @@ namespace RvtDwgAddon
             if (fo == null || !(fo is AnchorPattern))
                 return null;
 
-            ParameterValue pv = new IntegerParameterValue((int)(fo as AnchorPattern).OrientationType);
-            return pv;
+            return new IntegerParameterValue((int)(fo as AnchorPattern).OrientationType);
         }
 
         [Parameter((BuiltInParameter)(-1155014))]
@@ -630,8 +603,7 @@ namespace RvtDwgAddon
             if (fo == null || !(fo is Connector))
                 return null;
 
-            ParameterValue pv = new StringParameterValue((fo as Connector).Standard);
-            return pv;
+            return new StringParameterValue((fo as Connector).Standard);
         }
 
         [Parameter((BuiltInParameter)(-1155015))]
@@ -640,8 +612,7 @@ namespace RvtDwgAddon
             if (fo == null || !(fo is Connector))
                 return null;
 
-            ParameterValue pv = new StringParameterValue((fo as Connector).Material);
-            return pv;
+            return new StringParameterValue((fo as Connector).Material);
         }
 
         [Parameter((BuiltInParameter)(-1155016))]
@@ -663,8 +634,7 @@ namespace RvtDwgAddon
             if (fo == null || !(fo is Connector))
                 return null;
 
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToFeet((fo as Connector).Length));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToFeet((fo as Connector).Length));
         }
 
         [Parameter((BuiltInParameter)(-1155134))]
@@ -677,8 +647,7 @@ namespace RvtDwgAddon
             // Divided by 1000 and treated as kilograms, as for bolts and anchors. For example, 800
             // becomes 0.8 kg.
             double value = UnitUtils.ConvertToInternalUnits(st.GetWeight() / 1000, DisplayUnitType.DUT_KILOGRAMS_MASS);
-            ParameterValue pv = new DoubleParameterValue(value);
-            return pv;
+            return new DoubleParameterValue(value);
         }
 
         [Parameter((BuiltInParameter)(-1155051))]
@@ -713,8 +682,7 @@ namespace RvtDwgAddon
                 return null;
             }
 
-            ParameterValue pv = new IntegerParameterValue(count);
-            return pv;
+            return new IntegerParameterValue(count);
         }
 
         [Parameter((BuiltInParameter)(-1155052))]
@@ -745,8 +713,7 @@ namespace RvtDwgAddon
                 return null;
             }
 
-            ParameterValue pv = new IntegerParameterValue(count);
-            return pv;
+            return new IntegerParameterValue(count);
         }
 
         [Parameter((BuiltInParameter)(-1155053))]
@@ -779,8 +746,7 @@ namespace RvtDwgAddon
                 return null;
             }
 
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToFeet(count));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToFeet(count));
         }
 
         [Parameter((BuiltInParameter)(-1155054))]
@@ -813,8 +779,7 @@ namespace RvtDwgAddon
                 return null;
             }
 
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToFeet(count));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToFeet(count));
         }
 
         [Parameter((BuiltInParameter)(-1155055))]
@@ -845,8 +810,7 @@ namespace RvtDwgAddon
                 return null;
             }
 
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToFeet(count));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToFeet(count));
         }
 
         [Parameter((BuiltInParameter)(-1155056))]
@@ -877,8 +841,7 @@ namespace RvtDwgAddon
                 return null;
             }
 
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToFeet(count));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToFeet(count));
         }
 
         [Parameter((BuiltInParameter)(-1155057))]
@@ -915,8 +878,7 @@ namespace RvtDwgAddon
                 return null;
             }
 
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToFeet(count));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToFeet(count));
         }
 
         [Parameter((BuiltInParameter)(-1155058))]
@@ -951,8 +913,7 @@ namespace RvtDwgAddon
                 return null;
             }
 
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToFeet(count));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToFeet(count));
         }
 
         [Parameter((BuiltInParameter)(-1155059))]
@@ -985,8 +946,7 @@ namespace RvtDwgAddon
                 return null;
             }
 
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToFeet(count));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToFeet(count));
         }
 
         [Parameter((BuiltInParameter)(-1155060))]
@@ -1015,8 +975,7 @@ namespace RvtDwgAddon
                 return null;
             }
 
-            ParameterValue pv = new IntegerParameterValue(count);
-            return pv;
+            return new IntegerParameterValue(count);
         }
 
         [Parameter((BuiltInParameter)(-1155020))]
@@ -1041,8 +1000,7 @@ namespace RvtDwgAddon
                 return null;
             }
 
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToFeet(count));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToFeet(count));
         }
 
         [Parameter((BuiltInParameter)(-1155021))]
@@ -1063,8 +1021,7 @@ namespace RvtDwgAddon
 
             // Angles are stored as read, with no conversion to radians, unlike the hole angle
             // reader that calls ToRadians.
-            ParameterValue pv = new DoubleParameterValue(count);
-            return pv;
+            return new DoubleParameterValue(count);
         }
 
         [Parameter((BuiltInParameter)(-1155022))]
@@ -1083,8 +1040,7 @@ namespace RvtDwgAddon
                 return null;
             }
 
-            ParameterValue pv = new DoubleParameterValue(count);
-            return pv;
+            return new DoubleParameterValue(count);
         }
 
         [Parameter((BuiltInParameter)(-1155075))]
@@ -1104,8 +1060,7 @@ namespace RvtDwgAddon
                 return null;
             }
 
-            ParameterValue pv = new DoubleParameterValue(count);
-            return pv;
+            return new DoubleParameterValue(count);
         }
 
         [Parameter((BuiltInParameter)(-1155076))]
@@ -1124,8 +1079,7 @@ namespace RvtDwgAddon
                 return null;
             }
 
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToFeet(count));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToFeet(count));
         }
 
         [Parameter((BuiltInParameter)(-1155077))]
@@ -1145,8 +1099,7 @@ namespace RvtDwgAddon
             }
 
             // The straight-cut flag is stored as 1 or 0.
-            ParameterValue pv = new IntegerParameterValue(Convert.ToInt32(flag));
-            return pv;
+            return new IntegerParameterValue(Convert.ToInt32(flag));
         }
 
         [Parameter((BuiltInParameter)(-1155062))]
@@ -1160,8 +1113,7 @@ namespace RvtDwgAddon
             if (hole == null)
                 return null;
 
-            ParameterValue pv = new IntegerParameterValue((int)hole.Type);
-            return pv;
+            return new IntegerParameterValue((int)hole.Type);
         }
 
         [Parameter((BuiltInParameter)(-1155061))]
@@ -1174,8 +1126,7 @@ namespace RvtDwgAddon
             if (hole == null)
                 return null;
 
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToFeet(hole.Diameter));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToFeet(hole.Diameter));
         }
 
         [Parameter((BuiltInParameter)(-1155063))]
@@ -1193,8 +1144,7 @@ namespace RvtDwgAddon
             SlottedHole slot = hole as SlottedHole;
 
             // The slot length is scaled to feet like other lengths.
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToFeet(slot.SlotLength));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToFeet(slot.SlotLength));
         }
 
         [Parameter((BuiltInParameter)(-1155064))]
@@ -1231,8 +1181,7 @@ namespace RvtDwgAddon
 
             ExtendedHole eh = hole as ExtendedHole;
 
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToFeet(eh.SunkDepth));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToFeet(eh.SunkDepth));
         }
 
         [Parameter((BuiltInParameter)(-1155072))]
@@ -1250,8 +1199,7 @@ namespace RvtDwgAddon
 
             // This reads the same SunkDepth as the hole depth reader, so the two parameters always
             // carry equal values.
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToFeet(eh.SunkDepth));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToFeet(eh.SunkDepth));
         }
 
         [Parameter((BuiltInParameter)(-1155066))]
@@ -1268,8 +1216,7 @@ namespace RvtDwgAddon
             ExtendedHole eh = hole as ExtendedHole;
 
             // Alpha_e is converted to radians here before storage.
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ToRadians(eh.Alpha_e));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ToRadians(eh.Alpha_e));
         }
 
         [Parameter((BuiltInParameter)(-1155070))]
@@ -1286,8 +1233,7 @@ namespace RvtDwgAddon
             ExtendedHole eh = hole as ExtendedHole;
 
             // Alpha_e is converted to radians here, like the Alpha_e reader.
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ToRadians(eh.Alpha_e));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ToRadians(eh.Alpha_e));
         }
 
         [Parameter((BuiltInParameter)(-1155067))]
@@ -1307,8 +1253,7 @@ namespace RvtDwgAddon
             // The angle is stored as a key looked up from Alpha_e, not as the angle itself. The
             // out value is used whatever the lookup returns.
             SteelModelLibrary.Instance.GetKeyForHoleAngle(eh.Alpha_e, out key);
-            ParameterValue pv = new IntegerParameterValue(key);
-            return pv;
+            return new IntegerParameterValue(key);
         }
 
         [Parameter((BuiltInParameter)(-1155068))]
@@ -1324,8 +1269,7 @@ namespace RvtDwgAddon
 
             ExtendedHole eh = hole as ExtendedHole;
 
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToFeet(eh.HeadDiameter));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToFeet(eh.HeadDiameter));
         }
 
         [Parameter((BuiltInParameter)(-1155069))]
@@ -1342,8 +1286,7 @@ namespace RvtDwgAddon
             ExtendedHole eh = hole as ExtendedHole;
 
             // This reads HeadDiameter, the same source as the head diameter reader.
-            ParameterValue pv = new DoubleParameterValue(GeometryConversion.ScaleToFeet(eh.HeadDiameter));
-            return pv;
+            return new DoubleParameterValue(GeometryConversion.ScaleToFeet(eh.HeadDiameter));
         }
 
         [Parameter((BuiltInParameter)(-1155071))]
@@ -1360,8 +1303,7 @@ namespace RvtDwgAddon
             ExtendedHole eh = hole as ExtendedHole;
 
             // 1 for right-hand tapping, 0 otherwise.
-            ParameterValue pv = new IntegerParameterValue(Convert.ToInt32(eh.IsTappingRight));
-            return pv;
+            return new IntegerParameterValue(Convert.ToInt32(eh.IsTappingRight));
         }
 
         [Parameter((BuiltInParameter)(-1155031))]
