@@ -439,7 +439,7 @@ namespace RvtDwgAddon
             return new StringParameterValue((fo as ScrewBoltPattern).BoltAssembly);
         }
 
-        [Parameter((BuiltInParameter)(-1155117))]
+        [Parameter((BuiltInParameter)STEEL.SCREW_PAT_PLATE_LENGTH)]
         public ParameterValue GetBoltLength(FilerObject fo)
         {
             if (fo == null || !(fo is ScrewBoltPattern))
@@ -448,7 +448,7 @@ namespace RvtDwgAddon
             return new DoubleParameterValue(GeometryConversion.ScaleToFeet((fo as ScrewBoltPattern).ScrewLength));
         }
 
-        [Parameter((BuiltInParameter)(-1155118))]
+        [Parameter((BuiltInParameter)STEEL.SCREW_PAT_PLATE_CLAMP)]
         public ParameterValue GetBoltGripLength(FilerObject fo)
         {
             if (fo == null || !(fo is ScrewBoltPattern))
@@ -457,7 +457,7 @@ namespace RvtDwgAddon
             return new DoubleParameterValue(GeometryConversion.ScaleToFeet((fo as ScrewBoltPattern).BindingLength));
         }
 
-        [Parameter((BuiltInParameter)(-1155119))]
+        [Parameter((BuiltInParameter)STEEL.SCREW_PAT_PLATE_CLAMP_ADDITION)]
         public ParameterValue GetBoltGripLengthIncrease(FilerObject fo)
         {
             if (fo == null || !(fo is ScrewBoltPattern))
@@ -466,7 +466,7 @@ namespace RvtDwgAddon
             return new DoubleParameterValue(GeometryConversion.ScaleToFeet((fo as ScrewBoltPattern).BindingLengthAddition));
         }
 
-        [Parameter((BuiltInParameter)(-1155120))]
+        [Parameter((BuiltInParameter)STEEL.STEEL_FLG_IS_INVERTED_PARAM)]
         public ParameterValue GetBoltInverted(FilerObject fo)
         {
             if (fo == null || !(fo is ScrewBoltPattern))
@@ -476,7 +476,7 @@ namespace RvtDwgAddon
             return new IntegerParameterValue(Convert.ToInt32((fo as ScrewBoltPattern as BoltPattern).IsInverted));
         }
 
-        [Parameter((BuiltInParameter)(-1155121))]
+        [Parameter((BuiltInParameter)STEEL.BOLT_PLATE_MAX_GAP_BREAK)]
         public ParameterValue GetBoltFinishCalculationAtGap(FilerObject fo)
         {
             if (fo == null || !(fo is ScrewBoltPattern))
@@ -487,7 +487,7 @@ namespace RvtDwgAddon
             return new IntegerParameterValue(Convert.ToInt32(!(fo as ScrewBoltPattern).IgnoreMaxGap));
         }
 
-        [Parameter((BuiltInParameter)(-1155122))]
+        [Parameter((BuiltInParameter)STEEL.BOLT_PAT_ASSEMBLY_LOCATION)]
         public ParameterValue GetBoltLocation(FilerObject fo)
         {
             if (fo == null || !(fo is ScrewBoltPattern))
@@ -978,7 +978,7 @@ namespace RvtDwgAddon
             return new IntegerParameterValue(count);
         }
 
-        [Parameter((BuiltInParameter)(-1155020))]
+        [Parameter((BuiltInParameter)STEEL.BEAMCUT_LENGTH_PARAM)]
         public ParameterValue GetShortenRefLength(FilerObject fo)
         {
             if (fo == null)
@@ -1003,7 +1003,7 @@ namespace RvtDwgAddon
             return new DoubleParameterValue(GeometryConversion.ScaleToFeet(count));
         }
 
-        [Parameter((BuiltInParameter)(-1155021))]
+        [Parameter((BuiltInParameter)STEEL.BEAMCUT_ANGLE_Y_PARAM)]
         public ParameterValue GetShortenAngleOnY(FilerObject fo)
         {
             if (fo == null)
@@ -1024,7 +1024,7 @@ namespace RvtDwgAddon
             return new DoubleParameterValue(count);
         }
 
-        [Parameter((BuiltInParameter)(-1155022))]
+        [Parameter((BuiltInParameter)STEEL.BEAMCUT_ANGLE_Z_PARAM)]
         public ParameterValue GetShortenAngleOnZ(FilerObject fo)
         {
             if (fo == null)
@@ -1043,7 +1043,7 @@ namespace RvtDwgAddon
             return new DoubleParameterValue(count);
         }
 
-        [Parameter((BuiltInParameter)(-1155075))]
+        [Parameter((BuiltInParameter)STEEL.BEAMCUT_PLATE_ANGLE_PARAM)]
         public ParameterValue GetShortenAngle(FilerObject fo)
         {
             if (fo == null)
@@ -1082,7 +1082,7 @@ namespace RvtDwgAddon
             return new DoubleParameterValue(GeometryConversion.ScaleToFeet(count));
         }
 
-        [Parameter((BuiltInParameter)(-1155077))]
+        [Parameter((BuiltInParameter)STEEL.BEAMCUT_PLATE_STRAIGHT_CUT_PARAM)]
         public ParameterValue GetShortenCutStraight(FilerObject fo)
         {
             if (fo == null)
@@ -1129,7 +1129,7 @@ namespace RvtDwgAddon
             return new DoubleParameterValue(GeometryConversion.ScaleToFeet(hole.Diameter));
         }
 
-        [Parameter((BuiltInParameter)(-1155063))]
+        [Parameter((BuiltInParameter)STEEL.STEEL_HOLECUT_SLOTTED_LENGTH)]
         public ParameterValue GetHoleSlotLength(FilerObject fo)
         {
             if (fo == null || !(fo is ConnectionHoleFeature))
@@ -1147,7 +1147,7 @@ namespace RvtDwgAddon
             return new DoubleParameterValue(GeometryConversion.ScaleToFeet(slot.SlotLength));
         }
 
-        [Parameter((BuiltInParameter)(-1155064))]
+        [Parameter((BuiltInParameter)STEEL.STEEL_ADVAN_HOLES_SLOT_DIRECTION_PARAM)]
         public ParameterValue GetHoleSlotDirection(FilerObject fo)
         {
             if (fo == null || !(fo is ConnectionHoleFeature))
@@ -1166,7 +1166,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155065))]
+        [Parameter((BuiltInParameter)STEEL.STEEL_HOLECUT_SUNKDEPTH_PARAM)]
         public ParameterValue GetHoleDepth(FilerObject fo)
         {
             if (fo == null || !(fo is ConnectionHoleFeature))
@@ -1202,7 +1202,7 @@ namespace RvtDwgAddon
             return new DoubleParameterValue(GeometryConversion.ScaleToFeet(eh.SunkDepth));
         }
 
-        [Parameter((BuiltInParameter)(-1155066))]
+        [Parameter((BuiltInParameter)STEEL.STEEL_HOLECUT_ANGLE_PARAM)]
         public ParameterValue GetHoleAlpha_E(FilerObject fo)
         {
             if (fo == null || !(fo is ConnectionHoleFeature))
@@ -1256,7 +1256,7 @@ namespace RvtDwgAddon
             return new IntegerParameterValue(key);
         }
 
-        [Parameter((BuiltInParameter)(-1155068))]
+        [Parameter((BuiltInParameter)STEEL.STEEL_HOLECUT_HEAD_DIAMETER_PARAM)]
         public ParameterValue GetHoleHeadDiameter(FilerObject fo)
         {
             if (fo == null || !(fo is ConnectionHoleFeature))
@@ -1306,7 +1306,7 @@ namespace RvtDwgAddon
             return new IntegerParameterValue(Convert.ToInt32(eh.IsTappingRight));
         }
 
-        [Parameter((BuiltInParameter)(-1155031))]
+        [Parameter((BuiltInParameter)STEEL.WELD_SEAM1_TYPE_PARAM)]
         public ParameterValue GetWeldMainType(FilerObject fo)
         {
             if (fo == null || !(fo is WeldPattern))
@@ -1322,7 +1322,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155043))]
+        [Parameter((BuiltInParameter)STEEL.WELD_SEAM2_TYPE_PARAM)]
         public ParameterValue GetWeldDoubleType(FilerObject fo)
         {
             if (fo == null || !(fo is WeldPattern))
@@ -1336,7 +1336,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155032))]
+        [Parameter((BuiltInParameter)STEEL.WELD_SEAM1_SIZE_PARAM)]
         public ParameterValue GetWeldMainThickness(FilerObject fo)
         {
             if (fo == null || !(fo is WeldPattern))
@@ -1353,7 +1353,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155044))]
+        [Parameter((BuiltInParameter)STEEL.WELD_SEAM2_SIZE_PARAM)]
         public ParameterValue GetWeldDoubleThickness(FilerObject fo)
         {
             if (fo == null || !(fo is WeldPattern))
@@ -1368,7 +1368,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155033))]
+        [Parameter((BuiltInParameter)STEEL.WELD_LENGTH_PARAM)]
         public ParameterValue GetWeldLength(FilerObject fo)
         {
             if (fo == null || !(fo is WeldPattern))
@@ -1396,7 +1396,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155036))]
+        [Parameter((BuiltInParameter)STEEL.WELD_PITCH_PARAM)]
         public ParameterValue GetWeldPitch(FilerObject fo)
         {
             if (fo == null || !(fo is WeldPattern))
@@ -1409,7 +1409,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155037))]
+        [Parameter((BuiltInParameter)STEEL.WELD_WELDTEXT_PARAM)]
         public ParameterValue GetWeldMainText(FilerObject fo)
         {
             if (fo == null || !(fo is WeldPattern))
@@ -1422,7 +1422,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155045))]
+        [Parameter((BuiltInParameter)STEEL.WELD_SEAM2_WELDTEXT_PARAM)]
         public ParameterValue GetWeldDoubleText(FilerObject fo)
         {
             if (fo == null || !(fo is WeldPattern))
@@ -1435,7 +1435,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155038))]
+        [Parameter((BuiltInParameter)STEEL.WELD_SEAM1_FACE_SHAPE_PARAM)]
         public ParameterValue GetWeldMainSurfaceShape(FilerObject fo)
         {
             if (fo == null || !(fo is WeldPattern))
@@ -1448,7 +1448,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155046))]
+        [Parameter((BuiltInParameter)STEEL.WELD_SEAM2_FACE_SHAPE_PARAM)]
         public ParameterValue GetWeldDoubleSurfaceShape(FilerObject fo)
         {
             if (fo == null || !(fo is WeldPattern))
@@ -1461,7 +1461,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155040))]
+        [Parameter((BuiltInParameter)STEEL.WELD_SEAM1_ROOT_OPENING_PARAM)]
         public ParameterValue GetWeldMainRootOpening(FilerObject fo)
         {
             if (fo == null || !(fo is WeldPattern))
@@ -1475,7 +1475,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155048))]
+        [Parameter((BuiltInParameter)STEEL.WELD_SEAM2_ROOT_OPENING_PARAM)]
         public ParameterValue GetWeldDoubleRootOpening(FilerObject fo)
         {
             if (fo == null || !(fo is WeldPattern))
@@ -1489,7 +1489,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155041))]
+        [Parameter((BuiltInParameter)STEEL.WELD_SEAM1_THROAT_THICKNESS_PARAM)]
         public ParameterValue GetWeldMainEffectiveThroat(FilerObject fo)
         {
             if (fo == null || !(fo is WeldPattern))
@@ -1503,7 +1503,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155049))]
+        [Parameter((BuiltInParameter)STEEL.WELD_SEAM2_THROAT_THICKNESS_PARAM)]
         public ParameterValue GetWeldDoubleEffectiveThroat(FilerObject fo)
         {
             if (fo == null || !(fo is WeldPattern))
@@ -1517,7 +1517,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155042))]
+        [Parameter((BuiltInParameter)STEEL.WELD_SEAM1_GROOVE_DEPTH_PARAM)]
         public ParameterValue GetWeldMainPreDepth(FilerObject fo)
         {
             if (fo == null || !(fo is WeldPattern))
@@ -1531,7 +1531,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155050))]
+        [Parameter((BuiltInParameter)STEEL.WELD_SEAM2_GROOVE_DEPTH_PARAM)]
         public ParameterValue GetWeldDoublePreDepth(FilerObject fo)
         {
             if (fo == null || !(fo is WeldPattern))
@@ -1587,7 +1587,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155074))]
+        [Parameter((BuiltInParameter)STEEL.WELD_SEAM1_PREFIX_PARAM)]
         public ParameterValue GetWeldPrefix(FilerObject fo)
         {
             if (fo == null || !(fo is WeldPattern))
@@ -1613,7 +1613,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155078))]
+        [Parameter((BuiltInParameter)STEEL.STEEL_FILLETTYPE_PARAM)]
         public ParameterValue GetPlateFilletType(FilerObject fo)
         {
             if (fo == null || !(fo is PlateFeatVertFillet))
@@ -1626,7 +1626,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155079))]
+        [Parameter((BuiltInParameter)STEEL.STEEL_FILLET_LENGTH_PARAM)]
         public ParameterValue GetPlateFilletXDist(FilerObject fo)
         {
             if (fo == null || !(fo is PlateFeatVertFillet))
@@ -1639,7 +1639,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155080))]
+        [Parameter((BuiltInParameter)STEEL.STEEL_FILLET_SECOND_LENGTH_PARAM)]
         public ParameterValue GetPlateFilletYDist(FilerObject fo)
         {
             if (fo == null || !(fo is PlateFeatVertFillet))
@@ -1652,7 +1652,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155028))]
+        [Parameter((BuiltInParameter)STEEL.NOTCH_RADIUS_PARAM)]
         public ParameterValue GetRadius(FilerObject fo)
         {
             if (fo == null)
@@ -1694,7 +1694,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155081))]
+        [Parameter((BuiltInParameter)STEEL.BEAM_NOTCH_REF_LENGTH_PARAM)]
         public ParameterValue GetCopeRefLength(FilerObject fo)
         {
             if (fo == null || !(fo is BeamNotch))
@@ -1707,7 +1707,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155082))]
+        [Parameter((BuiltInParameter)STEEL.BEAM_NOTCH_REF_DEPTH_PARAM)]
         public ParameterValue GetCopeRefDepth(FilerObject fo)
         {
             if (fo == null || !(fo is BeamNotch))
@@ -1720,7 +1720,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155083))]
+        [Parameter((BuiltInParameter)STEEL.BEAM_NOTCH_SPACE_X_PARAM)]
         public ParameterValue GetCopeXAngle(FilerObject fo)
         {
             if (fo == null || !(fo is BeamNotchEx))
@@ -1734,7 +1734,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155086))]
+        [Parameter((BuiltInParameter)STEEL.BEAM_NOTCH_SPACE_ROT_PARAM)]
         public ParameterValue GetCopeXRotation(FilerObject fo)
         {
             if (fo == null || !(fo is BeamNotchEx))
@@ -1748,7 +1748,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155084))]
+        [Parameter((BuiltInParameter)STEEL.BEAM_NOTCH_SPACE_Z_PARAM)]
         public ParameterValue GetCopeZAngle(FilerObject fo)
         {
             if (fo == null || !(fo is BeamNotchEx))
@@ -1761,7 +1761,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155085))]
+        [Parameter((BuiltInParameter)STEEL.BEAM_NOTCH_SPACE_AXIS_PARAM)]
         public ParameterValue GetCopeAxisAngle(FilerObject fo)
         {
             if (fo == null || !(fo is BeamNotchEx))
@@ -1808,7 +1808,7 @@ namespace RvtDwgAddon
             return pv;
         }
 
-        [Parameter((BuiltInParameter)(-1155023))]
+        [Parameter((BuiltInParameter)STEEL.PLATE_FEATCONTOUR_GAP_PARAM)]
         public ParameterValue GetContourGapWidth(FilerObject fo)
         {
             if (fo == null)
