@@ -253,7 +253,7 @@ namespace RvtDwgAddon
             string strProjectName = strDataPath.Split(achPathSeparators, StringSplitOptions.RemoveEmptyEntries).Last();
             string strZipFileName = strDataPath + strBackSlash + "SteelConnections_" + strProjectName + ".zip";
 
-            //Assumption is the folder for the projectName exists always greater than or equal to that of Modeler steel database (bug 4291780116)
+            //Assumption is the folder for the projectName exists always greater than or equal to that of Modeler steel database
             string strSteelModelerPath = Directory.GetParent(strDataPath).FullName;
             string strModelerBuildNumber = GetBuildNumber(strSteelModelerPath + strBackSlash + "AS_BuildNumber.txt");
 
@@ -282,7 +282,7 @@ namespace RvtDwgAddon
                             }
                         }
 
-                        //Bug 4291570052: Though we know that we shall be copying the "|SteelConnection_<Project_Name>.zip" file (ASintuned)
+                        //Though we know that we shall be copying the "|SteelConnection_<Project_Name>.zip" file (ASintuned)
                         //it is the "AS_BuildNumber.txt" that needs updation to the latest version (SCP downloaded)
                         string strf2 = strDataPath + strBackSlash + "AS_BuildNumber.txt";            //Making sure that we shall always overwrite this file lets defensively remove ReadOnly flag on the file
                         

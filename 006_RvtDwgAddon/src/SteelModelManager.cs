@@ -1863,7 +1863,7 @@ namespace RvtDwgAddon
                 using (MarshalBufferManager pinnedModelData = new MarshalBufferManager(modelData))
                 {
                   steelModelInfo.SetExtModelData(flavour,
-                    pinnedModelData.Buffer, (int)pinnedModelData.BufferSize, dataHash);
+                    pinnedModelData.Buffer, pinnedModelData.BufferSize, dataHash);
                 }
               }
             }
@@ -1904,7 +1904,7 @@ namespace RvtDwgAddon
             {
               using (var buffMgt = new MarshalBufferManager(idataArr))
               {
-                edi.SetExtModelLocalChangesIncrement(localChanges.Id, buffMgt.Buffer, (int)buffMgt.BufferSize);
+                edi.SetExtModelLocalChangesIncrement(localChanges.Id, buffMgt.Buffer, buffMgt.BufferSize);
               }
             }
             else
@@ -1967,7 +1967,7 @@ namespace RvtDwgAddon
               {
                 using (var buffMgt = new MarshalBufferManager(idataArr))
                 {
-                  edi.SetExtModelLocalChangesIncrement(localChanges.Id, buffMgt.Buffer, (int)buffMgt.BufferSize);
+                  edi.SetExtModelLocalChangesIncrement(localChanges.Id, buffMgt.Buffer, buffMgt.BufferSize);
                 }
               }
               else
@@ -2097,7 +2097,7 @@ namespace RvtDwgAddon
               {
                 using (var buffMgt = new MarshalBufferManager(idataArr))
                 {
-                  edi.SetExtModelLocalChangesIncrement(increment.Id, buffMgt.Buffer, (int)buffMgt.BufferSize);
+                  edi.SetExtModelLocalChangesIncrement(increment.Id, buffMgt.Buffer, buffMgt.BufferSize);
                 }
               }
               else
