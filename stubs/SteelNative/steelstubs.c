@@ -1,4 +1,4 @@
-/* Stand-in for the native libraries the steel add-in (006) calls through DllImport (the CAD database's,
+/* Stand-in for the native libraries the steel add-in calls through DllImport (the CAD database's,
    the steel kernel loader's, and the system loader's): mapped to this library by RvtDwgAddon.dll.config. */
 #include <dlfcn.h>
 #include <stddef.h>

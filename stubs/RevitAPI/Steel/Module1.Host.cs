@@ -1,4 +1,4 @@
-// Stand-in for the host module's native half that 007's managed code calls: start-up state, and the conversions between proxies and public objects that the wrappers name.
+// Stand-in for the host module's native half that the managed code in Autodesk calls: start-up state, and the conversions between proxies and public objects that the wrappers name.
 using System;
 using System.Collections.Generic;
 using Autodesk.Revit.DB;

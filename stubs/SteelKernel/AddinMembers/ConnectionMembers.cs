@@ -1,4 +1,4 @@
-// Stand-in for members of the steel kernel's joints and connections that the steel add-in (006) calls and 002 lacks: joints keep their design settings; no design engine runs.
+// Stand-in for members of the steel kernel's joints and connections that the steel add-in calls and Autodesk.AdvanceSteel lacks: joints keep their design settings; no design engine runs.
 using System;
 using System.Collections.Generic;
 using System.Linq;

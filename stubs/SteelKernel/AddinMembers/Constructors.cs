@@ -1,4 +1,4 @@
-// Stand-in for constructors and getters of the steel kernel's model objects that the steel add-in (006) calls and 002 lacks: new kernel objects holding what they were made with.
+// Stand-in for constructors and getters of the steel kernel's model objects that the steel add-in calls and Autodesk.AdvanceSteel lacks: new kernel objects holding what they were made with.
 using System;
 using System.Linq;
 using Autodesk.AdvanceSteel.CADAccess;

@@ -1,4 +1,4 @@
-// Stand-in for members of the steel kernel's document layer that the steel add-in (006) calls and 001/002 lack.
+// Stand-in for members of the steel kernel's document layer that the steel add-in calls and Autodesk.AdvanceSteel(.Geometry) lack.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Stand-in for members of the steel kernel's model objects that the steel add-in (006) calls and 002 lacks: what a setter stores a getter returns, geometry from what the object holds.
+// Stand-in for members of the steel kernel's model objects that the steel add-in calls and Autodesk.AdvanceSteel lacks: what a setter stores a getter returns, geometry from what the object holds.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Stand-in for geometry members of the steel kernel's managed layer that the steel add-in (006) calls and 001 lacks: computed for real.
+// Stand-in for geometry members of the steel kernel's managed layer that the steel add-in calls and Autodesk.AdvanceSteel.Geometry lacks: computed for real.
 using System;
 using System.Collections.Generic;
 using Autodesk.AdvanceSteel.Geometry;
