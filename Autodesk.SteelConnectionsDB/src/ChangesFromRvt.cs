@@ -1132,8 +1132,8 @@ namespace Autodesk.SteelConnectionsDB
           {
             // Support is replaced only when the support closure is non-null.
             Support = new HashSet<Guid>(supportClosure);
+            mc.UnionWith(supportClosure);
           }
-          mc.UnionWith(supportClosure);
         }
       }
       return mc;

@@ -283,10 +283,11 @@ namespace Autodesk.SteelConnectionsDB
                     {
                         SCAssert.Assert(false, "Missing transaction information on cancel");
                     }
-                    // Collected external changes are dropped even for read-only scopes, so a
-                    // read-only cancel nested inside a write scope also clears the outer scope's
+                    // Collected external changes are dropped for write scopes only, so a
+                    // read-only cancel nested inside a write scope keeps the outer scope's
                     // pending change list.
-                    SteelDwgServices.Instance.Changes.ClearChanges(_attachments.ExtModelId);
+                    if (!_isReadOnly)
+                        SteelDwgServices.Instance.Changes.ClearChanges(_attachments.ExtModelId);
 
                     if (!_isReadOnly)
                     {

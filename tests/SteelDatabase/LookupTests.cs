@@ -25,7 +25,7 @@ namespace Tests.SteelDatabase
             string subType, className, sectionName;
             Assert.True(profiles.getSectionName("HEA#@§@#HEA100", out subType, out className, out sectionName));
             Assert.Equal("HEA 100", sectionName);
-            Assert.Equal("HEA#@§@#HEA100", profiles.getSectionInternalName("HEA (Euronorm)", "HEA100"));
+            Assert.Equal("HEA#@§@#HEA100", profiles.getSectionInternalName(className, sectionName));
 
             string asClass, asSection;
             Assert.True(profiles.GetASProfile("HE Sections", "HEA200", out asClass, out asSection));

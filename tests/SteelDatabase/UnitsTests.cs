@@ -103,6 +103,7 @@ namespace Tests.SteelDatabase
             Assert.True(ft.IsValid("2'"));
             Assert.True(ft.IsValid("1'2\""));
             Assert.False(ft.IsValid(""));
+            Assert.Equal("-3'", ft.GetDisplayString(-35.999 * Inch, false));
 
             // A square foot is 144 square inches, so 12 in² are left over and not rounded up to the next foot.
             Unit squareFoot = Make(Unit.eUnitType.kArea, Unit.eSystemUnits.kSquareFoot, Unit.eSystemRepresentation.kSquareEngineering, Unit.eUnitsPrecision.kDecimal100);
@@ -128,6 +129,7 @@ namespace Tests.SteelDatabase
             Unit lb = Make(Unit.eUnitType.kWeight, Unit.eSystemUnits.kPound, Unit.eSystemRepresentation.kLbsOunces, Unit.eUnitsPrecision.kDecimal0);
             Assert.Equal("1 lb 2 oz", lb.GetDisplayString(18 * 28.34952, false));
             Assert.Equal(18 * 28.34952, lb.GetDoubleValue("1 lb 2 oz"), 6);
+            Assert.Equal("-2 lb", lb.GetDisplayString(-31.9 * 28.34952, false));
         }
 
         [Fact]

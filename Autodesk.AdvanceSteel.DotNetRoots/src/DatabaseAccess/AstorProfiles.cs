@@ -182,9 +182,8 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.DatabaseAccess
             DataTable table = getSectionsTable(sectionsTableName);
             if (null != table)
             {
-                // This filters on SectionName, the same column getSectionRowByKey uses, so both
-                // methods return the same row.
-                DataRow[] selectedRows = table.Select("SectionName = '" + (sectionNameRunName ?? string.Empty).Replace("'", "''") + "'");
+                // This filters on StandardName, the displayed name that getSectionName returns.
+                DataRow[] selectedRows = table.Select("StandardName = '" + (sectionNameRunName ?? string.Empty).Replace("'", "''") + "'");
                 if (0 != selectedRows.Length)
                 {
                     row = selectedRows[0];

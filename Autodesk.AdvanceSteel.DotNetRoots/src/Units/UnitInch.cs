@@ -54,14 +54,15 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
 				double factor = (PrecisionDivisor != 0) ? PrecisionDivisor : 1.0;
 				double delta = 1.0 / factor;
 				// When the leftover inches are within one precision step of 0 or of one foot
-				// (12^Power), feet only are shown. The one foot case rounds up to the next foot.
+				// (12^Power), feet only are shown. The one foot case rounds away from zero to the next
+				// foot.
 				if (Math.Abs(remainder) < delta)
 				{
 					str = feet + "'";
 				}
 				else if (Math.Abs(Math.Pow(12.0, Power) - remainder) < delta)
 				{
-					str = (feet + 1) + "'";
+					str = (feet + Math.Sign(feet)) + "'";
 				}
 				else
 				{

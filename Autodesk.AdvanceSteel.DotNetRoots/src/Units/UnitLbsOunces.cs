@@ -57,7 +57,7 @@ namespace Autodesk.AdvanceSteel.DotNetRoots.Units
           }
           else if (Math.Abs(16.0 - Ounces) < dPrecFactor + dPrecFactorM)
           {
-            strPrecValue = string.Format("{0} lb", Lbs + 1);
+            strPrecValue = string.Format("{0} lb", Lbs + Math.Sign(Lbs));
           }
           else
           {
